@@ -5,11 +5,9 @@ using SellaZo.Services;
 using SellaZo.Models.DB;
 using System.ComponentModel;
 using SellaZo.Models.DB.Tutorial;
-using GoogleMobileAds.Api;
 using Cirrious.CrossCore.Converters;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using I2.Loc;
 using UnityEngine;
 
 using CommonDataConsumerForShop = SellaZo.Consumers.CommonDataConsumer<AdsOfferPanelView, AdsOfferPanelViewModel>;

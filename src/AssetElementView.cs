@@ -1,9 +1,7 @@
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Views;
-using LitJson;
 using EvdaFen.MvvmCross.ViewModels;
-using Newtonsoft.Json;
 using SellaZo.Models.DB;
 using UnityEngine;
 using Constants = SellaZo.Constants;
@@ -11,7 +9,6 @@ using PlayerPrefs = SellaZo.PlayerPrefs;
 using SellaZo.Consumers;
 using SellaZo.Utils;
 using Cirrious.CrossCore.Converters;
-using I2.Loc;
 
 using CommonDataConsumerForShop = SellaZo.Consumers.CommonDataConsumer<AssetElementView, AssetElementViewModel>;
 using Cirrious.MvvmCross.Binding.BindingContext;

@@ -4,8 +4,6 @@ using System.Linq;
 using EvdaFen.Simulation;
 using Rotorz.Tile;
 using RAIN.Core;
-using RAIN.Minds;
-using RAIN.Navigation;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Converters;
 
 using UIKit;
 using Cirrious.MvvmCross.Unity.Views;

@@ -2,7 +2,7 @@ using SellaZo.Services;
 using SellaZo.Models.DB;
 using Cirrious.MvvmCross.ViewModels;
 using System.Windows.Input;
-using AdsManager;
+using static AdsManager;
 using UnityEngine;
 
 /// <summary>

@@ -7,7 +7,7 @@ using EvdaFen.Diagnostics;
 using EvdaFen.Threading;
 using SellaZo.Services;
 using UnityEngine;
-using AdsManager;
+using static AdsManager;
 using SellaZo.Models.DB;
 
 /// <summary>

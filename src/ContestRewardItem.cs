@@ -12,7 +12,6 @@ using System;
 using System.IO;
 using EvdaFen.IO;
 using UnityEngine;
-using cn.sharesdk.unity3d;
 
 public class ContestRewardItem : IDressupObject, IUnlockableElement
 {

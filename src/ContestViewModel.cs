@@ -17,7 +17,6 @@ using System.Windows.Input;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.ExtensionMethods;
 using Cirrious.MvvmCross.ViewModels;
-using MainMenu;
 using EvdaFen;
 using EvdaFen.CustomerService;
 using EvdaFen.IO;
@@ -26,7 +25,6 @@ using SellaZo.Factory;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using SellaZo.strings;
-using PublicTestingTools.ViewModels;
 using UnityEngine;
 
 /// <summary>

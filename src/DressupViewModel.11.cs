@@ -18,7 +18,6 @@ using EvdaFen.MvvmCross.ViewModels;
 using EvdaFen.IO;
 using UnityEngine;
 using Quest = SellaZo.Models.DB.Quest;
-using cn.sharesdk.unity3d;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 {

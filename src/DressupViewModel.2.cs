@@ -10,14 +10,12 @@ using EvdaFen.Efa;
 using EvdaFen.IndependentMvxCommand;
 using EvdaFen.Net;
 using EvdaFen.Util;
-using Newtonsoft.Json;
 using SellaZo.Services;
 using UnityEngine;
 
 using System.Windows.Input;
-using AdsManager;
+using static AdsManager;
 #if !UNITY_EDITOR && (UNITY_IOS || UNITY_ANDROID)
-using AdsManager.MaxSdk.Scripts;
 #endif
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
 

@@ -7,7 +7,6 @@
  * quest, contest and snapshot state is updated.
  */
 using DG.Tweening;
-using MiniJSON;
 using SellaZo.Core.ViewModel;
 using SellaZo.Extension;
 using SellaZo.Models.DB;
@@ -20,15 +19,12 @@ using SellaZo.Models.TransferObject.CharacterChat;
 using SellaZo.Services;
 using SellaZo.Services.ServerRequest.BackgroundVisual;
 using SellaZo.Services.ServerRequest.ContestRecord;
-using RestSharp;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Collections.ObjectModel;
-using Game.Scripts.Model;
-using Realtime.Ortc.Api;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 {

@@ -20,7 +20,6 @@ using SellaZo.Models.Game;
 using SellaZo.Repositories;
 using SellaZo.Utils.Localization;
 using SellaZo.Controllers;
-using Tenjin;
 using DG.Tweening;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel

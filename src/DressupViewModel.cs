@@ -15,9 +15,7 @@ using SellaZo.Models.DB;
 using SellaZo.DataServices;
 using System.Windows.Input;
 
-using com.zenmetor.gluplus.commonutils.missions;
 using DG.Tweening;
-using RAIN.Navigation;
 using Realtime;
 
 using SellaZo.Common;

@@ -11,7 +11,6 @@ using System;
 using System.Windows.Input;
 using SellaZo.Models.DB;
 using System.Linq;
-using Model;
 using Cirrious.CrossCore;
 
 

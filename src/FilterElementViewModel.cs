@@ -7,7 +7,6 @@ using Cirrious.MvvmCross.ViewModels;
 using System;
 using System.Windows.Input;
 using SellaZo.Models.DB;
-using Model;
 using Cirrious.CrossCore;
 
 public class FilterElementViewModel : BaseViewModel

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using Cirrious.MvvmCross.Unity.Views;
-using ModestTree;
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore.WeakSubscription;

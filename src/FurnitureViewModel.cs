@@ -11,7 +11,6 @@ using EvdaFen.Threading;
 using SellaZo;
 using SellaZo.Models.DB;
 using SellaZo.Services;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

@@ -34,7 +34,6 @@ using EvdaFen.CustomerService;
 using EvdaFen.Threading;
 using EvdaFen.WebService;
 using SellaZo.Services.Network;
-using TileSystem;
 using SellaZo.Services.Types;
 using EvdaFen.IO;
 using Debug = UnityEngine.Debug;

@@ -12,7 +12,6 @@ using SellaZo.Models.DB;
 using SellaZo.Repositories;
 using SellaZo.Services;
 using Pathfinding;
-using RAIN.Navigation.Graph;
 using UnityEngine;
 using UnityEngine.Events;
 using Character = SellaZo.Models.DB.Character;

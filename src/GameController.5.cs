@@ -21,7 +21,6 @@ using SellaZo.Services;
 using SellaZo.ViewModels;
 using PathologicalGames;
 using Rotorz.Tile;
-using Tacticsoft;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Profiling;

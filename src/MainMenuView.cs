@@ -23,7 +23,6 @@ using SellaZo.WebApi.Unity;
 using SellaZo.WebApi.Unity.DataModels;
 using SellaZo.Views.Animations;
 using SellaZo.Views.UI;
-using SbsSW.SwiPie;
 using SellaZo.Commands;
 using SellaZo.Utils;
 

@@ -18,7 +18,6 @@ using EvdaFen.OrtcService;
 using Cirrious.CrossCore;
 using System.Windows.Input;
 using EvdaFen.Services.AdsManager;
-using AdColony;
 using SellaZo.Services;
 using SellaZo.Models.DB;
 using UnityEngine.Profiling;

@@ -6,7 +6,6 @@ using EvdaFen.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Ortc_Plugin;
 using EvdaFen.Contests;
 using Cirrious.CrossCore;
 using EvdaFen.Services.SaveToGallery;

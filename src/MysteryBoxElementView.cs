@@ -3,7 +3,6 @@ using DG.Tweening;
 using SellaZo.Models.DB;
 using UnityEngine;
 using Cirrious.CrossCore.WeakSubscription;
-using RAIN.Action;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Converters;

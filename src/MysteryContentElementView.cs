@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cirrious.CrossCore.WeakSubscription;
-using RAIN.Action;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore;
 

@@ -14,7 +14,6 @@ using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Views;
 using DG.Tweening;
-using SYLERA.Mvvm;
 using EvdaFen.CommonUnity.Extension;
 using EvdaFen.Data;
 using EvdaFen.Models;
@@ -27,7 +26,6 @@ using System.ComponentModel;
 using System.Linq;
 using UIKit;
 using UnityEngine;
-using UnityExtend;
 
 [MvxUnityView("Views/UI/MysteryPanelView")]
 public class MysteryPanelView : BaseCollectionViewController<MysteryPanelViewModel>, IMvxModalUnityView, IMvxView, Cirrious.CrossCore.Core.IMvxDataConsumer

@@ -15,7 +15,6 @@ using EvdaFen.Diagnostics;
 using EvdaFen.WebService;
 using Debug = UnityEngine.Debug;
 using ThreadPriority = System.Threading.ThreadPriority;
-using System.Runtime.Remoting.Contexts;
 using System.Text;
 using fastJSON;
 using System.Linq;

@@ -11,7 +11,6 @@ using System;
 using Cirrious.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
 using EvdaFen.IO;
-using AssetBundles;
 
 public class OmgWallpaper : MvxNotifyPropertyChanged, IDecorationElement, IUnlockableElement
 {

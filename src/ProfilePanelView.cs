@@ -15,7 +15,6 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.MvvmCross.Unity.Views;
 using DG.Tweening;
-using HOLib.MVVM;
 using EvdaFen.MvvmCross.ViewModels;
 using EvdaFen.MvvmCross.Views;
 using EvdaFen.Threading;

@@ -17,7 +17,6 @@ using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen;
 using EvdaFen.MvvmCross.Services.Bridging;
 using EvdaFen.MvvmCross.ViewModels;
-using Jaltato;
 using UnityEngine;
 
 

@@ -1,7 +1,5 @@
 using UIKit;
 using Cirrious.MvvmCross.Unity.Views;
-using Assets.Scripts.Core.Models;
-using Assets.Scripts.Core.ViewModels;
 using Cirrious.MvvmCross.Binding.BindingContext;
 
 [MvxUnityView("Views/UI/SimplePopupView")]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using OurMall;
 using SellaZo.Models.DB;
 using DG.Tweening;
 using Cirrious.MvvmCross.ExtensionMethods;

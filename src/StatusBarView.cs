@@ -10,7 +10,6 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.CrossCore.WeakSubscription;
 using SellaZo.Models.DB;
-using GDBase;
 using Cirrious.CrossCore.Core;
 using Cirrious.CrossCore;
 using DG.Tweening;

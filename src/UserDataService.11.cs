@@ -24,7 +24,6 @@ using Cirrious.MvvmCross.ViewModels;
 using Cirrious.CrossCore;
 using EvdaFen.Model;
 using EvdaFen.IO;
-using AssetBundles;
 using SQLite;
 
 public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged

@@ -27,7 +27,6 @@ using EvdaFen.Data;
 
 using UnityExtensions;
 
-using RestSharp;
 
 using Animation = SellaZo.Models.DB.Animation;
 

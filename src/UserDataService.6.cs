@@ -17,8 +17,6 @@ using EvdaFen.Data;
 using EvdaFen.IO;
 using EvveRel;
 using EvveRel.iOS;
-using ExitGames.Client.Photon;
-using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using EvdaFen;

@@ -15,7 +15,6 @@ using Amib.Threading;
 using System.Linq.Expressions;
 using System.Linq;
 using SellaZo.Models.DB;
-using Realtime.Ortc.Api;
 using SQLite;
 using UnityEngine;
 using Action = System.Action;
@@ -23,7 +22,6 @@ using Debug = UnityEngine.Debug;
 using System.Diagnostics;
 using EvdaFen.Boutiques;
 using EvdaFen.Data;
-using Tapjoy = global::Tapjoy;
 using EvdaFen.WebSockets;
 
 public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged{

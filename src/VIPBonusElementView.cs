@@ -2,14 +2,12 @@ using System.Linq.Expressions;
 
 using UnityEngine;
 
-using Sekai;
 
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore.WeakSubscription;
 
 using SellaZo.ViewModels;
 
-using GameMotion;
 
 public class VIPBonusElementView : BaseCollectionViewCell<VIPBonusElementViewModel> {
   public UILabel BenefitNameLabel;

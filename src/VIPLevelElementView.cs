@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 
 using UnityEngine;
 
-using Sekai;
 
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.CrossCore.WeakSubscription;
@@ -12,7 +11,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using SellaZo.ViewModels;
 using SellaZo.Models.DB;
 
-using GameMotion;
 
 public class VIPLevelElementView : BaseCollectionViewCell<VIPLevelElementViewModel> 
 {

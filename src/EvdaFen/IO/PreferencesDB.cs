@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 
 using SQLite;
-using SQLiteProxy;
 
 namespace EvdaFen.IO
 {

@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using BrameLor;
 using EvdaFen.Data;
 using SellaZo.Models.DB;
 using Debug=UnityEngine.Debug;

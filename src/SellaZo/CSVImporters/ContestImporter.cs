@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using EvdaFen.Data;
 using Debug=UnityEngine.Debug;
 
-using BrameLor;
 using SellaZo.Models.DB;
 
 using SQLite;

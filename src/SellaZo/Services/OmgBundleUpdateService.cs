@@ -1,10 +1,7 @@
 using System;
-using Vectrosity;
 using Cirrious.CrossCore;
 using Amib.Threading;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
-using DeviceKitPlugin;
-using I2.Loc;
 using EvdaFen;
 using EvdaFen.Net;
 using EvdaFen.Net.FileDownloader;
@@ -23,7 +20,6 @@ using System.Text;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
-using DeviceType = DeviceKitPlugin.DeviceType;
 
 namespace SellaZo.Services
 {

@@ -9,7 +9,6 @@
  */
 using Amib.Threading;
 using EvdaFen.Data;
-using Unity;
 using SellaZo.Data.Local;
 using SellaZo.Data.Local.Schema;
 using SellaZo.Manager.Managers.Alert;
@@ -21,7 +20,6 @@ using SellaZo.Models.DB;
 using SellaZo.Services.Web;
 using SellaZo.TutorialLogic;
 using SellaZo.Upsight;
-using Realtime.Messaging.Internal;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using SQLite;
 
 using EvdaFen.Data;
 using EvdaFen.StoryEngine;
-using TileSystem;
 using SellaZo.Services;
 using SellaZo.Accessors;
 using SellaZo.Views;

@@ -1,5 +1,4 @@
 using System;
-using DataModel;
 using SQLite;
 using EvdaFen.Data;
 

@@ -8,11 +8,9 @@
  * floats are the only stored state.
  */
 using EvdaFen.Data;
-using Newtonsoft.Json;
 using SellaZo.Models;
 using SQLite;
 using System;
-using Tacticsoft;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,7 +9,6 @@
  * the id.
  */
 using EvdaFen.Data;
-using Newtonsoft.Json;
 using SellaZo.Models;
 using SQLite;
 using System;

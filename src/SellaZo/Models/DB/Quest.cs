@@ -12,7 +12,6 @@ using System.ComponentModel;
 using System.Globalization;
 using Cirrious.CrossCore;
 using EvdaFen.Data;
-using Newtonsoft.Json;
 using SQLite;
 
 namespace SellaZo.Models.DB
