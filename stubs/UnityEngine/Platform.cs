@@ -1,0 +1,112 @@
+// Stand-in for UnityEngine's platform statics: Screen (a portrait phone screen), SystemInfo, Input
+// (no keys are ever pressed), LayerMask (built-in layers, other names get user layers on first
+// use), GUILayout (immediate-mode debug UI that draws nothing), WWW (offline), TextAsset,
+// ScriptableObject, and the Android Java bridge (not on Android: answers default values).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 640; } }
+        public static int height { get { return 1136; } }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
+    }
+
+    public static class SystemInfo
+    {
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+    }
+
+    public enum KeyCode { None = 0, Escape = 27 }
+
+    public static class Input
+    {
+        public static bool GetKeyUp(KeyCode key) { return false; }
+    }
+
+    public struct LayerMask
+    {
+        static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+
+        public int value { get; set; }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
+
+        public static int NameToLayer(string layerName)
+        {
+            lock (names)
+            {
+                int i = names.IndexOf(layerName);
+                if (i >= 0) return i;
+                if (names.Count >= 32 || string.IsNullOrEmpty(layerName)) return -1;
+                names.Add(layerName);
+                return names.Count - 1;
+            }
+        }
+    }
+
+    public sealed class GUILayoutOption { }
+
+    public static class GUILayout
+    {
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+    }
+
+    /// <summary>No network: every request fails at once as when offline.</summary>
+    public class WWW : IDisposable, IEnumerator
+    {
+        public WWW(string url) { }
+
+        public string error { get { return "Cannot connect to destination host"; } }
+        public string text { get { return ""; } }
+
+        public void Dispose() { }
+        object IEnumerator.Current { get { return null; } }
+        bool IEnumerator.MoveNext() { return false; }
+        void IEnumerator.Reset() { }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+
+        public string text { get; }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+    }
+
+    public class ScriptableObject : Object { }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
