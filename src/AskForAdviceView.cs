@@ -5,7 +5,6 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
 using UnityEngine;
-using Constants = SellaZo.Constants;
 using PlayerPrefs = SellaZo.PlayerPrefs;
 using SellaZo.Consumers;
 using SellaZo.Utils;

@@ -5,7 +5,6 @@ using SellaZo.Models;
 using SellaZo.Services.Stats;
 using SellaZo.Models.DB;
 using UnityEngine;
-using Logger = SellaZo.Utils.Logger;
 
 /// <summary>
 /// Shows the first queued contest result. Every close removes that head entry, so the next popup

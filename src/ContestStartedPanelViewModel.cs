@@ -5,7 +5,6 @@ using SellaZo.Models;
 using SellaZo.Services.Stats;
 using SellaZo.Models.DB;
 using UnityEngine;
-using Logger = SellaZo.Utils.Logger;
 
 /// <summary>
 /// Popup for the newest enterable contest. If the user chose to go, the contest state is opened

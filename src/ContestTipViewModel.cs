@@ -4,7 +4,6 @@ using System.Windows.Input;
 using SellaZo.Models;
 using SellaZo.Services.Stats;
 using SellaZo.Models.DB;
-using Logger = SellaZo.Utils.Logger;
 using DG.Tweening;
 
 /// <summary>

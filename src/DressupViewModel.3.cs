@@ -552,7 +552,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
         SellaZo.Services.OmgCharacter character = p.Character;
         // Only the character whose id equals SM_CHARACTERID may change look. This flag also gates
         // the share button in RemoveAll and UndoWorn.
-        CanChangeLook = p.Character.CharacterId == Utils.Constants.SM_CHARACTERID;
+        CanChangeLook = p.Character.CharacterId == Constants.SM_CHARACTERID;
         DressupMode = DressupModeEnum.Staff;
         ShowZoomButton = true;
         _didChange = false;
@@ -800,7 +800,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
         this.UserDataService.DressupFilterParm = new FilterParm(FilterParm.FilterTypeEnum.DRESS_UP);
         DressupMode = DressupModeEnum.Contest;
         _didChange = false;
-        CanChangeLook = character.CharacterId == Utils.Constants.SM_CHARACTERID; 
+        CanChangeLook = character.CharacterId == Constants.SM_CHARACTERID; 
 
         _contest = GameController.Instance.ContestService.GetContest(contestId);
         if (_contest == null) {

@@ -17,6 +17,7 @@ using EvdaFen.Services.PopUp;
 using SellaZo.Services.Bridge;
 using Cirrious.MvvmCross.Views;
 using EvdaFen.Threading;
+using Amib.Threading;
 
 public partial class MainMenuViewModel : BaseViewModel
 {

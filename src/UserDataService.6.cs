@@ -15,8 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvdaFen.Data;
 using EvdaFen.IO;
-using EvveRel;
-using EvveRel.iOS;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using EvdaFen;
@@ -717,7 +715,7 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
 									// Logs the type, the status, the granted quantity, the
 									// resulting inventory quantity, the id and the deal's Sku, in
 									// that order.
-									EvveRel.AppDelegate.PurchaseLog.LogToTransactionFile(string.Join(",",new string[]{c.UnlockType,"Succeeded",c.Quantity.ToString(),GetUserFurnitureInventory(c.UnlockId).Quantity.ToString(),c.UnlockId.ToString(), this.GetSpecialDeal(specialDealPair.Value.SpecialDealId).Sku}),true);
+									AppDelegate.PurchaseLog.LogToTransactionFile(string.Join(",",new string[]{c.UnlockType,"Succeeded",c.Quantity.ToString(),GetUserFurnitureInventory(c.UnlockId).Quantity.ToString(),c.UnlockId.ToString(), this.GetSpecialDeal(specialDealPair.Value.SpecialDealId).Sku}),true);
 								}
 							}
 						}

@@ -1,6 +1,9 @@
 using UnityEngine;
 using Xunit;
 
+// The player loop, the data folder and the game's static connections are shared: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Game components from the first commit running under the engine stand-in's player loop.
 public class EngineTests
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 
 using SQLite;
+using EvdaFen.Data;
 
 namespace EvdaFen.IO
 {

@@ -43,6 +43,10 @@ namespace SellaZo.CSVImporters
 
 		}
 
+		public override void Import()
+		{
+		}
+
 		public void Import(SQLiteConnection connection)
 		{
 			Connection = connection;

@@ -1149,7 +1149,7 @@ namespace SellaZo.Services
             ThreadService.StartThread(String.Empty, () =>
             {
                 this.DownloadBundleByTag(String.Format(_MysterySetKey, mysterySetId), null, lvl: 0, forceDownload: false, checkDownloaded: true);
-            },EvdaFen.Threading.WorkItemPriority.Lowest);
+            },Amib.Threading.WorkItemPriority.Lowest);
         }
         
         private const string _SpecialDealKey = "special_deal_{0}";

@@ -631,7 +631,7 @@ namespace SellaZo.Services
                         UIThreadDispatcher.Instance.ExecuteOnMainThread(OnStartSession);
                     }
                 });
-            }, WorkItemPriority.Lowest);
+            }, Amib.Threading.WorkItemPriority.Lowest);
         }
 
         public OmgSpecialDeal GetNextDeal(OmgSpecialDeal currentDeal, bool isNextDeal)

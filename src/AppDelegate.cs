@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The app's start component. Its transaction logs append one line per call to a file in the
+/// data folder (Application.persistentDataPath), one file per log; any thread may write.
+/// </summary>
+public class AppDelegate : MonoBehaviour
+{
+	public static readonly TransactionLog TimeLog = new TransactionLog("time_log.txt");
+	public static readonly TransactionLog PurchaseLog = new TransactionLog("purchase_log.txt");
+	public static readonly TransactionLog VipPointLog = new TransactionLog("vip_point_log.txt");
+	public static readonly TransactionLog CoinLog = new TransactionLog("coin_log.txt");
+	public static readonly TransactionLog GemLog = new TransactionLog("gem_log.txt");
+	public static readonly TransactionLog DebugLog = new TransactionLog("debug_log.txt");
+
+	public class TransactionLog
+	{
+		private readonly string fileName;
+		private readonly object fileLock = new object();
+
+		public TransactionLog(string fileName)
+		{
+			this.fileName = fileName;
+		}
+
+		/// <summary>
+		/// withTime puts the local date and time in front, as "2024-01-31 13:45:00,".
+		/// </summary>
+		public void LogToTransactionFile(string line, bool withTime = false)
+		{
+			if (withTime)
+				line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "," + line;
+			lock (fileLock)
+				File.AppendAllText(Path.Combine(Application.persistentDataPath, fileName), line + "\n");
+		}
+	}
+}

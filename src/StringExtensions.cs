@@ -1,0 +1,17 @@
+using System.Linq;
+
+/// <summary>
+/// String helpers.
+/// </summary>
+public static class StringExtensions
+{
+	/// <summary>
+	/// "Tops & Skirts" gives "Tops&Skirts". A null gives null.
+	/// </summary>
+	public static string RemoveWhitespace(this string text)
+	{
+		if (text == null)
+			return null;
+		return new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());
+	}
+}

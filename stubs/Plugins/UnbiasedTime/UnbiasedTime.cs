@@ -1,0 +1,17 @@
+// Stands in for the UnbiasedTime plug-in (a clock the player cannot move by changing the device
+// time). With no native clock here the offset stays 0, so Now() is the device time.
+using System;
+
+public class UnbiasedTime
+{
+    private static readonly UnbiasedTime instance = new UnbiasedTime();
+    public static UnbiasedTime Instance { get { return instance; } }
+
+    /// <summary>Seconds the device clock is ahead of the unbiased clock.</summary>
+    public long timeOffset = 0;
+
+    public DateTime Now()
+    {
+        return DateTime.Now.AddSeconds(-timeOffset);
+    }
+}
