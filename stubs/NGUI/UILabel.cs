@@ -17,6 +17,7 @@ public class UILabel : UIWidget
     }
 
     public int fontSize = 16;
+    public FontStyle fontStyle;
     public int spacingY;
     /// <summary>0 means no limit.</summary>
     public int maxLineCount;

@@ -33,6 +33,8 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27 }
 
+    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
     public static class Input
     {
         public static bool GetKeyUp(KeyCode key) { return false; }
