@@ -28,17 +28,17 @@ public class BoutiqueIncomeElementView : MvxCollectionViewCell {
 
 			// An UnlockLevel of 5 shows as "Lv5".
 			bindingSet.Bind(UnlockLevelLabel).To(vm => vm.UnlockLevel)
-				.WithConversion(new Converters.StringFormat(), "Lv{0}")
+				.WithConversion(Converters.StringFormat, "Lv{0}")
 				.OneTime();
 
 			// Locked rows show only the unlock level and NoIncomeSprite. Unlocked rows show only
 			// the name and income.
 			bindingSet.Bind(IncomeLabel.gameObject).For("active").To(vm => vm.IsLocked)
-				.WithConversion(new Converters.Not())
+				.WithConversion(Converters.Not)
 				.OneTime();
 
 			bindingSet.Bind(BoutiqueNameLabel.gameObject).For("active").To(vm => vm.IsLocked)
-				.WithConversion(new Converters.Not())
+				.WithConversion(Converters.Not)
 				.OneTime();
 
 			bindingSet.Bind(UnlockLevelLabel.gameObject).For("active").To(vm => vm.IsLocked)

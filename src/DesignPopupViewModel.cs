@@ -51,7 +51,7 @@ public class DesignPopupViewModel : BaseViewModel
             }
         }
     }
-    public DesignPopupViewModel(SellaZo.Services.UserDataService userDataService)
+    public DesignPopupViewModel(UserDataService userDataService)
     {
         UserDataService = userDataService;
     }

@@ -22,7 +22,6 @@ using EvdaFen.Data;
 using SellaZo.Models.DB;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.CrossCore;
-using EvdaFen.Model;
 using EvdaFen.IO;
 using SQLite;
 

@@ -13,8 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SellaZo.Models.DB;
 using SQLite;
-using SellaZo.ViewModels;
-using SellaZo.Controllers;
 using EvdaFen.Data;
 using UnityExtensions;
 using Cirrious.CrossCore;

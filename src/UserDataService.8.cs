@@ -17,13 +17,10 @@ using SellaZo.Models.DB;
 using SellaZo;
 using System.ComponentModel;
 using UnityEngine;
-using SellaZo.Controllers;
 using System.IO;
 using Cirrious.CrossCore;
 using SellaZo.Services;
 using SellaZo.Models.DB;
-using SellaZo.Api;
-using SellaZo.Api.Mock;
 
 /// <summary>
 /// This class provide access to User only data and must all helper function to save and retrieve

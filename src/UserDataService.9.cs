@@ -17,7 +17,6 @@ using DataSorter = System.Linq.Enumerable;
 using System.ComponentModel;
 using SellaZo.Services;
 using Cirrious.CrossCore;
-using SellaZo.Data.ModelView;
 using System.Collections;
 using UnityEngine;
 

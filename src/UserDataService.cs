@@ -20,9 +20,7 @@ using UnityEngine;
 using Action = System.Action;
 using Debug = UnityEngine.Debug;
 using System.Diagnostics;
-using EvdaFen.Boutiques;
 using EvdaFen.Data;
-using EvdaFen.WebSockets;
 
 public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged{
 

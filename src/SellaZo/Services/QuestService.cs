@@ -12,7 +12,6 @@ namespace SellaZo.Services
     using Cirrious.CrossCore;
     using Cirrious.MvvmCross.ViewModels;
     using EvdaFen;
-    using SellaZo.Models.DB.Action;
     using Cirrious.CrossCore.Core;
 
     /// <summary>

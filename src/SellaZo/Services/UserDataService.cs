@@ -9,17 +9,7 @@
  */
 using Amib.Threading;
 using EvdaFen.Data;
-using SellaZo.Data.Local;
-using SellaZo.Data.Local.Schema;
-using SellaZo.Manager.Managers.Alert;
-using SellaZo.Manager.Managers.Logic;
-using SellaZo.Manager.Managers.Logic.Local;
-using SellaZo.Manager.Managers.Movie;
-using SellaZo.Messages.DB;
 using SellaZo.Models.DB;
-using SellaZo.Services.Web;
-using SellaZo.TutorialLogic;
-using SellaZo.Upsight;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -31,8 +21,6 @@ using UnityEngine;
 /// <summary>
 /// 用來呼叫取得db資料的服務
 /// </summary>
-namespace SellaZo.Services
-{
     public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
     {
         #region Member
@@ -144,20 +132,9 @@ namespace SellaZo.Services
         private IDictionary<int, YouCustomization> _youCustomizationDict;
         private IDictionary<int, YouCustomization> _youCustomizationByIdDict;
         private IDictionary<int, Product> _ProductList;
-        private IDictionary<int, ProductBehaviour> _ProductBehaviourList;
-        private IDictionary<int, Item> _ItemList;
         public Item CurrentPreviewItem;
-        private IDictionary<int, Props> _PropsList;
-        private IList<AppLibrary3DLayerConflict> _AppLibrary3DLayerConflictList;
-        private IDictionary<int, IList<Item>> _CharacterItemList;
-        private IList<SellaZo.Models.DB.Animation> _animationList;
-        private IList<Character> _CharacterList;
-        private ObservableCollection<UserCharacter> _UserCharacterList;
         private IList<CustomerName> _CustomerNameList;
         private AssetTagListGenerator _AssetTagListGenerator;
-        private Dictionary<int, Occasions> _occasionDictionary;
-        private IList<Occasions> _OccasionList;
-        private IList<Furniture> _FurnitureList;
         private IDictionary<int, Furniture> _FurnitureDict;
         private List<UserFurniture> _UserFurnitureList;
         private IList<Wallpaper> _WallpaperList;
@@ -194,29 +171,13 @@ namespace SellaZo.Services
         private float? LastOnlineSellTime;
         private float? LastNUXStatSendTime;
         private bool IsSpawningCustomer;
-        private IDictionary<int, AdsOfferType> _AdOfferTypeDict;
-        private IDictionary<int, int> _AdOfferTypeRandomRateDict;
-        private IDictionary<int, AdsOfferContent> _AdOfferContentDict;
-        private bool _RewardedVideoAvailble;
-        private int _SoldOutBoosterRemainTime;
-        private int _TipsBoosterRemainTime;
-        private Dictionary<int, Quest> _questDictionary;
-        private Dictionary<int, SellaZo.Models.DB.Task> _taskDictionary;
-        private Dictionary<int, UserTask> _userTaskDictionary;
-        private UserStatLogger _userStatLogger;
         /// <summary>
         /// Compile-time constants, so their values are copied into any code that uses them when
         /// that code is built.
         /// </summary>
         public const int CurrentMaxLevelCap = 80;
         public const int CurrentMaxVIPLevelCap = 10;
-        private IDictionary<string, UserVIPRewardItem> _UserVIPRewardItemDict;
-        private IDictionary<string, UserUnlockItem> _userUnlockItemDict;
-        private IDictionary<int, UserUnlockCharacter> _userUnlockCharacterDict;
-        private IList<QuickSell> _QuickSellList;
         private List<UserMannequinWornItem> _userMannequinWornItemList;
-        private Dictionary<int, SellaZo.Models.DB.Pose> _poseDict;
-        private Dictionary<int, Expression> _expressionDict;
         private List<SpecialDealContent> _SpecialDealContentList;
         private List<SpecialDeal> _SpecialDeals;
         private Dictionary<int, SpecialDeal> _userBoughtSpecialDealDict;
@@ -243,16 +204,11 @@ namespace SellaZo.Services
         public int MapUnlockLevel = 7;
         public int VIPUnlockLevel = 4;
         private int MaxCustomerCount = 10;
-        private int _GlobalVideoAdCustomerCount = -1;
-        private float _TipsBoosterTime = -1f;
-        private float _SoldOutBoosterTime = -1f;
-        private float _UnuseSoldOutBoosterTime = -1f;
         /// <summary>
         /// Actions come out in the order they were enqueued; the queue is public, so other code can
         /// add to it.
         /// </summary>
         public Queue<Action> IapQueue = new Queue<Action>();
-        private Dictionary<int, List<Slide>> _slideShowDictionary = new Dictionary<int, List<Slide>>();
         private int _mysteryBoxPickBase = -1;
         private int _mysteryBoxExtraForWeek = -1;
         /// <summary>
@@ -444,4 +400,3 @@ namespace SellaZo.Services
         #endregion
 
     }
-}

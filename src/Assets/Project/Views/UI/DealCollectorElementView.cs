@@ -1,7 +1,7 @@
 using System.Linq.Expressions;
 using UnityEngine;
 using Cirrious.MvvmCross.Binding.BindingContext;
-using Converters = Assets.Project.Views.UI.DealCollectorConverters;
+using DealCollectorConverters = Converters;
 using DG.Tweening;
 
 namespace Assets.Project.Views.UI

@@ -1,0 +1,9 @@
+/*
+ * Kind of an IDecorationElement.
+ */
+public enum DecorationTypeEnum
+{
+    Furniture,
+    Wallpaper,
+    FloorTile
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Converters.TimerText parameter: None shows every unit.
+/// </summary>
+public enum TimerType
+{
+	None,
+}

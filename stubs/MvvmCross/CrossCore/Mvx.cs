@@ -1,0 +1,95 @@
+// Stand-in for MvvmCross's IoC container (Cirrious.CrossCore.Mvx): singletons, types built on each
+// resolve, and construction by constructor injection.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Cirrious.CrossCore
+{
+    public static class Mvx
+    {
+        static readonly Dictionary<Type, Func<object>> resolvers = new Dictionary<Type, Func<object>>();
+
+        public static void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class
+        {
+            lock (resolvers) resolvers[typeof(TInterface)] = () => instance;
+        }
+
+        /// <summary>The singleton is built on the first resolve.</summary>
+        public static void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
+        {
+            var made = new Lazy<TInterface>(constructor);
+            lock (resolvers) resolvers[typeof(TInterface)] = () => made.Value;
+        }
+
+        public static void RegisterType<TInterface, TType>() where TInterface : class where TType : class, TInterface
+        {
+            RegisterType(typeof(TInterface), typeof(TType));
+        }
+
+        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
+        {
+            lock (resolvers) resolvers[typeof(TInterface)] = () => constructor();
+        }
+
+        public static void RegisterType(Type interfaceType, Type constructType)
+        {
+            lock (resolvers) resolvers[interfaceType] = () => IocConstruct(constructType);
+        }
+
+        public static bool CanResolve<T>() where T : class { return CanResolve(typeof(T)); }
+
+        public static bool CanResolve(Type type)
+        {
+            lock (resolvers) return resolvers.ContainsKey(type);
+        }
+
+        public static T Resolve<T>() where T : class { return (T)Resolve(typeof(T)); }
+
+        public static object Resolve(Type type)
+        {
+            if (!TryResolve(type, out var resolved))
+                throw new InvalidOperationException("Failed to resolve type " + type.FullName);
+            return resolved;
+        }
+
+        public static bool TryResolve<T>(out T resolved) where T : class
+        {
+            var ok = TryResolve(typeof(T), out var o);
+            resolved = (T)o;
+            return ok;
+        }
+
+        public static bool TryResolve(Type type, out object resolved)
+        {
+            Func<object> resolver;
+            lock (resolvers)
+                if (!resolvers.TryGetValue(type, out resolver)) { resolved = null; return false; }
+            resolved = resolver();
+            return true;
+        }
+
+        public static T IocConstruct<T>() where T : class { return (T)IocConstruct(typeof(T)); }
+
+        /// <summary>Uses the public constructor with the most parameters that can all be resolved
+        /// (or have a default value).</summary>
+        public static object IocConstruct(Type type)
+        {
+            foreach (var ctor in type.GetConstructors(BindingFlags.Public | BindingFlags.Instance).OrderByDescending(c => c.GetParameters().Length))
+            {
+                var ps = ctor.GetParameters();
+                var args = new object[ps.Length];
+                bool ok = true;
+                for (int i = 0; i < ps.Length && ok; i++)
+                {
+                    if (TryResolve(ps[i].ParameterType, out var a)) args[i] = a;
+                    else if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
+                    else ok = false;
+                }
+                if (ok) return ctor.Invoke(args);
+            }
+            throw new InvalidOperationException("Failed to construct " + type.FullName + ": no constructor whose parameters can be resolved");
+        }
+    }
+}

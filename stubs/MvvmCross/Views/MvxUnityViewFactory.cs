@@ -1,0 +1,113 @@
+// Stand-in for the MvvmCross Unity port's view building: there are no prefabs, so a view is made
+// from its class: a GameObject named after the class, with a blank child per public field of a
+// UnityEngine.Object type named after the field (the field's component added to it; fields of
+// the game's own components are filled the same way), empty lists and arrays for list fields, then
+// activated (Awake) and given its data context. Also finds the view class for a view model.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Cirrious.CrossCore.Converters;
+using Cirrious.MvvmCross.ViewModels;
+using UnityEngine;
+
+namespace Cirrious.MvvmCross.Unity.Views
+{
+    public static class MvxUnityViewFactory
+    {
+        const int MaxDepth = 4;
+        static readonly Dictionary<(Type, Type), Type> viewTypes = new Dictionary<(Type, Type), Type>();
+
+        /// <summary>Builds the view under parent and sets its data context (which runs delayed binds).</summary>
+        public static MvxUnityViewBase CreateView(Type viewType, Transform parent, object dataContext)
+        {
+            var go = new GameObject(viewType.Name);
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent, false);
+            var view = (MvxUnityViewBase)go.AddComponent(viewType);
+            FillFields(view, 0);
+            go.SetActive(true);
+            view.DataContext = dataContext;
+            return view;
+        }
+
+        /// <summary>Gives each empty public field of a Unity object type a blank child named after it.</summary>
+        public static void FillFields(Component owner, int depth)
+        {
+            foreach (var f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.IsInitOnly) continue;
+                var type = f.FieldType;
+                var current = f.GetValue(owner);
+                if (current is UnityEngine.Object o ? o : current != null) continue;
+                if (type == typeof(GameObject)) f.SetValue(owner, Child(owner, f.Name));
+                else if (type == typeof(Transform)) f.SetValue(owner, Child(owner, f.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+                {
+                    var c = Child(owner, f.Name).AddComponent(type);
+                    f.SetValue(owner, c);
+                    if (depth < MaxDepth && type.Assembly != typeof(MvxUnityViewFactory).Assembly) FillFields(c, depth + 1);
+                }
+                else if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+                    f.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
+                    f.SetValue(owner, Activator.CreateInstance(type));
+            }
+        }
+
+        static GameObject Child(Component owner, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            return child;
+        }
+
+        /// <summary>The view model type a view class shows: the type of its most derived ViewModel
+        /// property, or the view-model type argument of a generic base.</summary>
+        public static Type ViewModelTypeOf(Type viewType)
+        {
+            for (var t = viewType; t != null && t != typeof(MvxUnityViewBase); t = t.BaseType)
+            {
+                var p = t.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == "ViewModel");
+                if (p != null && p.PropertyType != typeof(IMvxViewModel) && p.PropertyType != typeof(object) && !p.PropertyType.IsGenericParameter) return p.PropertyType;
+                if (t.IsGenericType)
+                {
+                    var arg = t.GetGenericArguments().FirstOrDefault(a => !a.IsGenericParameter && typeof(IMvxViewModel).IsAssignableFrom(a));
+                    if (arg != null) return arg;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The view class deriving from baseType that shows the view model type: the one made
+        /// for the closest view-model type; on a tie, the one named after it without "Model".</summary>
+        public static Type FindViewType(Type viewModelType, Type baseType)
+        {
+            lock (viewTypes)
+            {
+                if (viewTypes.TryGetValue((viewModelType, baseType), out var found)) return found;
+                var candidates = MvxTypeCache.AllTypes()
+                    .Where(t => baseType.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
+                    .Select(t => (view: t, vm: ViewModelTypeOf(t)))
+                    .Where(c => c.vm != null && c.vm.IsAssignableFrom(viewModelType))
+                    .ToList();
+                var preferredName = viewModelType.Name.EndsWith("Model") ? viewModelType.Name.Substring(0, viewModelType.Name.Length - 5) : viewModelType.Name;
+                found = candidates
+                    .OrderByDescending(c => Depth(c.vm))
+                    .ThenByDescending(c => c.view.Name == preferredName)
+                    .ThenBy(c => c.view.Name, StringComparer.Ordinal)
+                    .Select(c => c.view).FirstOrDefault();
+                viewTypes[(viewModelType, baseType)] = found;
+                return found;
+            }
+        }
+
+        static int Depth(Type t)
+        {
+            int n = 0;
+            for (; t != null; t = t.BaseType) n++;
+            return n;
+        }
+    }
+}
