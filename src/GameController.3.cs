@@ -15,7 +15,6 @@ using Pathfinding;
 using UnityEngine;
 using UnityEngine.Events;
 using Character = SellaZo.Models.DB.Character;
-using Utility = EvdaFen.Utility.Utility;
 
 public partial class GameController : MonoBehaviour
 {

@@ -5,7 +5,6 @@ using EvdaFen.Dressup;
 using EvdaFen.Interaction;
 using EvdaFen.IO;
 using EvdaFen.Loader;
-using EvdaFen.WebService.BundleUpdateService;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using System;

@@ -267,8 +267,8 @@ public partial class UserDataService:IDataAccessObject,INotifyPropertyChanged
 			try {
 				DateTime localDate = DateTime.ParseExact(date, dailySpecialDateFormat, CultureInfo.InvariantCulture);
 				DateTime dailySpecialDate = localDate.AddADay();
-				DateTime currDateTime = GameTime.StartGameServerTime;
-				TimeSpan delta = dailySpecialDate.Subtract(currDateTime.AddSeconds(GameTime.TimeSinceReturn));
+				DateTime currDateTime = EvdaFen.GameTime.StartGameServerTime;
+				TimeSpan delta = dailySpecialDate.Subtract(currDateTime.AddSeconds(EvdaFen.GameTime.TimeSinceReturn));
 				return delta;
 			}
 			catch (Exception ex) {
@@ -289,11 +289,11 @@ public partial class UserDataService:IDataAccessObject,INotifyPropertyChanged
 			if (_DailySpecialItems != null) {
 				return _DailySpecialItems;
 			}
-			if (!GameTime.IsStartGameServerTimeReady) {
+			if (!EvdaFen.GameTime.IsStartGameServerTimeReady) {
 				return new Dictionary<int, IDressupObject>();
 			}
 			_DailySpecialItems = new Dictionary<int, IDressupObject>();
-			string serverDate = GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
+			string serverDate = EvdaFen.GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
 			string date = UserConfigService.Instance.GetString(UserConfigKey.LastSaleItemDate, string.Empty);
 			// Same server date as the saved one: today's set is rebuilt from the stored ids
 			// instead of being drawn again. Each id is resolved as a product, then a
@@ -433,7 +433,7 @@ public partial class UserDataService:IDataAccessObject,INotifyPropertyChanged
 		if (DailySpecialItems == null || DailySpecialItems.Count == 0) {
 			return false;
 		}
-		string serverDate = GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
+		string serverDate = EvdaFen.GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
 		if (IsDailyItem(dressupObject)) {
 			if (dressupObject.GetDailyLimitedDate().Equals(DateTime.MinValue)) {
 				return true;
@@ -455,10 +455,10 @@ public partial class UserDataService:IDataAccessObject,INotifyPropertyChanged
 		if (UserData.IsCheating) {
 			return false;
 		}
-		if (!GameTime.IsStartGameServerTimeReady) {
+		if (!EvdaFen.GameTime.IsStartGameServerTimeReady) {
 			return true;
 		}
-		string serverDate = GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
+		string serverDate = EvdaFen.GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
 		if (dressupObject.GetDailyLimitedDate().ToString(dailySpecialDateFormat).Equals(serverDate)) {
 			return false;
 		}
@@ -484,10 +484,10 @@ public partial class UserDataService:IDataAccessObject,INotifyPropertyChanged
 	/// </summary>
 	public bool IsDailyItemForToday(IDressupObject dressupObject)
 	{
-		if (!GameTime.IsStartGameServerTimeReady) {
+		if (!EvdaFen.GameTime.IsStartGameServerTimeReady) {
 			return false;
 		}
-		string serverDate = GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
+		string serverDate = EvdaFen.GameTime.StartGameServerTime.ToString(dailySpecialDateFormat);
 		if (dressupObject.GetDailyLimitedDate().ToString(dailySpecialDateFormat) == serverDate) {
 			return true;
 		}

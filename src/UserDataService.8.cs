@@ -458,7 +458,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
         var deal = Connection.Table<SpecialDeal>().Where(x => x.Sku == sku).FirstOrDefault();
         if (deal == null) return null;
 
-        return SpecialDealContentList.Where(x => x.DealContentType == SpecialDealContent.DealContentTypeEnum.Deal  && x.ContentDealId == deal.SpecialDealId).ToList();
+        return SpecialDealContentList.Where(x => x.DealContentType == SpecialDealContent.ContentType.SPECIAL_DEAL  && x.ContentDealId == deal.SpecialDealId).ToList();
     }
 
     /// <summary>
@@ -470,7 +470,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
         var deal = Connection.Table<SpecialDeal>().Where(x => x.SpecialDealId == specialDeadId).FirstOrDefault();
         if (deal == null) return null;
 
-        return SpecialDealContentList.Where(x => x.DealContentType == SpecialDealContent.DealContentTypeEnum.Deal
+        return SpecialDealContentList.Where(x => x.DealContentType == SpecialDealContent.ContentType.SPECIAL_DEAL
             && x.ContentDealId == deal.SpecialDealId).ToList();
     }
 

@@ -182,14 +182,14 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
 						// End time is the session start plus the quest span plus the game time and
 						// paused time so far. For example, a 10:00 UTC start, a 2-day span, 600 s
 						// of game time and 60 s paused give 2 days and 10:11.
-						uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add(oq.QuestEventTimeSpan).AddSeconds (GameTime.Time).AddSeconds(GameTime.TotalPausedGameTimeWithinSession);
+						uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add(oq.QuestEventTimeSpan).AddSeconds (EvdaFen.GameTime.Time).AddSeconds(EvdaFen.GameTime.TotalPausedGameTimeWithinSession);
 						uq.Save();
 					}
 				}else if (uq.State == "outdated")
 				{
 					if(oq.IsQuestEvent)
 					{
-						uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add(oq.QuestEventTimeSpan).AddSeconds (GameTime.Time).AddSeconds(GameTime.TotalPausedGameTimeWithinSession);
+						uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add(oq.QuestEventTimeSpan).AddSeconds (EvdaFen.GameTime.Time).AddSeconds(EvdaFen.GameTime.TotalPausedGameTimeWithinSession);
 						uq.State = "new_quest";
 						uq.Save();
 					}
@@ -228,7 +228,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
 						if (oq.IsDurationQuest) {
 							// Only outdated duration quests are restarted, with the end time built
 							// the same way as for event quests but from DurationTimeSpan.
-							uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add (oq.DurationTimeSpan).AddSeconds (GameTime.Time).AddSeconds (GameTime.TotalPausedGameTimeWithinSession);
+							uq.EndTime = GameController.Instance.StartGameTimeInUTC.Add (oq.DurationTimeSpan).AddSeconds (EvdaFen.GameTime.Time).AddSeconds (EvdaFen.GameTime.TotalPausedGameTimeWithinSession);
 							uq.State = "new_quest";
 							uq.Save();
 						}

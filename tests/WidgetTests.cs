@@ -41,4 +41,39 @@ public class WidgetTests
         Assert.Equal("crown_gold", bars[1].ImageGrown.spriteName);
         Assert.False(bars[0].ImageGrown.gameObject.activeSelf || bars[2].ImageGrown.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void PageContainerButtonsPageThroughTheListOnTaps()
+    {
+        PlayerLoop.Reset();
+        new GameObject("UI Root").AddComponent<UICamera>();
+        var pages = new GameObject("Pages").AddComponent<PageContainer>();
+        pages.ElementPerPage = 6;
+        pages.Details = Child<UILabel>(pages.transform, "Details");
+        pages.PreviousBtn = Child<UIButton>(pages.transform, "Previous");
+        pages.NextBtn = Child<UIButton>(pages.transform, "Next");
+        var items = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 14; i++) items.Add(i);
+        System.Collections.IList shown = null;
+        pages.Init(items, page => shown = (System.Collections.IList)page);
+        PlayerLoop.RunFrame(0.02f); // Start hooks the buttons up
+
+        Assert.Equal("1/3", pages.Details.text);
+        Assert.False(pages.PreviousBtn.gameObject.activeSelf);
+        UICamera.Notify(pages.NextBtn.gameObject, "OnClick", null);
+        UICamera.Notify(pages.NextBtn.gameObject, "OnClick", null);
+        Assert.Equal(new object[] { 12, 13 }, shown);
+        Assert.Equal("3/3", pages.Details.text);
+        Assert.False(pages.NextBtn.gameObject.activeSelf); // hidden on the last page: a tap does nothing
+        UICamera.Notify(pages.NextBtn.gameObject, "OnClick", null);
+        Assert.Equal("3/3", pages.Details.text);
+
+        pages.PreviousBtn.isEnabled = false; // a disabled button ignores taps
+        UICamera.Notify(pages.PreviousBtn.gameObject, "OnClick", null);
+        Assert.Equal("3/3", pages.Details.text);
+        pages.PreviousBtn.isEnabled = true;
+        UICamera.Notify(pages.PreviousBtn.gameObject, "OnClick", null);
+        Assert.Equal("2/3", pages.Details.text);
+        Assert.True(pages.NextBtn.gameObject.activeSelf);
+    }
 }

@@ -729,6 +729,18 @@ namespace SellaZo.Models.DB
             }
         }   
 	
+        /// <summary>
+        /// The display name of the item's category; null when the category is unknown.
+        /// </summary>
+        public string CategoryName
+        {
+            get
+            {
+                Category category = GameController.Instance.UserDataService.GetCategory(CategoryId);
+                return category != null ? category.DisplayName : null;
+            }
+        }
+
         public int TypeId
         {   
             get

@@ -250,7 +250,10 @@ namespace SellaZo.Models.DB
         public enum ContentType
         {
             SPECIAL_DEAL,
-            VIP
+            VIP,
+            // The names the unlock alerts read for a special deal's (non-VIP) contents.
+            Bundle = SPECIAL_DEAL,
+            SpecialDealBundle = SPECIAL_DEAL
         }
 
 

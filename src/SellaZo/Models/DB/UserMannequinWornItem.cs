@@ -72,6 +72,23 @@ namespace SellaZo.Models.DB
 				this.RaisePropertyChanged("ItemId", PropertyChanged);
 			}
 		}
+
+		/// <summary>The unlock id the worn item is owned under (UserUnlockItem.UnlockId).</summary>
+		[Column("unlock_id")]
+		public int UnlockId { get; set; }
+
+		/// <summary>The product or look the worn item is sold as; 0 when none.</summary>
+		[Column("reference_obj_id")]
+		public int ReferenceObjId { get; set; }
+
+		[Column("sprite_scale_x")]
+		public float SpriteScaleX { get; set; }
+
+		[Column("sprite_scale_y")]
+		public float SpriteScaleY { get; set; }
+
+		[Column("category_id")]
+		public int CategoryId { get; set; }
 		#endregion
 
 		#region Raises Event
@@ -86,7 +103,7 @@ namespace SellaZo.Models.DB
 
 		/// <summary>
 		/// Loads by property name without raising PropertyChanged. Null and unknown names are
-		/// ignored. All three columns are ints, so the other Set* methods do nothing.
+		/// ignored. The sprite scales are floats; the other Set* methods do nothing.
 		/// </summary>
 		public virtual void SetInt(string columnName, int value)
 		{
@@ -106,11 +123,29 @@ namespace SellaZo.Models.DB
 				case "ItemId":
 					_ItemId = value;
 					break;
+				case "UnlockId":
+					UnlockId = value;
+					break;
+				case "ReferenceObjId":
+					ReferenceObjId = value;
+					break;
+				case "CategoryId":
+					CategoryId = value;
+					break;
 			}
 		}
 
 		public virtual void SetFloat(string columnName, float value)
 		{
+			switch (columnName)
+			{
+				case "SpriteScaleX":
+					SpriteScaleX = value;
+					break;
+				case "SpriteScaleY":
+					SpriteScaleY = value;
+					break;
+			}
 		}
 
 		public virtual void SetDouble(string columnName, double value)

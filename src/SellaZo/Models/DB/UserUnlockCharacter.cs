@@ -16,6 +16,25 @@ namespace SellaZo.Models.DB
 	[Table("user_unlock_character")]
 	public class UserUnlockCharacter : IDataAccessObject, IDataSetter, INotifyPropertyChanged
 	{
+		/// <summary>
+		/// Values of State: 1 (the default of UpdateState) lets the character come to the shop,
+		/// 2 is given to characters that start deactivated.
+		/// </summary>
+		public const int ACTIVATED = 1;
+		public const int DEACTIVATED = 2;
+
+		public enum UNLOCK_STATE_ENUM
+		{
+			ACTIVATED_1 = ACTIVATED,
+			DEACTIVATED_2 = DEACTIVATED,
+		}
+
+		public enum StateEnum
+		{
+			Unlocked = ACTIVATED,
+			Deactivated = DEACTIVATED,
+		}
+
 		#region PropertyChanged Event Handling
 	
 		[field: DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]

@@ -275,6 +275,24 @@ namespace SellaZo.Models.DB
                 return ItemId;
             }
         }
+
+        /// <summary>
+        /// The UserUnlockItem type an item of the given category is unlocked under. Customizations
+        /// of every category are tracked against their item (see UnlockType).
+        /// </summary>
+        public static string GetRelatedUnlockType(string categoryName)
+        {
+            return UserUnlockItem.Item;
+        }
+
+        /// <summary>
+        /// The unlock id for an item under the given unlock type: items are unlocked by their item
+        /// id (see UnlockId); for another type the given default id is returned.
+        /// </summary>
+        public static int GetRelatedUnlockId(string unlockType, int itemId, int defaultId)
+        {
+            return unlockType == UserUnlockItem.Item ? itemId : defaultId;
+        }
         
         /// <summary>
         /// An item needs a purchase if either cost is above 0. A video-ad item needs one even when

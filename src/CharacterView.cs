@@ -1,0 +1,11 @@
+// x
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SellaZo.Models.DB;
+using SellaZo.Services;
+using UnityEngine;
+
+public class CharacterView : MonoBehaviour
+{
+}

@@ -1,0 +1,13 @@
+// x
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SellaZo.Models.DB;
+using UnityEngine;
+
+namespace EvdaFen.Loader
+{
+    public class PrefabLoader
+    {
+    }
+}
