@@ -1,4 +1,4 @@
-// x
+// The scene object of a customer or staff member, registered with CharacterService. Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

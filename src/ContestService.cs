@@ -1,4 +1,4 @@
-// x
+// The fashion and boutique contests (GameController.ContestService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// The placed furniture of the current boutique (GameController.FurnitureService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

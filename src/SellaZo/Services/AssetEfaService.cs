@@ -1,4 +1,4 @@
-// x
+// Loads the characters' efa assets (component added by GameController.Init). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

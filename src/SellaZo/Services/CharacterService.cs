@@ -1,4 +1,4 @@
-// x
+// Spawns, shows and hides the customers and staff of the shop (GameController.CharacterService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// Shows a product close up in the close-up camera (GameController.CloseUpCameraService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

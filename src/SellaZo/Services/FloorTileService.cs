@@ -1,4 +1,4 @@
-// x
+// The floor tiles of the current boutique (GameController.FloorTileService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// Mystery boxes and mystery sets (GameController.MysteryService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// Google Play Games sign-in, achievements and leaderboards (host: not signed in). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

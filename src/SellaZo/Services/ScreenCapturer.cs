@@ -1,4 +1,4 @@
-// x
+// Captures the screen from a camera (components on the main and orthographic cameras). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// The player's game settings (GameController.SettingService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

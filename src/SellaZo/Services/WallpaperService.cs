@@ -1,4 +1,4 @@
-// x
+// The wallpapers of the current boutique (GameController.WallpaperService). Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// A temporary web view (GameController._TempWebView).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// x
+// The scene object of a placed piece of furniture, registered with FurnitureService. Members not written yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
