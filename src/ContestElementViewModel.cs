@@ -387,6 +387,8 @@ public class ContestElementViewModel : BaseViewModel
         Voting,
         Finished,
         NotStart,
+        Enrolling = InProcess,
+        Enter = InProcess,
     }
 
     public enum ContestTabs

@@ -51,7 +51,8 @@ public class ContestViewModel : BaseNetworkViewModel
 	public enum ResultTag
 	{
 		All,
-		Joined
+		Joined,
+		TopTen
 	}
 
 	/// <summary>

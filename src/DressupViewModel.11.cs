@@ -440,6 +440,9 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
         Staff,
         Mannequin,
         Contest,
+        Dressup = Staff,
+        Character,
+        Store,
     }
 
     /// <summary>
@@ -458,6 +461,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
         VipShop,
         DailySpecial,
         None,
+        Clothing,
     }
 
     public enum DressupTabTypeEnum

@@ -36,6 +36,8 @@ public class ProductElementViewModel : BaseViewModel
 
         Hidden,//隐藏
 
+        None,
+
     }
 
 

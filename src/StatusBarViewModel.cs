@@ -147,7 +147,9 @@ public partial class StatusBarViewModel : BaseViewModel
 		None = 0,
 		Normal = 1,
 		White = 2,
-		Half = 3
+		Half = 3,
+		IsometricBoutique = 4,
+		SnapshotBoutique = 5
 	}
 
 	public LevelConfig CurrentLevelConfig { get; private set; }

@@ -304,7 +304,12 @@ namespace SellaZo.Models.DB
             vanity = 38,
             display_magazine = 39,
             model_show = 40,
-            champagne_stand = 41
+            champagne_stand = 41,
+            Fitting = fitting_room,
+            LoungeSeat = chair,
+            MirrorType2 = mirror,
+            RegisterCounter = register,
+            VanityType1 = vanity
         }
         /// <summary>
         /// String keys kept separately from TypeIds. Nothing here converts between the two, so
