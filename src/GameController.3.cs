@@ -369,7 +369,7 @@ public partial class GameController : MonoBehaviour
 
         for (var i = 0; i < DialogCamera.transform.childCount; ++i)
         {
-            var animation = DialogCamera.transform.GetChild(i).GetComponent<Animation>();
+            var animation = DialogCamera.transform.GetChild(i).GetComponent<UnityEngine.Animation>();
             // Animations already playing are left alone, so reopening the camera does not restart
             // them.
             if (animation != null && !animation.isPlaying)

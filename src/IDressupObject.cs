@@ -5,7 +5,7 @@
 using System;
 using SellaZo.Models.DB;
 
-public interface IDressupObject
+public interface IDressupObject : IUnlockableElement
 {
     int GetItemId();
     int GetProductId();
@@ -17,8 +17,6 @@ public interface IDressupObject
     int GetMinVipLevel();
     int GetQuestEventId();
     DateTime GetDailyLimitedDate();
-    UnlockTypeEnum UnlockType { get; }
-    int UnlockId { get; }
     bool IsHidden { get; }
     bool IsObjectDownloaded { get; }
     bool RequiresPurchaseInDressup { get; }

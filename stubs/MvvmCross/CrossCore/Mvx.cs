@@ -93,3 +93,17 @@ namespace Cirrious.CrossCore
         }
     }
 }
+
+namespace Cirrious.CrossCore
+{
+    using System.Windows.Input;
+
+    /// <summary>Runs a command that takes no parameter, as the game calls `command.Execute()`.</summary>
+    public static class MvxCommandExtensions
+    {
+        public static void Execute(this ICommand command)
+        {
+            command.Execute(null);
+        }
+    }
+}

@@ -14,4 +14,10 @@ public class UnbiasedTime
     {
         return DateTime.Now.AddSeconds(-timeOffset);
     }
+
+    /// <summary>The same clock; the flag chooses nothing here, where there is no native clock.</summary>
+    public DateTime Now(bool flag)
+    {
+        return Now();
+    }
 }
