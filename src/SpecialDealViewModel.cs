@@ -7,7 +7,6 @@ using EvdaFen.Threading;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using SellaZo.Services.NotificationMessage;
-using SellaZo.Services.QueuePopupService;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -4,11 +4,8 @@ using System.Windows.Input;
 using System;
 using SellaZo.Models.DB;
 using UnityEngine;
-using SellaZo.Widgets;
 using EvdaFen.Net;
 
-namespace SellaZo.Services
-{
     /// <summary>
     /// Collects a player's opinion text. The view sends the typed text through SendAdviceCommand.
     /// </summary>
@@ -122,4 +119,3 @@ namespace SellaZo.Services
 			Enabled = obj;
 		}
     }
-}
