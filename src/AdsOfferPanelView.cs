@@ -4,13 +4,11 @@ using EvdaFen.MvvmCross.ViewModels;
 using SellaZo.Services;
 using SellaZo.Models.DB;
 using System.ComponentModel;
-using SellaZo.Models.DB.Tutorial;
 using Cirrious.CrossCore.Converters;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using UnityEngine;
 
-using CommonDataConsumerForShop = SellaZo.Consumers.CommonDataConsumer<AdsOfferPanelView, AdsOfferPanelViewModel>;
 
 /// <summary>
 /// Reward panel for a video ad; the amount's colour gradient follows the offer type.

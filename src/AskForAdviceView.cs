@@ -5,11 +5,7 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
 using UnityEngine;
-using PlayerPrefs = SellaZo.PlayerPrefs;
-using SellaZo.Consumers;
-using SellaZo.Utils;
 
-using CommonDataConsumerForShop = SellaZo.Consumers.CommonDataConsumer<AskForAdviceView, AskForAdviceViewModel>;
 using Cirrious.MvvmCross.Binding.BindingContext;
 
 public class AskForAdviceView : BaseNetworkViewController<AskForAdviceViewModel>

@@ -4,12 +4,9 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
 using UnityEngine;
-using PlayerPrefs = SellaZo.PlayerPrefs;
-using SellaZo.Consumers;
-using SellaZo.Utils;
+using SellaZo.Services;
 using Cirrious.CrossCore.Converters;
 
-using CommonDataConsumerForShop = SellaZo.Consumers.CommonDataConsumer<AssetElementView, AssetElementViewModel>;
 using Cirrious.MvvmCross.Binding.BindingContext;
 
 public class AssetElementView : BaseCollectionViewCell<AssetElementViewModel>

@@ -8,22 +8,12 @@ using System.Runtime.CompilerServices;
 using EvdaFen;
 using EvdaFen.Data;
 using EvdaFen.Threading;
-using EvdaFen.WebService.Privetor;
 using UnityEngine;
 using EvdaFen.WebService;
-using EvdaFen.SocialServices;
-using EvdaFen.Logger;
-using EvdaFen.Worker;
-using SellaZo.Eldavia;
 using EvdaFen.WebService.Social;
-using EvdaFen.WebService.Inventory;
 using EvdaFen.Net.Datamodel;
-using EvdaFen.Utils;
 using Cirrious.CrossCore;
 using SellaZo.Services;
-using EvdaFen.Utils.Collections;
-using EvdaFen.Web;
-using EvdaFen.Utils.String;
 using UnityEngine.UI;
 
 public class ClubService : EvdaFen.Data.IDataAccessObject, INotifyPropertyChanged

@@ -9,7 +9,6 @@
  * the view: VotingState animates the progress bar and then calls NextVote on the view-model.
  */
 using EvdaFen.Imaging;
-using SellaZo.Common;
 using SellaZo.Services;
 using System;
 using System.Collections;
@@ -21,7 +20,6 @@ using SellaZo.Services;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Unity.Views;
 using Cirrious.CrossCore.WeakSubscription;
-using SellaZo.Services.Asset;
 using System.IO;
 using UIKit;
 

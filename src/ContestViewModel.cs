@@ -21,10 +21,8 @@ using EvdaFen;
 using EvdaFen.CustomerService;
 using EvdaFen.IO;
 using EvdaFen.Threading;
-using SellaZo.Factory;
 using SellaZo.Models.DB;
 using SellaZo.Services;
-using SellaZo.strings;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Unity.Views;
 using DG.Tweening;
-using SellaZo.Presenter;
 using SellaZo;
 
 [MvxUnityView("Views/WorldOverlay/DressupBgView")]

@@ -9,13 +9,11 @@ using DG.Tweening;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Unity.Views;
-using SellaZo.StateMachineAction;
 using UIKit;
 using UnityEngine;
 using SellaZo.Services;
 using SellaZo.Models.DB;
 using Cirrious.MvvmCross.Unity.Views;
-using EvdaFen.Editor;
 using EvdaFen.Threading;
 using UnityExtensions;
 

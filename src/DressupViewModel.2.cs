@@ -5,11 +5,9 @@ using System.IO;
 using System.Linq;
 using SellaZo.Models.DB;
 using Cirrious.MvvmCross.ViewModels;
-using EvdaFen.Cache;
 using EvdaFen.Efa;
 using EvdaFen.IndependentMvxCommand;
 using EvdaFen.Net;
-using EvdaFen.Util;
 using SellaZo.Services;
 using UnityEngine;
 

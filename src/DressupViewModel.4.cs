@@ -7,18 +7,8 @@
  * quest, contest and snapshot state is updated.
  */
 using DG.Tweening;
-using SellaZo.Core.ViewModel;
-using SellaZo.Extension;
 using SellaZo.Models.DB;
-using SellaZo.Models.JSON.ServerRequest;
-using SellaZo.Models.JSON.ServerResponse;
-using SellaZo.Models.MemoryStorage;
-using SellaZo.Models.MemoryStorage.Contest;
-using SellaZo.Models.TransferObject;
-using SellaZo.Models.TransferObject.CharacterChat;
 using SellaZo.Services;
-using SellaZo.Services.ServerRequest.BackgroundVisual;
-using SellaZo.Services.ServerRequest.ContestRecord;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -16,10 +16,7 @@ using System.Windows.Input;
 using System.Linq;
 using UnityEngine;
 using System.IO;
-using SellaZo.Models.Game;
 using SellaZo.Repositories;
-using SellaZo.Utils.Localization;
-using SellaZo.Controllers;
 using DG.Tweening;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel
@@ -29,7 +26,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 	/// Only stored and raised here; no command in this class reads it to charge keys, since
 	/// ContestSubmitCommand checks _contest.ReqKey instead.
 	/// </summary>
-	private int _contestSubmissionCost;
 	public Texture2D SnapshotTex
 	{
 		get
@@ -43,7 +39,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 			RaisePropertyChanged(() => SnapshotTex);
 		}
 	}
-	private bool _forShareClub;
 	public bool ForShareClub
 	{
 		get
@@ -70,7 +65,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	private bool _showLoading;
 	public bool ShowLoading
 	{
 		get
@@ -287,7 +281,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	private bool _showSubmitYesNoPanel;
 	public bool ShowSubmitYesNoPanel
 	{
 		get
@@ -301,7 +294,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	string _contestSubmitMessage;
 	public string ContestSubmitMessage
 	{
 		get
@@ -370,7 +362,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	private bool _showDownloadPanel;
 	public bool ShowDownloadPanel
 	{
 		get
@@ -384,7 +375,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	private bool _downloadAsTransparent;
 	public bool DownloadAsTransparent
 	{
 		get
@@ -398,7 +388,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		}
 	}
 
-	bool _showSeparateLine;
 	public bool ShowSeparateLine
 	{
 		get

@@ -12,13 +12,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using UnityEngine;
 using SellaZo.Models.DB;
-using SellaZo.DataServices;
 using System.Windows.Input;
 
 using DG.Tweening;
 using Realtime;
 
-using SellaZo.Common;
 using System.Linq.Expressions;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel

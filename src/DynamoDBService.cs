@@ -10,6 +10,14 @@ public static class DynamoDBService
 {
     private static readonly UserProfile _myUserProfile = new UserProfile();
 
+    /// <summary>Longest profile name, status message and contact text the profile takes.</summary>
+    public const int MAX_NAME_LIMIT = 20;
+    public const int MAX_STATUS_MSG_LIMIT = 150;
+    public const int MAX_CONTACT_INFO_LIMIT = 100;
+
+    /// <summary>Raised when a profile load has replaced MyUserProfile's contents.</summary>
+    public static event Action OnProfileChanged;
+
     /// <summary>The player's own profile; changes are kept locally until they can be sent.</summary>
     public static UserProfile MyUserProfile
     {
@@ -18,6 +26,27 @@ public static class DynamoDBService
 
     /// <summary>How the last profile load ended; IDLE while none has been made.</summary>
     public static LoadingStatus ProfileStatus { get; private set; }
+
+    /// <summary>
+    /// Loads the player's profile (by Facebook id when given) into MyUserProfile. Offline, the
+    /// load fails: ProfileStatus becomes FAIL and the callback gets FAIL with the local profile,
+    /// and OnProfileChanged is not raised.
+    /// </summary>
+    public static void GetUserProfile(Action<LoadingStatus, UserProfile> callback, string facebookId, bool createIfMissing, bool forceReload)
+    {
+        ProfileStatus = LoadingStatus.FAIL;
+        if (callback != null)
+            callback(LoadingStatus.FAIL, MyUserProfile);
+    }
+
+    /// <summary>
+    /// Sends the editable parts of MyUserProfile (name, status message, contact, outfit and pose)
+    /// to the server; offline, nothing is sent and the local profile keeps the changes.
+    /// </summary>
+    public static void UpdateUserProfile()
+    {
+        Debug.Log("DynamoDBService.UpdateUserProfile: offline, profile of " + MyUserProfile.user_id + " not sent");
+    }
 
     /// <summary>Sends MyUserProfile.user_level to the server; offline, nothing is sent.</summary>
     public static void UpdateUserLevel()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cirrious.MvvmCross.Unity.Views;
-using SellaZo.Presenter;
 using System;
 using SellaZo;
 

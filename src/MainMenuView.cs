@@ -11,20 +11,11 @@ using Cirrious.MvvmCross.Binding.Unity.Views;
 using DG.Tweening;
 using Gesture = RenraVex.Gesture;
 using EvdaFen.Simulation;
-using SellaZo.Controllers;
 using UIKit;
 using UnityEngine;
 using SellaZo.Binding.Converters;
 using SellaZo.Models.DB;
-using SellaZo.Models.View;
 using SellaZo.Services;
-using SellaZo.Vungle;
-using SellaZo.WebApi.Unity;
-using SellaZo.WebApi.Unity.DataModels;
-using SellaZo.Views.Animations;
-using SellaZo.Views.UI;
-using SellaZo.Commands;
-using SellaZo.Utils;
 
 [MvxUnityView("Views/UI/VIPMainMenuView")]
 public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>

@@ -1,20 +1,15 @@
 using EvdaFen;
-using EvdaFen.Models;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Plugins.UserInteraction;
-using EvdaFen.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using EvdaFen.Contests;
 using Cirrious.CrossCore;
 using EvdaFen.Services.SaveToGallery;
 using SellaZo.Services;
 using System.Collections;
 using SellaZo.Models;
 using UnityEngine;
-using EvdaFen.Services.PopUp;
-using SellaZo.Services.Bridge;
 using Cirrious.MvvmCross.Views;
 using EvdaFen.Threading;
 using Amib.Threading;
@@ -38,12 +33,12 @@ public partial class MainMenuViewModel : BaseViewModel
 
 		// Slot bar and characters stay hidden while queued pop-ups run. OnLeavePopupState restores
 		// them.
-		SellaZo.Services.SlotPanel.IsShow = false;
-		SellaZo.Services.SlotPanel.CanHide = false;
+		SlotPanel.IsShow = false;
+		SlotPanel.CanHide = false;
 		GameController.Instance.CharacterService.HideCharacters();
 
 		var nextPopup =
-            SellaZo.Services.GameController.Instance.QueuePopupService.DequeuePopupState();
+            GameController.Instance.QueuePopupService.DequeuePopupState();
 
 		// DailySpecial and unknown states fall into default. They show nothing and do not call
 		// DoPopup, so the chain ends there.
@@ -544,10 +539,10 @@ public partial class MainMenuViewModel : BaseViewModel
 	
 	private void OnLeavePopupState()
 	{
-		SellaZo.Services.SlotPanel.CanHide = true;
+		SlotPanel.CanHide = true;
 		// _slotBarIsActive was captured on entering contest mode, so the bar returns to whatever
 		// it was then.
-		SellaZo.Services.SlotPanel.IsShow = _slotBarIsActive;
+		SlotPanel.IsShow = _slotBarIsActive;
 		GameController.Instance.CharacterService.ShowCharacters(true);
 	}
 
@@ -557,9 +552,9 @@ public partial class MainMenuViewModel : BaseViewModel
 		var contestParam = (SellaZo.Services.ChangeToContestStateParameter)param;
 
 		// Saved before hiding so OnLeaveContestState can restore the player's slot bar visibility.
-		_slotBarIsActive = SellaZo.Services.SlotPanel.IsShow;
-		SellaZo.Services.SlotPanel.IsShow = false;
-		SellaZo.Services.SlotPanel.CanHide = false;
+		_slotBarIsActive = SlotPanel.IsShow;
+		SlotPanel.IsShow = false;
+		SlotPanel.CanHide = false;
 		
 		SelectedIndex = 3;
 
@@ -576,8 +571,8 @@ public partial class MainMenuViewModel : BaseViewModel
 
 	private void OnLeaveContestState()
 	{
-        SellaZo.Services.SlotPanel.IsShow = _slotBarIsActive;
-		SellaZo.Services.SlotPanel.CanHide = true;
+        SlotPanel.IsShow = _slotBarIsActive;
+		SlotPanel.CanHide = true;
 
 		ContestViewModel.OnLeave();
         GameController.Instance.CharacterService.ShowCharacters(true);
@@ -883,9 +878,9 @@ public partial class MainMenuViewModel : BaseViewModel
             }
             else
             {
-                if (SellaZo.Services.SlotPanel.IsShow) 
+                if (SlotPanel.IsShow) 
                 {
-                    SellaZo.Services.SlotPanel.IsShow = false;
+                    SlotPanel.IsShow = false;
                 }
             }
 

@@ -4,16 +4,13 @@ using System.IO;
 using System.Linq.Expressions;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
-using EvdaFen.Events;
 using EvdaFen.IO;
 using EvdaFen.Threading;
 using SellaZo.Models.DB;
 using SellaZo.Services;
-using SellaZo.Services.Jigs;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using EvdaFen.Services.SaveToGallery;
-using EvdaFen.Debugging;
 
 public partial class MainMenuViewModel : BaseViewModel
 {

@@ -8,27 +8,15 @@ using Cirrious.CrossCore;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using EvdaFen;
-using EvdaFen.Logging;
-using EvdaFen.Resource;
 using EvdaFen.Threading;
-using SellaZo.Localization;
-using SellaZo.Models.CrossModel;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using EvdaFen.IO;
-using EvdaFen.Input;
-using EvdaFen.Unity;
-using EvdaFen.Unity.Graphic;
 using EvdaFen.Services;
-using SellaZo.StateMachine;
-using SellaZo.Services.PhotoBooth;
-using SellaZo.Services.Omg_TextureService;
 using EvdaFen.Services.SaveToGallery;
 using DG.Tweening;
-using SellaZo.Utility;
-using SellaZo.Services.ServiceMessage;
 
 public partial class MainMenuViewModel : BaseViewModel
 {

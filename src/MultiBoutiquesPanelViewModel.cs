@@ -11,7 +11,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
 
 using SellaZo.Models.DB;
-using SellaZo.Messages;
 using SellaZo.Services;
 using System.Runtime.CompilerServices;
 
@@ -489,7 +488,7 @@ public class MultiBoutiquesPanelViewModel : BaseViewModel {
 			// load
 			StateService.Instance.GoToNormalState(() => {
 				// if this is not done before loading then snapshot is not present for bg
-				GameController.Instance.MainMenuViewModel.ShowFullScreenLoadingPanel(FullScreenLoadingPanelViewModel.LoadType.BOUTIQUE, boutique.BoutiqueId);
+				GameController.Instance.MainMenuViewModel.ShowFullScreenLoadingPanel(FullScreenLoadingPanelViewModel.LoadType.BOUTIQUE, boutique.BoutiqueId, null);
 			});
 
 			return true;

@@ -9,7 +9,6 @@ using Cirrious.CrossCore;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
 
-using EvdaFen.AssetManager;
 using EvdaFen.Services.Chartboost;
 using EvdaFen.Services.Polljoy;
 using SellaZo.Models.DB;

@@ -1,7 +1,6 @@
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
 using SellaZo;
-using SellaZo.Helpers;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using System.Windows.Input;

@@ -7,7 +7,6 @@ using Cirrious.MvvmCross.ViewModels;
 using SellaZo.Models;
 using SellaZo.Models.DB;
 using SellaZo.Services;
-using SellaZo.Services.DB;
 
 public class SalesReportPanelViewModel : BaseViewModel
 {

@@ -1,11 +1,9 @@
 using System;
 using Cirrious.CrossCore.WeakSubscription;
-using SellaZo.Infrastructures;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
-using SellaZo.Utility;
 using System.Windows.Input;
 using System.Linq.Expressions;
 using System.Linq;

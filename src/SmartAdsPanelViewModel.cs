@@ -3,7 +3,6 @@ using SellaZo.Services;
 using EvdaFen;
 using EvdaFen.Services.Adcolony;
 using UnityEngine;
-using EvdaFen.Services.Azure;
 using UnityEngine.UI;
 using System.Windows.Input;
 using Cirrious.CrossCore;

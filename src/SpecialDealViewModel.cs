@@ -6,7 +6,6 @@ using EvdaFen.Services.Iap;
 using EvdaFen.Threading;
 using SellaZo.Models.DB;
 using SellaZo.Services;
-using SellaZo.Services.NotificationMessage;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

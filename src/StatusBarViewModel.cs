@@ -12,7 +12,6 @@ using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Threading;
 using SellaZo.Models.DB;
-using SellaZo.Models.Messages;
 using SellaZo.Services;
 using System;
 using System.Collections.Generic;
@@ -440,11 +439,11 @@ public partial class StatusBarViewModel : BaseViewModel
 		ContestIndicatorViewModel.Init();
 		// Weak subscriptions are added as disposables, so they are released together with this
 		// view model and do not keep the user data pinned to it.
-		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => base.UserDataService.UserData.UserXp, UpdateXp));
-		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => base.UserDataService.UserData.UserLevel, UpdateLevel));
-		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => base.UserDataService.UserData.UserVIP_Pt, UpdateVipPt));
-		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => base.UserDataService.UserData.UserVIP_Level, UpdateVipLevel));
-		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => base.UserDataService.UserData.UserKey, UpdateKey));
+		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserXp, UpdateXp));
+		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserLevel, UpdateLevel));
+		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserVIP_Pt, UpdateVipPt));
+		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserVIP_Level, UpdateVipLevel));
+		AddDisposable(base.UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserKey, UpdateKey));
 		CachedUserLevel = base.UserDataService.UserData.UserVIP_Level;
 		base.UserDataService.CheckAndUnlockSpecialDealItems();
 		// Earns zero VIP points, then UpdateVipPt sets the bar at once instead of waiting for a

@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
-using EvdaFen.Logs;
 using EvdaFen.Threading;
 using SellaZo.Models.DB;
 using UnityEngine;

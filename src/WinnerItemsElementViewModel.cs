@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
-using SellaZo.Web.Sdk;
 using Cirrious.MvvmCross.ExtensionMethods;
 
 /// <summary>

@@ -59,6 +59,9 @@ namespace UnityEngine
 
         public string name { get; set; }
         internal float time;
+
+        // Unity's tracked reference: true while the state exists.
+        public static implicit operator bool(AnimationState state) { return state != null; }
         public float speed { get; set; } = 1f;
         float length { get { return clip != null ? clip.length : 0f; } }
         public float normalizedTime

@@ -148,6 +148,11 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
+        public Component[] GetComponentsInChildren(Type type)
+        {
+            return GetComponentsInChildren<Component>(false).Where(type.IsInstanceOfType).ToArray();
+        }
+
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();

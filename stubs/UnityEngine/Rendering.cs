@@ -129,6 +129,9 @@ namespace UnityEngine
         public int subMeshCount { get; set; } = 1;
         public bool isReadable { get; private set; } = true;
 
+        /// <summary>One submesh is kept: its triangles are the mesh's.</summary>
+        public int[] GetTriangles(int submesh) { return triangles; }
+
         public void UploadMeshData(bool markNoLongerReadable) { if (markNoLongerReadable) isReadable = false; }
     }
 

@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using EvdaFen.IO;
+
 namespace EvdaFen.WebService
 {
     /// <summary>
@@ -10,6 +14,31 @@ namespace EvdaFen.WebService
         public enum VersionHashMode
         {
             Default,
+        }
+
+        /// <summary>The texture compression the bundles are built with.</summary>
+        public enum TextureQuality
+        {
+            hd_pvretc1,
+        }
+
+        /// <summary>The scale of the UI images the bundles carry.</summary>
+        public enum ImageQuality
+        {
+            _2x,
+        }
+
+        /// <summary>Seconds one bundle's extraction may take; fewer cores get longer.</summary>
+        public static int ExtractTimeout = 30;
+
+        /// <summary>Free bytes on the drive the downloaded bundles are stored on.</summary>
+        public static long DiskSpaceAvailable
+        {
+            get
+            {
+                var root = Path.GetPathRoot(Path.GetFullPath(StoragePath.Instance.SecureDocumentPath));
+                return new DriveInfo(root).AvailableFreeSpace;
+            }
         }
     }
 }

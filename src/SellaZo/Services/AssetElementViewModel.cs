@@ -114,6 +114,20 @@ namespace SellaZo.Services
             }
         }
 
+        private bool _isSelected;
+        public bool IsSelected
+        {
+            get
+            {
+                return _isSelected;
+            }
+            set
+            {
+                _isSelected = value;
+                RaisePropertyChanged(() => IsSelected);
+            }
+        }
+
         private ICommand _SelectAssetCommand;
         public ICommand SelectAssetCommand
         {

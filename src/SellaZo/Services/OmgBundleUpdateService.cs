@@ -8,7 +8,6 @@ using EvdaFen.Net.FileDownloader;
 using EvdaFen.WebService;
 using EvdaFen.IO;
 using EvdaFen.Threading;
-using EvdaFen.RuntimeAssetLoading.ConfigurationDatabase;
 using EvdaFen.Diagnostics;
 using SellaZo.Models.DB;
 using System.IO;

@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using EvdaFen;
 using EvdaFen.Data;
-using EvdaFen.Localization;
 using EvdaFen.IO;
 
 using SQLite;
 
 using SellaZo.Models;
-using SellaZo.Helpers;
 using UnityEngine;
 
 namespace SellaZo.Models.DB

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using EvdaFen;
 using EvdaFen.Data;
-using EvdaFen.Network.Api.RestApi;
 using EvdaFen.IO;
 
 using SQLite;

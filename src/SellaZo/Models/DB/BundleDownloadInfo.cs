@@ -1,7 +1,6 @@
 using System;
 using EvdaFen;
 using EvdaFen.Data;
-using EvdaFen.Network.Api.RestApi;
 using EvdaFen.IO;
 
 using SQLite;

@@ -11,13 +11,9 @@ using UnityEngine;
 using SQLite;
 
 using EvdaFen.Data;
-using EvdaFen.StoryEngine;
 using SellaZo.Services;
-using SellaZo.Accessors;
-using SellaZo.Views;
 using System;
 using EvdaFen.IO;
-using EvdaFen.DesignPatterns;
 
 namespace SellaZo.Models.DB
 {
@@ -444,6 +440,9 @@ namespace SellaZo.Models.DB
 
 		[Column("max_level")]       
 		public int MaxLevel{ get; set; }
+
+		[Column("enable_onboarding")]
+		public int EnableOnboarding { get; set; }
 
 		/// <summary>
 		/// Builds a relative image name from MoodboardBgId, e.g. id 7 gives

@@ -1,0 +1,28 @@
+/*
+ * The detail card of the product shown on the order screen: brand, name, quantity, and the coins
+ * and xp it earns. Setting IsShow opens the card; the order view closes it.
+ */
+using UnityEngine;
+
+public class AssetDetails : MonoBehaviour
+{
+	public GameObject UIContainer;
+	public UILabel BrandTitleLabel;
+	public UILabel ProductTitleLabel;
+	public UILabel QuantityLabel;
+	public UILabel CoinGainLabel;
+	public UILabel XpGainLabel;
+
+	private bool _isShow;
+
+	public bool IsShow
+	{
+		get { return _isShow; }
+		set
+		{
+			_isShow = value;
+			if (value && UIContainer != null)
+				UIContainer.SetActive(true);
+		}
+	}
+}

@@ -1,0 +1,48 @@
+/*
+ * The category/brand selector strip of the order and decorate screens: the tab toggles under
+ * UIContainer, the category and brand collection views and the expand button. Switching a tab on
+ * reports its GameObject through OnPanelSelected.
+ */
+using System;
+using UIKit;
+using UnityEngine;
+
+public class AssetGroups : MonoBehaviour
+{
+	public GameObject UIContainer;
+	public UICollectionView CategoryCollectionView;
+	public UICollectionView BrandCollectionView;
+	public UIButton ExpandButton;
+
+	public event Action<GameObject> OnPanelSelected;
+
+	void Start()
+	{
+		if (UIContainer == null)
+			return;
+		foreach (var toggle in UIContainer.GetComponentsInChildren<UIToggle>(true))
+		{
+			var t = toggle;
+			EventDelegate.Add(t.onChange, () => OnTapSelected(t, t.gameObject, t.value));
+		}
+	}
+
+	/// <summary>
+	/// A tab switched on is reported; switching off reports nothing.
+	/// </summary>
+	public void OnTapSelected(object sender, GameObject go, bool isOn)
+	{
+		if (isOn && OnPanelSelected != null)
+			OnPanelSelected(go);
+	}
+
+	public void Show(bool animated)
+	{
+		gameObject.SetActive(true);
+	}
+
+	public void Hide(bool animated)
+	{
+		gameObject.SetActive(false);
+	}
+}

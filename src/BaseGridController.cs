@@ -1,0 +1,8 @@
+/*
+ * Base of the scene's grid controllers (SceneUtils lists the loaded ones).
+ */
+using UnityEngine;
+
+public class BaseGridController : MonoBehaviour
+{
+}

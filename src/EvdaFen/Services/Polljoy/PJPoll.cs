@@ -1,0 +1,15 @@
+/*
+ * A poll as the game's Polljoy service reports an answered one (IPolljoyService.PollDidResponded):
+ * the SDK's poll, with its reward (VirtualAmount of VirtualCurrency).
+ */
+using System.Collections;
+
+namespace EvdaFen.Services.Polljoy
+{
+    public class PJPoll : global::PJPoll
+    {
+        public PJPoll(IDictionary poll) : base(poll)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace EvdaFen.WebService
+{
+    /// <summary>
+    /// Where NewBundleUpdateService's check for update stands.
+    /// </summary>
+    public enum BundleUpdateProgressState
+    {
+        Idle,
+        Start,
+        Complete,
+        Error
+    }
+}
