@@ -468,6 +468,11 @@ public class ContestViewModel : BaseNetworkViewModel
 	{
 	}
 
+	public VersionController VersionController
+	{
+		get { return VersionController.Instance; }
+	}
+
 	public int SetContentIndex
 	{
 		get
@@ -4374,7 +4379,7 @@ public class ContestViewModel : BaseNetworkViewModel
 				}
 				color = 1;
 			}
-			Collection.Add(new ContestRequirementPreviewElementViewModel(item, isForPreview: true, image, color, colorTag, centerCrop));
+			Collection.Add(new ContestRequirementPreviewElementViewModel(item, showBaseLine: true, image, color, colorTag, centerCrop));
 		}
 	}
 
@@ -4420,7 +4425,7 @@ public class ContestViewModel : BaseNetworkViewModel
 		GameController.Instance.MainMenuViewModel.AskForAdvice.DefaultText = "Like this boutique?";
 		GameController.Instance.MainMenuViewModel.AskForAdvice.DefaultBtnText = $"Share to {base.ClubService.MyClubInfo.ClubDisplayName}";
 		GameController.Instance.MainMenuViewModel.AskForAdvice.OnSendAdvice = OnSendAdvice;
-		GameController.Instance.SetSnapCamera(isSnapCameraOn: true);
+		GameController.Instance.SetSnapCamera(set: true);
 	}
 
 	private void OnSendAdvice(string obj)
@@ -4454,7 +4459,7 @@ public class ContestViewModel : BaseNetworkViewModel
 		GameController.Instance.CharacterService.HideCharacters();
 		GameController.Instance.FurnitureService.CanSelectFurniture = true;
 		ShowSubmitConfirm = false;
-		GameController.Instance.SetSnapCamera(isSnapCameraOn: false);
+		GameController.Instance.SetSnapCamera(set: false);
 	}
 
 	/// <summary>

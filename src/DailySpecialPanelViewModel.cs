@@ -11,7 +11,8 @@ using OmgRewardType = AdsManager.OmgGameEvents.OmgRewardType;
 public enum DailySpecialPanelTab
 {
 	DAILY_SPECIAL,
-	ON_SALE
+	ON_SALE,
+	NONE
 }
 
 public class DailySpecialPanelViewModel : BaseViewModel
@@ -70,6 +71,17 @@ public class DailySpecialPanelViewModel : BaseViewModel
     {
         // For example, DAILY_SPECIAL_BG becomes "Images/2x/DailySpecial/daily_special_bg.png".
         return string.Format("Images/2x/{0}", imagePath);
+    }
+
+    /// <summary>
+    /// The time left until the daily items change, as hours:minutes:seconds; for example 3 h 4 min
+    /// 5 s gives "03:04:05". A negative span counts as zero.
+    /// </summary>
+    public string GetTimeString(System.TimeSpan time)
+    {
+        if (time < System.TimeSpan.Zero)
+            time = System.TimeSpan.Zero;
+        return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
     }
 
     public DailySpecialPanelTab DailySpecialTab

@@ -12,19 +12,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.Efa;
-using EvdaFen.Efa.CharacterConfigs;
-using EvdaFen.Efa.CharacterConfigs.Cache;
-using EvdaFen.Rendering;
 using SellaZo.Models.DB;
 using SellaZo.Repositories;
 using SellaZo.Services;
-using SellaZo.Utils;
-using SellaZo.Views;
 using UnityEngine;
 using DG.Tweening;
 using SellaZo.Services.Tracking;
 using SellaZo.Services.Tracking.Normal;
-using SellaZo.Services.DeepLink;
 
 using System.Windows.Input;
 

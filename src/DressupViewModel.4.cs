@@ -47,12 +47,11 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
     {
         if (_dressupManager != null)
         {
-            // While an item is being previewed, the equipped items are reloaded with saveCurrent
-            // set before saving, so the save runs on the reloaded state rather than the bare
-            // preview.
+            // While an item is being previewed, the equipped items are reloaded before saving, so
+            // the save runs on the reloaded state rather than the bare preview.
             if (_currentPreviewItem != null)
             {
-                _dressupManager.ReloadEquippedItems(saveCurrent: true);
+                _dressupManager.ReloadEquippedItems(RefreshMaterials: true);
             }
 
             bool success = false;
@@ -386,7 +385,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
                 // staffItems gets unequipped.
                 if (!staffItems.Contains(UserDataService.GetItem(wornItem.GetItemId())))
                 {
-                    _dressupManager.Unequip(wornItem, isPreviewing: true);
+                    _dressupManager.Unequip(wornItem, saveInstantly: true);
                 }
             }
 

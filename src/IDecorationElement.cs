@@ -2,7 +2,7 @@
  * A decoration the decorate panel lists (furniture, wallpaper, floor tile): its kind, name,
  * thumbnail, costs, unlock requirements, stock and shop placement.
  */
-public interface IDecorationElement
+public interface IDecorationElement : SellaZo.Models.DB.IUnlockableElement
 {
     DecorationTypeEnum DecorationType { get; }
     string Name { get; }
@@ -13,7 +13,6 @@ public interface IDecorationElement
     bool IsGemItem { get; }
     int UnlockLevel { get; }
     int UnlockQuestId { get; }
-    int UnlockId { get; }
     int StockAvailable { get; }
     bool IsMaxStock { get; }
     int ManufacturerId { get; }

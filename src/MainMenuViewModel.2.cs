@@ -341,7 +341,7 @@ public partial class MainMenuViewModel : BaseViewModel
 		Log("1");
 		GameController.Instance.QuestService.LevelUp();
 		Log("2");
-		GameController.Instance.QuestService.ReachLevel(UserDataService.UserData.UserLevel, isLevelUp: true);
+		GameController.Instance.QuestService.ReachLevel(UserDataService.UserData.UserLevel, canGoToPopupState: true);
 		Log("3");
 		SlotPanel.ReloadSlotList();
 		// Decoration, furniture capacity, special-deal and nag-button updates run later on the

@@ -248,7 +248,7 @@ public partial class MainMenuViewModel : BaseViewModel
 		{
 			GameController.Instance.FakeServerTime = fakeServerTime;
 
-			GameController.Instance.OmgBundleUpdateService.DownloadBundleByTag(string.Format("daily_item_{0}", fakeServerTime));
+			GameController.Instance.OmgBundleUpdateService.DownloadBundleByTag(string.Format("daily_item_{0}", fakeServerTime), null);
 			// Flips panel visibility rather than forcing it off.
 			DevSingleTon<DevManager>.Instance.visible = !DevSingleTon<DevManager>.Instance.visible;
 

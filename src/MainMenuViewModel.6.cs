@@ -238,7 +238,7 @@ public partial class MainMenuViewModel : BaseViewModel
 		}
 	}
 
-	public void TryShowAssistRewardGemViewModel(int gemAmount, int characterId, int occasionId)
+	public void TryShowAssistRewardGemViewModel(int gemAmount, int characterId = 0, int occasionId = 0)
 	{
 		var gem = gemAmount;
 		if (gem > 0) {

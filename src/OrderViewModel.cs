@@ -794,21 +794,21 @@ public class OrderViewModel : BaseViewModel
 
             if (!soldFurnitures.Any() && !tryFurnitures.Any())
             {
-                ShowAlert(AlertFactory.CreateNoFurnitureAlert(diao1, diao3, diao2), delegate(object x)
+                ShowAlert(AlertFactory.CreateNoFurnitureAlert(diao1, diao3, diao2), delegate()
                     {
                         Mvx.Resolve<StateService>().GoToDecorateState(0, diao1);
                     });
             }
             else if (!tryFurnitures.Any())
             {
-                ShowAlert(AlertFactory.CreateNoFurnitureAlert(0, 0, diao2), delegate(object x)
+                ShowAlert(AlertFactory.CreateNoFurnitureAlert(0, 0, diao2), delegate()
                     {
                         Mvx.Resolve<StateService>().GoToDecorateState(0, diao2);
                     });
             }
             else
             {
-                ShowAlert(AlertFactory.CreateNoFurnitureAlert(diao1, diao3, 0), delegate(object x)
+                ShowAlert(AlertFactory.CreateNoFurnitureAlert(diao1, diao3, 0), delegate()
                     {
                         Mvx.Resolve<StateService>().GoToDecorateState(0, diao1);
                     });

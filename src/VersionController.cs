@@ -1,8 +1,19 @@
 /// <summary>
-/// Version numbers and the features this version has.
+/// Version numbers and the features this version has. View models hand the one instance
+/// (Instance) to their views.
 /// </summary>
-public static class VersionController
+public class VersionController
 {
+	public static readonly VersionController Instance = new VersionController();
+
+	/// <summary>
+	/// This version lets players share their boutique with their club.
+	/// </summary>
+	public bool ShareBoutiqueEnabled
+	{
+		get { return true; }
+	}
+
 	/// <summary>
 	/// This version lets players share outfits in chat.
 	/// </summary>

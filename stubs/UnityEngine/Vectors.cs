@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Vector2, Vector3 and Vector4: the vector maths the game uses.
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -93,5 +94,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Vector4 v && Equals(v); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+        public string ToString(string format) { return "(" + string.Join(", ", new[] { x, y, z, w }.Select(v => v.ToString(format, CultureInfo.InvariantCulture))) + ")"; }
     }
 }

@@ -9,6 +9,12 @@ namespace SellaZo.Services
     {
         private readonly Dictionary<string, UnityEngine.Object> _loaded = new Dictionary<string, UnityEngine.Object>();
 
+        /// <summary>The efa package of an animation asset: 12 gives "3DPackages/Animation/animation.12.efa".</summary>
+        public static string GetAnimationPath(int animationAssetId)
+        {
+            return string.Format("3DPackages/Animation/animation.{0}.efa", animationAssetId);
+        }
+
         /// <summary>
         /// Loads each preload asset now and remembers the lazy ones for later; a preload asset
         /// that cannot be found is handed to onMissingFile. Calls back when done.

@@ -61,6 +61,11 @@ namespace SellaZo.Services
             get { return FurnitureInfo.UnlockQuestId; }
         }
 
+        public UnlockTypeEnum UnlockType
+        {
+            get { return UnlockTypeEnum.Furniture; }
+        }
+
         public int UnlockId
         {
             get { return FurnitureInfo.FurnitureId; }

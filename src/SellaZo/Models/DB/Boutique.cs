@@ -34,6 +34,10 @@ namespace SellaZo.Models.DB
 		[PrimaryKey, AutoIncrement]
 		[Column("boutique_id")]
 		public int BoutiqueId { get; set; }
+
+		/// <summary>The id the dress-up tracking events carry for this boutique.</summary>
+		[Ignore]
+		public int BoutiqueEquipmentId { get { return BoutiqueId; } }
 		
 		[Column("boutique_name")]
 		public string BoutiqueName { get; set; }

@@ -1,0 +1,102 @@
+using System;
+using System.Windows.Input;
+using Cirrious.MvvmCross.ViewModels;
+
+/// <summary>
+/// One line of the club chat. Taps, likes and deletes are passed to the StatusBarViewModel that
+/// made the element through the three events. IsSending is on while the player's own message waits
+/// for its echo. Removed marks a deleted message, which stays in the list.
+/// </summary>
+public class ChatElementViewModel : BaseViewModel
+{
+    public delegate void OnClickDelegate(BaseViewModel bvm);
+
+    public event OnClickDelegate OnChatClickEvent;
+
+    public event OnClickDelegate OnChatLikeClickEvent;
+
+    public event OnClickDelegate OnChatDeleteClickEvent;
+
+    public StatusBarViewModel StatusBarViewModel;
+
+    /// <summary>Runs once the element's view has been built.</summary>
+    public Action OnCreatedAction = () => { };
+
+    private ChatInfo _ChatInfo;
+
+    private bool _Removed;
+
+    private bool _IsSending;
+
+    private ICommand _ShowSendingCommand;
+
+    private ICommand _ChatClickCommand;
+
+    private ICommand _LikeClickCommand;
+
+    private ICommand _DeleteClickCommand;
+
+    public ChatInfo ChatInfo
+    {
+        get { return _ChatInfo; }
+        set
+        {
+            _ChatInfo = value;
+            RaisePropertyChanged(() => ChatInfo);
+        }
+    }
+
+    public bool Removed
+    {
+        get { return _Removed; }
+        set
+        {
+            _Removed = value;
+            RaisePropertyChanged(() => Removed);
+        }
+    }
+
+    public bool IsSending
+    {
+        get { return _IsSending; }
+        set
+        {
+            _IsSending = value;
+            RaisePropertyChanged(() => IsSending);
+        }
+    }
+
+    public ChatElementViewModel SetCreateAction(Action onCreated)
+    {
+        OnCreatedAction = onCreated;
+        return this;
+    }
+
+    public ICommand ShowSendingCommand
+    {
+        get { return _ShowSendingCommand ?? (_ShowSendingCommand = new MvxCommand<bool>(sending => IsSending = sending)); }
+    }
+
+    public ICommand ChatClickCommand
+    {
+        get { return _ChatClickCommand ?? (_ChatClickCommand = new MvxCommand(() => Raise(OnChatClickEvent))); }
+    }
+
+    public ICommand LikeClickCommand
+    {
+        get { return _LikeClickCommand ?? (_LikeClickCommand = new MvxCommand(() => Raise(OnChatLikeClickEvent))); }
+    }
+
+    public ICommand DeleteClickCommand
+    {
+        get { return _DeleteClickCommand ?? (_DeleteClickCommand = new MvxCommand(() => Raise(OnChatDeleteClickEvent))); }
+    }
+
+    private void Raise(OnClickDelegate handler)
+    {
+        if (handler != null)
+        {
+            handler(this);
+        }
+    }
+}

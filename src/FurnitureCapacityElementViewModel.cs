@@ -1,0 +1,167 @@
+using System.ComponentModel;
+using System.Windows.Input;
+using Cirrious.MvvmCross.ViewModels;
+
+/// <summary>
+/// The capacity hint of one furniture type in the decorate panel: places used and places owned
+/// (type 1 racks, 2 tables). Selecting it offers one more place for coins; confirming buys it,
+/// cancelling hides the offer. Type -1 stands for expanding the boutique: it has no places and
+/// shows a congratulation banner when the boutique grows.
+/// </summary>
+public class FurnitureCapacityElementViewModel : BaseViewModel
+{
+    private readonly int _furnitureTypeId;
+
+    public FurnitureCapacityElementViewModel(int furnitureTypeId)
+    {
+        _furnitureTypeId = furnitureTypeId;
+        var furnitureType = furnitureTypeId > 0 ? UserDataService.GetFurnitureType(furnitureTypeId) : null;
+        FurnitureTypeIcon = furnitureType != null ? furnitureType.SpriteName : null;
+        ExpandBoutiqueCongratsIcon = "icon_expand";
+        RefreshOccupied();
+    }
+
+    private bool _active;
+    public bool Active
+    {
+        get { return _active; }
+        set { _active = value; RaisePropertyChanged(() => Active); }
+    }
+
+    /// <summary>
+    /// Re-reads the places used and owned; also the handler of the furniture service's counts.
+    /// </summary>
+    public void RefreshOccupied(object sender = null, PropertyChangedEventArgs e = null)
+    {
+        if (_furnitureTypeId <= 0 || GameController.Instance == null || GameController.Instance.FurnitureService == null)
+        {
+            return;
+        }
+        var service = GameController.Instance.FurnitureService;
+        int boutiqueId = GameController.Instance.CurrentBoutiqueId;
+        CurrentOccupiedCapacity = (_furnitureTypeId == UserDataService.RackFurnitureTypeId
+            ? service.CurrentRacksOnBoutique : service.CurrentTablesOnBoutique).ToString();
+        CurrentMaxCapacity = UserDataService.GetFurnitureCapacity(boutiqueId, _furnitureTypeId).ToString();
+        CoinPrice = ShowConfirmCancel ? UserDataService.GetCapacityUpgradeCost(boutiqueId, _furnitureTypeId) : 0;
+        UpdateGrid = !UpdateGrid;
+    }
+
+    private string _currentOccupiedCapacity;
+    public string CurrentOccupiedCapacity
+    {
+        get { return _currentOccupiedCapacity; }
+        set { _currentOccupiedCapacity = value; RaisePropertyChanged(() => CurrentOccupiedCapacity); }
+    }
+
+    private string _currentMaxCapacity;
+    public string CurrentMaxCapacity
+    {
+        get { return _currentMaxCapacity; }
+        set { _currentMaxCapacity = value; RaisePropertyChanged(() => CurrentMaxCapacity); }
+    }
+
+    public string FurnitureTypeIcon { get; private set; }
+
+    private int _coinPrice;
+    public int CoinPrice
+    {
+        get { return _coinPrice; }
+        set { _coinPrice = value; RaisePropertyChanged(() => CoinPrice); }
+    }
+
+    /// <summary>
+    /// Capacity is sold for coins only, so this stays 0 and the gem button stays hidden.
+    /// </summary>
+    public int GemPrice
+    {
+        get { return 0; }
+    }
+
+    private bool _showConfirmCancel;
+    public bool ShowConfirmCancel
+    {
+        get { return _showConfirmCancel; }
+        set { _showConfirmCancel = value; RaisePropertyChanged(() => ShowConfirmCancel); }
+    }
+
+    private bool _updateGrid;
+    public bool UpdateGrid
+    {
+        get { return _updateGrid; }
+        set { _updateGrid = value; RaisePropertyChanged(() => UpdateGrid); }
+    }
+
+    private bool _showExpandBoutiqueCongrats;
+    public bool ShowExpandBoutiqueCongrats
+    {
+        get { return _showExpandBoutiqueCongrats; }
+        set { _showExpandBoutiqueCongrats = value; RaisePropertyChanged(() => ShowExpandBoutiqueCongrats); }
+    }
+
+    public string ExpandBoutiqueCongratsIcon { get; private set; }
+
+    private string _expandBoutiqueCongratsMessage;
+    public string ExpandBoutiqueCongratsMessage
+    {
+        get { return _expandBoutiqueCongratsMessage; }
+        set { _expandBoutiqueCongratsMessage = value; RaisePropertyChanged(() => ExpandBoutiqueCongratsMessage); }
+    }
+
+    public ICommand OnSelectCommand
+    {
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                if (_furnitureTypeId <= 0)
+                {
+                    return;
+                }
+                ShowConfirmCancel = true;
+                RefreshOccupied();
+            });
+        }
+    }
+
+    public ICommand OnConfirmCoinCommand
+    {
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                int boutiqueId = GameController.Instance.CurrentBoutiqueId;
+                GameController.Instance.SpendCurrency(CurrencyType.CURRENCY_COIN, UserDataService.GetCapacityUpgradeCost(boutiqueId, _furnitureTypeId), success =>
+                {
+                    if (success)
+                    {
+                        UserDataService.UpgradeFurnitureCapacity(boutiqueId, _furnitureTypeId);
+                    }
+                    ShowConfirmCancel = false;
+                    RefreshOccupied();
+                }, TransactionPlace.BOUTIQUE);
+            });
+        }
+    }
+
+    public ICommand OnConfirmGemCommand
+    {
+        get { return new MvxCommand(() => { }); }
+    }
+
+    public ICommand OnCancelCommand
+    {
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                ShowConfirmCancel = false;
+                RefreshOccupied();
+            });
+        }
+    }
+
+    public ICommand OnCongratsFinishCommand
+    {
+        get { return new MvxCommand(() => ShowExpandBoutiqueCongrats = false); }
+    }
+}

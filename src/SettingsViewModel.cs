@@ -1,0 +1,217 @@
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using Cirrious.MvvmCross.ViewModels;
+using SellaZo.Services;
+using UnityEngine;
+
+/// <summary>
+/// The settings panel: music and sound, the purchase confirmations and notification choices
+/// (kept in the user config), and the main, advanced and style-group pages. Facebook sign-in is a
+/// host that answers "not signed in", and restoring purchases finds nothing to restore.
+/// </summary>
+public class SettingsViewModel : BaseNetworkViewModel
+{
+    private readonly UserConfigService _config = UserConfigService.Instance;
+
+    public SettingsViewModel()
+    {
+        ShowMain = true;
+        VersionNumber = "v" + EvdaFen.ApplicationDetails.CurrentDetails.ApplicationVersion;
+        FacebookConnect = "Connect";
+        RestoreText = "Restore Purchases";
+        LastBackUpTime = string.Empty;
+        ShowRestoreButton = true;
+        ShowVideoAdButton = true;
+        StyleGroupList = new ObservableCollection<BaseViewModel>();
+    }
+
+    private bool GetSetting(string key, bool defaultValue)
+    {
+        return _config.GetInt(key, defaultValue ? 1 : 0) != 0;
+    }
+
+    private void SetSetting(string key, bool value)
+    {
+        _config.SetInt(key, value ? 1 : 0);
+    }
+
+    public bool MusicOn
+    {
+        get { return GetSetting(UserConfigKey.MusicOn, true); }
+        set
+        {
+            SetSetting(UserConfigKey.MusicOn, value);
+            if (GameController.Instance != null && GameController.Instance.SoundService != null)
+            {
+                GameController.Instance.SoundService.MusicOn = value;
+            }
+            RaisePropertyChanged(() => MusicOn);
+        }
+    }
+
+    public bool SoundOn
+    {
+        get { return GetSetting("SoundOn", true); }
+        set { SetSetting("SoundOn", value); RaisePropertyChanged(() => SoundOn); }
+    }
+
+    public bool ConfirmGemPurchase
+    {
+        get { return GetSetting("ConfirmGemPurchase", true); }
+        set { SetSetting("ConfirmGemPurchase", value); RaisePropertyChanged(() => ConfirmGemPurchase); }
+    }
+
+    public bool ConfirmCoinPurchase
+    {
+        get { return GetSetting("ConfirmCoinPurchase", true); }
+        set { SetSetting("ConfirmCoinPurchase", value); RaisePropertyChanged(() => ConfirmCoinPurchase); }
+    }
+
+    public bool ConfirmGemSlotPurchase
+    {
+        get { return GetSetting("ConfirmGemSlotPurchase", true); }
+        set { SetSetting("ConfirmGemSlotPurchase", value); RaisePropertyChanged(() => ConfirmGemSlotPurchase); }
+    }
+
+    public bool ConfirmQuickSell
+    {
+        get { return GetSetting("ConfirmQuickSell", true); }
+        set { SetSetting("ConfirmQuickSell", value); RaisePropertyChanged(() => ConfirmQuickSell); }
+    }
+
+    public bool ConfirmGemLookPurchases
+    {
+        get { return GetSetting("ConfirmGemLookPurchases", true); }
+        set { SetSetting("ConfirmGemLookPurchases", value); RaisePropertyChanged(() => ConfirmGemLookPurchases); }
+    }
+
+    public bool ConfirmOrderUnlock
+    {
+        get { return GetSetting("ConfirmOrderUnlock", true); }
+        set { SetSetting("ConfirmOrderUnlock", value); RaisePropertyChanged(() => ConfirmOrderUnlock); }
+    }
+
+    public bool ConfirmExpandToggle
+    {
+        get { return GetSetting("ConfirmExpandToggle", true); }
+        set { SetSetting("ConfirmExpandToggle", value); RaisePropertyChanged(() => ConfirmExpandToggle); }
+    }
+
+    public bool EnableVideoAd
+    {
+        get { return GetSetting(UserConfigKey.EnableVideoAdFeature, true); }
+        set { SetSetting(UserConfigKey.EnableVideoAdFeature, value); RaisePropertyChanged(() => EnableVideoAd); }
+    }
+
+    public bool NoFurnitureToSellNotification
+    {
+        get { return GetSetting(UserConfigKey.NoFurnitureToSellNotify, true); }
+        set { SetSetting(UserConfigKey.NoFurnitureToSellNotify, value); RaisePropertyChanged(() => NoFurnitureToSellNotification); }
+    }
+
+    public bool RemoveFurnitureWithStock
+    {
+        get { return GetSetting(UserConfigKey.RemoveFurnitureWithStock, false); }
+        set { SetSetting(UserConfigKey.RemoveFurnitureWithStock, value); RaisePropertyChanged(() => RemoveFurnitureWithStock); }
+    }
+
+    public NotificationController NotificationController
+    {
+        get { return Object.FindObjectOfType<NotificationController>(); }
+    }
+
+    public string VersionNumber { get; private set; }
+    public string LastBackUpTime { get; private set; }
+
+    private string _facebookConnect;
+    public string FacebookConnect
+    {
+        get { return _facebookConnect; }
+        set { _facebookConnect = value; RaisePropertyChanged(() => FacebookConnect); }
+    }
+
+    private string _restoreText;
+    public string RestoreText
+    {
+        get { return _restoreText; }
+        set { _restoreText = value; RaisePropertyChanged(() => RestoreText); }
+    }
+
+    public bool ShowRestoreButton { get; private set; }
+    public bool ShowResetButton { get; private set; }
+    public bool ShowVideoAdButton { get; private set; }
+
+    public ObservableCollection<BaseViewModel> StyleGroupList { get; private set; }
+
+    private bool _showMain;
+    public bool ShowMain
+    {
+        get { return _showMain; }
+        set { _showMain = value; RaisePropertyChanged(() => ShowMain); }
+    }
+
+    private bool _showAdvanced;
+    public bool ShowAdvanced
+    {
+        get { return _showAdvanced; }
+        set { _showAdvanced = value; RaisePropertyChanged(() => ShowAdvanced); }
+    }
+
+    private bool _showGroups;
+    public bool ShowGroups
+    {
+        get { return _showGroups; }
+        set { _showGroups = value; RaisePropertyChanged(() => ShowGroups); }
+    }
+
+    private void ShowPage(bool main, bool advanced, bool groups)
+    {
+        ShowMain = main;
+        ShowAdvanced = advanced;
+        ShowGroups = groups;
+    }
+
+    public ICommand AdvancedButtonCommand { get { return new MvxCommand(() => ShowPage(false, true, false)); } }
+    public ICommand StyleGroupsButtonCommand { get { return new MvxCommand(() => ShowPage(false, false, true)); } }
+    public ICommand BackButtonToMainPanelCommand { get { return new MvxCommand(() => ShowPage(true, false, false)); } }
+
+    /// <summary>
+    /// Tapping the title shows the reset button (a hidden developer switch).
+    /// </summary>
+    public ICommand SettingsTitleButtonCommand
+    {
+        get { return new MvxCommand(() => { ShowResetButton = true; RaisePropertyChanged(() => ShowResetButton); }); }
+    }
+
+    public ICommand FacebookLoginCommand
+    {
+        get { return new MvxCommand(() => Setup.RegisterSocialMediaService(() => FacebookConnect = "Connected", true)); }
+    }
+
+    public ICommand FacebookLoginInfoCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand ShowGoogleCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand BackupHintsCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand FAQCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand EmailCommand { get { return new MvxCommand(() => { }); } }
+
+    /// <summary>
+    /// Store billing answers that nothing was bought, so there is nothing to restore.
+    /// </summary>
+    public ICommand RestoreButtonCommand
+    {
+        get { return new MvxCommand(() => RestoreText = "Nothing to restore"); }
+    }
+
+    public ICommand ReDownloadButtonCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand ResetButtonCommand { get { return new MvxCommand(() => { }); } }
+
+    public ICommand OpenTakeBoutiqueSnapshotPanelCommand
+    {
+        get { return new MvxCommand(() => DoClose()); }
+    }
+
+    public ICommand ExitCommand
+    {
+        get { return new MvxCommand(() => Application.Quit()); }
+    }
+}
