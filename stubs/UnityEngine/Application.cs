@@ -20,12 +20,12 @@ namespace UnityEngine
             Directory.CreateDirectory(temporaryCachePath);
         }
 
-        /// <summary>Not Unity API: the folder set by SetDataFolder (a temp folder until then).</summary>
+        /// <summary>Not Unity API: the folder set by SetDataFolder (a temp folder of this process until then).</summary>
         public static string dataFolder
         {
             get
             {
-                if (folder == null) SetDataFolder(Path.Combine(Path.GetTempPath(), "unity-data"));
+                if (folder == null) SetDataFolder(Path.Combine(Path.GetTempPath(), "unity-data-" + Environment.ProcessId));
                 return folder;
             }
         }
