@@ -1,9 +1,19 @@
 using System;
 using System.IO;
+using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Unity.Platform;
+using Cirrious.MvvmCross.ViewModels;
+using Cirrious.MvvmCross.Views;
+using EvdaFen.Services.Adcolony;
+using EvdaFen.Services.Chartboost;
+using EvdaFen.Services.Polljoy;
+using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
-/// The app's start component. Its transaction logs append one line per call to a file in the
+/// The app's start component. On Start (after GameController woke up in the same scene) it sets up
+/// the MVVM framework, registers the app's services with Mvx and shows the start screen
+/// (StartViewModel), which opens the databases and starts the GameController. Its transaction logs append one line per call to a file in the
 /// data folder (Application.persistentDataPath), one file per log; any thread may write.
 /// </summary>
 public class AppDelegate : MonoBehaviour
@@ -14,6 +24,25 @@ public class AppDelegate : MonoBehaviour
 	public static readonly TransactionLog CoinLog = new TransactionLog("coin_log.txt");
 	public static readonly TransactionLog GemLog = new TransactionLog("gem_log.txt");
 	public static readonly TransactionLog DebugLog = new TransactionLog("debug_log.txt");
+
+	void Start()
+	{
+		new MvxUnitySetup().Initialize();
+
+		Mvx.RegisterSingleton(new StatisticsService());
+		Mvx.RegisterSingleton(StateService.Instance);
+		Mvx.RegisterSingleton<IAdColonyService>(new AdColonyService());
+		Mvx.RegisterSingleton<IChartboostService>(new ChartboostService());
+		Mvx.RegisterSingleton<IPolljoyService>(new PolljoyService());
+		Mvx.RegisterSingleton(new VungleService());
+		Mvx.RegisterSingleton(new OmgCrossPromoService());
+		var bundleUpdateService = new OmgBundleUpdateService();
+		bundleUpdateService.Init();
+		Mvx.RegisterSingleton(bundleUpdateService);
+		Setup.RegisterSocialMediaService();
+
+		MvxViewPresenter.Current.Show(typeof(StartViewModel), null, new MvxRequestedBy());
+	}
 
 	public class TransactionLog
 	{

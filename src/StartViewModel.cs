@@ -27,6 +27,8 @@ public class StartViewModel : BaseViewModel
         UserDataService = userDataService;
         _tempUserStatLogger = userDataService.UserStatLogger;
         LogState("GameController.Init");
+        // Init builds its first services from the field before it assigns the parameter.
+        GameController.Instance.UserDataService = userDataService;
         GameController.Instance.Init(userDataService);
         LoadingProcess = 100f;
         BundleState = "Loading";
@@ -55,6 +57,7 @@ public class StartViewModel : BaseViewModel
         userDataService.ConnectDatabase(databaseManager);
         Mvx.RegisterSingleton(userDataService);
         Mvx.RegisterSingleton<EvdaFen.Data.ISQLiteDatabaseManager>(databaseManager);
+        Mvx.RegisterSingleton(databaseManager);
         if (!Mvx.CanResolve<SellaZo.Services.OmgIapService>())
         {
             Mvx.RegisterSingleton(new SellaZo.Services.OmgIapService());

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.Unity.Platform;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Views;
+using EvdaFen.IO;
 using UnityEngine;
 using Xunit;
 
@@ -60,5 +63,55 @@ public class MvvmTests
         PlayerLoop.RunFrames(110, 0.02f);
         Assert.True(view == null);
         Assert.Equal(1, closed);
+    }
+
+    [Fact]
+    public void SettingsTogglesWriteTheirViewModelsSettingsAndFollowThem()
+    {
+        var name = "mvvm" + Guid.NewGuid().ToString("N") + ".db";
+        var manager = new DatabaseManager { Name = name };
+        manager.CreateUserDb(StoragePath.Instance.GetSecureDocumentPath(name));
+        manager.Connect();
+        Mvx.RegisterSingleton(manager);
+        try
+        {
+            PlayerLoop.Reset();
+            new MvxUnitySetup().Initialize();
+            Assert.True(MvxViewPresenter.Current.Show(typeof(SettingsViewModel), null, new MvxRequestedBy()));
+            var view = UnityEngine.Object.FindObjectOfType<SettingsView>();
+            Assert.True(view.MusicToggle.value);
+
+            view.MusicToggle.value = false;
+            view.RemoveFurnitureWithStockToggle.value = true;
+            Assert.False(view.ViewModel.MusicOn);
+            Assert.True(view.ViewModel.RemoveFurnitureWithStock);
+            Assert.Equal(0, UserConfigService.Instance.GetInt(UserConfigKey.MusicOn, 1));
+
+            view.ViewModel.SoundOn = false;
+            Assert.False(view.SoundToggle.value);
+        }
+        finally
+        {
+            manager.Disconnect();
+            File.Delete(StoragePath.Instance.GetSecureDocumentPath(name));
+        }
+    }
+
+    [Fact]
+    public void GooglePanelHearsTheResumeMessageUntilItIsDisposed()
+    {
+        PlayerLoop.Reset();
+        new MvxUnitySetup().Initialize();
+        GameController.Instance = new GameObject("GameController").AddComponent<GameController>();
+        GameController.Instance.OmgGooglePlayGameServices = new SellaZo.Services.OmgGooglePlayGameServices(null, null);
+        var panel = new GooglePanelViewModel(null);
+        int heard = 0;
+        panel.PropertyChanged += (s, e) => { if (e.PropertyName == "Active") heard++; };
+
+        Mvx.Resolve<IMvxMessenger>().Publish(new ResumeGameMessage(this));
+        Assert.Equal(1, heard);
+        panel.Dispose();
+        Mvx.Resolve<IMvxMessenger>().Publish(new ResumeGameMessage(this));
+        Assert.Equal(1, heard);
     }
 }

@@ -1,10 +1,16 @@
 // The game's own services through the first commit's code that uses them: UserConfigService on
-// the user database DatabaseManager makes, connects and migrates the preferences into.
+// the user database DatabaseManager makes, connects and migrates the preferences into; StateService
+// from a panel's command to the main menu's message handler; the popup queue as its callers fill
+// and MainMenuViewModel.DoPopup drains it.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
+using Cirrious.MvvmCross.Unity.Platform;
 using EvdaFen.IO;
+using SellaZo.Services;
 using Xunit;
 
 [Collection("PlayerLoop")]
@@ -50,5 +56,42 @@ public class ServicesTests
             File.Delete(shipped);
             File.Delete(StoragePath.Instance.GetSecureDocumentPath(name));
         }
+    }
+
+    [Fact]
+    public void ClosingTheBoostPanelAsksTheSubscribedMainMenuForTheNormalState()
+    {
+        UnityEngine.PlayerLoop.Reset();
+        new MvxUnitySetup().Initialize();
+        var seen = new List<ChangeStateMessage>();
+        using (Mvx.Resolve<IMvxMessenger>().SubscribeOnMainThread<ChangeStateMessage>(seen.Add))
+        {
+            new BoostUpPanelViewModel(null).CloseCommand.Execute(null);
+        }
+        var message = Assert.Single(seen);
+        Assert.Equal(MainState.Normal, message.Param.State);
+        Assert.Same(StateService.Instance, message.Sender);
+        Assert.Null(message.CallBack);
+    }
+
+    [Fact]
+    public void QueuedPopupsComeOutOneAtATimeInQueueOrderWithTheFrontOnesFirst()
+    {
+        var queue = new QueuePopupService();
+        queue.EnqueuePopupState(QueuePopupService.QueuePopupState.SpecialDeal);
+        queue.EnqueuePopupState(QueuePopupService.QueuePopupState.Levelup);
+        queue.EnqueuePopupState(QueuePopupService.QueuePopupState.SpecialDeal);
+        queue.EnqueuePopupStateAtFirst(QueuePopupService.QueuePopupState.ClubInfo);
+        Assert.Equal(4, queue.QueueCount);
+        Assert.True(queue.HaveLevelUpPopupInQueue());
+        Assert.False(queue.HavQuestAutoStartPopupInQueue());
+
+        Assert.Equal(QueuePopupService.QueuePopupState.ClubInfo, queue.DequeuePopupState());
+        Assert.Equal(QueuePopupService.QueuePopupState.SpecialDeal, queue.DequeuePopupState());
+        Assert.Equal(QueuePopupService.QueuePopupState.Levelup, queue.DequeuePopupState());
+        Assert.False(queue.HaveLevelUpPopupInQueue());
+        Assert.Equal(QueuePopupService.QueuePopupState.SpecialDeal, queue.DequeuePopupState());
+        Assert.Equal(QueuePopupService.QueuePopupState.Empty, queue.DequeuePopupState());
+        Assert.Equal(0, queue.QueueCount);
     }
 }

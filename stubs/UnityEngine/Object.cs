@@ -142,7 +142,8 @@ namespace UnityEngine
             if (value is Array arr)
             {
                 var copy = (Array)arr.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+                if (arr.Rank == 1)
+                    for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
                 return copy;
             }
             // Collections are copied so a clone never shares a list with its original.

@@ -21,6 +21,9 @@ namespace UnityEngine
             if (path == null) return null;
             var key = (path, systemTypeInstance);
             if (loaded.TryGetValue(key, out var found) && found) return found;
+            // One asset per path: an asset already loaded there answers any type it is.
+            found = loaded.Where(l => l.Key.Item1 == path && l.Value && systemTypeInstance.IsInstanceOfType(l.Value)).Select(l => l.Value).FirstOrDefault();
+            if (found) return found;
             var assetName = path.Substring(path.LastIndexOf('/') + 1);
             Object asset;
             if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(systemTypeInstance))

@@ -1,5 +1,5 @@
 // Loads a prefab (a shop, its environment, a props set) by asset name and keeps one loader per
-// identifier, so the shop code can unload what it loaded.
+// identifier (the bundle, e.g. "Shop01") and asset name, so the shop code can unload what it loaded.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,10 +23,10 @@ namespace EvdaFen.Loader
         public static PrefabLoader GetOrCreate(string identifier, string assetName)
         {
             PrefabLoader loader;
-            if (!_Loaders.TryGetValue(identifier, out loader))
+            if (!_Loaders.TryGetValue(identifier + "/" + assetName, out loader))
             {
                 loader = new PrefabLoader(identifier, assetName);
-                _Loaders.Add(identifier, loader);
+                _Loaders.Add(identifier + "/" + assetName, loader);
             }
             return loader;
         }
@@ -53,7 +53,7 @@ namespace EvdaFen.Loader
         public void UnloadAll()
         {
             Unload();
-            _Loaders.Remove(Identifier);
+            _Loaders.Remove(Identifier + "/" + AssetName);
         }
     }
 }

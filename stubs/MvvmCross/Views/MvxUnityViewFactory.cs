@@ -1,6 +1,7 @@
 // Stand-in for the MvvmCross Unity port's view building: there are no prefabs, so a view is made
 // from its class: a GameObject named after the class, with a blank child per public field of a
-// UnityEngine.Object type named after the field (the field's component added to it; fields of
+// UnityEngine.Object type named after the field (a placeholder that makes the components looked up
+// on it, the field's component added to it; fields of
 // the game's own components are filled the same way), empty lists and arrays for list fields, then
 // activated (Awake) and given its data context. Also finds the view class for a view model.
 using System;
@@ -59,6 +60,7 @@ namespace Cirrious.MvvmCross.Unity.Views
         static GameObject Child(Component owner, string name)
         {
             var child = new GameObject(name);
+            child.isPlaceholder = true;
             child.transform.SetParent(owner.transform, false);
             return child;
         }

@@ -1,0 +1,243 @@
+// The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
+// the player loop and takes typed commands from standard input or a file.
+//   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
+// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Cirrious.MvvmCross.Plugins.UserInteraction.Unity;
+using EvdaFen.IO;
+using PathologicalGames;
+using Rotorz.Tile;
+using SellaZo.Services;
+using UIKit;
+using UnityEngine;
+
+static class Program
+{
+    const float FrameTime = 1f / 30f;
+
+    static int Main(string[] args)
+    {
+        var sheets = FindSheets();
+        var dataFolder = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("run", "data"));
+        TextReader input = args.Length > 1 ? new StreamReader(args[1]) : Console.In;
+
+        Directory.CreateDirectory(dataFolder);
+        Application.SetDataFolder(dataFolder);
+        // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
+        Directory.SetCurrentDirectory(dataFolder);
+        BuildAppDb(sheets);
+        BuildScene();
+
+        string line;
+        Console.Write("> ");
+        while (!PlayerLoop.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            if (input != Console.In) Console.WriteLine(line);
+            try { Command(line.Trim()); }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            if (!PlayerLoop.QuitRequested) Console.Write("> ");
+        }
+        return 0;
+    }
+
+    /// <summary>The editor's build step: app.db from the sheets into streaming assets, when absent.</summary>
+    static void BuildAppDb(string sheets)
+    {
+        var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        if (File.Exists(appDb)) return;
+        var csv = StoragePath.Instance.GetApplicationPath("Assets", "Project", "CSV");
+        Directory.CreateDirectory(csv);
+        foreach (var file in Directory.GetFiles(sheets, "*.csv"))
+            File.Copy(file, Path.Combine(csv, Path.GetFileName(file)), true);
+        new DatabaseManager().CreateAppDb(appDb);
+        if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
+    }
+
+    static string FindSheets()
+    {
+        foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            {
+                var sheets = Path.Combine(dir.FullName, "Assets", "Project", "CSV");
+                if (Directory.Exists(sheets)) return sheets;
+            }
+        throw new DirectoryNotFoundException("Assets/Project/CSV not found above the working directory");
+    }
+
+    /// <summary>The first scene: what the game's code looks up by tag, name or component.</summary>
+    static void BuildScene()
+    {
+        Camera TaggedCamera(string name, string tag)
+        {
+            var go = new GameObject(name) { tag = tag };
+            return go.AddComponent<Camera>();
+        }
+
+        var mainCamera = TaggedCamera("Main Camera", "MainCamera");
+        mainCamera.gameObject.AddComponent<ScreenCapturer>();
+        var dialogCamera = TaggedCamera("DialogCamera", "DialogCamera");
+        TaggedCamera("RenderTransparentCamera", "RenderTransparentCamera");
+        TaggedCamera("WorldOverlayCamera", "WorldOverlayCamera");
+
+        var ortho = new GameObject("OrthographicCamera").AddComponent<OrthographicCameraSetup>();
+        ortho.Camera = new GameObject("Camera").AddComponent<Camera>();
+        ortho.Camera.transform.SetParent(ortho.transform);
+        ortho.Camera.gameObject.AddComponent<ScreenCapturer>();
+        ortho.CharacterRoot = new GameObject("CharacterRoot").transform;
+        ortho.CharacterRoot.SetParent(ortho.transform);
+
+        new GameObject("TileController").AddComponent<TileController>();
+        new GameObject("CameraController").AddComponent<CameraController>();
+        new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
+        new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
+        new GameObject("UI Root").AddComponent<UICamera>();
+        // Assets the build ships in Resources whose type the code reads back with a cast.
+        foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
+            Resources.Load<Texture2D>(texture);
+
+        var gameController = new GameObject("GameController").AddComponent<GameController>();
+        gameController.OrthographicCameraSetup = ortho;
+        gameController.DialogCamera = dialogCamera;
+        // The tile brushes: index 0 paints a free square.
+        var brushes = new OccupiedBrushSettings();
+        brushes.OccupiedBrushes = new List<Brush> { new Brush { tilesetIndex = 0, solid = false } };
+        brushes.DecorationBrushes = new List<Brush>(brushes.OccupiedBrushes);
+        brushes.ContainerBrushes = new List<Brush>(brushes.OccupiedBrushes);
+        gameController.OccupiedBrushSettings = brushes;
+        foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
+            BuildShopPrefab("Project/AssetBundles/" + shop);
+        new GameObject("AppDelegate").AddComponent<AppDelegate>();
+        foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
+    }
+
+    /// <summary>A boutique prefab (asset bundles are not in the repo): the placeholder loaded at the
+    /// path gets the parts the shop code reads from fields or needs sized: the containers, the
+    /// camera's move area, the grid and the floor and occupied tile systems (10 x 8 squares).</summary>
+    static void BuildShopPrefab(string path)
+    {
+        const int Rows = 10, Columns = 8;
+        var shop = Resources.Load<GameObject>(path).transform;
+        var controller = shop.GetComponent<ShopController>();
+        var container = shop.Find("ShopComponentContainer");
+        shop.Find("ShopComponentContainer/Floor").GetComponent<TileSystem>().CreateSystem(Rows, Columns);
+        controller.ShopComponentContainer = container.gameObject;
+        controller.PreviewContainer = shop.Find("PreviewContainer").gameObject;
+        controller.ExpandArea = shop.Find("PreviewContainer/ExpandArea").gameObject;
+        controller.BoutiqueIndexer = container.Find("BoutiqueIndexer").GetComponent<EvdaFen.Simulation.BoutiqueIndexer>();
+        controller.WallContainer = container.Find("BoutiqueIndexer/Walls").gameObject;
+        container.Find("BoutiqueIndexer/Walls/Wall01");
+        var moveArea = container.Find("BoutiqueIndexer/CameraMoveArea").GetComponent<BoxCollider>();
+        moveArea.size = new Vector3(Rows, 4, Columns);
+        moveArea.center = new Vector3(Rows / 2f, 0, Columns / 2f);
+        container.GetComponent<GFRectGrid>().renderTo = new Vector3(Rows, 0, Columns);
+        container.GetComponent<AstarPath>();
+        var gridSystem = container.Find("GridSystem").GetComponent<BaseGridSystem>();
+        gridSystem.OccupiedMatrix = container.Find("GridSystem/OccupiedMatrix").GetComponent<TileSystem>();
+        gridSystem.OccupiedMatrix.CreateSystem(Rows, Columns);
+    }
+
+    /// <summary>What loading a scene does to a component's serialized fields: a public field left
+    /// null that Unity serializes (string, array, list, UnityEvent, [Serializable] class) is made empty.</summary>
+    static void Deserialize(MonoBehaviour component)
+    {
+        foreach (var field in component.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+        {
+            var type = field.FieldType;
+            if (field.IsInitOnly || field.GetValue(component) != null || typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) continue;
+            if (type == typeof(string)) field.SetValue(component, "");
+            else if (type.IsArray) field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+            else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || type.Namespace == "UnityEngine.Events"
+                     || (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null))
+                field.SetValue(component, Activator.CreateInstance(type));
+        }
+    }
+
+    static void Command(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#")) return;
+        var parts = line.Split(' ', 2);
+        var rest = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "run":
+                PlayerLoop.RunFrames(rest.Length > 0 ? int.Parse(rest) : 1, FrameTime);
+                break;
+            case "tap":
+                UICamera.Notify(Find(rest), "OnClick", null);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "set":
+                var at = rest.LastIndexOf(' ');
+                var go = Find(rest.Substring(0, at));
+                var value = rest.Substring(at + 1);
+                var toggle = go.GetComponent<UIToggle>();
+                if (toggle != null) toggle.value = bool.Parse(value);
+                else go.GetComponent<UIInput>().value = value;
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "screen":
+                foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
+                break;
+            case "alert":
+                var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
+                UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                break;
+        }
+    }
+
+    /// <summary>The active views: view controllers under the UI root not inside another view.</summary>
+    static IEnumerable<UIViewController> Views()
+    {
+        var root = GameObject.Find("UI Root");
+        return root.GetComponentsInChildren<UIViewController>()
+            .Where(v => v.transform.parent == null || v.transform.parent.GetComponentInParent<UIViewController>() == null);
+    }
+
+    /// <summary>A hierarchy path from a root object, e.g. "UI Root/StartView/StartButton".</summary>
+    static GameObject Find(string path)
+    {
+        return GameObject.Find("/" + path) ?? throw new ArgumentException("no active object " + path);
+    }
+
+    static string FullPath(Transform t)
+    {
+        return t.parent == null ? t.name : FullPath(t.parent) + "/" + t.name;
+    }
+
+    /// <summary>The component of type T on t itself, without making one on a placeholder.</summary>
+    static T Own<T>(Transform t) where T : Component
+    {
+        return t.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.transform == t);
+    }
+
+    /// <summary>Prints the active widgets under t, one line each with its full path.</summary>
+    static void Print(Transform t, string title, string path)
+    {
+        if (title != null) Console.WriteLine("[" + title + "] " + path);
+        if (!t.gameObject.activeInHierarchy) return;
+        var shown = new List<string>();
+        var label = Own<UILabel>(t);
+        if (label != null && !string.IsNullOrEmpty(label.text)) shown.Add("\"" + label.text + "\"");
+        var sprite = Own<UISprite>(t);
+        if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) shown.Add("sprite " + sprite.spriteName);
+        var toggle = Own<UIToggle>(t);
+        if (toggle != null) shown.Add("toggle " + (toggle.value ? "on" : "off"));
+        var inputField = Own<UIInput>(t);
+        if (inputField != null) shown.Add("input \"" + inputField.value + "\"");
+        var button = Own<UIButton>(t);
+        if (button != null) shown.Add(button.isEnabled ? "button" : "button (disabled)");
+        if (shown.Count > 0) Console.WriteLine("  " + path + ": " + string.Join(", ", shown));
+        foreach (Transform child in t)
+            Print(child, null, path + "/" + child.name);
+    }
+}
