@@ -36,7 +36,9 @@ public class UserConfigService
 			Debug.LogWarning("UserConfigService: no user database, " + key + " not saved");
 			return;
 		}
-		lock (connection)
+		// The transaction holds the connection's own lock from the lookup to the write, so a
+		// seeding transaction on another thread is never waited on under a second lock.
+		connection.RunInTransaction(() =>
 		{
 			var config = Find(connection, key);
 			if (config == null)
@@ -48,7 +50,7 @@ public class UserConfigService
 				config.Value = value;
 				connection.Update(config);
 			}
-		}
+		});
 	}
 
 	/// <summary>

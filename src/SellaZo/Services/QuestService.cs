@@ -4463,7 +4463,7 @@ namespace SellaZo.Services
                 return;
             }
             SellaZo.Models.DB.Quest oqRaw = _userDataService.GetQuest(questId);
-            SellaZo.Models.DB.UserQuest uq = _userDataService.GetUserQuestTable().Where(x => x.QuestId == oqRaw.QuestId).FirstOrDefault();
+            SellaZo.Models.DB.UserQuest uq = _userDataService.GetUserQuestTable().Where(x => x.QuestId == questId).FirstOrDefault();
             if (uq != null)
             {
                 try

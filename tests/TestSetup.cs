@@ -1,0 +1,19 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using EvdaFen.IO;
+using UnityEngine;
+
+// Before any test: a fresh data folder as the working directory, with the game's storage folders
+// made there, as the host does at start. Tests that move to a folder of their own come back here.
+static class TestSetup
+{
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-tests-" + System.Environment.ProcessId);
+        Directory.CreateDirectory(folder);
+        Directory.SetCurrentDirectory(folder);
+        Application.SetDataFolder(folder);
+        var storage = StoragePath.Instance;
+    }
+}
