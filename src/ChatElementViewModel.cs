@@ -30,12 +30,6 @@ public class ChatElementViewModel : BaseViewModel
 
     private ICommand _ShowSendingCommand;
 
-    private ICommand _ChatClickCommand;
-
-    private ICommand _LikeClickCommand;
-
-    private ICommand _DeleteClickCommand;
-
     public ChatInfo ChatInfo
     {
         get { return _ChatInfo; }
@@ -75,28 +69,5 @@ public class ChatElementViewModel : BaseViewModel
     public ICommand ShowSendingCommand
     {
         get { return _ShowSendingCommand ?? (_ShowSendingCommand = new MvxCommand<bool>(sending => IsSending = sending)); }
-    }
-
-    public ICommand ChatClickCommand
-    {
-        get { return _ChatClickCommand ?? (_ChatClickCommand = new MvxCommand(() => Raise(OnChatClickEvent))); }
-    }
-
-    public ICommand LikeClickCommand
-    {
-        get { return _LikeClickCommand ?? (_LikeClickCommand = new MvxCommand(() => Raise(OnChatLikeClickEvent))); }
-    }
-
-    public ICommand DeleteClickCommand
-    {
-        get { return _DeleteClickCommand ?? (_DeleteClickCommand = new MvxCommand(() => Raise(OnChatDeleteClickEvent))); }
-    }
-
-    private void Raise(OnClickDelegate handler)
-    {
-        if (handler != null)
-        {
-            handler(this);
-        }
     }
 }

@@ -277,8 +277,7 @@ public class ContestService
     /// <summary>The entry time left as "hh:mm:ss" (hours may pass 24).</summary>
     public string GetContestEnterRemainingTime(Contest contest)
     {
-        TimeSpan left = TimeSpan.FromSeconds(GetContestEnterRemainingTimeSecs(contest));
-        return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)left.TotalHours, left.Minutes, left.Seconds);
+        return StringFormat.HoursMinutesSeconds(TimeSpan.FromSeconds(GetContestEnterRemainingTimeSecs(contest)));
     }
 
     public int GetContestVotingHours(Contest contest)

@@ -73,15 +73,10 @@ public class DailySpecialPanelViewModel : BaseViewModel
         return string.Format("Images/2x/{0}", imagePath);
     }
 
-    /// <summary>
-    /// The time left until the daily items change, as hours:minutes:seconds; for example 3 h 4 min
-    /// 5 s gives "03:04:05". A negative span counts as zero.
-    /// </summary>
+    /// <summary>The time left until the daily items change, as hours:minutes:seconds.</summary>
     public string GetTimeString(System.TimeSpan time)
     {
-        if (time < System.TimeSpan.Zero)
-            time = System.TimeSpan.Zero;
-        return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
+        return StringFormat.HoursMinutesSeconds(time);
     }
 
     public DailySpecialPanelTab DailySpecialTab

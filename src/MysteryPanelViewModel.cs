@@ -702,14 +702,9 @@ public class MysteryPanelViewModel : BaseViewModel
         base.Dispose(disposing);
     }
   
-    /// <summary>
-    /// A remaining time as hours:minutes:seconds, hours not wrapped at a day; for example
-    /// 1 day 2 h 3 min 4 s gives "26:03:04". A negative span counts as zero.
-    /// </summary>
+    /// <summary>A remaining time as hours:minutes:seconds.</summary>
     public string GetTimeString(System.TimeSpan time)
     {
-        if (time < System.TimeSpan.Zero)
-            time = System.TimeSpan.Zero;
-        return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
+        return StringFormat.HoursMinutesSeconds(time);
     }
 }

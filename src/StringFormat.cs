@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Reading values written in the balancing sheets.
+/// Reading values written in the balancing sheets, and writing times for the screens.
 /// </summary>
 public static class StringFormat
 {
@@ -13,5 +13,16 @@ public static class StringFormat
 	{
 		var time = Convert.ToDateTime(text);
 		return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, 0, time.Kind);
+	}
+
+	/// <summary>
+	/// A time left as hours:minutes:seconds, hours not wrapped at a day; for example 1 day 2 h
+	/// 3 min 4 s gives "26:03:04". A negative span counts as zero.
+	/// </summary>
+	public static string HoursMinutesSeconds(TimeSpan time)
+	{
+		if (time < TimeSpan.Zero)
+			time = TimeSpan.Zero;
+		return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
 	}
 }

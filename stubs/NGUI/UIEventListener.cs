@@ -67,11 +67,6 @@ public class EventDelegate
         list.Add(added);
         return added;
     }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        return list.RemoveAll(del => del != null && del.mCallback == callback) > 0;
-    }
 }
 
 public class UICamera : MonoBehaviour

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIInput (global namespace): a text field. Setting value shows it on the label
-// (the default text when empty) and runs onChange; Submit runs onSubmit.
+// (the default text when empty) and runs onChange.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,11 +37,6 @@ public class UIInput : MonoBehaviour
     {
         get { return mDefaultText; }
         set { mDefaultText = value ?? ""; UpdateLabel(); }
-    }
-
-    public void Submit()
-    {
-        EventDelegate.Execute(onSubmit);
     }
 
     void UpdateLabel()

@@ -23,8 +23,7 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { c = center; ext = size * 0.5f; }
 
         public Vector3 center { get { return c; } set { c = value; } }
-        public Vector3 size { get { return ext * 2f; } set { ext = value * 0.5f; } }
-        public Vector3 extents { get { return ext; } set { ext = value; } }
+        public Vector3 size { get { return ext * 2f; } }
         public Vector3 min { get { return c - ext; } }
         public Vector3 max { get { return c + ext; } }
 

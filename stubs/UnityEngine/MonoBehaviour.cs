@@ -37,14 +37,9 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutine(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutine(this, c => c.methodName == methodName); }
-        public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return PlayerLoop.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
     }
 
     // Finds and calls Unity messages by name; an exception in a message is logged, as Unity does.

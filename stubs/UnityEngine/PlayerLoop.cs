@@ -118,23 +118,13 @@ namespace UnityEngine
         internal static void StopAll(MonoBehaviour owner)
         {
             StopCoroutines(owner);
-            CancelInvoke(owner, null);
+            invokes.RemoveAll(i => i.owner == (object)owner);
         }
 
         // ---------- invokes ----------
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
         {
             invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, rate = rate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
         internal static void SendToAll(string message, object value)

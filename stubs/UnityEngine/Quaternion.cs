@@ -80,8 +80,6 @@ namespace UnityEngine
             return d < 0f ? d + 360f : d;
         }
 
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;

@@ -61,8 +61,6 @@ namespace EvdaFen.IO
 
 		public string GetStreamingAssetsPath(params string[] names) { return Combine(StreamingAssetsPath, names); }
 		public string GetTemporaryPath(params string[] names) { return Combine(TemporaryPath, names); }
-		public string GetCachePath(params string[] names) { return Combine(CachePath, names); }
-		public string GetUserDocumentPath(params string[] names) { return Combine(UserDocumentPath, names); }
 		public string GetSecureDocumentPath(params string[] names) { return Combine(SecureDocumentPath, names); }
 		public string GetApplicationStreamingAssetsPath(params string[] names) { return Combine(ApplicationStreamingAssetsPath, names); }
 		public string GetApplicationPath(params string[] names) { return Combine(ApplicationPath, names); }

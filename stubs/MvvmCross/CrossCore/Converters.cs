@@ -59,11 +59,6 @@ namespace Cirrious.CrossCore.Converters
         static readonly Dictionary<string, IMvxValueConverter> converters = new Dictionary<string, IMvxValueConverter>();
         static bool filled;
 
-        public static void AddOrOverwrite(string name, IMvxValueConverter converter)
-        {
-            lock (converters) converters[name] = converter;
-        }
-
         public static IMvxValueConverter Find(string name)
         {
             lock (converters)

@@ -1,5 +1,5 @@
-// Stand-in for MvvmCross's IoC container (Cirrious.CrossCore.Mvx): singletons, types built on each
-// resolve, and construction by constructor injection.
+// Stand-in for MvvmCross's IoC container (Cirrious.CrossCore.Mvx): singletons and
+// construction by constructor injection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,21 +21,6 @@ namespace Cirrious.CrossCore
         {
             var made = new Lazy<TInterface>(constructor);
             lock (resolvers) resolvers[typeof(TInterface)] = () => made.Value;
-        }
-
-        public static void RegisterType<TInterface, TType>() where TInterface : class where TType : class, TInterface
-        {
-            RegisterType(typeof(TInterface), typeof(TType));
-        }
-
-        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-        {
-            lock (resolvers) resolvers[typeof(TInterface)] = () => constructor();
-        }
-
-        public static void RegisterType(Type interfaceType, Type constructType)
-        {
-            lock (resolvers) resolvers[interfaceType] = () => IocConstruct(constructType);
         }
 
         public static bool CanResolve<T>() where T : class { return CanResolve(typeof(T)); }
@@ -69,8 +54,6 @@ namespace Cirrious.CrossCore
             resolved = resolver();
             return true;
         }
-
-        public static T IocConstruct<T>() where T : class { return (T)IocConstruct(typeof(T)); }
 
         /// <summary>Uses the public constructor with the most parameters that can all be resolved
         /// (or have a default value).</summary>

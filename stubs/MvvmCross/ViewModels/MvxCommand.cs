@@ -24,8 +24,6 @@ namespace Cirrious.MvvmCross.ViewModels
         {
             if (CanExecute(parameter)) execute();
         }
-
-        public void RaiseCanExecuteChanged() { CanExecuteChanged?.Invoke(this, EventArgs.Empty); }
     }
 
     public class MvxCommand<T> : ICommand
@@ -48,8 +46,6 @@ namespace Cirrious.MvvmCross.ViewModels
             var p = (T)MvxValueCoercion.Coerce(parameter, typeof(T));
             if (canExecute == null || canExecute(p)) execute(p);
         }
-
-        public void RaiseCanExecuteChanged() { CanExecuteChanged?.Invoke(this, EventArgs.Empty); }
     }
 
     /// <summary>Converts a value to a type the way bindings and commands need it.</summary>

@@ -20,12 +20,9 @@ namespace EvdaFen.Net.Datamodel
 		public DataModelRequest(string url, DataModel.JsonResponseHandler responseHandler)
 		{
 			Url = url;
-			ResponseHandler = responseHandler;
 		}
 
 		public string Url { get; private set; }
-
-		public DataModel.JsonResponseHandler ResponseHandler { get; private set; }
 
 		/// <summary>
 		/// Whether the request gives up after the usual timeout.
@@ -34,11 +31,8 @@ namespace EvdaFen.Net.Datamodel
 
 		public Action<Exception[]> ErrorHandler { get; set; }
 
-		public RequestPriority CurrentPriority { get; private set; }
-
 		public DataModelRequest Priority(RequestPriority priority)
 		{
-			CurrentPriority = priority;
 			return this;
 		}
 

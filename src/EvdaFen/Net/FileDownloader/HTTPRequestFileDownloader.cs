@@ -18,9 +18,6 @@ namespace EvdaFen.Net.FileDownloader
 
 		public string Url { get; private set; }
 
-		/// <summary>The file the download is meant for; empty when the caller supplies OutputStream.</summary>
-		public string TargetPath { get; private set; }
-
 		public Stream OutputStream { get; set; }
 		public int BufferSize { get; set; }
 		public int HTTPStatusCode { get; private set; }
@@ -36,7 +33,6 @@ namespace EvdaFen.Net.FileDownloader
 		public HTTPRequestFileDownloader(string url, Stream outputStream)
 		{
 			Url = url;
-			TargetPath = string.Empty;
 			OutputStream = outputStream;
 			BufferSize = 4096;
 		}
@@ -44,7 +40,6 @@ namespace EvdaFen.Net.FileDownloader
 		public HTTPRequestFileDownloader(string url, string targetPath)
 		{
 			Url = url;
-			TargetPath = targetPath;
 			BufferSize = 4096;
 		}
 
