@@ -153,16 +153,25 @@ public class UserDataTests : IDisposable
     }
 
     [Fact]
-    public void GameTickSellsFromStockedFurnitureEveryThreeMinutesOfGameTime()
+    public void GameTickBringsCustomersAndSellsFromStockedFurnitureEveryThreeMinutes()
     {
         StartGame();
+        // The shop prefab's Place/SpawnPoint; the host's shop builds it when the boutique loads.
+        game.SpawnPoint = new GameObject("SpawnPoint").transform;
         var furniture = game.FurnitureService;
         furniture.AddFurnituresByBoutiqueId(1);
         var rack = furniture.FurnitureList.First(x => x.IsStockable);
         var product = data.GetProduct(2001);
         furniture.AddProduct(rack, product);
 
+        float interval = 60 / data.GetLevelConfig(1).CustomersPerMinute;
         data.GameTick(0f);
+        Assert.Equal(1, game.CharacterService.GetCustomerCount());
+        data.GameTick(interval - 0.5f);
+        Assert.Equal(1, game.CharacterService.GetCustomerCount());
+        data.GameTick(interval);
+        Assert.Equal(2, game.CharacterService.GetCustomerCount());
+
         data.GameTick(179f);
         Assert.Equal(product.Quantity, rack.UserFurniture.Quantity);
         data.GameTick(180f);
