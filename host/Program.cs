@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cirrious.MvvmCross.Plugins.UserInteraction.Unity;
+using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.IO;
 using PathologicalGames;
 using Rotorz.Tile;
@@ -94,6 +95,7 @@ static class Program
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
         new GameObject("UI Root").AddComponent<UICamera>();
+        new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
             Resources.Load<Texture2D>(texture);
@@ -109,6 +111,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        MvxUnityViewFactory.PrefabBuilt += BuildViewPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
     }
@@ -137,6 +140,26 @@ static class Program
         var gridSystem = container.Find("GridSystem").GetComponent<BaseGridSystem>();
         gridSystem.OccupiedMatrix = container.Find("GridSystem/OccupiedMatrix").GetComponent<TileSystem>();
         gridSystem.OccupiedMatrix.CreateSystem(Rows, Columns);
+    }
+
+    /// <summary>The children a view's prefab holds that the code reads as a list or by name.</summary>
+    static void BuildViewPrefab(MvxUnityViewBase view)
+    {
+        if (view is OrderView order)
+            foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
+                new GameObject(tab).AddComponent<UIToggle>().transform.SetParent(order.ToggleGrid.transform, false);
+        // These two instantiate their progress view themselves; the prefab leaves the field empty.
+        foreach (var status in view.GetComponentsInChildren<StatusBarView>(true)) ClearField(ref status.DownloadProgress);
+        foreach (var profile in view.GetComponentsInChildren<ProfilePanelView>(true)) ClearField(ref profile.DownloadProgress);
+        if (view is DressupView dressup)
+            foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })
+                tab.transform.SetParent(dressup.TabGrid.transform, false);
+    }
+
+    static void ClearField<T>(ref T field) where T : Component
+    {
+        UnityEngine.Object.DestroyImmediate(field.gameObject);
+        field = null;
     }
 
     /// <summary>What loading a scene does to a component's serialized fields: a public field left

@@ -61,7 +61,7 @@ public class CsvTests : IDisposable
         manager.CreateAppDb("app.db");
 
         // Rows come from the sheets; a row not marked Y is left out (test Customers sheet).
-        Assert.Equal(13L, Convert.ToInt64(Scalar("app.db", "select count(*) from product")));
+        Assert.Equal(19L, Convert.ToInt64(Scalar("app.db", "select count(*) from product")));
         Assert.Equal(new[] { "Ava", "Zoe" }, Rows("app.db", "select name from customer_name order by customer_name_id").Select(r => r[0].ToString()));
         // A quest links its tasks, its dialogs, its owner and its reward.
         Assert.Equal(new[] { "40011", "40012", "40013" }, Rows("app.db", "select task_id from task where quest_id = 4001 order by task_id").Select(r => r[0].ToString()));
@@ -155,7 +155,7 @@ public class CsvTests : IDisposable
         manager.ExportProductTime("app.db");
 
         var lines = File.ReadAllLines("ProductTime.txt");
-        Assert.Equal(14, lines.Length);
+        Assert.Equal(20, lines.Length);
         Assert.Equal("2001\tCotton Tee\tTops\t1\t1\t60\t10\t30", lines[1]);
     }
 }

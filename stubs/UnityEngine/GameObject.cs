@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.GameObject: components, active state with its messages, tags, layers,
 // the registry of live objects behind Find/FindGameObjectWithTag, and blank placeholder objects
-// (assets that are not in the repo) that answer lookups with blank children and components.
+// (assets that are not in the repo) that answer lookups with blank children and components (a
+// component made so has its fields filled as a prefab would, see FillFields).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -109,7 +111,9 @@ namespace UnityEngine
         // ---------- components ----------
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType) { return AddComponent(componentType, false); }
+
+        Component AddComponent(Type componentType, bool fill)
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
@@ -118,9 +122,46 @@ namespace UnityEngine
             c.go = this;
             components.Add(c);
             PlayerLoop.Register(c);
+            if (fill) FillFields(c, 0);
             if (c is Behaviour b && activeInHierarchy) b.Activate();
             return c;
         }
+
+        const int MaxDepth = 4;
+
+        /// <summary>Not Unity API: what a prefab holds for a component: each empty public field of a Unity
+        /// object type gets a blank child named after it (fields of the game's own components too).</summary>
+        public static void FillFields(Component owner, int depth)
+        {
+            foreach (var f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.IsInitOnly) continue;
+                var type = f.FieldType;
+                var current = f.GetValue(owner);
+                if (current is UnityEngine.Object o ? o : current != null) continue;
+                if (type == typeof(GameObject)) f.SetValue(owner, Child(owner, f.Name));
+                else if (type == typeof(Transform)) f.SetValue(owner, Child(owner, f.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+                {
+                    var c = Child(owner, f.Name).AddComponent(type);
+                    f.SetValue(owner, c);
+                    if (depth < MaxDepth && type.Assembly != typeof(GameObject).Assembly) FillFields(c, depth + 1);
+                }
+                else if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+                    f.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
+                    f.SetValue(owner, Activator.CreateInstance(type));
+            }
+        }
+
+        static GameObject Child(Component owner, string name)
+        {
+            var child = new GameObject(name);
+            child.isPlaceholder = true;
+            child.transform.SetParent(owner.transform, false);
+            return child;
+        }
+
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
@@ -128,7 +169,7 @@ namespace UnityEngine
         {
             foreach (var c in components)
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+            if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type, true);
             return null;
         }
 

@@ -17,8 +17,10 @@ namespace Cirrious.MvvmCross.Unity.Views
 {
     public static class MvxUnityViewFactory
     {
-        const int MaxDepth = 4;
         static readonly Dictionary<(Type, Type), Type> viewTypes = new Dictionary<(Type, Type), Type>();
+
+        /// <summary>Adds what a view's prefab holds beyond its fields (the host's part), before the view wakes.</summary>
+        public static event Action<MvxUnityViewBase> PrefabBuilt;
 
         /// <summary>Builds the view under parent and sets its data context (which runs delayed binds).</summary>
         public static MvxUnityViewBase CreateView(Type viewType, Transform parent, object dataContext)
@@ -27,42 +29,11 @@ namespace Cirrious.MvvmCross.Unity.Views
             go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent, false);
             var view = (MvxUnityViewBase)go.AddComponent(viewType);
-            FillFields(view, 0);
+            GameObject.FillFields(view, 0);
+            PrefabBuilt?.Invoke(view);
             go.SetActive(true);
             view.DataContext = dataContext;
             return view;
-        }
-
-        /// <summary>Gives each empty public field of a Unity object type a blank child named after it.</summary>
-        public static void FillFields(Component owner, int depth)
-        {
-            foreach (var f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.IsInitOnly) continue;
-                var type = f.FieldType;
-                var current = f.GetValue(owner);
-                if (current is UnityEngine.Object o ? o : current != null) continue;
-                if (type == typeof(GameObject)) f.SetValue(owner, Child(owner, f.Name));
-                else if (type == typeof(Transform)) f.SetValue(owner, Child(owner, f.Name).transform);
-                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
-                {
-                    var c = Child(owner, f.Name).AddComponent(type);
-                    f.SetValue(owner, c);
-                    if (depth < MaxDepth && type.Assembly != typeof(MvxUnityViewFactory).Assembly) FillFields(c, depth + 1);
-                }
-                else if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
-                    f.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
-                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
-                    f.SetValue(owner, Activator.CreateInstance(type));
-            }
-        }
-
-        static GameObject Child(Component owner, string name)
-        {
-            var child = new GameObject(name);
-            child.isPlaceholder = true;
-            child.transform.SetParent(owner.transform, false);
-            return child;
         }
 
         /// <summary>The view model type a view class shows: the type of its most derived ViewModel
