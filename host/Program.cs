@@ -96,6 +96,7 @@ static class Program
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
         new GameObject("UI Root").AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
+        new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
             Resources.Load<Texture2D>(texture);
@@ -151,6 +152,15 @@ static class Program
         // These two instantiate their progress view themselves; the prefab leaves the field empty.
         foreach (var status in view.GetComponentsInChildren<StatusBarView>(true)) ClearField(ref status.DownloadProgress);
         foreach (var profile in view.GetComponentsInChildren<ProfilePanelView>(true)) ClearField(ref profile.DownloadProgress);
+        if (view is MainMenuView main)
+        {
+            // The menu bar prefab: its buttons and blocks sit in the top-right bar, which the view
+            // moves under its MenuBarRoot; the prefab itself is an asset, not a child of the view.
+            var bar = main.MenuBarContainerPrefabB;
+            foreach (var child in bar.transform.Cast<Transform>().ToList())
+                if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
+            bar.transform.SetParent(null, false);
+        }
         if (view is DressupView dressup)
             foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })
                 tab.transform.SetParent(dressup.TabGrid.transform, false);
@@ -226,15 +236,33 @@ static class Program
             .Where(v => v.transform.parent == null || v.transform.parent.GetComponentInParent<UIViewController>() == null);
     }
 
-    /// <summary>A hierarchy path from a root object, e.g. "UI Root/StartView/StartButton".</summary>
+    /// <summary>A hierarchy path from a root object, e.g. "UI Root/StartView/StartButton"; among
+    /// siblings of the same name, "Name#2" is the second.</summary>
     static GameObject Find(string path)
     {
-        return GameObject.Find("/" + path) ?? throw new ArgumentException("no active object " + path);
+        var parts = path.Split('/');
+        var t = GameObject.Find("/" + parts[0])?.transform;
+        foreach (var part in parts.Skip(1))
+        {
+            if (t == null) break;
+            var at = part.LastIndexOf('#');
+            var name = at < 0 ? part : part.Substring(0, at);
+            var index = at < 0 ? 1 : int.Parse(part.Substring(at + 1));
+            t = t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeInHierarchy).Skip(index - 1).FirstOrDefault();
+        }
+        return t != null && t.gameObject.activeInHierarchy ? t.gameObject : throw new ArgumentException("no active object " + path);
+    }
+
+    /// <summary>The name a path gives the child: with "#k" when siblings share its name.</summary>
+    static string PathName(Transform child)
+    {
+        var same = child.parent.Cast<Transform>().Where(c => c.name == child.name && c.gameObject.activeInHierarchy).ToList();
+        return same.Count > 1 ? child.name + "#" + (same.IndexOf(child) + 1) : child.name;
     }
 
     static string FullPath(Transform t)
     {
-        return t.parent == null ? t.name : FullPath(t.parent) + "/" + t.name;
+        return t.parent == null ? t.name : FullPath(t.parent) + "/" + PathName(t);
     }
 
     /// <summary>The component of type T on t itself, without making one on a placeholder.</summary>
@@ -261,6 +289,6 @@ static class Program
         if (button != null) shown.Add(button.isEnabled ? "button" : "button (disabled)");
         if (shown.Count > 0) Console.WriteLine("  " + path + ": " + string.Join(", ", shown));
         foreach (Transform child in t)
-            Print(child, null, path + "/" + child.name);
+            Print(child, null, path + "/" + PathName(child));
     }
 }

@@ -1,7 +1,7 @@
 /*
  * The tile of one order slot: the product's texture, the time left, the unlock cost and its
  * button. The slot's state shows the part that applies: the cost while it must be bought, the
- * time while it stocks, the product while it stocks or is ready or filled. Attach moves the
+ * time while its order is made, the product while it stocks or is ready or filled. Attach moves the
  * slot's option bar onto this tile.
  */
 using SellaZo.Models.DB;
@@ -27,7 +27,7 @@ public class AnimatedSlot : MonoBehaviour
             if (UnlockCostLabel != null)
                 UnlockCostLabel.gameObject.SetActive(value == SlotState.RequiresPurchasing);
             if (TimeLabel != null)
-                TimeLabel.gameObject.SetActive(value == SlotState.IsStocking);
+                TimeLabel.gameObject.SetActive(value == SlotState.IsFilled);
             if (ItemTexture != null)
                 ItemTexture.gameObject.SetActive(value == SlotState.IsStocking || value == SlotState.IsReady || value == SlotState.IsFilled);
         }

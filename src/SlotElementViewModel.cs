@@ -243,7 +243,7 @@ public sealed class SlotElementViewModel : BaseViewModel
 
         // The initial call fills Product now, and the weak subscription refreshes it whenever
         // ProductId changes without keeping this view model alive.
-        AddDisposable(this.WeakSubscribe(() => UserSlot.ProductId, UpdateProduct));
+        AddDisposable(UserSlot.WeakSubscribe(() => UserSlot.ProductId, UpdateProduct));
         UpdateRemainingTime();
         // One comma-joined line per slot, pairing device time with the several game-time values.
         AppDelegate.TimeLog.LogToTransactionFile(string.Join(",", "slot "+UserSlot.SlotId, 
@@ -257,7 +257,7 @@ public sealed class SlotElementViewModel : BaseViewModel
 			EvdaFen.GameTime.Calculated.ToString()));
         // Subscribed after the initial UpdateRemainingTime call, so a new ReceiveTime recomputes
         // the remaining time.
-        AddDisposable(this.WeakSubscribe(() => UserSlot.ReceiveTime, UpdateRemainingTime));
+        AddDisposable(UserSlot.WeakSubscribe(() => UserSlot.ReceiveTime, UpdateRemainingTime));
     }
 
     private void _showOrderView()

@@ -99,6 +99,9 @@ public class StartViewModel : BaseViewModel
             return _postInitCommand ?? (_postInitCommand = new MvxCommand(() =>
             {
                 ShowViewModel<MainMenuViewModel>();
+                // The app is active from here: the main menu resumes game time on it (GameTime.Calculate),
+                // which the game tick waits for.
+                Publish(new ResumeGameMessage(this));
                 DoClose();
             }));
         }

@@ -36,4 +36,21 @@ public class HostTests
         // Offline, the bundle package list was never downloaded; nothing else may fail.
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void AnOrderedProductIsPaidForAndIsReadyInItsSlotAfterItsOrderTime()
+    {
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
+            "screen", "tap " + order + "OrderButton", "run 60", "screen", "run 1800", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // The first quest's Linen Shirt: 50 coins, 60 s to make.
+        Assert.Contains(order + "AssetDetails/ProductTitleLabel: \"Linen Shirt\"", screens[1]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
+        Assert.Contains("SlotElementView#1/AnimatedSlot/TimeLabel: \"59s\"", screens[2]);
+        Assert.DoesNotContain("AnimatedSlot/TimeLabel", screens[3]);
+    }
 }
