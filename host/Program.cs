@@ -104,6 +104,8 @@ static class Program
         var gameController = new GameObject("GameController").AddComponent<GameController>();
         gameController.OrthographicCameraSetup = ortho;
         gameController.DialogCamera = dialogCamera;
+        // The dialog and orthographic cameras' light mode 0 (the scene's colour is not known: white).
+        gameController.DialogAmbientLights = new[] { Color.white };
         // The tile brushes: index 0 paints a free square.
         var brushes = new OccupiedBrushSettings();
         brushes.OccupiedBrushes = new List<Brush> { new Brush { tilesetIndex = 0, solid = false } };
@@ -162,8 +164,14 @@ static class Program
             bar.transform.SetParent(null, false);
         }
         if (view is DressupView dressup)
+        {
             foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })
                 tab.transform.SetParent(dressup.TabGrid.transform, false);
+            // The coin label sits in its own container, which the social dress-up hides.
+            var coin = new GameObject("CoinContainer") { isPlaceholder = true };
+            coin.transform.SetParent(dressup.transform, false);
+            dressup.LabelCoin.transform.SetParent(coin.transform, false);
+        }
     }
 
     static void ClearField<T>(ref T field) where T : Component

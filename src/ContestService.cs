@@ -338,8 +338,11 @@ public class ContestService
         return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray());
     }
 
+    /// <summary>Time left before a submitted item can be submitted again; none for an item the player has not unlocked.</summary>
     public TimeSpan DressupObjectTimeRemaining(UserUnlockItem userUnlockItem)
     {
+        if (userUnlockItem == null)
+            return ZeroTime;
         TimeSpan left = userUnlockItem.LastSubmitedGameTime + MaxDressupObjCountdownTime - DateTime.Now;
         return left > ZeroTime ? left : ZeroTime;
     }

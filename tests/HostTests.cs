@@ -53,4 +53,16 @@ public class HostTests
         Assert.Contains("SlotElementView#1/AnimatedSlot/TimeLabel: \"59s\"", screens[2]);
         Assert.DoesNotContain("AnimatedSlot/TimeLabel", screens[3]);
     }
+
+    [Fact]
+    public void TheDressUpButtonDressesTheFirstStaffFromTheWardrobe()
+    {
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30", "screen", "quit");
+
+        const string dressup = "UI Root/MainMenuView/UINavigationController/DressupView/";
+        Assert.Contains(dressup + "CharacterNameLabel: \"Emma\"", screen);
+        Assert.Contains(dressup + "ProductCollectionView/DressupAssetElementView#1/AssetNameLabel: \"Linen Shirt\"", screen);
+        Assert.Contains(dressup + "ProductCollectionView/DressupAssetElementView#3/LockedLabel: \"Lv.2\"", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
