@@ -65,4 +65,18 @@ public class HostTests
         Assert.Contains(dressup + "ProductCollectionView/DressupAssetElementView#3/LockedLabel: \"Lv.2\"", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void DecoratingListsTheFurnitureOfTheChosenTypeWithItsPriceAndTheCapacity()
+    {
+        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30", "screen",
+            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30", "screen", "quit");
+
+        var screens = screen.Split("> screen");
+        Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/DisplayTextLabel: \"Racks\"", screens[1]);
+        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"100\"", screens[2]);
+        Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
