@@ -27,6 +27,8 @@ public class AppDelegate : MonoBehaviour
 
 	void Start()
 	{
+		// The thread the player loop runs on, which ThreadService.IsMainThread compares against.
+		EvdaFen.Threading.ThreadService.SetMainThread();
 		new MvxUnitySetup().Initialize();
 
 		Mvx.RegisterSingleton(new StatisticsService());

@@ -79,4 +79,21 @@ public class HostTests
         Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheFirstStartPlaysTheColleaguesDialogueThenTheFirstQuestsAndListsIt()
+    {
+        const string next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
+        var screen = Play("run 60", "screen", next, "run 10", "screen",
+            "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30", "alert yes", "run 30", "screen",
+            next, "run 10", next, "run 10", next, "run 40", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Before we open, let us pick an outfit for me.\"", screens[1]);
+        Assert.Contains("UI Root/MainMenuView/UINavigationController/DressupView/CharacterNameLabel: \"Emma\"", screens[2]);
+        Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Welcome to your new boutique! I am Emma, your assistant.\"", screens[3]);
+        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
+        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
