@@ -96,4 +96,15 @@ public class HostTests
         Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheVipPanelShowsTheLevelThePointsAndTheNextLevelsNeed()
+    {
+        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/VipBtn", "run 30", "screen", "quit");
+
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 1\"", screen);
+        Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screen);
+        Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screen);
+        Assert.Contains("UI Root/VIPPanelView/VIPLevelList/VIPLevelElementView#1/SelectBtn: button (disabled)", screen);
+    }
 }
