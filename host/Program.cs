@@ -228,6 +228,8 @@ static class Program
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "quit":
+                // The player leaves the app: it goes to the background, then ends.
+                PlayerLoop.SendApplicationPause(true);
                 Application.Quit();
                 break;
             default:

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.Unity.Platform;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Views;
@@ -44,6 +45,21 @@ public class AppDelegate : MonoBehaviour
 		Setup.RegisterSocialMediaService();
 
 		MvxViewPresenter.Current.Show(typeof(StartViewModel), null, new MvxRequestedBy());
+	}
+
+	/// <summary>
+	/// The app going to the background pauses the game (which saves it) and coming back resumes
+	/// it, through the messenger, once the start has set it up.
+	/// </summary>
+	void OnApplicationPause(bool paused)
+	{
+		IMvxMessenger messenger;
+		if (!Mvx.TryResolve(out messenger))
+			return;
+		if (paused)
+			messenger.Publish(new PauseGameMessage(this));
+		else
+			messenger.Publish(new ResumeGameMessage(this));
 	}
 
 	public class TransactionLog

@@ -26,6 +26,9 @@ public class StartViewModel : BaseViewModel
         var userDataService = OpenUserDataService();
         UserDataService = userDataService;
         _tempUserStatLogger = userDataService.UserStatLogger;
+        // Game time goes on from the saved game time and the time away; the game tick waits for it.
+        EvdaFen.GameTime.Calculate(userDataService.UserData.GameTime, userDataService.UserData.SignOutTime, UnbiasedTime.Instance.Now(true).ToUniversalTime());
+        userDataService.OfflineGameCalculations(EvdaFen.GameTime.CurrentGameTime, EvdaFen.GameTime.ElapsedOfflineGameTime);
         LogState("GameController.Init");
         // Init builds its first services from the field before it assigns the parameter.
         GameController.Instance.UserDataService = userDataService;
@@ -99,9 +102,6 @@ public class StartViewModel : BaseViewModel
             return _postInitCommand ?? (_postInitCommand = new MvxCommand(() =>
             {
                 ShowViewModel<MainMenuViewModel>();
-                // The app is active from here: the main menu resumes game time on it (GameTime.Calculate),
-                // which the game tick waits for.
-                Publish(new ResumeGameMessage(this));
                 DoClose();
             }));
         }

@@ -9,7 +9,12 @@ public class HostTests
 {
     static string Play(params string[] commands)
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
+    }
+
+    /// <summary>A start on the data folder under folder, which a later start may reuse.</summary>
+    static string PlayIn(string folder, params string[] commands)
+    {
         Directory.CreateDirectory(folder);
         var commandFile = Path.Combine(folder, "commands.txt");
         File.WriteAllLines(commandFile, commands);
@@ -106,5 +111,24 @@ public class HostTests
         Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screen);
         Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screen);
         Assert.Contains("UI Root/VIPPanelView/VIPLevelList/VIPLevelElementView#1/SelectBtn: button (disabled)", screen);
+    }
+
+    [Fact]
+    public void TheNextStartGoesOnFromTheSavedWalletSlotAndGameTime()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
+            "tap " + order + "OrderButton", "run 1860", "quit");
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        // Quitting paused and saved the game: the order made in the first session's minute is ready.
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screen);
+        Assert.Contains("SlotElementView#1/AnimatedSlot/Button", screen);
+        Assert.DoesNotContain("AnimatedSlot/TimeLabel", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }

@@ -127,6 +127,13 @@ namespace UnityEngine
             invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, rate = rate });
         }
 
+        /// <summary>Not Unity API: the app goes to the background (true) or comes back (false);
+        /// every active behaviour gets OnApplicationPause.</summary>
+        public static void SendApplicationPause(bool paused)
+        {
+            SendToAll("OnApplicationPause", paused);
+        }
+
         internal static void SendToAll(string message, object value)
         {
             foreach (var mb in behaviours.ToList())
