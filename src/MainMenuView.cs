@@ -109,6 +109,13 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
                 OnCurrentBoutiqueSnapshotModeChanged));
 
 
+            // The shop floor's furniture popovers follow the furniture list.
+            var furnitureList = new FurnitureListViewModel(ViewModel.UserDataService);
+            furnitureList.Init();
+            var furnitureCollectionView = new GameObject("FurnitureCollectionView").AddComponent<FurnitureCollectionView>();
+            furnitureCollectionView.transform.SetParent(transform, false);
+            furnitureCollectionView.DataContext = furnitureList;
+
             AskForAdviceView = GameController.Instance.AskForAdviceViewObject;
             set.Bind(AskForAdviceView).For(v => v.DataContext).To(vm => vm.AskForAdvice);
             set.Bind(StatusBarView).For(v => v.DataContext).To(vm => vm.StatusBar);

@@ -131,4 +131,25 @@ public class HostTests
         Assert.DoesNotContain("AnimatedSlot/TimeLabel", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void AReadySlotIsStockedOntoAnEmptyRackThroughItsPopover()
+    {
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        const string popover = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
+            "tap " + order + "OrderButton", "run 1860",
+            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
+            "tap " + popover, "run 300", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(popover + ": button", screens[1]);
+        // Stocking takes the staff's 6 s; the order's XP is paid and the popover and slot are free again.
+        Assert.DoesNotContain("FurnitureStockPopover", screens[2]);
+        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
+        Assert.Contains("SlotElementView#1/TapToOrderLabel: \"Tap to order\"", screens[2]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
