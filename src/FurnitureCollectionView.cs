@@ -5,13 +5,14 @@ using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
-/// The shop floor's furniture as the player touches it, over FurnitureListViewModel: in stock mode
-/// each empty piece the ready slot can go on gets a stock popover, whose arrow stocks it; leaving
-/// the mode takes the popovers away.
+/// The shop floor's furniture as the player touches it, over FurnitureListViewModel: each piece has
+/// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
+/// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {
 	private readonly List<FurnitureStockPopover> _stockPopovers = new List<FurnitureStockPopover>();
+	private readonly Dictionary<FurnitureViewModel, FurnitureActionPopover> _actionPopovers = new Dictionary<FurnitureViewModel, FurnitureActionPopover>();
 
 	protected override void Awake()
 	{
@@ -20,8 +21,31 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 		this.DelayBind(() =>
 		{
 			AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.Mode, (s, e) => OnModeChanged()));
+			AddDisposable(ViewModel.List.WeakSubscribe((s, e) => OnListChanged()));
 			OnModeChanged();
+			OnListChanged();
 		});
+	}
+
+	private void OnListChanged()
+	{
+		foreach (var gone in _actionPopovers.Keys.Where(x => !ViewModel.List.Contains(x)).ToList())
+		{
+			Destroy(_actionPopovers[gone].gameObject);
+			_actionPopovers.Remove(gone);
+		}
+		foreach (var furniture in ViewModel.List.Where(x => !_actionPopovers.ContainsKey(x)).ToList())
+		{
+			_actionPopovers[furniture] = Create<FurnitureActionPopover>("Views/UI/FurnitureActionPopover", furniture);
+		}
+	}
+
+	private T Create<T>(string prefab, FurnitureViewModel furniture) where T : BaseView<FurnitureViewModel>
+	{
+		var popover = ((GameObject)Instantiate(Resources.Load(prefab))).GetComponent<T>();
+		popover.transform.SetParent(transform, false);
+		popover.DataContext = furniture;
+		return popover;
 	}
 
 	private void OnModeChanged()
@@ -37,10 +61,7 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 
 		foreach (var furniture in ViewModel.List.Where(x => ViewModel.EmptyFurnitures.Contains(x.FurnitureNew)))
 		{
-			var popover = ((GameObject)Instantiate(Resources.Load("Views/UI/FurnitureStockPopover"))).GetComponent<FurnitureStockPopover>();
-			popover.transform.SetParent(transform, false);
-			popover.DataContext = furniture;
-			_stockPopovers.Add(popover);
+			_stockPopovers.Add(Create<FurnitureStockPopover>("Views/UI/FurnitureStockPopover", furniture));
 		}
 	}
 }

@@ -133,7 +133,7 @@ public class HostTests
     }
 
     [Fact]
-    public void AReadySlotIsStockedOntoAnEmptyRackThroughItsPopover()
+    public void AReadySlotIsStockedOntoAnEmptyRackWhoseSaleIsThenCollected()
     {
         const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
         const string popover = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton";
@@ -142,7 +142,10 @@ public class HostTests
             "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
             "tap " + order + "OrderButton", "run 1860",
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
-            "tap " + popover, "run 300", "screen", "quit");
+            "tap " + popover, "run 300", "screen",
+            // Three minutes of game time sell a piece; the rack's coin bubble collects it.
+            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1/AnimatedActionPopover/CoinButton",
+            "run 300", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains(popover + ": button", screens[1]);
@@ -150,6 +153,8 @@ public class HostTests
         Assert.DoesNotContain("FurnitureStockPopover", screens[2]);
         Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
         Assert.Contains("SlotElementView#1/TapToOrderLabel: \"Tap to order\"", screens[2]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"60\"", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }
