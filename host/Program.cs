@@ -115,6 +115,7 @@ static class Program
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
         MvxUnityViewFactory.PrefabBuilt += BuildViewPrefab;
+        GameObject.PlaceholderComponentBuilt += BuildViewPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
     }
@@ -146,8 +147,15 @@ static class Program
     }
 
     /// <summary>The children a view's prefab holds that the code reads as a list or by name.</summary>
-    static void BuildViewPrefab(MvxUnityViewBase view)
+    static void BuildViewPrefab(Component view)
     {
+        if (view is FurnitureEditView edit)
+        {
+            // One colour button (a toggle) and swatch per colour variation the view model offers.
+            edit.ColorVariationButtons = Enumerable.Range(0, 4).Select(i => Child<UIButton>(edit.ColorVariationView.transform, "ColorVariation" + i)).ToArray();
+            edit.ColorVariations = edit.ColorVariationButtons.Select(b => b.gameObject.AddComponent<UISprite>()).ToArray();
+            foreach (var button in edit.ColorVariationButtons) button.gameObject.AddComponent<UIToggle>();
+        }
         if (view is OrderView order)
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
                 new GameObject(tab).AddComponent<UIToggle>().transform.SetParent(order.ToggleGrid.transform, false);
@@ -172,6 +180,13 @@ static class Program
             coin.transform.SetParent(dressup.transform, false);
             dressup.LabelCoin.transform.SetParent(coin.transform, false);
         }
+    }
+
+    static T Child<T>(Transform parent, string name) where T : Component
+    {
+        var child = new GameObject(name).AddComponent<T>();
+        child.transform.SetParent(parent, false);
+        return child;
     }
 
     static void ClearField<T>(ref T field) where T : Component

@@ -5,12 +5,13 @@ using System.Linq;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
+using SellaZo.Services;
 
 /// <summary>
 /// The list of decorations in the decorate panel for the chosen subview (furniture of all types,
 /// of a type or of a manufacturer, wallpapers, floor tiles of the current boutique), one DecorateElementViewModel each, sorted by the decorate sort order
-/// and narrowed by the name search. Selecting an element makes it SelectedElement; unlocking an
-/// element pays its unlock price. SetContentIndex points the list at the target element.
+/// and narrowed by the name search. Selecting an element makes it SelectedElement (and builds a piece
+/// of furniture); unlocking an element pays its unlock price. SetContentIndex points the list at the target element.
 /// </summary>
 public class BuildViewModel : BaseViewModel
 {
@@ -220,12 +221,20 @@ public class BuildViewModel : BaseViewModel
         }
     }
 
+    /// <summary>Picking a piece of furniture builds it: a placeholder in the shop, in build mode.</summary>
     private void OnElementSelected(DecorateElementViewModel element)
     {
         SelectedElement = element.displayObject;
         foreach (var e in Elements)
         {
             e.UpdateElement();
+        }
+        var furniture = element.displayObject as OmgDisplayFurniture;
+        if (furniture != null)
+        {
+            var furnitureService = GameController.Instance.FurnitureService;
+            furnitureService.RemoveAllPlaceHolder();
+            Publish(FurnitureCollectionViewChangeModeMessage.ChangeToBuildMode(this, furnitureService.AddPlaceHolder(furniture.FurnitureInfo)));
         }
     }
 

@@ -7,12 +7,14 @@ using UnityEngine;
 /// <summary>
 /// The shop floor's furniture as the player touches it, over FurnitureListViewModel: each piece has
 /// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
-/// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away.
+/// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away;
+/// the selected piece (one being built) gets the edit view.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {
 	private readonly List<FurnitureStockPopover> _stockPopovers = new List<FurnitureStockPopover>();
 	private readonly Dictionary<FurnitureViewModel, FurnitureActionPopover> _actionPopovers = new Dictionary<FurnitureViewModel, FurnitureActionPopover>();
+	private FurnitureEditView _editView;
 
 	protected override void Awake()
 	{
@@ -22,8 +24,10 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 		{
 			AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.Mode, (s, e) => OnModeChanged()));
 			AddDisposable(ViewModel.List.WeakSubscribe((s, e) => OnListChanged()));
+			AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.SelectedItem, (s, e) => OnSelectedItemChanged()));
 			OnModeChanged();
 			OnListChanged();
+			OnSelectedItemChanged();
 		});
 	}
 
@@ -37,6 +41,19 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 		foreach (var furniture in ViewModel.List.Where(x => !_actionPopovers.ContainsKey(x)).ToList())
 		{
 			_actionPopovers[furniture] = Create<FurnitureActionPopover>("Views/UI/FurnitureActionPopover", furniture);
+		}
+	}
+
+	private void OnSelectedItemChanged()
+	{
+		if (_editView != null)
+		{
+			Destroy(_editView.gameObject);
+			_editView = null;
+		}
+		if (ViewModel.SelectedItem != null)
+		{
+			_editView = Create<FurnitureEditView>("Views/WorldOverlay/FurnitureEditView", ViewModel.SelectedItem);
 		}
 	}
 

@@ -76,6 +76,15 @@ public class FurnitureService : MvxNotifyPropertyChanged
         RefreshCapacityCounts();
     }
 
+    /// <summary>Puts a piece to build in the loaded boutique: a placeholder, not saved, until it is bought.</summary>
+    public OmgFurniture AddPlaceHolder(Furniture furniture)
+    {
+        var userFurniture = new UserFurniture { FurnitureId = furniture.FurnitureId, Furniture = furniture, UserBoutiqueId = GameController.Instance.CurrentBoutiqueId };
+        var placeHolder = new OmgFurniture { UserFurniture = userFurniture, IsPlaceHolder = true };
+        AddToScene(placeHolder);
+        return placeHolder;
+    }
+
     /// <summary>Adds the piece to the loaded boutique with a scene object at its saved place.</summary>
     private void AddToScene(OmgFurniture furniture)
     {

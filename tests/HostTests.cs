@@ -157,4 +157,23 @@ public class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"60\"", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void PickingFurnitureInDecoratingBuildsItAndBuyingPlacesItForItsEscalatedPrice()
+    {
+        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+        const string edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
+            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            "tap " + decorate + "BuildView/ElementCollectionView/DecorateElementView#3/FurnitureButton", "run 30", "screen",
+            "tap " + edit + "BuyButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(edit + "FurnitureNameLabel: \"Potted Plant\"", screens[1]);
+        // 50 coins, escalated by 1.1 for each copy owned: the shop has one, so 50 x 1.1^2 = 60.
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[2]);
+        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
+        Assert.DoesNotContain("FurnitureEditView", screens[2]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

@@ -111,6 +111,10 @@ namespace UnityEngine
         // ---------- components ----------
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+        /// <summary>Not Unity API: a component a placeholder made, its fields filled, before it wakes
+        /// (the host adds what the prefab holds beyond its fields).</summary>
+        public static event Action<Component> PlaceholderComponentBuilt;
+
         public Component AddComponent(Type componentType) { return AddComponent(componentType, false); }
 
         Component AddComponent(Type componentType, bool fill)
@@ -122,7 +126,11 @@ namespace UnityEngine
             c.go = this;
             components.Add(c);
             PlayerLoop.Register(c);
-            if (fill) FillFields(c, 0);
+            if (fill)
+            {
+                FillFields(c, 0);
+                PlaceholderComponentBuilt?.Invoke(c);
+            }
             if (c is Behaviour b && activeInHierarchy) b.Activate();
             return c;
         }
