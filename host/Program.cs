@@ -156,9 +156,16 @@ static class Program
             edit.ColorVariations = edit.ColorVariationButtons.Select(b => b.gameObject.AddComponent<UISprite>()).ToArray();
             foreach (var button in edit.ColorVariationButtons) button.gameObject.AddComponent<UIToggle>();
         }
+        // The tab toggles sit in the tab strip's container, which reports the one switched on.
         if (view is OrderView order)
+        {
+            order.ToggleGrid.transform.SetParent(order.AssetGroups.UIContainer.transform, false);
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
-                new GameObject(tab).AddComponent<UIToggle>().transform.SetParent(order.ToggleGrid.transform, false);
+                Child<UIToggle>(order.ToggleGrid.transform, tab);
+        }
+        if (view is DecorateView decorate)
+            foreach (var tab in new[] { "ToggleFurniture", "ToggleWallFloor", "ToggleDisplays" })
+                Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);
         // These two instantiate their progress view themselves; the prefab leaves the field empty.
         foreach (var status in view.GetComponentsInChildren<StatusBarView>(true)) ClearField(ref status.DownloadProgress);
         foreach (var profile in view.GetComponentsInChildren<ProfilePanelView>(true)) ClearField(ref profile.DownloadProgress);

@@ -72,16 +72,21 @@ public class HostTests
     }
 
     [Fact]
-    public void DecoratingListsTheFurnitureOfTheChosenTypeWithItsPriceAndTheCapacity()
+    public void DecoratingListsTheFurnitureOfTheChosenTabAndTypeWithItsPriceAndTheCapacity()
     {
         const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
         var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30", "screen",
+            "set " + decorate + "FurnitureGroups/UIContainer/ToggleWallFloor true", "run 30", "screen",
+            "set " + decorate + "FurnitureGroups/UIContainer/ToggleFurniture true", "run 30",
             "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30", "screen", "quit");
 
         var screens = screen.Split("> screen");
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/DisplayTextLabel: \"Racks\"", screens[1]);
-        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"100\"", screens[2]);
-        Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screen);
+        // The wall-and-floor tab lists the wallpaper and floor tile types.
+        Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Wallpapers\"", screens[2]);
+        Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/DisplayTextLabel: \"Floor Tiles\"", screens[2]);
+        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"100\"", screens[3]);
+        Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 
