@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cirrious.MvvmCross.Plugins.UserInteraction.Unity;
-using Cirrious.MvvmCross.Unity.Views;
 using EvdaFen.IO;
 using PathologicalGames;
 using Rotorz.Tile;
@@ -114,8 +113,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
-        MvxUnityViewFactory.PrefabBuilt += BuildViewPrefab;
-        GameObject.PlaceholderComponentBuilt += BuildViewPrefab;
+        GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
     }
@@ -146,9 +144,12 @@ static class Program
         gridSystem.OccupiedMatrix.CreateSystem(Rows, Columns);
     }
 
-    /// <summary>The children a view's prefab holds that the code reads as a list or by name.</summary>
-    static void BuildViewPrefab(Component view)
+    /// <summary>What a component's prefab holds beyond its fields that the code reads: children as a
+    /// list or by name, an input's label, fields the code fills itself.</summary>
+    static void BuildPrefab(Component view)
     {
+        if (view is UIInput input)
+            input.label = Child<UILabel>(input.transform, "Label");
         if (view is FurnitureEditView edit)
         {
             // One colour button (a toggle) and swatch per colour variation the view model offers.
@@ -167,8 +168,8 @@ static class Program
             foreach (var tab in new[] { "ToggleFurniture", "ToggleWallFloor", "ToggleDisplays" })
                 Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);
         // These two instantiate their progress view themselves; the prefab leaves the field empty.
-        foreach (var status in view.GetComponentsInChildren<StatusBarView>(true)) ClearField(ref status.DownloadProgress);
-        foreach (var profile in view.GetComponentsInChildren<ProfilePanelView>(true)) ClearField(ref profile.DownloadProgress);
+        if (view is StatusBarView status) ClearField(ref status.DownloadProgress);
+        if (view is ProfilePanelView profile) ClearField(ref profile.DownloadProgress);
         if (view is MainMenuView main)
         {
             // The menu bar prefab: its buttons and blocks sit in the top-right bar, which the view

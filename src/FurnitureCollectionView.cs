@@ -59,10 +59,10 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 
 	private T Create<T>(string prefab, FurnitureViewModel furniture) where T : BaseView<FurnitureViewModel>
 	{
-		var popover = ((GameObject)Instantiate(Resources.Load(prefab))).GetComponent<T>();
-		popover.transform.SetParent(transform, false);
-		popover.DataContext = furniture;
-		return popover;
+		var view = ((GameObject)Instantiate(Resources.Load(prefab))).GetComponent<T>();
+		view.transform.SetParent(transform, false);
+		view.DataContext = furniture;
+		return view;
 	}
 
 	private void OnModeChanged()

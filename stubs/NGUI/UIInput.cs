@@ -39,15 +39,6 @@ public class UIInput : MonoBehaviour
         set { mDefaultText = value ?? ""; UpdateLabel(); }
     }
 
-    // A placeholder input (no prefab) gets the label child a prefab's input holds.
-    void Awake()
-    {
-        if (label != null || !gameObject.isPlaceholder) return;
-        var child = new GameObject("Label") { isPlaceholder = true };
-        child.transform.SetParent(transform, false);
-        label = child.AddComponent<UILabel>();
-    }
-
     void UpdateLabel()
     {
         if (label != null) label.text = mValue.Length == 0 ? mDefaultText : mValue;

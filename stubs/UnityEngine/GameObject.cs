@@ -111,9 +111,9 @@ namespace UnityEngine
         // ---------- components ----------
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        /// <summary>Not Unity API: a component a placeholder made, its fields filled, before it wakes
-        /// (the host adds what the prefab holds beyond its fields).</summary>
-        public static event Action<Component> PlaceholderComponentBuilt;
+        /// <summary>Not Unity API: a component built as a prefab would hold it (FillFields), before it
+        /// wakes; the host adds what the prefab holds beyond its fields.</summary>
+        public static event Action<Component> PrefabBuilt;
 
         public Component AddComponent(Type componentType) { return AddComponent(componentType, false); }
 
@@ -126,11 +126,7 @@ namespace UnityEngine
             c.go = this;
             components.Add(c);
             PlayerLoop.Register(c);
-            if (fill)
-            {
-                FillFields(c, 0);
-                PlaceholderComponentBuilt?.Invoke(c);
-            }
+            if (fill) FillFields(c, 0);
             if (c is Behaviour b && activeInHierarchy) b.Activate();
             return c;
         }
@@ -138,7 +134,8 @@ namespace UnityEngine
         const int MaxDepth = 4;
 
         /// <summary>Not Unity API: what a prefab holds for a component: each empty public field of a Unity
-        /// object type gets a blank child named after it (fields of the game's own components too).</summary>
+        /// object type gets a blank child named after it (fields of the game's own components too);
+        /// then PrefabBuilt is raised for the component and for each one made for its fields.</summary>
         public static void FillFields(Component owner, int depth)
         {
             foreach (var f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -154,12 +151,14 @@ namespace UnityEngine
                     var c = Child(owner, f.Name).AddComponent(type);
                     f.SetValue(owner, c);
                     if (depth < MaxDepth && type.Assembly != typeof(GameObject).Assembly) FillFields(c, depth + 1);
+                    else PrefabBuilt?.Invoke(c);
                 }
                 else if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
                     f.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(UnityEngine.Object).IsAssignableFrom(type.GetGenericArguments()[0]))
                     f.SetValue(owner, Activator.CreateInstance(type));
             }
+            PrefabBuilt?.Invoke(owner);
         }
 
         static GameObject Child(Component owner, string name)
@@ -169,7 +168,6 @@ namespace UnityEngine
             child.transform.SetParent(owner.transform, false);
             return child;
         }
-
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 

@@ -1,8 +1,6 @@
 // Stand-in for the MvvmCross Unity port's view building: there are no prefabs, so a view is made
-// from its class: a GameObject named after the class, with a blank child per public field of a
-// UnityEngine.Object type named after the field (a placeholder that makes the components looked up
-// on it, the field's component added to it; fields of
-// the game's own components are filled the same way), empty lists and arrays for list fields, then
+// from its class: a GameObject named after the class, its fields filled as a prefab would hold them
+// (GameObject.FillFields: a blank child per public field of a UnityEngine.Object type), then
 // activated (Awake) and given its data context. Also finds the view class for a view model.
 using System;
 using System.Collections;
@@ -19,9 +17,6 @@ namespace Cirrious.MvvmCross.Unity.Views
     {
         static readonly Dictionary<(Type, Type), Type> viewTypes = new Dictionary<(Type, Type), Type>();
 
-        /// <summary>Adds what a view's prefab holds beyond its fields (the host's part), before the view wakes.</summary>
-        public static event Action<MvxUnityViewBase> PrefabBuilt;
-
         /// <summary>Builds the view under parent and sets its data context (which runs delayed binds).</summary>
         public static MvxUnityViewBase CreateView(Type viewType, Transform parent, object dataContext)
         {
@@ -30,7 +25,6 @@ namespace Cirrious.MvvmCross.Unity.Views
             if (parent != null) go.transform.SetParent(parent, false);
             var view = (MvxUnityViewBase)go.AddComponent(viewType);
             GameObject.FillFields(view, 0);
-            PrefabBuilt?.Invoke(view);
             go.SetActive(true);
             view.DataContext = dataContext;
             return view;
