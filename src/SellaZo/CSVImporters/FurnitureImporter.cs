@@ -14,35 +14,22 @@ namespace SellaZo.CSVImporters
     /// or display name. Colour and feature names must match a tag's DisplayName exactly; a blank
     /// cell skips the tag and an unknown name throws, as in the floor tile import.
     /// </summary>
-    public class FurnitureImporter : CsvImporter
+    public class FurnitureImporter : TaggedAssetImporter
     {
         private IDictionary<string, FurnitureType> ImportedFurnitureTypes;
         private IDictionary<string, string> DisplayNameToNameDictionary;
-        private IDictionary<string, int> ImportedQuestEvent;
         public IDictionary<int, Furniture> ImportedFurnitures;
 
-        Dictionary<string, FeatureTag> _featureTagDict;
-        Dictionary<string, ColorTag> _colorTagDict;
-
-        public FurnitureImporter(string csvFilename, IDictionary<string, FurnitureType> importedFurnitureTypes, IDictionary<string, string> displayNameToNameDictionary, IDictionary<string, int> importedQuestEvent) : base(csvFilename)
+        public FurnitureImporter(string csvFilename, IDictionary<string, FurnitureType> importedFurnitureTypes, IDictionary<string, string> displayNameToNameDictionary, IDictionary<string, int> importedQuestEvent) : base(csvFilename, "FurnitureId", "Furniture", importedQuestEvent)
         {
             ImportedFurnitureTypes = importedFurnitureTypes;
             DisplayNameToNameDictionary = displayNameToNameDictionary;
-            ImportedQuestEvent = importedQuestEvent;
             ImportedFurnitures = new Dictionary<int, Furniture>();
         }
 
-        /// <summary>
-        /// Does nothing. The import runs through Import(SQLiteConnection), which needs the
-        /// connection for the tag lookups.
-        /// </summary>
-        public override void Import()
-        { }
-
         internal void Import(SQLiteConnection connection)
         {
-            _featureTagDict = connection.Table<FeatureTag>().ToDictionary(x => x.DisplayName);
-            _colorTagDict = connection.Table<ColorTag>().ToDictionary(x => x.DisplayName);
+            LoadTags(connection);
 
             IEnumerable<FurnitureRecord> records = csvContext.Read<FurnitureRecord>(CsvFilePath, csvFileDescription);
             foreach (var record in records)
@@ -130,37 +117,10 @@ namespace SellaZo.CSVImporters
                 IsHidden = ParseInt(record.IsHidden) > 0
             };
 
-            // An unknown event name stores 0 and is logged, as in the other imports.
-            string questEvent = string.IsNullOrEmpty(record.QuestEvent) ? null : record.QuestEvent.Trim();
-            if (!string.IsNullOrEmpty(questEvent))
-            {
-                furniture.QuestEventId = ImportedQuestEvent.ContainsKey(questEvent) ? ImportedQuestEvent[questEvent] : 0;
-                if (furniture.QuestEventId == 0)
-                {
-                    Debug.LogException(new Exception(string.Format("Furniture id {0}, questEventName: {1} not Found, Please double check!", furniture.FurnitureId, questEvent)));
-                }
-            }
+            furniture.QuestEventId = QuestEventId(furniture.FurnitureId, record.QuestEvent);
 
             furniture.Create();
             return furniture;
-        }
-
-        private int ColorTagId(int furnitureId, string name)
-        {
-            if (name == null)
-                return 0;
-            if (!_colorTagDict.ContainsKey(name))
-                throw new Exception("FurnitureId: " + furnitureId + " - ColorTag does not exist: " + name);
-            return _colorTagDict[name].ColorTagId;
-        }
-
-        private int FeatureTagId(int furnitureId, string name)
-        {
-            if (name == null)
-                return 0;
-            if (!_featureTagDict.ContainsKey(name))
-                throw new Exception("FurnitureId: " + furnitureId + " - FeatureTag does not exist: " + name);
-            return _featureTagDict[name].FeatureTagId;
         }
     }
 }

@@ -13,31 +13,18 @@ namespace SellaZo.CSVImporters
     /// quest import. Tags follow the floor tile rules: a blank cell skips the tag and an unknown
     /// name throws.
     /// </summary>
-    public class WallpaperImporter : CsvImporter
+    public class WallpaperImporter : TaggedAssetImporter
     {
-        private IDictionary<string, int> ImportedQuestEvent;
         public IDictionary<int, Wallpaper> ImportedWallpapers;
 
-        Dictionary<string, FeatureTag> _featureTagDict;
-        Dictionary<string, ColorTag> _colorTagDict;
-
-        public WallpaperImporter(string csvFilename, IDictionary<string, int> importedQuestEvent) : base(csvFilename)
+        public WallpaperImporter(string csvFilename, IDictionary<string, int> importedQuestEvent) : base(csvFilename, "WallpaperId", "Wallpaper", importedQuestEvent)
         {
-            ImportedQuestEvent = importedQuestEvent;
             ImportedWallpapers = new Dictionary<int, Wallpaper>();
         }
 
-        /// <summary>
-        /// Does nothing. The import runs through Import(SQLiteConnection), which needs the
-        /// connection for the tag lookups.
-        /// </summary>
-        public override void Import()
-        { }
-
         internal void Import(SQLiteConnection connection)
         {
-            _featureTagDict = connection.Table<FeatureTag>().ToDictionary(x => x.DisplayName);
-            _colorTagDict = connection.Table<ColorTag>().ToDictionary(x => x.DisplayName);
+            LoadTags(connection);
 
             IEnumerable<WallpaperRecord> records = csvContext.Read<WallpaperRecord>(CsvFilePath, csvFileDescription);
             foreach (var record in records)
@@ -71,37 +58,11 @@ namespace SellaZo.CSVImporters
                     FeatureTagId6 = FeatureTagId(wallpaperId, record.Feature6)
                 };
 
-                string questEvent = string.IsNullOrEmpty(record.QuestEvent) ? null : record.QuestEvent.Trim();
-                if (!string.IsNullOrEmpty(questEvent))
-                {
-                    wallpaper.QuestEventId = ImportedQuestEvent.ContainsKey(questEvent) ? ImportedQuestEvent[questEvent] : 0;
-                    if (wallpaper.QuestEventId == 0)
-                    {
-                        Debug.LogException(new Exception(string.Format("Wallpaper id {0}, questEventName: {1} not Found, Please double check!", wallpaper.WallpaperId, questEvent)));
-                    }
-                }
+                wallpaper.QuestEventId = QuestEventId(wallpaper.WallpaperId, record.QuestEvent);
 
                 wallpaper.Create();
                 ImportedWallpapers.Add(wallpaper.WallpaperId, wallpaper);
             }
-        }
-
-        private int ColorTagId(int wallpaperId, string name)
-        {
-            if (name == null)
-                return 0;
-            if (!_colorTagDict.ContainsKey(name))
-                throw new Exception("WallpaperId: " + wallpaperId + " - ColorTag does not exist: " + name);
-            return _colorTagDict[name].ColorTagId;
-        }
-
-        private int FeatureTagId(int wallpaperId, string name)
-        {
-            if (name == null)
-                return 0;
-            if (!_featureTagDict.ContainsKey(name))
-                throw new Exception("WallpaperId: " + wallpaperId + " - FeatureTag does not exist: " + name);
-            return _featureTagDict[name].FeatureTagId;
         }
     }
 }
