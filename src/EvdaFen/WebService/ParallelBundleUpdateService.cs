@@ -28,16 +28,11 @@ namespace EvdaFen.WebService
         /// <summary>The stream the bundle downloads go through, and which kinds of bundle it takes.</summary>
         public class DownloadStream
         {
-            public List<BundleTypes> AcceptedBundleTypes { get; private set; }
-
-            public DownloadStream()
-            {
-                AcceptedBundleTypes = new List<BundleTypes>();
-            }
+            private List<BundleTypes> _acceptedBundleTypes = new List<BundleTypes>();
 
             public void SetAcceptedBundleTypes(List<BundleTypes> bundleTypes)
             {
-                AcceptedBundleTypes = new List<BundleTypes>(bundleTypes);
+                _acceptedBundleTypes = new List<BundleTypes>(bundleTypes);
             }
         }
 
