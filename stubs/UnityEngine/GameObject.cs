@@ -133,10 +133,10 @@ namespace UnityEngine
 
         const int MaxDepth = 4;
 
-        /// <summary>Not Unity API: what a prefab holds for a component: each empty public field of a Unity
+        /// <summary>What a prefab holds for a component: each empty public field of a Unity
         /// object type gets a blank child named after it (fields of the game's own components too);
         /// then PrefabBuilt is raised for the component and for each one made for its fields.</summary>
-        public static void FillFields(Component owner, int depth)
+        internal static void FillFields(Component owner, int depth)
         {
             foreach (var f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
