@@ -5,15 +5,15 @@ using Xunit;
 
 // The jobs as a player reaches them: the host program started on a fresh data folder, fed typed
 // commands, its screen read back.
-public class HostTests
+public partial class HostTests
 {
-    static string Play(params string[] commands)
+    internal static string Play(params string[] commands)
     {
         return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
     }
 
     /// <summary>A start on the data folder under folder, which a later start may reuse.</summary>
-    static string PlayIn(string folder, params string[] commands)
+    internal static string PlayIn(string folder, params string[] commands)
     {
         Directory.CreateDirectory(folder);
         var commandFile = Path.Combine(folder, "commands.txt");
