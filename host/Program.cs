@@ -93,7 +93,9 @@ static class Program
         new GameObject("CameraController").AddComponent<CameraController>();
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
-        new GameObject("UI Root").AddComponent<UICamera>();
+        var uiRoot = new GameObject("UI Root");
+        uiRoot.AddComponent<UIRoot>();
+        uiRoot.AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
         // Assets the build ships in Resources whose type the code reads back with a cast.

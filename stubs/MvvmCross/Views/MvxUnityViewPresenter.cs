@@ -3,7 +3,7 @@
 // parameter and Start, then builds its view controller under the UI root, calls ViewDidLoad and the
 // appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
 // built (whose Dispose runs the onClose callback; a view model that is not disposable gets the
-// callback called with null).
+// callback called with null); closing a tab's view model deselects its tab, as a tab bar controller does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace Cirrious.MvvmCross.Unity.Views
         class Shown { public UIViewController View; public bool Built; }
 
         readonly Dictionary<IMvxViewModel, Shown> shown = new Dictionary<IMvxViewModel, Shown>();
+        readonly Dictionary<IMvxViewModel, UIViewController> tabs = new Dictionary<IMvxViewModel, UIViewController>();
         GameObject root;
 
         /// <summary>Parent of the views: the host's UI root, else an object named "UI Root" (made
@@ -65,12 +66,14 @@ namespace Cirrious.MvvmCross.Unity.Views
             var viewType = MvxUnityViewFactory.FindViewType(viewModel.GetType(), typeof(UIViewController));
             if (viewType == null) throw new InvalidOperationException("No view found for " + viewModel.GetType().Name);
             var view = (UIViewController)MvxUnityViewFactory.CreateView(viewType, parent, viewModel);
+            tabs[viewModel] = view;
             view.ViewDidLoad();
             return view;
         }
 
         public bool Close(IMvxViewModel viewModel)
         {
+            if (viewModel != null && tabs.TryGetValue(viewModel, out var tab)) return Deselect(tab);
             if (viewModel == null || !shown.TryGetValue(viewModel, out var entry)) return false;
             shown.Remove(viewModel);
             CloseView(entry.View);
@@ -80,6 +83,16 @@ namespace Cirrious.MvvmCross.Unity.Views
                 else viewModel.RequestedBy?.CallBack?.Invoke(null);
             }
             return true;
+        }
+
+        /// <summary>Deselects the tab that holds view (in its navigation controller), when selected.</summary>
+        static bool Deselect(UIViewController view)
+        {
+            var tabBar = view == null ? null : view.gameObject.GetComponentsInParent<UITabBarController>(true).FirstOrDefault(t => t != view);
+            if (tabBar == null) return false;
+            var index = tabBar.ViewControllers.FindIndex(vc => vc != null && view.transform.IsChildOf(vc.transform));
+            if (index >= 0 && index == tabBar.SelectedIndex) tabBar.SelectedIndex = -1;
+            return index >= 0;
         }
 
         /// <summary>Makes the disappear calls and destroys the view's object.</summary>
