@@ -1,7 +1,7 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | tapscreen | back | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,7 +90,10 @@ static class Program
         ortho.CharacterRoot.SetParent(ortho.transform);
 
         new GameObject("TileController").AddComponent<TileController>();
-        new GameObject("CameraController").AddComponent<CameraController>();
+        var cameraController = new GameObject("CameraController");
+        cameraController.AddComponent<CameraController>();
+        // The screen's taps that no widget takes reach the camera controller.
+        cameraController.AddComponent<TapRecognizer>();
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
         var uiRoot = new GameObject("UI Root");
@@ -235,6 +238,16 @@ static class Program
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "tapscreen":
+                // A finger taps the empty screen: the gesture library recognizes it.
+                foreach (var recognizer in UnityEngine.Object.FindObjectsOfType<TapRecognizer>()) recognizer.Recognize();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "back":
+                // Android's back key.
+                Input.ReleaseKey(KeyCode.Escape);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "set":
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
@@ -249,7 +262,9 @@ static class Program
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
-                UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
+                // "no" is the Cancel button where the alert offers one, else its close button.
+                var answer = rest == "yes" ? alert.ConfirmButton : alert.CancelButton.gameObject.activeInHierarchy ? alert.CancelButton : alert.CloseButton;
+                UICamera.Notify(answer.gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "quit":
@@ -258,7 +273,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | set PATH VALUE | screen | alert yes|no | quit");
                 break;
         }
     }

@@ -48,6 +48,15 @@ public class AppDelegate : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Android's back key (Escape to Unity) goes to the main menu's back handling once it is up.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetKeyUp(KeyCode.Escape) && GameController.Instance != null && GameController.Instance.MainMenuViewModel != null)
+			GameController.Instance.MainMenuViewModel.AndroidBack();
+	}
+
+	/// <summary>
 	/// The app going to the background pauses the game (which saves it) and coming back resumes
 	/// it, through the messenger, once the start has set it up.
 	/// </summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's platform statics: Screen (a portrait phone screen), SystemInfo, Input
-// (no keys are ever pressed), LayerMask (built-in layers, other names get user layers on first
+// (a key the host releases is up for the next frame), LayerMask (built-in layers, other names get user layers on first
 // use), GUILayout (immediate-mode debug UI that draws nothing), WWW (offline), TextAsset,
 // ScriptableObject, and the Android Java bridge (not on Android: answers default values).
 using System;
@@ -37,7 +37,17 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        static KeyCode released;
+        static int releasedFrame = -1;
+
+        public static bool GetKeyUp(KeyCode key) { return key == released && Time.frameCount == releasedFrame; }
+
+        /// <summary>The device's key goes up: GetKeyUp answers true for it during the next frame.</summary>
+        public static void ReleaseKey(KeyCode key)
+        {
+            released = key;
+            releasedFrame = Time.frameCount + 1;
+        }
     }
 
     public struct LayerMask
