@@ -1,6 +1,7 @@
 /*
- * The game server's profile and time service. No server is reached: every call answers as when
- * the device is offline, so the profile stays the local one and the server time never arrives.
+ * The game server's profile and time service. No server is reached: profile calls answer as when
+ * the device is offline, so the profile stays the local one; the server time is this machine's UTC
+ * clock (DeviceClock, which the host's `away` moves on).
  */
 using System;
 using SellaZo.Services;
@@ -54,10 +55,10 @@ public static class DynamoDBService
         Debug.Log("DynamoDBService.UpdateUserLevel: offline, level " + MyUserProfile.user_level + " not sent");
     }
 
-    /// <summary>Asks the server for its current time; offline, the callback gets FAIL at once.</summary>
+    /// <summary>Asks the server for its current time (UTC); the callback gets SUCCESS with it.</summary>
     public static void GetServerTime(Action<LoadingStatus, DateTime> callback)
     {
         if (callback != null)
-            callback(LoadingStatus.FAIL, DateTime.MinValue);
+            callback(LoadingStatus.SUCCESS, DeviceClock.UtcNow);
     }
 }

@@ -29,6 +29,8 @@ public class StartViewModel : BaseViewModel
         // Game time goes on from the saved game time and the time away; the game tick waits for it.
         EvdaFen.GameTime.Calculate(userDataService.UserData.GameTime, userDataService.UserData.SignOutTime, UnbiasedTime.Instance.Now(true).ToUniversalTime());
         userDataService.OfflineGameCalculations(EvdaFen.GameTime.CurrentGameTime, EvdaFen.GameTime.ElapsedOfflineGameTime);
+        // The server's time, which the server-date daily specials and the quests' day limits read.
+        EvdaFen.GameTime.GetServerTime("StartViewModel", time => LogState("Server time " + time));
         LogState("GameController.Init");
         // Init builds its first services from the field before it assigns the parameter.
         GameController.Instance.UserDataService = userDataService;

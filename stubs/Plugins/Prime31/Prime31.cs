@@ -1,7 +1,8 @@
 // Stands in for the Prime31 plug-in suite as the game calls it: AdMob (its events and the
 // rewarded-ad calls), FacebookCombo, EtceteraAndroid/EtceteraAndroidManager and the null-safe
-// fire() extensions. No ad network or Facebook host is called: every ad request reports that no
-// ad is available, there is never a Facebook session, and events are only logged.
+// fire() extensions. No ad network or Facebook host is called: a requested rewarded ad is received
+// at once and showing it rewards the user at once (no video plays); there is never a Facebook
+// session, and events are only logged.
 using System;
 
 namespace Prime31
@@ -16,16 +17,25 @@ namespace Prime31
         public static event Action<string> rewardBasedAdFailedEvent;
         public static event Action<string, float> rewardBasedAdRewardedUserEvent;
 
-        /// <summary>No ad network here: the request fails at once with "no fill".</summary>
+        private static bool rewardBasedAdLoaded;
+
+        /// <summary>The requested rewarded ad is received at once.</summary>
         public static void requestRewardBasedAd(string iosAdUnitId, string androidAdUnitId)
         {
-            rewardBasedAdFailedEvent.fire("No fill");
+            rewardBasedAdLoaded = true;
+            rewardBasedAdReceivedEvent.fire();
         }
 
-        /// <summary>No rewarded ad is ever loaded, so nothing is shown and nobody is rewarded.</summary>
+        /// <summary>Shows the loaded rewarded ad, which rewards the user at once; it is used up.</summary>
         public static void showRewardBasedAd()
         {
-            UnityEngine.Debug.Log("AdMob: no rewarded ad loaded");
+            if (!rewardBasedAdLoaded)
+            {
+                UnityEngine.Debug.Log("AdMob: no rewarded ad loaded");
+                return;
+            }
+            rewardBasedAdLoaded = false;
+            rewardBasedAdRewardedUserEvent.fire("reward", 1f);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stands in for the UnbiasedTime plug-in (a clock the player cannot move by changing the device
-// time). With no native clock here the offset stays 0, so Now() is the device time.
+// time). With no native clock here the offset stays 0, so Now() is the device time (DeviceClock).
 using System;
 
 public class UnbiasedTime
@@ -12,7 +12,7 @@ public class UnbiasedTime
 
     public DateTime Now()
     {
-        return DateTime.Now.AddSeconds(-timeOffset);
+        return DeviceClock.Now.AddSeconds(-timeOffset);
     }
 
     /// <summary>The same clock; the flag chooses nothing here, where there is no native clock.</summary>
