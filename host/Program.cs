@@ -1,7 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit
+// (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -250,13 +251,26 @@ static class Program
                 UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "pause":
+                // The app goes to the background.
+                PlayerLoop.SendApplicationPause(true);
+                break;
+            case "resume":
+                // The app comes back to the foreground.
+                PlayerLoop.SendApplicationPause(false);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "away":
+                // The device's clock moves on, as when the player is away that long.
+                DeviceClock.MoveOn(double.Parse(rest));
+                break;
             case "quit":
                 // The player leaves the app: it goes to the background, then ends.
                 PlayerLoop.SendApplicationPause(true);
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

@@ -48,8 +48,9 @@ public class AppDelegate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The app going to the background pauses the game (which saves it) and coming back resumes
-	/// it, through the messenger, once the start has set it up.
+	/// The app going to the background pauses the game (which saves it, stops the game tick and
+	/// disconnects the save) and coming back resumes it, through the messenger, once the start has
+	/// set it up: the save is connected again first and the game tick runs again after it.
 	/// </summary>
 	void OnApplicationPause(bool paused)
 	{
@@ -57,9 +58,18 @@ public class AppDelegate : MonoBehaviour
 		if (!Mvx.TryResolve(out messenger))
 			return;
 		if (paused)
+		{
 			messenger.Publish(new PauseGameMessage(this));
-		else
-			messenger.Publish(new ResumeGameMessage(this));
+			return;
+		}
+		DatabaseManager db;
+		if (Mvx.TryResolve(out db) && !db.IsConnected)
+		{
+			db.Connect();
+			Mvx.Resolve<UserDataService>().ConnectDatabase(db);
+		}
+		messenger.Publish(new ResumeGameMessage(this));
+		GameController.Instance.EnableGameTick(true);
 	}
 
 	public class TransactionLog

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 // The app's life cycle and the hosts it calls, played through the host.
@@ -23,6 +24,21 @@ public partial class HostTests
         // Under ten minutes left, the watched video takes all of it off the 60 s order.
         Assert.Contains("LevelSpeedupSlots/Level_1", screen);
         Assert.DoesNotContain(FirstSlot + "TimeLabel", screen.Substring(screen.LastIndexOf("> screen")));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void AfterAPauseAndTimeAwayTheResumedGameCountsTheTimeAwayTicksOnAndTheQuitSaves()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + System.Guid.NewGuid().ToString("N"));
+        var screen = PlayIn(folder, [.. OrderLinenShirt, "pause", "away 30", "resume", "run 30", "screen", "run 900", "screen", "quit"]);
+        var screens = screen.Split("> screen");
+
+        // 60 s order: about 2 s played, 30 s away, 1 s played; then 30 s more finish it.
+        Assert.Matches(FirstSlot + "TimeLabel: \"2[0-9]s\"", screens[1]);
+        Assert.DoesNotContain(FirstSlot + "TimeLabel", screens[2]);
+        // The quit after the resume paused and saved the game again.
+        Assert.Matches(",Pause,.*\n.*,resume,.*\n.*,Pause,", File.ReadAllText(Path.Combine(folder, "data", "Persistent", "time_log.txt")));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }
