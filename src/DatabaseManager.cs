@@ -77,7 +77,12 @@ public class DatabaseManager : SQLiteDatabaseManager
             List<object[]> IndexList = new List<object[]>();
             List<object[]> TableList = new List<object[]>();
 
-            var conn = new SQLiteConnection(userDbFilePath, flags, storeDateTimeAsTicks: true);
+            SQLiteConnection conn = null;
+            bool isChecked = false;
+            bool isOk = false;
+            try
+            {
+            conn = new SQLiteConnection(userDbFilePath, flags, storeDateTimeAsTicks: true);
 
             Result = conn.Query("PRAGMA journal_mode;");
             Result = conn.Query("PRAGMA journal_mode = MEMORY;");
@@ -85,9 +90,7 @@ public class DatabaseManager : SQLiteDatabaseManager
             EvdaFenCrashReporter.StaticLogBreadCrumbs("User DB setup done");
 
             Result = conn.Query("PRAGMA integrity_check;");
-            bool isOk = false;
-            try
-            {
+            isChecked = true;
 
                 // Every cell of the check result goes into one breadcrumb, one line each, prefixed
                 // IC:.
@@ -361,11 +364,21 @@ public class DatabaseManager : SQLiteDatabaseManager
             }
             catch (Exception e)
             {
-                // Any failure in the check or the repair is only logged. The method returns
-                // normally, so the caller cannot tell whether a repair failed.
+                // Any failure in the check or the repair is logged. The method returns normally,
+                // so the caller cannot tell whether a repair failed.
                 EvdaFenCrashReporter.StaticLogBreadCrumbs("Exception while fixing user db");
                 Debug.Log("Something happened!!!");
                 Debug.Log(e.Message);
+                // A save SQLite cannot read at all has no rows to copy: like a repaired one it is
+                // kept as user_crash.db, and the start then makes a new user.db.
+                if (!isChecked)
+                {
+                    if (conn != null)
+                        conn.Close();
+                    string backupName = EvdaFen.IO.StoragePath.Instance.GetSecureDocumentPath("user_crash.db");
+                    System.IO.File.Delete(backupName);
+                    System.IO.File.Move(userDbFilePath, backupName);
+                }
             }
 
             EvdaFenCrashReporter.StaticLogBreadCrumbs("Check User Db Done");

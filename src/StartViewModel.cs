@@ -48,15 +48,20 @@ public class StartViewModel : BaseViewModel
             Name = UserDbName,
             AttachmentNames = new List<string> { ProjectPath.APP_DB }
         };
+        if (File.Exists(userDbPath))
+        {
+            databaseManager.CheckUserDB();
+        }
+        // The check moves a save it cannot read aside (user_crash.db); a new one is made then.
         if (!File.Exists(userDbPath))
         {
             databaseManager.CreateUserDb(userDbPath);
         }
-        else
-        {
-            databaseManager.CheckUserDB();
-        }
         databaseManager.Connect();
+        // An older save gets the tables and columns added since; Upgrade reads no version.
+        databaseManager.Upgrade(null);
+        // Settings kept in the player preferences by older versions move into the save.
+        databaseManager.TransferPlayerPreference(databaseManager.Connection);
 
         var userDataService = new UserDataService();
         userDataService.ConnectDatabase(databaseManager);

@@ -30,7 +30,7 @@ public partial class HostTests
     [Fact]
     public void AfterAPauseAndTimeAwayTheResumedGameCountsTheTimeAwayTicksOnAndTheQuitSaves()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + System.Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         var screen = PlayIn(folder, [.. OrderLinenShirt, "pause", "away 30", "resume", "run 30", "screen", "run 900", "screen", "quit"]);
         var screens = screen.Split("> screen");
 
@@ -39,6 +39,66 @@ public partial class HostTests
         Assert.DoesNotContain(FirstSlot + "TimeLabel", screens[2]);
         // The quit after the resume paused and saved the game again.
         Assert.Matches(",Pause,.*\n.*,resume,.*\n.*,Pause,", File.ReadAllText(Path.Combine(folder, "data", "Persistent", "time_log.txt")));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    static string NewFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "program-host-" + System.Guid.NewGuid().ToString("N"));
+    }
+
+    static string SaveIn(string folder)
+    {
+        return Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db");
+    }
+
+    [Fact]
+    public void AnOldLevelTwoSaveWithoutTheMysteryTablesIsUpgradedAtTheStart()
+    {
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+        {
+            save.Execute("DROP TABLE user_mystery_box");
+            save.Execute("DROP TABLE user_mystery_set");
+            save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
+        }
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        Assert.Contains("StatusBarView/XPContainer/LevelLabel: \"Lv2\"", screen);
+        Assert.DoesNotContain("no such table", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ADamagedOrUnreadableSaveIsKeptAsACrashCopyAndTheGameStarts(bool unreadable)
+    {
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        var bytes = File.ReadAllBytes(SaveIn(folder));
+        if (unreadable)
+        {
+            // Not a database at all: nothing can be copied, a new save is made.
+            System.Array.Fill(bytes, (byte)0x5a, 0, 100);
+        }
+        else
+        {
+            // One index page overwritten: the integrity check fails, the tables' rows are copied.
+            int page;
+            using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+                page = System.Convert.ToInt32(save.Query("SELECT rootpage FROM sqlite_master WHERE name = 'user_quest_state'")[0][0]);
+            System.Array.Fill(bytes, (byte)0x5a, (page - 1) * 4096 + 8, 392);
+        }
+        File.WriteAllBytes(SaveIn(folder), bytes);
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(SaveIn(folder)), "user_crash.db")));
+        Assert.Contains(unreadable ? "file is not a database" : "Done Fixing user db", screen);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }
