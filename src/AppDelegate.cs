@@ -8,6 +8,7 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.Services.Adcolony;
 using EvdaFen.Services.Chartboost;
 using EvdaFen.Services.Polljoy;
+using EvdaFen.Services.SaveToGallery;
 using SellaZo.Services;
 using UnityEngine;
 
@@ -39,6 +40,7 @@ public class AppDelegate : MonoBehaviour
 		Mvx.RegisterSingleton<IPolljoyService>(new PolljoyService());
 		Mvx.RegisterSingleton(new VungleService());
 		Mvx.RegisterSingleton(new OmgCrossPromoService());
+		Mvx.RegisterSingleton<ISaveToGalleryService>(new SaveToGalleryService());
 		var bundleUpdateService = new OmgBundleUpdateService();
 		bundleUpdateService.Init();
 		Mvx.RegisterSingleton(bundleUpdateService);
