@@ -29,6 +29,7 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        BuildArt();
         BuildScene();
 
         string line;
@@ -54,6 +55,30 @@ static class Program
             File.Copy(file, Path.Combine(csv, Path.GetFileName(file)), true);
         new DatabaseManager().CreateAppDb(appDb);
         if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
+    }
+
+    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
+    static void BuildArt()
+    {
+        var names = new List<string>();
+        using (var db = new SQLite.SQLiteConnection(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)))
+        {
+            foreach (var item in db.Table<SellaZo.Models.DB.Item>())
+                names.AddRange(item.IsEfaAsset ? new[] { item.Thumbnail, item.EfaFileName } : new[] { item.Thumbnail });
+            foreach (var props in db.Table<SellaZo.Models.DB.Props>())
+                names.AddRange(new[] { props.Thumbnail, props.PropsBundleName1, props.PropsBundleName2, props.PropsBundleName3, props.PropsBundleName4 }
+                    .Where(n => !string.IsNullOrEmpty(n)).Select((n, i) => i == 0 ? n : n + ".ggl.assetbundle"));
+            foreach (var pose in db.Table<SellaZo.Models.DB.Pose>())
+                names.AddRange(new[] { pose.GetThumbnail(), AssetEfaService.GetAnimationPath(pose.BodyAnimationAssetId) });
+            foreach (var expression in db.Table<SellaZo.Models.DB.Expression>())
+                names.AddRange(new[] { expression.GetThumbnail(), AssetEfaService.GetAnimationPath(expression.FaceAnimationAssetId) });
+        }
+        foreach (var path in names.Select(n => StoragePath.Instance.GetStreamingAssetsPath(n)).Where(p => !File.Exists(p)))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[0]);
+        }
     }
 
     static string FindSheets()

@@ -475,8 +475,8 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
 	
 	/// <summary>
 	/// Compares this user character's saved rows with newOutfit by ItemId. In one transaction it
-	/// deletes every saved row whose item is absent from the new outfit. Example: saved items 3, 5,
-	/// 8 and a new outfit of 5, 8, 9 remove only the row for 3.
+	/// deletes every saved row whose item is absent from the new outfit and adds a row for each new
+	/// item. Example: saved items 3, 5, 8 and a new outfit of 5, 8, 9 remove the row for 3 and add 9.
 	/// </summary>
 	public void SaveUserCharacterWornItems (UserCharacter userCharacter, IEnumerable<Item> newOutfit)
 	{
@@ -486,6 +486,9 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
 		Connection.RunInTransaction (() => {
 			foreach (var asset in removeItems){
 				asset.Remove ();
+			}
+			foreach (var item in newOutfit.Where (item => !currentSavedOutfit.Any (x => x.ItemId == item.ItemId))){
+				AddUserWormItem (userCharacter.UserCharacterId, item.ItemId);
 			}
 		});
 	}

@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross's Unity target bindings: how a bound value reaches a target. GameObject
-// (default or "active") -> SetActive; UILabel -> text; UISprite -> spriteName; UITexture ->
-// mainTexture (a texture, or a path given to TextureLoader); UIToggle and UIInput -> value, two-way;
+// (default or "active") -> SetActive (a string when not empty, a value when not its default);
+// UILabel -> text; UISprite -> spriteName; UITexture -> mainTexture (a texture, or a path given
+// to TextureLoader); UIToggle and UIInput -> value, two-way;
 // UIButton (default or "click") -> runs the bound ICommand on a tap, CanExecute disabling it, plus
 // "CommandParameter"; anything else -> the named property or field, two-way when the target has an
 // event named after it ("SelectedItemChanged"); a collection source's default is ItemsSource.
@@ -36,7 +37,7 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
             switch (target)
             {
                 case GameObject go when byDefault || name == "active":
-                    return new Setter("active", typeof(bool), v => go.SetActive((bool)MvxValueCoercion.Coerce(v, typeof(bool))));
+                    return new Setter("active", typeof(bool), v => go.SetActive(ToBoolean(v)));
                 case UILabel label when byDefault:
                     return new Setter("text", typeof(string), v => label.text = v == null ? string.Empty : v.ToString());
                 case UISprite sprite when byDefault:
@@ -58,6 +59,15 @@ namespace Cirrious.MvvmCross.Binding.BindingContext
                 else throw new ArgumentException("No default binding target on " + target.GetType().Name);
             }
             return new MemberTarget(target, name);
+        }
+
+        /// <summary>The framework's bool of a bound value: a string is true when not empty, any
+        /// other value when not null and not its type's default.</summary>
+        static bool ToBoolean(object value)
+        {
+            if (value is string s) return s.Length > 0;
+            if (value == null || !value.GetType().IsValueType) return value != null;
+            return !value.Equals(Activator.CreateInstance(value.GetType()));
         }
 
         sealed class Setter : MvxTarget
