@@ -1193,7 +1193,7 @@ public class DressupElementViewModel : BaseViewModel
 			_viewModel.SelectedVIPLevelConfig = UserDataService.GetVIPLevelConfig(DressupObject.GetMinVipLevel());
 			_viewModel.CanJump = true;
 			GameController.Instance.IsVipPanelShowing = true;
-			ShowViewModel<VIPPanelViewModel>(null, null, delegate(object temp) {
+			ShowViewModel<VIPPanelViewModel>(_viewModel, null, delegate(object temp) {
 				
 				GameController.Instance.IsVipPanelShowing = false;
 				
