@@ -31,6 +31,7 @@ static class Program
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
         BuildScene();
+        PlayerLoop.SceneBuilder = name => BuildScene();
 
         string line;
         Console.Write("> ");
@@ -114,6 +115,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);

@@ -44,8 +44,13 @@ public class AppDelegate : MonoBehaviour
 		Mvx.RegisterSingleton(bundleUpdateService);
 		Setup.RegisterSocialMediaService();
 
+		// A reset (RestartGameMessage) starts the scene again from a fresh save.
+		_restartToken = Mvx.Resolve<IMvxMessenger>().Subscribe<RestartGameMessage>(message =>
+			new GameObject("RestartScene").AddComponent<RestartScene>());
 		MvxViewPresenter.Current.Show(typeof(StartViewModel), null, new MvxRequestedBy());
 	}
+
+	private MvxSubscriptionToken _restartToken;
 
 	/// <summary>
 	/// The app going to the background pauses the game (which saves it, stops the game tick and

@@ -164,7 +164,9 @@ public class FurnitureService : MvxNotifyPropertyChanged
             }
         }
         FurnitureViewList.Clear();
-        FurnitureList.Clear();
+        // One by one: the furniture list's view model mirrors only adds and removes.
+        foreach (var furniture in FurnitureList.ToList())
+            FurnitureList.Remove(furniture);
         CurrentFurnitureTypeCountDict.Clear();
         _mannequins.Clear();
         _currentRacksOnBoutique = 0;

@@ -203,7 +203,11 @@ public class SettingsViewModel : BaseNetworkViewModel
     }
 
     public ICommand ReDownloadButtonCommand { get { return new MvxCommand(() => { }); } }
-    public ICommand ResetButtonCommand { get { return new MvxCommand(() => { }); } }
+    /// <summary>The main menu's reset: the save is deleted and the game starts again.</summary>
+    public ICommand ResetButtonCommand
+    {
+        get { return GameController.Instance.MainMenuViewModel.ResetGameCommand; }
+    }
 
     public ICommand OpenTakeBoutiqueSnapshotPanelCommand
     {

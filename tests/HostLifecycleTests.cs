@@ -101,4 +101,18 @@ public partial class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheSettingsResetDeletesTheSaveAndStartsTheGameAgain()
+    {
+        const string settings = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton";
+        var screen = Play("run 60", settings, "run 10", "set UI Root/SettingsView/ConfirmGemToggle false",
+            "tap UI Root/SettingsView/SettingsTitleButton", "tap UI Root/SettingsView/ResetButton", "run 90",
+            settings, "run 10", "screen", "quit");
+
+        // The scene started again on a new save, whose settings are the defaults.
+        Assert.Equal(2, screen.Split("StartViewModel: Open databases").Length - 1);
+        Assert.Contains("UI Root/SettingsView/ConfirmGemToggle: toggle on", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
