@@ -32,6 +32,7 @@ static class Program
         BuildAppDb(sheets);
         BuildArt();
         BuildScene();
+        PlayerLoop.SceneBuilder = name => BuildScene();
 
         string line;
         Console.Write("> ");
@@ -141,6 +142,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
