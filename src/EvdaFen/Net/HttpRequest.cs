@@ -2,7 +2,8 @@ namespace EvdaFen.Net
 {
 	/// <summary>
 	/// Where content is loaded from and whether the internet can be reached. This build makes no
-	/// network calls, so it reports the internet as unreachable.
+	/// network calls: the internet counts as reachable when the setting LocalServer.Address points
+	/// at the local server stand-in on this machine.
 	/// </summary>
 	public static class HttpRequest
 	{
@@ -17,12 +18,12 @@ namespace EvdaFen.Net
 
 		public static bool IsInternetConnectionAvailable
 		{
-			get { return false; }
+			get { return Server.LocalServer.Reachable; }
 		}
 
 		public static bool UnityIsInternetReachable
 		{
-			get { return false; }
+			get { return Server.LocalServer.Reachable; }
 		}
 	}
 }

@@ -1,13 +1,16 @@
 using System;
 using System.IO;
 using System.Threading;
+using Server;
 
 namespace EvdaFen.Net.FileDownloader
 {
 	/// <summary>
-	/// Downloads a URL over HTTP into OutputStream. There is no network here: every download fails
-	/// as when the device is offline (OnBeforeStart, then OnError with an
-	/// HTTPRequestIOException inside an HTTPRequestFileDownloaderException; no bytes, status 0).
+	/// Downloads a URL over HTTP into OutputStream (or, made with a target path and given no stream,
+	/// into that file). There is no network here: the request goes to the local server stand-in
+	/// when the setting LocalServer.Address points at this machine; otherwise it fails as when the
+	/// device is offline (OnBeforeStart, then OnError with an HTTPRequestIOException inside an
+	/// HTTPRequestFileDownloaderException; no bytes, status 0).
 	/// </summary>
 	public class HTTPRequestFileDownloader : IFileDownloader
 	{
@@ -37,10 +40,13 @@ namespace EvdaFen.Net.FileDownloader
 			BufferSize = 4096;
 		}
 
+		private readonly string _targetPath;
+
 		public HTTPRequestFileDownloader(string url, string targetPath)
 		{
 			Url = url;
 			BufferSize = 4096;
+			_targetPath = targetPath;
 		}
 
 		/// <summary>Set by FileDownloaderFactory: Download then runs on a pool thread.</summary>
@@ -65,10 +71,46 @@ namespace EvdaFen.Net.FileDownloader
 				OnBeforeStart(this);
 			if (State == States.Cancelled)
 				return;
-			State = States.Failed;
-			var error = new HTTPRequestFileDownloaderException(Url, new HTTPRequestIOException("No network connection"));
-			if (OnError != null)
-				OnError(this, error);
+			var response = LocalServer.Send("GET", new Uri(Url));
+			if (response == null || !response.IsSuccess)
+			{
+				State = States.Failed;
+				HTTPStatusCode = response == null ? 0 : response.StatusCode;
+				var cause = response == null ? (Exception)new HTTPRequestIOException("No network connection") : new IOException("HTTP " + response.StatusCode);
+				if (OnError != null)
+					OnError(this, new HTTPRequestFileDownloaderException(Url, cause));
+				return;
+			}
+			HTTPStatusCode = response.StatusCode;
+			TotalLength = response.Data.Length;
+			var ownStream = OutputStream == null && !string.IsNullOrEmpty(_targetPath);
+			if (ownStream)
+			{
+				var folder = Path.GetDirectoryName(Path.GetFullPath(_targetPath));
+				Directory.CreateDirectory(folder);
+				OutputStream = File.Create(_targetPath);
+			}
+			try
+			{
+				while (DownloadedLength < TotalLength && State == States.Downloading)
+				{
+					var count = (int)Math.Min(BufferSize, TotalLength - DownloadedLength);
+					OutputStream.Write(response.Data, (int)DownloadedLength, count);
+					DownloadedLength += count;
+					if (OnProgressChanged != null)
+						OnProgressChanged(this);
+				}
+			}
+			finally
+			{
+				if (ownStream)
+					OutputStream.Close();
+			}
+			if (State == States.Cancelled)
+				return;
+			State = States.Complete;
+			if (OnComplete != null)
+				OnComplete(this);
 		}
 
 		public void Cancel()
