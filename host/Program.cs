@@ -1,7 +1,7 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | drag PATH DX DY | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -242,6 +242,15 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "drag":
+                // A finger drags over the object by DX, DY pixels and lifts (the gesture library's OnDrag).
+                var drag = rest.Split(' ');
+                var dragged = Find(string.Join(" ", drag.Take(drag.Length - 2)));
+                var delta = new Vector2(float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1]));
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.InProgress, DeltaMove = delta }, SendMessageOptions.DontRequireReceiver);
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.Ended }, SendMessageOptions.DontRequireReceiver);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
@@ -256,7 +265,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | drag PATH DX DY | set PATH VALUE | screen | alert yes|no | quit");
                 break;
         }
     }

@@ -1,6 +1,6 @@
 /*
  * The category/brand selector strip of the order and decorate screens: the tab toggles under
- * UIContainer, the category and brand collection views and the expand button. Switching a tab on
+ * UIContainer, the category and brand collection views (the lists) and the expand button. Switching a tab on
  * reports its GameObject through OnPanelSelected.
  */
 using System;
@@ -39,10 +39,22 @@ public class AssetGroups : MonoBehaviour
 	public void Show(bool animated)
 	{
 		gameObject.SetActive(true);
+		SetListsActive(true);
 	}
 
+	/// <summary>
+	/// Hides the lists; the strip with its expand button stays, so the lists can be opened again.
+	/// </summary>
 	public void Hide(bool animated)
 	{
-		gameObject.SetActive(false);
+		SetListsActive(false);
+	}
+
+	private void SetListsActive(bool active)
+	{
+		if (CategoryCollectionView != null)
+			CategoryCollectionView.gameObject.SetActive(active);
+		if (BrandCollectionView != null)
+			BrandCollectionView.gameObject.SetActive(active);
 	}
 }

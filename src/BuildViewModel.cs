@@ -221,9 +221,16 @@ public class BuildViewModel : BaseViewModel
         }
     }
 
-    /// <summary>Picking a piece of furniture builds it: a placeholder in the shop, in build mode.</summary>
+    /// <summary>Picking a piece of furniture builds it: a placeholder in the shop, in build mode; a locked one is refused.</summary>
     private void OnElementSelected(DecorateElementViewModel element)
     {
+        // A locked element (or one hidden for its lock, not for its download) can't be picked: it
+        // says what unlocks it.
+        if (element.State == DecorateElementState.Locked || (element.State == DecorateElementState.Hidden && !element.IsDownloading))
+        {
+            ShowAlert(AlertFactory.CreateHighLevelItemLocked(element.displayObject.Name));
+            return;
+        }
         SelectedElement = element.displayObject;
         foreach (var e in Elements)
         {

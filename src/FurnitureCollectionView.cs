@@ -8,7 +8,8 @@ using UnityEngine;
 /// The shop floor's furniture as the player touches it, over FurnitureListViewModel: each piece has
 /// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
 /// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away;
-/// the selected piece (one being built) gets the edit view.
+/// the selected piece (one being built or moved) gets the edit view, which goes when its piece leaves
+/// the list. Each piece's scene object gets its view model.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {
@@ -38,9 +39,18 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 			Destroy(_actionPopovers[gone].gameObject);
 			_actionPopovers.Remove(gone);
 		}
+		if (_editView != null && !ViewModel.List.Contains(_editView.ViewModel))
+		{
+			Destroy(_editView.gameObject);
+			_editView = null;
+		}
 		foreach (var furniture in ViewModel.List.Where(x => !_actionPopovers.ContainsKey(x)).ToList())
 		{
 			_actionPopovers[furniture] = Create<FurnitureActionPopover>("Views/UI/FurnitureActionPopover", furniture);
+			// The piece's scene object works through its view model (turning, moving, removing).
+			var piece = GameController.Instance.FurnitureService.GetFurnitureView(furniture.FurnitureNew);
+			if (piece != null)
+				piece.ViewModel = furniture;
 		}
 	}
 
@@ -61,6 +71,9 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 	{
 		var view = ((GameObject)Instantiate(Resources.Load(prefab))).GetComponent<T>();
 		view.transform.SetParent(transform, false);
+		var edit = view as FurnitureEditView;
+		if (edit != null)
+			edit.FurnitureView = GameController.Instance.FurnitureService.GetFurnitureView(furniture.FurnitureNew);
 		view.DataContext = furniture;
 		return view;
 	}

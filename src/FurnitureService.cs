@@ -53,6 +53,7 @@ public class FurnitureService : MvxNotifyPropertyChanged
     {
         foreach (var view in FurnitureViewList.Where(x => x.FurnitureNew == furniture).ToList())
         {
+            SetOccupied(furniture, false);
             FurnitureViewList.Remove(view);
             if (view)
             {
@@ -80,6 +81,13 @@ public class FurnitureService : MvxNotifyPropertyChanged
     public OmgFurniture AddPlaceHolder(Furniture furniture)
     {
         var userFurniture = new UserFurniture { FurnitureId = furniture.FurnitureId, Furniture = furniture, UserBoutiqueId = GameController.Instance.CurrentBoutiqueId };
+        // The piece starts on a free square of the shop's grid.
+        if (BaseGridSystem.Instance != null)
+        {
+            Vector3 position = BaseGridSystem.Instance.GetRandomFreePosition();
+            userFurniture.PositionX = position.x;
+            userFurniture.PositionZ = position.z;
+        }
         var placeHolder = new OmgFurniture { UserFurniture = userFurniture, IsPlaceHolder = true };
         AddToScene(placeHolder);
         return placeHolder;
@@ -98,6 +106,29 @@ public class FurnitureService : MvxNotifyPropertyChanged
         view.FurnitureNew = furniture;
         view.ArtModel = go.transform;
         RegisterFurnitureView(view);
+        SetOccupied(furniture, true);
+    }
+
+    /// <summary>Marks (or frees) the squares the piece stands on in its layer of the shop's grid.</summary>
+    public void SetOccupied(OmgFurniture furniture, bool occupied)
+    {
+        BaseGridSystem grid = BaseGridSystem.Instance;
+        if (grid == null)
+        {
+            return;
+        }
+        UserFurniture userFurniture = furniture.UserFurniture;
+        var position = new Vector3(userFurniture.PositionX, userFurniture.PositionY, userFurniture.PositionZ);
+        bool turned = Mathf.RoundToInt(userFurniture.RotationY / 90f) % 2 != 0;
+        var size = turned ? new Vector3(userFurniture.Furniture.SizeZ, 1, userFurniture.Furniture.SizeX) : new Vector3(userFurniture.Furniture.SizeX, 1, userFurniture.Furniture.SizeZ);
+        if (occupied)
+        {
+            grid.AddOccupied(position, size, BaseGridSystem.OccupiedLayer, 1);
+        }
+        else
+        {
+            grid.SubtractOccupied(position, size, BaseGridSystem.OccupiedLayer, 1);
+        }
     }
 
     public void ResetCurrentFurnitureTypeCountDict()
@@ -384,10 +415,12 @@ public class FurnitureService : MvxNotifyPropertyChanged
     public void SavePositionAndRotation(OmgFurniture furniture, Vector3 position, int rotationY)
     {
         UserFurniture userFurniture = furniture.UserFurniture;
+        SetOccupied(furniture, false);
         userFurniture.PositionX = position.x;
         userFurniture.PositionY = position.y;
         userFurniture.PositionZ = position.z;
         userFurniture.RotationY = rotationY;
+        SetOccupied(furniture, true);
         Save(furniture);
     }
 

@@ -85,7 +85,8 @@ public partial class HostTests
         // The wall-and-floor tab lists the wallpaper and floor tile types.
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Wallpapers\"", screens[2]);
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/DisplayTextLabel: \"Floor Tiles\"", screens[2]);
-        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"100\"", screens[3]);
+        // 100 coins, escalated by 1.1 for each copy owned: the shop has one, so 100 x 1.1^2 = 121.
+        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"121\"", screens[3]);
         Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }

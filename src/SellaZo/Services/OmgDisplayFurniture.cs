@@ -1,8 +1,9 @@
 /*
  * Presents one furniture record as a decoration item (the decorate list and the unlock popup), as
- * OmgFloorTile does for floor tiles: the properties read through to the Furniture record, with a
- * price that picks the gem or coin cost and no stock of its own.
+ * OmgFloorTile does for floor tiles: the properties read through to the Furniture record; the price
+ * escalates with the copies owned, and the stock is the copies owned but not placed.
  */
+using System.Linq;
 using SellaZo.Models.DB;
 
 namespace SellaZo.Services
@@ -15,6 +16,11 @@ namespace SellaZo.Services
         }
 
         public Furniture FurnitureInfo { get; private set; }
+
+        private static UserDataService UserDataService
+        {
+            get { return GameController.Instance.UserDataService; }
+        }
 
         public DecorationTypeEnum DecorationType
         {
@@ -41,14 +47,25 @@ namespace SellaZo.Services
             get { return FurnitureInfo.GemCost; }
         }
 
+        /// <summary>The price is in gems: a gem item, or one owned up to its most.</summary>
         public bool IsGemItem
         {
-            get { return GemCost > 0; }
+            get
+            {
+                bool isGemItem;
+                UserDataService.GetFurniturePrice(FurnitureInfo.FurnitureId, out isGemItem);
+                return isGemItem;
+            }
         }
 
+        /// <summary>The price of the next copy, escalated by the copies owned.</summary>
         public int DisplayCost
         {
-            get { return IsGemItem ? GemCost : CoinCost; }
+            get
+            {
+                bool isGemItem;
+                return UserDataService.GetFurniturePrice(FurnitureInfo.FurnitureId, out isGemItem);
+            }
         }
 
         public int UnlockLevel
@@ -71,14 +88,20 @@ namespace SellaZo.Services
             get { return FurnitureInfo.FurnitureId; }
         }
 
+        /// <summary>Copies owned and not placed in any boutique.</summary>
         public int StockAvailable
         {
-            get { return 0; }
+            get
+            {
+                int owned = UserDataService.GetUserFurnitureInventory(FurnitureInfo.FurnitureId).Quantity;
+                return System.Math.Max(0, owned - UserDataService.UserFurnitureList.Count(x => x.FurnitureId == FurnitureInfo.FurnitureId));
+            }
         }
 
+        /// <summary>The player owns as many copies as the furniture allows.</summary>
         public bool IsMaxStock
         {
-            get { return false; }
+            get { return UserDataService.GetUserFurnitureInventory(FurnitureInfo.FurnitureId).Quantity >= UserDataService.GetFurnitureMaxQty(FurnitureInfo.FurnitureId); }
         }
 
         public int ManufacturerId

@@ -38,12 +38,17 @@ namespace SellaZo.Services
         /// <summary>
         /// A placeholder whose furniture the player already owns unplaced (its inventory count is
         /// above the pieces placed in every boutique): it is placed from stock instead of bought.
+        /// An owned piece being moved is placed again, never bought.
         /// </summary>
         public bool CanTakeFromStock
         {
             get
             {
-                if (!IsPlaceHolder || GameController.Instance == null || GameController.Instance.UserDataService == null)
+                if (!IsPlaceHolder)
+                {
+                    return true;
+                }
+                if (GameController.Instance == null || GameController.Instance.UserDataService == null)
                 {
                     return false;
                 }

@@ -1,9 +1,12 @@
 // The scene object of a placed piece of furniture. It registers itself with FurnitureService
 // (through GameController) while it is alive. It knows whether it hangs on a wall, the piece
 // attached onto it, its popover's view model, and for a mannequin the character model it dresses.
+// While decorating, a tap picks it to move and a drag carries it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
 using EvdaFen.Efa;
 using SellaZo.Services;
 using UnityEngine;
@@ -95,6 +98,46 @@ namespace SellaZo.Models.DB
                     _mannequinComponent = model.AddComponent<CharacterComponent>();
                 }
                 return _mannequinComponent;
+            }
+        }
+
+        /// <summary>
+        /// A tap on a placed piece while decorating picks it to move: the furniture list goes to
+        /// its move mode, which shows the piece's edit view (rotate, colours, put away, place); a
+        /// piece being built is given up.
+        /// </summary>
+        void OnClick()
+        {
+            GameController controller = GameController.Instance;
+            if (controller == null || !controller.IsDecorateTabOpen || FurnitureNew == null || FurnitureNew.IsPlaceHolder
+                || !controller.FurnitureService.CanSelectFurniture)
+            {
+                return;
+            }
+            controller.FurnitureService.RemoveAllPlaceHolder();
+            Mvx.Resolve<IMvxMessenger>().Publish(FurnitureCollectionViewChangeModeMessage.ChangeToMoveMode(this, FurnitureNew));
+        }
+
+        /// <summary>
+        /// Dragging the piece being moved or built carries it over the floor (a centimetre of the
+        /// finger's move is a square); on release it settles whole squares from where it stood and
+        /// its place is kept.
+        /// </summary>
+        void OnDrag(DragGesture gesture)
+        {
+            if (ViewModel == null || ViewModel.Parent.SelectedItem != ViewModel)
+            {
+                return;
+            }
+            transform.position += new Vector3(gesture.DeltaMove.x.Centimeters(), 0, gesture.DeltaMove.y.Centimeters());
+            if (gesture.State == GestureRecognitionState.Ended)
+            {
+                Vector3 position = ViewModel.Position;
+                position.x += Mathf.RoundToInt(transform.position.x - position.x);
+                position.z += Mathf.RoundToInt(transform.position.z - position.z);
+                transform.position = position;
+                ViewModel.Position = position;
+                ViewModel.SaveFurnitureLocationCommand.Execute(null);
             }
         }
 
