@@ -12,11 +12,6 @@ public partial class HostTests
     const string Decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
     const string Edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
 
-    static string NewFolder()
-    {
-        return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
-    }
-
     /// <summary>Rows of the save the host left in folder.</summary>
     static List<object[]> SaveRows(string folder, string sql)
     {
