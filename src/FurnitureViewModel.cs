@@ -1048,6 +1048,11 @@ public class FurnitureViewModel : BaseViewModel
             RequestCleanUpFurniture();
             return;
         }
+        if (FurnitureNew.FurnitureTypeId == (int)FurnitureType.TypeIds.mannequin)
+        {
+            StateService.Instance.GoToDressUpMannequinState(FurnitureNew.UserFurniture.UserFurnitureId);
+            return;
+        }
         {
             int categoryId = 0;
             if (FurnitureNew.FurnitureInfo != null)

@@ -54,4 +54,38 @@ public partial class HostTests
         Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 2\"", screens[4]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void AMannequinBoughtInTheDisplaysTabIsDressedInAStockedProductFromItsBubble()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+        const string mannequin = "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#6/AnimatedActionPopover/CoinButton";
+        // Linen Shirt is ordered and stocked, so it may be worn; then a mannequin is bought.
+        PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
+            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "quit");
+        var bought = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
+            "set " + decorate + "FurnitureGroups/UIContainer/ToggleDisplays true", "run 30", "screen",
+            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            "tap " + decorate + "BuildView/ElementCollectionView/DecorateElementView#1/FurnitureButton", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/BuyButton", "run 30", "quit");
+
+        // The next start leaves the first dress-up for the shop floor, where the mannequin's bubble dresses it.
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", mannequin, "run 30", "screen",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#1/AssetButton", "run 30",
+            "tap " + Dressup + "BackButton", "run 30", mannequin, "run 30", "tap " + Dressup + "TabGrid/WornTab/Button", "run 60", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Mannequins\"", bought);
+        Assert.Contains(Dressup + "CharacterNameLabel: \"Mannequin\"", screens[1]);
+        // Saved on leaving: the mannequin's Worn tab lists the shirt when it is dressed again.
+        Assert.Contains("Dressup_Mannequin", screens[1]);
+        Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Linen Shirt\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, bought + screen);
+    }
 }

@@ -104,6 +104,19 @@ namespace SellaZo.Services
 		}
 
 		/// <summary>
+		/// Dresses the mannequin placed as that user furniture.
+		/// </summary>
+		public void GoToDressUpMannequinState(int userFurnitureId)
+		{
+			Publish(new ChangeToDressUpStateParameter
+			{
+				SubState = ChangeToDressUpStateParameter.DressupSubState.Mannequin,
+				TargetObjectType = ChangeToDressUpStateParameter.DressupObjectType.Product,
+				UserFurnitureId = userFurnitureId,
+			});
+		}
+
+		/// <summary>
 		/// Dresses a staff member for a fashion contest entry.
 		/// </summary>
 		public void GoToDressUpContestState(OmgCharacter staff, int contestId, bool showContestTip)
