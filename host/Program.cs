@@ -179,6 +179,15 @@ static class Program
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
         }
+        if (view is QuestPanelView quests)
+        {
+            // Each page's list sits in its page's panel; the completed list's wrap content holds
+            // the rows it recycles.
+            quests.QuestList.transform.SetParent(quests.QuestPanel.transform, false);
+            quests.TaskList.transform.SetParent(quests.TaskPanel.transform, false);
+            quests.QuestCompletedList.transform.SetParent(quests.QuestCompletedPanel.transform, false);
+            for (int i = 0; i < 4; i++) new GameObject("Row" + i).transform.SetParent(quests.QuestCompletedWrapContent.transform, false);
+        }
         if (view is DressupView dressup)
         {
             foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
+using SellaZo.Models.DB;
 using SellaZo.Services;
 using UnityEngine;
 
@@ -75,8 +76,64 @@ public class QuestPanelViewModel : BaseViewModel
         StateChanged = !StateChanged;
     }
 
+    /// <summary>
+    /// A task's Go closes the book and goes to the state where the task is done; its Skip
+    /// (selected) pays the task's gems and finishes it, then the task list is drawn again.
+    /// </summary>
     private void OnTaskSelected(OmgTask task, bool selected)
     {
+        if (selected)
+        {
+            GameController.Instance.SpendCurrency(CurrencyType.CURRENCY_GEM, task.SkipGems, success =>
+            {
+                if (!success)
+                {
+                    return;
+                }
+                QuestService.FinishTask(task);
+                if (_SelectedQuest != null && QuestService.GetQuest(_SelectedQuest.QuestId) != null)
+                {
+                    SelectQuest(_SelectedQuest);
+                }
+                else
+                {
+                    BackCommand.Execute(null);
+                }
+            }, TransactionPlace.QUEST);
+            return;
+        }
+
+        DoClose();
+        var state = StateService.Instance;
+        switch (task.TaskType)
+        {
+            case Task.StockProductBrand:
+            case Task.StockProductCategory:
+            case Task.StockProductTag:
+            case Task.DesignProductBrand:
+            case Task.DesignProductCategory:
+                state.GoToOrderState(task.VariableX, task.VariableY, task.VariableC);
+                break;
+            case Task.PlaceFurnitureManufacturer:
+            case Task.PlaceFurnitureType:
+            case Task.PlaceFurnitureTag:
+                state.GoToDecorateState(task.VariableX, task.TaskType == Task.PlaceFurnitureType ? task.VariableY : 0, task.TaskType == Task.PlaceFurnitureManufacturer ? task.VariableY : 0);
+                break;
+            case Task.DressupBrand:
+            case Task.DressupCategory:
+            case Task.DressupTag:
+            case Task.WearLookItem:
+            case Task.WearLookItemCategory:
+                state.GoToFashionDressUpStaffState(GameController.Instance.CharacterService.GetStaffByCharacterId(1));
+                break;
+            case Task.EnterContest:
+            case Task.VoteContest:
+                state.GoToContestState();
+                break;
+            default:
+                state.GoToNormalState();
+                break;
+        }
     }
 
     public bool IsQuestPage() { return _page == Page.Quest; }
@@ -104,8 +161,18 @@ public class QuestPanelViewModel : BaseViewModel
         }
     }
 
-    public ObservableCollection<QuestElementViewModel> QuestList { get; private set; }
-    public ObservableCollection<TaskElementViewModel> TaskList { get; private set; }
+    private ObservableCollection<QuestElementViewModel> _questList;
+    public ObservableCollection<QuestElementViewModel> QuestList
+    {
+        get { return _questList; }
+        private set { _questList = value; RaisePropertyChanged(() => QuestList); }
+    }
+    private ObservableCollection<TaskElementViewModel> _taskList;
+    public ObservableCollection<TaskElementViewModel> TaskList
+    {
+        get { return _taskList; }
+        private set { _taskList = value; RaisePropertyChanged(() => TaskList); }
+    }
     public ObservableCollection<QuestCompletedElementViewModel> QuestCompletedList { get; private set; }
 
     private int _questCompletedLength;
@@ -143,7 +210,12 @@ public class QuestPanelViewModel : BaseViewModel
     public string RewardGems { get; private set; } = "0";
     public string RewardTickets { get; private set; } = "0";
     public string RewardExp { get; private set; } = "0";
-    public bool HaveStory { get; private set; }
+    private bool _haveStory;
+    public bool HaveStory
+    {
+        get { return _haveStory; }
+        private set { _haveStory = value; RaisePropertyChanged(() => HaveStory); }
+    }
     public bool ShowRewardItem { get; private set; }
     public bool IconBgEnabled { get; private set; }
     public string CharacterTextureName { get; private set; }
@@ -203,16 +275,15 @@ public class QuestPanelViewModel : BaseViewModel
         }
     }
 
+    /// <summary>
+    /// The view runs this on each change of ThisCityOnlyOn (the city toggle's value): the list
+    /// is drawn again for the flag as it now is.
+    /// </summary>
     public ICommand ToggleCityQuestCommand
     {
         get
         {
-            return new MvxCommand(() =>
-            {
-                ThisCityOnlyOn = !ThisCityOnlyOn;
-                RefreshQuestList();
-                RaisePropertyChanged(() => QuestList);
-            });
+            return new MvxCommand(RefreshQuestList);
         }
     }
 

@@ -66,7 +66,7 @@ public class CsvTests : IDisposable
         // A quest links its tasks, its dialogs, its owner and its reward.
         Assert.Equal(new[] { "40011", "40012", "40013" }, Rows("app.db", "select task_id from task where quest_id = 4001 order by task_id").Select(r => r[0].ToString()));
         var quest = Rows("app.db", "select open_dialog_id, quest_owner_id, unlock_type, unlock_id from quest where quest_id = 4001")[0];
-        Assert.Equal(new object[] { "4001", "1", "item", "1003" }, quest.Select(x => x.ToString()));
+        Assert.Equal(new object[] { "4001", "1", "product", "2003" }, quest.Select(x => x.ToString()));
         Assert.Equal("4001", Scalar("app.db", "select unlock_quest_id from product where product_id = 2003").ToString());
         Assert.Equal("4002", Scalar("app.db", "select unlock_quest_id from character where character_id = 4").ToString());
         // CreateAppDb's own cross-links: item types, award items, layers and render queues.

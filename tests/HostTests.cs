@@ -102,8 +102,8 @@ public partial class HostTests
         Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Before we open, let us pick an outfit for me.\"", screens[1]);
         Assert.Contains("UI Root/MainMenuView/UINavigationController/DressupView/CharacterNameLabel: \"Emma\"", screens[2]);
         Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Welcome to your new boutique! I am Emma, your assistant.\"", screens[3]);
-        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
-        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
+        Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
+        Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 

@@ -156,15 +156,13 @@ namespace SellaZo.CSVImporters
                 Product product = Find(ImportedProducts, id, type, quest.QuestId);
                 product.UnlockQuestId = quest.QuestId;
                 reward = product;
-                quest.UnlockType = product.ItemId > 0 ? UserUnlockItem.Item : UserUnlockItem.Prop;
-                id = product.ItemId > 0 ? product.ItemId : product.PropsId;
+                quest.UnlockType = Quest.Product;
                 break;
             case "look":
                 YouCustomization you = Find(ImportedYouCustomizations, id, type, quest.QuestId);
                 you.UnlockQuestId = quest.QuestId;
                 reward = you;
-                quest.UnlockType = UserUnlockItem.Item;
-                id = you.ItemId;
+                quest.UnlockType = Quest.YouCustomization;
                 break;
             case "furniture":
                 Furniture furniture = Find(ImportedFurnitures, id, type, quest.QuestId);
