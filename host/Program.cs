@@ -1,7 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit
+// (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +30,7 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        BuildArt();
         BuildScene();
 
         string line;
@@ -54,6 +56,30 @@ static class Program
             File.Copy(file, Path.Combine(csv, Path.GetFileName(file)), true);
         new DatabaseManager().CreateAppDb(appDb);
         if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
+    }
+
+    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
+    static void BuildArt()
+    {
+        var names = new List<string>();
+        using (var db = new SQLite.SQLiteConnection(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)))
+        {
+            foreach (var item in db.Table<SellaZo.Models.DB.Item>())
+                names.AddRange(item.IsEfaAsset ? new[] { item.Thumbnail, item.EfaFileName } : new[] { item.Thumbnail });
+            foreach (var props in db.Table<SellaZo.Models.DB.Props>())
+                names.AddRange(new[] { props.Thumbnail, props.PropsBundleName1, props.PropsBundleName2, props.PropsBundleName3, props.PropsBundleName4 }
+                    .Where(n => !string.IsNullOrEmpty(n)).Select((n, i) => i == 0 ? n : n + ".ggl.assetbundle"));
+            foreach (var pose in db.Table<SellaZo.Models.DB.Pose>())
+                names.AddRange(new[] { pose.GetThumbnail(), AssetEfaService.GetAnimationPath(pose.BodyAnimationAssetId) });
+            foreach (var expression in db.Table<SellaZo.Models.DB.Expression>())
+                names.AddRange(new[] { expression.GetThumbnail(), AssetEfaService.GetAnimationPath(expression.FaceAnimationAssetId) });
+        }
+        foreach (var path in names.Select(n => StoragePath.Instance.GetStreamingAssetsPath(n)).Where(p => !File.Exists(p)))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[0]);
+        }
     }
 
     static string FindSheets()
@@ -259,13 +285,26 @@ static class Program
                 UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "pause":
+                // The app goes to the background.
+                PlayerLoop.SendApplicationPause(true);
+                break;
+            case "resume":
+                // The app comes back to the foreground.
+                PlayerLoop.SendApplicationPause(false);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "away":
+                // The device's clock moves on, as when the player is away that long.
+                DeviceClock.MoveOn(double.Parse(rest));
+                break;
             case "quit":
                 // The player leaves the app: it goes to the background, then ends.
                 PlayerLoop.SendApplicationPause(true);
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

@@ -8,6 +8,7 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.Services.Adcolony;
 using EvdaFen.Services.Chartboost;
 using EvdaFen.Services.Polljoy;
+using EvdaFen.Services.SaveToGallery;
 using SellaZo.Services;
 using UnityEngine;
 
@@ -39,6 +40,7 @@ public class AppDelegate : MonoBehaviour
 		Mvx.RegisterSingleton<IPolljoyService>(new PolljoyService());
 		Mvx.RegisterSingleton(new VungleService());
 		Mvx.RegisterSingleton(new OmgCrossPromoService());
+		Mvx.RegisterSingleton<ISaveToGalleryService>(new SaveToGalleryService());
 		var bundleUpdateService = new OmgBundleUpdateService();
 		bundleUpdateService.Init();
 		Mvx.RegisterSingleton(bundleUpdateService);
@@ -48,8 +50,9 @@ public class AppDelegate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The app going to the background pauses the game (which saves it) and coming back resumes
-	/// it, through the messenger, once the start has set it up.
+	/// The app going to the background pauses the game (which saves it, stops the game tick and
+	/// disconnects the save) and coming back resumes it, through the messenger, once the start has
+	/// set it up: the save is connected again first and the game tick runs again after it.
 	/// </summary>
 	void OnApplicationPause(bool paused)
 	{
@@ -57,9 +60,18 @@ public class AppDelegate : MonoBehaviour
 		if (!Mvx.TryResolve(out messenger))
 			return;
 		if (paused)
+		{
 			messenger.Publish(new PauseGameMessage(this));
-		else
-			messenger.Publish(new ResumeGameMessage(this));
+			return;
+		}
+		DatabaseManager db;
+		if (Mvx.TryResolve(out db) && !db.IsConnected)
+		{
+			db.Connect();
+			Mvx.Resolve<UserDataService>().ConnectDatabase(db);
+		}
+		messenger.Publish(new ResumeGameMessage(this));
+		GameController.Instance.EnableGameTick(true);
 	}
 
 	public class TransactionLog
