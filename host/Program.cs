@@ -1,7 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | tapscreen | back | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | screen | alert yes|no | pause | resume
+// | away SECONDS | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +30,9 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        BuildArt();
         BuildScene();
+        PlayerLoop.SceneBuilder = name => BuildScene();
 
         string line;
         Console.Write("> ");
@@ -54,6 +57,30 @@ static class Program
             File.Copy(file, Path.Combine(csv, Path.GetFileName(file)), true);
         new DatabaseManager().CreateAppDb(appDb);
         if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
+    }
+
+    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
+    static void BuildArt()
+    {
+        var names = new List<string>();
+        using (var db = new SQLite.SQLiteConnection(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)))
+        {
+            foreach (var item in db.Table<SellaZo.Models.DB.Item>())
+                names.AddRange(item.IsEfaAsset ? new[] { item.Thumbnail, item.EfaFileName } : new[] { item.Thumbnail });
+            foreach (var props in db.Table<SellaZo.Models.DB.Props>())
+                names.AddRange(new[] { props.Thumbnail, props.PropsBundleName1, props.PropsBundleName2, props.PropsBundleName3, props.PropsBundleName4 }
+                    .Where(n => !string.IsNullOrEmpty(n)).Select((n, i) => i == 0 ? n : n + ".ggl.assetbundle"));
+            foreach (var pose in db.Table<SellaZo.Models.DB.Pose>())
+                names.AddRange(new[] { pose.GetThumbnail(), AssetEfaService.GetAnimationPath(pose.BodyAnimationAssetId) });
+            foreach (var expression in db.Table<SellaZo.Models.DB.Expression>())
+                names.AddRange(new[] { expression.GetThumbnail(), AssetEfaService.GetAnimationPath(expression.FaceAnimationAssetId) });
+        }
+        foreach (var path in names.Select(n => StoragePath.Instance.GetStreamingAssetsPath(n)).Where(p => !File.Exists(p)))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[0]);
+        }
     }
 
     static string FindSheets()
@@ -118,6 +145,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
@@ -183,6 +211,15 @@ static class Program
             foreach (var child in bar.transform.Cast<Transform>().ToList())
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
+        }
+        if (view is QuestPanelView quests)
+        {
+            // Each page's list sits in its page's panel; the completed list's wrap content holds
+            // the rows it recycles.
+            quests.QuestList.transform.SetParent(quests.QuestPanel.transform, false);
+            quests.TaskList.transform.SetParent(quests.TaskPanel.transform, false);
+            quests.QuestCompletedList.transform.SetParent(quests.QuestCompletedPanel.transform, false);
+            for (int i = 0; i < 4; i++) new GameObject("Row" + i).transform.SetParent(quests.QuestCompletedWrapContent.transform, false);
         }
         if (view is DressupView dressup)
         {
@@ -257,6 +294,15 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "drag":
+                // A finger drags over the object by DX, DY pixels and lifts (the gesture library's OnDrag).
+                var drag = rest.Split(' ');
+                var dragged = Find(string.Join(" ", drag.Take(drag.Length - 2)));
+                var delta = new Vector2(float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1]));
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.InProgress, DeltaMove = delta }, SendMessageOptions.DontRequireReceiver);
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.Ended }, SendMessageOptions.DontRequireReceiver);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
@@ -267,13 +313,26 @@ static class Program
                 UICamera.Notify(answer.gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "pause":
+                // The app goes to the background.
+                PlayerLoop.SendApplicationPause(true);
+                break;
+            case "resume":
+                // The app comes back to the foreground.
+                PlayerLoop.SendApplicationPause(false);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "away":
+                // The device's clock moves on, as when the player is away that long.
+                DeviceClock.MoveOn(double.Parse(rest));
+                break;
             case "quit":
                 // The player leaves the app: it goes to the background, then ends.
                 PlayerLoop.SendApplicationPause(true);
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }
