@@ -6,7 +6,6 @@ using Xunit;
 public partial class HostTests
 {
     const string Dressup = "UI Root/MainMenuView/UINavigationController/DressupView/";
-    const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
     [Fact]
     public void AHairstyleWornFromTheLookTabIsStillWornAfterARestart()

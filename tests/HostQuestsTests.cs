@@ -5,7 +5,6 @@ using Xunit;
 // Quests and offers as a player reaches them through the host.
 public partial class HostTests
 {
-    const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
     const string Quests = "UI Root/QuestPanelView/";
 
     /// <summary>The first start's story, up to the quest panel listing quest 4001.</summary>

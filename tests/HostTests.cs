@@ -7,6 +7,8 @@ using Xunit;
 // commands, its screen read back.
 public partial class HostTests
 {
+    internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
+
     internal static string Play(params string[] commands)
     {
         return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
