@@ -4,7 +4,6 @@ using Xunit;
 // Screens as a player opens and closes them: tabs, popups and their chain, the host's taps and keys.
 public partial class HostTests
 {
-    const string NoFault = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
     const string MenuBar = "UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/";
 
     [Fact]
@@ -16,7 +15,7 @@ public partial class HostTests
 
         Assert.DoesNotContain("UINavigationController/DressupView", last);
         Assert.Contains(MenuBar + "DressupButton: button", last);
-        Assert.DoesNotMatch(NoFault, screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -37,6 +36,6 @@ public partial class HostTests
         Assert.Contains(MenuBar + "OrderButtonContainer/Button: button", screens[2]);
         Assert.DoesNotContain("DecorateView", screens[3]);
         Assert.Contains(MenuBar + "DecorateButton: button", screens[3]);
-        Assert.DoesNotMatch(NoFault, screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
