@@ -38,4 +38,28 @@ public partial class HostTests
         Assert.Contains(MenuBar + "DecorateButton: button", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void TheFirstQuestsRewardIsFollowedByTheLevelUpPopupWhichClosesToTheNextQueuedPopup()
+    {
+        const string quests = "UI Root/QuestPanelView/", next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        var screen = Play("run 60", next, "run 10", "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30",
+            "alert yes", "run 30", next, "run 10", next, "run 10", next, "run 40",
+            "tap " + quests + "QuestPanel/QuestList/QuestElementView/BtnQuest", "run 10",
+            "tap " + quests + "TaskPanel/TaskList/TaskElementView#3/BtnSkip", "run 10", "tap " + quests + "BtnClose", "run 10",
+            // Stocking an ordered top finishes quest 4001.
+            "tap " + MenuBar + "OrderButtonContainer/Button", "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
+            "tapscreen", "run 10", "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
+            "tap UI Root/QuestRewardView/BtnCollect", "run 120", "screen", "tap UI Root/LevelUpPanelView/CollectButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("UI Root/LevelUpPanelView/LevelLabel: \"Level 2\"", screens[1]);
+        Assert.Contains("UI Root/LevelUpPanelView/CollectionView/UnlockElementView#1/ProductNameLabel: \"Silk Blouse\"", screens[1]);
+        Assert.DoesNotContain("LevelUpPanelView", screens[2]);
+        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }
