@@ -123,6 +123,7 @@ static class Program
         new GameObject("UI Root").AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
+        new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
             Resources.Load<Texture2D>(texture);

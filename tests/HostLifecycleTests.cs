@@ -115,4 +115,18 @@ public partial class HostTests
         Assert.Contains("UI Root/SettingsView/ConfirmGemToggle: toggle on", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void QuittingWithAnOrderInASlotSchedulesItsReminderAndTheComingEvents()
+    {
+        var folder = NewFolder();
+        var screen = PlayIn(folder, [.. OrderLinenShirt, "quit"]);
+
+        var reminders = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "local_notifications.txt"));
+        // The 60 s order, about a minute from now; the sheet's event still to come, not the past ones.
+        var ready = System.DateTime.ParseExact(reminders[0].Split(',')[0], "yyyy-MM-dd HH:mm:ss", null);
+        Assert.InRange((ready - System.DateTime.Now).TotalSeconds, 30, 61);
+        Assert.Equal(["Linen Shirt is ready!", "The Summer Fair starts today!"], System.Array.ConvertAll(reminders, x => x.Split(',', 2)[1]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

@@ -1,25 +1,27 @@
-// Local push notifications. Whether the player was asked and allowed them is kept in the
-// preferences; scheduling is the device's notification host, of which only a log line is left.
+// Local push notifications. Whether the player was asked and allowed them, and which reminders
+// the player wants, is kept in the user config; the reminders go to the device's notification
+// service (LocalNotifications).
+using System;
+using System.Linq;
+using Cirrious.CrossCore;
+using SellaZo.Models.DB;
 using UnityEngine;
 
 namespace SellaZo.Services
 {
     public class NotificationController : MonoBehaviour
     {
-        private const string AskedKey = "NotificationController.IsAskedNotification";
-        private const string AllowKey = "NotificationController.IsAllowNotification";
-
         /// <summary>The player was asked once whether to allow notifications.</summary>
         public static bool IsAskedNotification
         {
-            get { return PlayerPrefs.GetInt(AskedKey, 0) == 1; }
-            set { PlayerPrefs.SetInt(AskedKey, value ? 1 : 0); }
+            get { return UserConfigService.Instance.GetBool(UserConfigKey.IsAskedNotication); }
+            set { UserConfigService.Instance.SetBool(UserConfigKey.IsAskedNotication, value); }
         }
 
         public static bool IsAllowNotification
         {
-            get { return PlayerPrefs.GetInt(AllowKey, 0) == 1; }
-            set { PlayerPrefs.SetInt(AllowKey, value ? 1 : 0); }
+            get { return UserConfigService.Instance.GetBool(UserConfigKey.IsAllowNotification); }
+            set { UserConfigService.Instance.SetBool(UserConfigKey.IsAllowNotification, value); }
         }
 
         private const string ScheduleMysteryBoxKey = "IsScheduleMysteryBoxNotication";
@@ -56,10 +58,28 @@ namespace SellaZo.Services
             set { UserConfigService.Instance.SetBool(UserConfigKey.IsScheduleChallengeStartNotication, value); }
         }
 
-        /// <summary>Schedules the game's reminders with the device; here only logged.</summary>
+        /// <summary>
+        /// Replaces the reminders scheduled with the device, unless the player said no when asked:
+        /// each slot's order when it is ready, the next mystery box when the player wants it, and
+        /// the events (event_notification) still to come.
+        /// </summary>
         public static void ScheduleNotifications()
         {
-            Debug.Log("NotificationController.ScheduleNotifications: no notification host, allowed=" + IsAllowNotification);
+            LocalNotifications.CancelAll();
+            if (IsAskedNotification && !IsAllowNotification)
+                return;
+            var userDataService = Mvx.Resolve<UserDataService>();
+            DateTime now = UnbiasedTime.Instance.Now();
+            foreach (UserSlot slot in userDataService.UserSlotList.Where(x => x.ProductId > 0 && userDataService.GetSlotRemainingTime(x) > 0))
+            {
+                // Game time runs TimeScale times as fast as the clock.
+                float seconds = userDataService.GetSlotRemainingTime(slot) / EvdaFen.GameTime.TimeScale;
+                LocalNotifications.Schedule(now.AddSeconds(seconds), userDataService.GetProduct(slot.ProductId).Name + " is ready!");
+            }
+            if (UserConfigService.Instance.GetBool(ScheduleMysteryBoxKey) && userDataService.UserData.NextMysteryBoxDate > DateTime.MinValue)
+                LocalNotifications.Schedule(userDataService.UserData.NextMysteryBoxDate.ToLocalTime(), "Your mystery boxes are ready!");
+            foreach (EventNotification eventNotification in userDataService.GetEventNotificationList().Where(x => x.EventDate > now))
+                LocalNotifications.Schedule(eventNotification.EventDate, eventNotification.EventText);
         }
     }
 }
