@@ -1,7 +1,7 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit
+// Commands: run N | tap PATH | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit
 // (# starts a comment)
 using System;
 using System.Collections.Generic;
@@ -268,6 +268,11 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "submit":
+                // The return key on an input.
+                Find(rest).GetComponent<UIInput>().Submit();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
@@ -295,7 +300,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
+                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

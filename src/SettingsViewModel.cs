@@ -189,7 +189,7 @@ public class SettingsViewModel : BaseNetworkViewModel
     }
 
     public ICommand FacebookLoginInfoCommand { get { return new MvxCommand(() => { }); } }
-    public ICommand ShowGoogleCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand ShowGoogleCommand { get { return GameController.Instance.MainMenuViewModel.ShowGoogleCommand; } }
     public ICommand BackupHintsCommand { get { return new MvxCommand(() => { }); } }
     public ICommand FAQCommand { get { return new MvxCommand(() => { }); } }
     public ICommand EmailCommand { get { return new MvxCommand(() => { }); } }

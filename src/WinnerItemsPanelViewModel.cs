@@ -137,27 +137,16 @@ public class WinnerItemsPanelViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Buys each item not owned yet through the dress-up screen, one after another; every success
-    /// is revealed through TargetDressupObject.
+    /// Buys each item not owned yet through its element's BuyCommand, which refuses collection,
+    /// quest and deal items with their popups; each item bought is revealed through TargetDressupObject.
     /// </summary>
     void UnlockAllItems()
     {
-        var dressup = GameController.Instance.MainMenuViewModel.DressupViewModel;
         foreach (var element in ItemList.Where(x => !x.IsSold).ToList())
         {
-            var obj = element.DressupObject;
-            System.Action<bool> done = success =>
-            {
-                if (success)
-                {
-                    element.Update();
-                    TargetDressupObject = obj;
-                }
-            };
-            if (obj.IsProduct() && !UserDataService.HasUserDesignedProduct(obj.GetProductId()) && UserDataService.UserData.UserLevel >= obj.GetUnlockLevel())
-                dressup.Design((Product)obj, done, TransactionPlace.CONTEST_WINNER_ITEM);
-            else
-                dressup.UnlockOrBuy(obj, done, TransactionPlace.CONTEST_WINNER_ITEM);
+            element.BuyCommand.Execute(null);
+            if (element.IsSold)
+                TargetDressupObject = element.DressupObject;
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIInput (global namespace): a text field. Setting value shows it on the label
-// (the default text when empty) and runs onChange.
+// (the default text when empty) and runs onChange; Submit (the return key) runs onSubmit.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,6 +37,16 @@ public class UIInput : MonoBehaviour
     {
         get { return mDefaultText; }
         set { mDefaultText = value ?? ""; UpdateLabel(); }
+    }
+
+    /// <summary>The input whose onSubmit is running.</summary>
+    public static UIInput current;
+
+    public void Submit()
+    {
+        current = this;
+        EventDelegate.Execute(onSubmit);
+        current = null;
     }
 
     void UpdateLabel()

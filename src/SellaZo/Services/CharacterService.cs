@@ -279,7 +279,9 @@ namespace SellaZo.Services
         /// <summary>The character of the orthographic camera (dress-up, shared outfits), wearing its saved outfit.</summary>
         public OrthographicCharacter CreateOthographicCharacter(int characterId, DialogCharacter.DialogPosition position)
         {
-            return CreateCameraCharacter<OrthographicCharacter>(characterId, position);
+            OrthographicCharacter character = CreateCameraCharacter<OrthographicCharacter>(characterId, position);
+            character.transform.SetParent(GameController.Instance.OrthographicCameraSetup.CharacterRoot, false);
+            return character;
         }
 
         public void RemoveDialogCharacter(DialogCharacter character)

@@ -1,5 +1,10 @@
-// Google Play Games sign-in, achievements and leaderboards. This build has no sign-in host, so
-// the player is never signed in and achievements are not sent.
+// Google Play Games sign-in, achievements and leaderboards. The sign-in host is a stand-in: when
+// the player asks to sign in, a local player is signed in; the achievements (app.db's achievement
+// rows) and leaderboard scores sent while signed in are recorded in play_games.txt in the data
+// folder instead of reaching Google.
+using System.IO;
+using System.Linq;
+using SellaZo.Models.DB;
 using UnityEngine;
 
 namespace SellaZo.Services
@@ -8,6 +13,7 @@ namespace SellaZo.Services
     {
         private readonly UserDataService _userDataService;
         private readonly QuestService _questService;
+        private bool _signedIn;
 
         public OmgGooglePlayGameServices(UserDataService userDataService, QuestService questService)
         {
@@ -17,37 +23,47 @@ namespace SellaZo.Services
 
         public bool IsSignedIn()
         {
-            return false;
+            return _signedIn;
         }
 
         /// <summary>Unlocks the achievement of reaching the level; needs a signed-in player.</summary>
         public void UnlockLevelUpAchievement(int level)
         {
-            if (!IsSignedIn())
-            {
-                Debug.Log("Google Play Games: not signed in, level " + level + " achievement not sent");
-            }
+            Unlock(Achievement.TriggerLevelUp, level);
         }
 
         /// <summary>Unlocks the achievement of finishing the quest; needs a signed-in player.</summary>
         public void UnlockQuestCompleteAchievement(int questId)
         {
+            Unlock(Achievement.TriggerQuestComplete, questId);
+        }
+
+        /// <summary>Unlocks each achievement of app.db with this trigger and value.</summary>
+        private void Unlock(string triggerType, int variableN)
+        {
             if (!IsSignedIn())
             {
-                Debug.Log("Google Play Games: not signed in, quest " + questId + " achievement not sent");
+                Debug.Log("Google Play Games: not signed in, " + triggerType + " " + variableN + " achievement not sent");
+                return;
+            }
+            foreach (Achievement achievement in _userDataService.GetAchievementTable().Where(x => x.TriggerType == triggerType && x.VariableN == variableN).ToList())
+            {
+                Record("achievement " + achievement.GoogleAchievementIdStr + " " + achievement.AchievementName);
             }
         }
 
         /// <summary>
         /// Asks the sign-in host to sign the player in; onSuccess or onFail gets the host's status
-        /// text. There is no host, so sign-in fails.
+        /// text. The stand-in signs a local player in.
         /// </summary>
         public void SignIn(System.Action<string> onSuccess, System.Action<string> onFail)
         {
-            Debug.Log("Google Play Games: no sign-in host, sign-in failed");
-            if (onFail != null)
+            _signedIn = true;
+            UserConfigService.Instance.SetBool(UserConfigKey.GooglePlayGameExplicitlySignOut, false);
+            Record("signed in");
+            if (onSuccess != null)
             {
-                onFail("offline");
+                onSuccess("signed in");
             }
         }
 
@@ -64,6 +80,7 @@ namespace SellaZo.Services
         /// <summary>Signs out and remembers it, so the next start does not sign in by itself.</summary>
         public void SignOut()
         {
+            _signedIn = false;
             UserConfigService.Instance.SetBool(UserConfigKey.GooglePlayGameExplicitlySignOut, true);
         }
 
@@ -72,18 +89,21 @@ namespace SellaZo.Services
         {
             if (IsSignedIn())
             {
-                UnlockLevelUpAchievement(_userDataService.UserData.UserLevel);
+                for (int level = 1; level <= _userDataService.UserData.UserLevel; level++)
+                {
+                    UnlockLevelUpAchievement(level);
+                }
             }
         }
 
         public void ShowLeaderboards()
         {
-            Debug.Log("Google Play Games: not signed in, no leaderboards to show");
+            Debug.Log("Google Play Games: the leaderboards screen (" + RecordCount("score") + " scores sent)");
         }
 
         public void ShowAchievements()
         {
-            Debug.Log("Google Play Games: not signed in, no achievements to show");
+            Debug.Log("Google Play Games: the achievements screen (" + RecordCount("achievement") + " unlocked)");
         }
 
         /// <summary>Submits the week's best daily sales to the leaderboard; needs a signed-in player.</summary>
@@ -92,7 +112,25 @@ namespace SellaZo.Services
             if (!IsSignedIn())
             {
                 Debug.Log("Google Play Games: not signed in, daily sales score " + amount + " not sent");
+                return;
             }
+            Record("score daily_sales " + amount);
+        }
+
+        private static string RecordPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "play_games.txt"); }
+        }
+
+        private static void Record(string line)
+        {
+            Debug.Log("Google Play Games: " + line);
+            File.AppendAllText(RecordPath, line + "\n");
+        }
+
+        private static int RecordCount(string kind)
+        {
+            return File.Exists(RecordPath) ? File.ReadAllLines(RecordPath).Count(x => x.StartsWith(kind + " ")) : 0;
         }
     }
 }
