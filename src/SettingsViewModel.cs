@@ -218,4 +218,16 @@ public class SettingsViewModel : BaseNetworkViewModel
     {
         get { return new MvxCommand(() => Application.Quit()); }
     }
+
+    /// <summary>
+    /// Closing undoes what opening did (MainMenuViewModel.ShowSettingsCommand): the settings flag
+    /// that holds back popups is cleared, and the slot bar and the characters show again.
+    /// </summary>
+    protected override bool DoClose()
+    {
+        GameController.Instance.IsSettingPanelShowing = false;
+        GameController.Instance.MainMenuViewModel.SlotPanel.IsShow = true;
+        GameController.Instance.CharacterService.ShowCharacters();
+        return base.DoClose();
+    }
 }

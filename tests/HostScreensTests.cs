@@ -40,7 +40,7 @@ public partial class HostTests
     }
 
     [Fact]
-    public void TheFirstQuestsRewardIsFollowedByTheLevelUpPopupWhichClosesToTheNextQueuedPopup()
+    public void AfterSettingsTheFirstQuestsRewardIsFollowedByTheLevelUpPopupWhichClosesToTheNextQueuedPopup()
     {
         const string quests = "UI Root/QuestPanelView/", next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
         const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
@@ -48,6 +48,8 @@ public partial class HostTests
             "alert yes", "run 30", next, "run 10", next, "run 10", next, "run 40",
             "tap " + quests + "QuestPanel/QuestList/QuestElementView/BtnQuest", "run 10",
             "tap " + quests + "TaskPanel/TaskList/TaskElementView#3/BtnSkip", "run 10", "tap " + quests + "BtnClose", "run 10",
+            // Settings opened and closed hold back no later popup.
+            "tap " + MenuBar + "SettingsButton", "run 10", "screen", "tap UI Root/SettingsView/CloseButton", "run 10",
             // Stocking an ordered top finishes quest 4001.
             "tap " + MenuBar + "OrderButtonContainer/Button", "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
             "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
@@ -56,10 +58,12 @@ public partial class HostTests
             "tap UI Root/QuestRewardView/BtnCollect", "run 120", "screen", "tap UI Root/LevelUpPanelView/CollectButton", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
-        Assert.Contains("UI Root/LevelUpPanelView/LevelLabel: \"Level 2\"", screens[1]);
-        Assert.Contains("UI Root/LevelUpPanelView/CollectionView/UnlockElementView#1/ProductNameLabel: \"Silk Blouse\"", screens[1]);
-        Assert.DoesNotContain("LevelUpPanelView", screens[2]);
-        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[2]);
+        Assert.Contains("[SettingsView] UI Root/SettingsView", screens[1]);
+        Assert.DoesNotContain("SettingsView", screens[2]);
+        Assert.Contains("UI Root/LevelUpPanelView/LevelLabel: \"Level 2\"", screens[2]);
+        Assert.Contains("UI Root/LevelUpPanelView/CollectionView/UnlockElementView#1/ProductNameLabel: \"Silk Blouse\"", screens[2]);
+        Assert.DoesNotContain("LevelUpPanelView", screens[3]);
+        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
