@@ -198,6 +198,9 @@ static class Program
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
                 Child<UIToggle>(order.ToggleGrid.transform, tab);
         }
+        // A filter option's name input sits in its name container, shown for the name option only.
+        if (view is FilterSubElementView option)
+            option.Input.transform.SetParent(option.NameContainer.transform, false);
         if (view is DecorateView decorate)
             foreach (var tab in new[] { "ToggleFurniture", "ToggleWallFloor", "ToggleDisplays" })
                 Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);

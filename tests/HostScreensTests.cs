@@ -66,4 +66,23 @@ public partial class HostTests
         Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void TheOrderFilterNarrowsTheProductListToTheChosenCategory()
+    {
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/", filter = "UI Root/FilterView/";
+        var screen = Play("run 60", "tap " + MenuBar + "OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button", "run 5", "tap " + order + "FilterButton", "run 5",
+            "tap " + filter + "FilterTypeCollectionView/FilterElementView#2/Button", "run 5", "screen",
+            "tap " + filter + "FilterSubCollectionView/FilterSubElementView#2/Button", "tap " + filter + "CloseButton", "run 5", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // All fashion lists eight products; the filter offers its categories.
+        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#8/ButtonSelect", screens[1]);
+        Assert.Contains(filter + "FilterSubCollectionView/FilterSubElementView#2/LabelName: \"Dresses\"", screens[1]);
+        Assert.DoesNotContain("FilterView", screens[2]);
+        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#5/ButtonSelect", screens[2]);
+        Assert.DoesNotContain("ProductElementView#6", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }
