@@ -8,13 +8,14 @@ using UnityEngine;
 /// The shop floor's furniture as the player touches it, over FurnitureListViewModel: each piece has
 /// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
 /// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away;
-/// the selected piece (one being built) gets the edit view.
+/// the selected piece gets the edit view when built or moved, its info view in the Normal state.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {
 	private readonly List<FurnitureStockPopover> _stockPopovers = new List<FurnitureStockPopover>();
 	private readonly Dictionary<FurnitureViewModel, FurnitureActionPopover> _actionPopovers = new Dictionary<FurnitureViewModel, FurnitureActionPopover>();
 	private FurnitureEditView _editView;
+	private FurnitureInfoView _infoView;
 
 	protected override void Awake()
 	{
@@ -41,6 +42,10 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 		foreach (var furniture in ViewModel.List.Where(x => !_actionPopovers.ContainsKey(x)).ToList())
 		{
 			_actionPopovers[furniture] = Create<FurnitureActionPopover>("Views/UI/FurnitureActionPopover", furniture);
+			foreach (var view in GameController.Instance.FurnitureService.FurnitureViewList.Where(x => x.FurnitureNew == furniture.FurnitureNew))
+			{
+				view.ViewModel = furniture;
+			}
 		}
 	}
 
@@ -51,7 +56,16 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 			Destroy(_editView.gameObject);
 			_editView = null;
 		}
-		if (ViewModel.SelectedItem != null)
+		if (_infoView != null)
+		{
+			Destroy(_infoView.gameObject);
+			_infoView = null;
+		}
+		if (ViewModel.SelectedItem != null && ViewModel.Mode == FurnitureCollectionViewMode.Normal)
+		{
+			_infoView = Create<FurnitureInfoView>("Views/WorldOverlay/FurnitureInfoView", ViewModel.SelectedItem);
+		}
+		else if (ViewModel.SelectedItem != null)
 		{
 			_editView = Create<FurnitureEditView>("Views/WorldOverlay/FurnitureEditView", ViewModel.SelectedItem);
 		}

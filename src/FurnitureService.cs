@@ -135,23 +135,48 @@ public class FurnitureService : MvxNotifyPropertyChanged
 
     /// <summary>
     /// Sales while the game runs, called every interval seconds: each stocked piece of the loaded
-    /// boutique sells one unit, and its price waits on the piece as coins to collect.
+    /// boutique sells to its product's customers per hour (SellFasterSpeedupPercent more while the
+    /// sell-faster booster runs; a share of a customer is carried to the next call), and the price,
+    /// with a tip while the tips booster runs, waits at the register to be collected.
     /// </summary>
     public void OnlineRemoveAsset(float interval)
     {
+        float speedup = _userDataService.SoldOutBoosterRemainTime > 0 ? GameController.Instance.SellFasterSpeedupPercent : 1f;
         foreach (var furniture in FurnitureList.Where(x => x.IsOwnedFurniture && x.OnSaleProductId > 0 && x.OnSaleQuantity > 0).ToList())
         {
             UserFurniture userFurniture = furniture.UserFurniture;
             Product product = userFurniture.Product ?? _userDataService.GetProduct(userFurniture.ProductId);
-            userFurniture.Quantity -= 1;
-            if (product != null)
+            if (product == null || product.CustomersPerHour <= 0)
             {
-                userFurniture.OfflineCoinGain += product.SellPricePerPiece;
-                AddDailyEarn(userFurniture.UserBoutiqueId, product.SellPricePerPiece);
+                continue;
             }
+            furniture.CustomersToServe += interval * product.CustomersPerHour * speedup / 3600f;
+            int sold = Math.Min(userFurniture.Quantity, (int)furniture.CustomersToServe);
+            furniture.CustomersToServe -= sold;
+            if (sold <= 0)
+            {
+                continue;
+            }
+            int earned = sold * product.SellPricePerPiece;
+            if (_userDataService.TipsBoosterRemainTime > 0)
+            {
+                earned += Mathf.RoundToInt(earned * UnityEngine.Random.Range(GameController.Instance.TipsMin, GameController.Instance.TipsMax));
+            }
+            userFurniture.Quantity -= sold;
             userFurniture.Save();
+            UserFurniture till = GetTill(userFurniture.UserBoutiqueId);
+            till.OfflineCoinGain += earned;
+            till.Save();
+            AddDailyEarn(userFurniture.UserBoutiqueId, earned);
             furniture.RaisePropertyChanged("OnSaleQuantity");
         }
+    }
+
+    /// <summary>Where a boutique's sales wait to be collected: its register, else its first piece.</summary>
+    private UserFurniture GetTill(int boutiqueId)
+    {
+        List<UserFurniture> pieces = _userDataService.GetUserFurnitureListByBoutiqueId(boutiqueId).Where(x => x.Furniture != null).OrderBy(x => x.UserFurnitureId).ToList();
+        return pieces.FirstOrDefault(x => x.Furniture.FurnitureTypeId == (int)FurnitureType.TypeIds.RegisterCounter) ?? pieces.First();
     }
 
     public void Destroy()
@@ -445,10 +470,14 @@ public class FurnitureService : MvxNotifyPropertyChanged
 
     #region Stock and sales
 
-    /// <summary>Owned pieces of the loaded boutique of either type (0 matches no type).</summary>
+    /// <summary>
+    /// Owned pieces of the loaded boutique of either type (0 matches no type); with both 0 no type
+    /// is needed (as HasPlacedFurnitureType(0)), so every owned piece serves.
+    /// </summary>
     public IEnumerable<OmgFurniture> GetFurnituresByType(int typeId1, int typeId2)
     {
-        return FurnitureList.Where(x => x.IsOwnedFurniture && x.FurnitureTypeId != 0 && (x.FurnitureTypeId == typeId1 || x.FurnitureTypeId == typeId2)).ToList();
+        bool noneNeeded = typeId1 == 0 && typeId2 == 0;
+        return FurnitureList.Where(x => x.IsOwnedFurniture && (noneNeeded || x.FurnitureTypeId != 0 && (x.FurnitureTypeId == typeId1 || x.FurnitureTypeId == typeId2))).ToList();
     }
 
     /// <summary>Whether a piece of the type stands in the loaded boutique; type 0 (none needed) always has.</summary>
@@ -476,8 +505,8 @@ public class FurnitureService : MvxNotifyPropertyChanged
     }
 
     /// <summary>
-    /// Sells the given share (0..1) of what is left on the piece at once; the coins wait on the
-    /// piece to be collected like any sale.
+    /// Sells the given share (0..1) of what is left on the piece at once; the coins wait at the
+    /// register to be collected like any sale.
     /// </summary>
     public void QuickSellRemoveAsset(OmgFurniture furniture, float ratio)
     {
@@ -489,7 +518,9 @@ public class FurnitureService : MvxNotifyPropertyChanged
         }
         int sold = Mathf.Clamp(Mathf.CeilToInt(userFurniture.Quantity * ratio), 0, userFurniture.Quantity);
         userFurniture.Quantity -= sold;
-        userFurniture.OfflineCoinGain += sold * product.SellPricePerPiece;
+        UserFurniture till = GetTill(userFurniture.UserBoutiqueId);
+        till.OfflineCoinGain += sold * product.SellPricePerPiece;
+        till.Save();
         AddDailyEarn(userFurniture.UserBoutiqueId, sold * product.SellPricePerPiece);
         Save(furniture);
         RaiseStockChanged(furniture);
@@ -548,14 +579,14 @@ public class FurnitureService : MvxNotifyPropertyChanged
 
     /// <summary>
     /// Sales of every boutique for the time the player was away (user_boutique_offline seconds,
-    /// then reset): each stocked piece sells its product's customers per hour, up to what it holds.
-    /// Gives the coins earned and the pieces sold.
+    /// then reset): each stocked piece sells its product's customers per hour, up to what it holds,
+    /// and the coins wait at the boutique's register (in the save) to be collected.
+    /// Gives the coins earned and the seconds away.
     /// </summary>
-    public void OfflineRemoveAsset(out int coins, out int soldCount)
+    public void OfflineRemoveAsset(out int coins, out int offlineSeconds)
     {
         coins = 0;
-        soldCount = 0;
-        float offlineSeconds = UserConfigService.Instance.GetFloat(UserConfigKey.user_boutique_offline);
+        offlineSeconds = (int)UserConfigService.Instance.GetFloat(UserConfigKey.user_boutique_offline);
         UserConfigService.Instance.SetFloat(UserConfigKey.user_boutique_offline, 0f);
         if (offlineSeconds <= 0)
         {
@@ -576,8 +607,10 @@ public class FurnitureService : MvxNotifyPropertyChanged
             int earned = sold * product.SellPricePerPiece;
             userFurniture.Quantity -= sold;
             userFurniture.Save();
+            UserFurniture till = GetTill(userFurniture.UserBoutiqueId);
+            till.OfflineCoinGain += earned;
+            till.Save();
             coins += earned;
-            soldCount += sold;
             int current;
             _offlineSellBoutiqueCoins.TryGetValue(userFurniture.UserBoutiqueId, out current);
             _offlineSellBoutiqueCoins[userFurniture.UserBoutiqueId] = current + earned;
@@ -588,14 +621,21 @@ public class FurnitureService : MvxNotifyPropertyChanged
         }
     }
 
-    /// <summary>Pays the coins the boutiques earned while the player was away and counts them in the day's sales.</summary>
+    /// <summary>
+    /// Pays the coins the boutiques earned while the player was away, taking them from the
+    /// registers where they waited, and counts them in the day's sales.
+    /// </summary>
     public void CollectAllOfflineSellBoutiqueCoins()
     {
         int total = 0;
         foreach (var pair in _offlineSellBoutiqueCoins)
         {
-            total += pair.Value;
-            AddDailyEarn(pair.Key, pair.Value);
+            UserFurniture till = GetTill(pair.Key);
+            int coins = Math.Min(pair.Value, till.OfflineCoinGain);
+            till.OfflineCoinGain -= coins;
+            till.Save();
+            total += coins;
+            AddDailyEarn(pair.Key, coins);
         }
         _offlineSellBoutiqueCoins.Clear();
         if (total > 0)

@@ -134,32 +134,40 @@ public partial class GameController
 
     /// <summary>
     /// Spends the amount of the currency when the player has enough, then calls back with
-    /// whether it was spent. Without enough there is no store to buy more from in this build,
-    /// so the callback gets false (notEnoughAlert only asks for the shortage to be logged).
+    /// whether it was spent. Without enough the callback gets false and, with notEnoughAlert, the
+    /// store's panel opens on the currency and the amount missing (as OrderViewModel.OnNotEnoughCoin).
     /// </summary>
     public void SpendCurrency(CurrencyType type, int amount, Action<bool> callback, TransactionPlace tp = TransactionPlace.NONE, bool notEnoughAlert = true, string meta = "")
     {
         bool success = false;
+        int missing = 0;
         switch (type)
         {
             case CurrencyType.CURRENCY_COIN:
             case CurrencyType.Coin:
+                type = CurrencyType.CURRENCY_COIN;
+                missing = amount - UserDataService.UserData.UserCoin;
                 if (success = UserDataService.CanSpendCoin(amount)) UserDataService.SpendCoin(amount, tp, meta);
                 break;
             case CurrencyType.CURRENCY_GEM:
             case CurrencyType.Gem:
+                type = CurrencyType.CURRENCY_GEM;
+                missing = amount - UserDataService.UserData.UserGem;
                 if (success = UserDataService.CanSpendGem(amount)) UserDataService.SpendGem(amount, tp, meta);
                 break;
             case CurrencyType.CURRENCY_TICKET:
+                missing = amount - UserDataService.UserData.UserTicket;
                 if (success = UserDataService.CanSpendTicket(amount)) UserDataService.SpendTicket(amount, tp);
                 break;
             case CurrencyType.CURRENCY_KEY:
+                missing = amount - UserDataService.UserData.UserKey;
                 if (success = UserDataService.CanSpendKey(amount)) UserDataService.SpendKey(amount);
                 break;
         }
         if (!success && notEnoughAlert)
         {
             LogWarning("Not enough " + type + " to spend " + amount);
+            ShowIapPanel(type, missing);
         }
         if (callback != null)
         {

@@ -158,6 +158,15 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
                 _menuBarInstance.ProfileButton.gameObject.SetActive(false);
             }
             set.Bind(_menuBarInstance.SpecialDealIndicatorView).For(x => x.DataContext).To(vm => vm.SpecialDealIndicatorViewModel);
+            // The boost toggle shows the boost panel; each boost's button, from its unlock level,
+            // opens the panel on that boost.
+            set.Bind(_menuBarInstance.BoostToggle).To(vm => vm.EnableBoostToggle);
+            var boostUpPanel = (UIViewController)this.CreateViewControllerFor(ViewModel.BoostUpPanelViewModel);
+            set.Bind(boostUpPanel.gameObject).For("active").To(vm => vm.EnableBoostToggle);
+            set.Bind(_menuBarInstance.TipsBoostButton.gameObject).For("active").To(vm => vm.UserDataService.UserData.UserLevel).WithConversion(Converters.GreaterThanOrEqualTo, GameController.Instance.BoostTipsUnlockLevel);
+            set.Bind(_menuBarInstance.SoldOutBoostButton.gameObject).For("active").To(vm => vm.UserDataService.UserData.UserLevel).WithConversion(Converters.GreaterThanOrEqualTo, GameController.Instance.BoostSoldOutUnlockLevel);
+            EventDelegate.Add(_menuBarInstance.TipsBoostButton.onClick, () => { ViewModel.BoostUpPanelViewModel.ChangeToTipsBoostMode(); ViewModel.EnableBoostToggle = true; });
+            EventDelegate.Add(_menuBarInstance.SoldOutBoostButton.onClick, () => { ViewModel.BoostUpPanelViewModel.ChangeToSoldOutBoostMode(); ViewModel.EnableBoostToggle = true; });
             set.Bind(_menuBarInstance.ProfileButton).To(vm => vm.ShowProfileCommand);
             
             ViewModel.FacebookService.OnProfilePicChanged += OnProfilePicChanged;

@@ -1,6 +1,7 @@
 /*
  * The main menu's bar: the top-right bar with the currency and XP blocks and the side buttons
- * (order, decorate, map, contest, dress-up, profile, settings, quests, ads offer, special deal).
+ * (order, decorate, map, contest, dress-up, profile, settings, quests, ads offer, special deal), and
+ * the boost toggle with its tips and sell-faster buttons, which open the boost panel.
  * RefreshUI lays the top-right bar out again.
  */
 using UnityEngine;
@@ -30,6 +31,10 @@ public class MenuBarContainer : MonoBehaviour
     public UILabel AdsOfferTimerLabel;
 
     public SpecialDealIndicatorView SpecialDealIndicatorView;
+
+    public UIToggle BoostToggle;
+    public UIButton TipsBoostButton;
+    public UIButton SoldOutBoostButton;
 
     public void RefreshUI()
     {

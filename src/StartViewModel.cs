@@ -26,9 +26,9 @@ public class StartViewModel : BaseViewModel
         var userDataService = OpenUserDataService();
         UserDataService = userDataService;
         _tempUserStatLogger = userDataService.UserStatLogger;
-        // Game time goes on from the saved game time and the time away; the game tick waits for it.
+        // Game time goes on from the saved game time and the time away (which the main menu counts
+        // in OfflineGameCalculations); the game tick waits for it.
         EvdaFen.GameTime.Calculate(userDataService.UserData.GameTime, userDataService.UserData.SignOutTime, UnbiasedTime.Instance.Now(true).ToUniversalTime());
-        userDataService.OfflineGameCalculations(EvdaFen.GameTime.CurrentGameTime, EvdaFen.GameTime.ElapsedOfflineGameTime);
         LogState("GameController.Init");
         // Init builds its first services from the field before it assigns the parameter.
         GameController.Instance.UserDataService = userDataService;

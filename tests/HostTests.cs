@@ -148,8 +148,8 @@ public partial class HostTests
             "tap " + order + "OrderButton", "run 1860",
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
             "tap " + popover, "run 300", "screen",
-            // Three minutes of game time sell a piece; the rack's coin bubble collects it.
-            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1/AnimatedActionPopover/CoinButton",
+            // Three minutes of game time sell a piece; the register's coin bubble collects it.
+            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton",
             "run 300", "screen", "quit");
         var screens = screen.Split("> screen");
 

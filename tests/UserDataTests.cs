@@ -176,8 +176,10 @@ public class UserDataTests : IDisposable
         Assert.Equal(product.Quantity, rack.UserFurniture.Quantity);
         data.GameTick(180f);
 
+        // 30 customers an hour buy 1.5 pieces in three minutes: one is sold, paid at the register.
         Assert.Equal(product.Quantity - 1, rack.UserFurniture.Quantity);
-        Assert.Equal(product.SellPricePerPiece, rack.UserFurniture.OfflineCoinGain);
+        var register = furniture.FurnitureList.First(x => x.FurnitureTypeId == (int)FurnitureType.TypeIds.RegisterCounter);
+        Assert.Equal(product.SellPricePerPiece, register.UserFurniture.OfflineCoinGain);
     }
 
     [Fact]

@@ -85,6 +85,9 @@ namespace SellaZo.Services
             }
         }
 
+        /// <summary>The share of a customer the piece's sales carry to their next call.</summary>
+        public float CustomersToServe;
+
         private int _attachmentId;
 
         /// <summary>The UserFurnitureId of the piece attached onto this one (a piece on a podium); 0 for none.</summary>

@@ -98,6 +98,15 @@ namespace SellaZo.Models.DB
             }
         }
 
+        /// <summary>A tap on the piece (NGUI's OnClick): in the Normal state it selects the piece, which shows its info.</summary>
+        void OnClick()
+        {
+            if (ViewModel != null && GameController.Instance.FurnitureService.CanSelectFurniture && ViewModel.Parent.Mode == FurnitureCollectionViewMode.Normal)
+            {
+                ViewModel.Parent.SelectedItem = ViewModel;
+            }
+        }
+
         void Start()
         {
             if (GameController.Instance != null && GameController.Instance.FurnitureService != null)
