@@ -29,6 +29,10 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        // The setting that points the game's servers at this machine: the local server stand-in,
+        // with the bundle server serving the bundles in the folder "bundles" beside the data folder.
+        Server.LocalServer.Address = new Uri("http://localhost/");
+        Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
         BuildScene();
 
         string line;

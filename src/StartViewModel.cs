@@ -5,22 +5,35 @@ using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
 using EvdaFen.IO;
 using SellaZo.Models.DB;
+using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
-/// The start screen. It opens the save (user.db, made on the first start) with the content
-/// database (app.db) attached, hands it to the UserDataService, registers that service and starts
-/// the GameController with it. Content comes with the app here, so there is no bundle download:
-/// the loading bar is full at once. PostInitCommand, run by the view once GameController is
-/// ready, opens the main menu and closes the start screen.
+/// The start screen. It first runs the bundle update through OmgBundleUpdateService (setup, the
+/// check for update against the bundle server, the initial bundles the device lacks), reporting
+/// its steps and progress to the view; offline the game goes on with the bundles it has. Then it
+/// opens the save (user.db, made on the first start) with the content database (app.db)
+/// attached, hands it to the UserDataService, registers that service and starts the
+/// GameController with it. PostInitCommand, run by the view once GameController is ready, opens
+/// the main menu and closes the start screen.
 /// </summary>
-public class StartViewModel : BaseViewModel
+public class StartViewModel : BaseViewModel, IOmgBundleUpdateServiceCallback
 {
     private const string UserDbName = "user.db";
 
     private UserStatLogger _tempUserStatLogger = new UserStatLogger();
+    private OmgBundleUpdateService _bundleUpdateService;
+    private bool _enteredGame;
 
     public override void Start()
+    {
+        LogState("Bundle update");
+        BundleState = "Checking for update";
+        _bundleUpdateService = Mvx.Resolve<OmgBundleUpdateService>();
+        _bundleUpdateService.SetupBundleUpdateService(this);
+    }
+
+    private void EnterGame()
     {
         LogState("Open databases");
         var userDataService = OpenUserDataService();
@@ -36,6 +49,42 @@ public class StartViewModel : BaseViewModel
         LoadingProcess = 100f;
         BundleState = "Loading";
         FinishBundleUpdate = true;
+    }
+
+    public void OnSetupStart() { LogState("Bundle setup"); }
+    public void OnSetupUpdateProcess(float progress) { LoadingProcess = (int)(progress * 100); }
+    public void OnSetupFailure() { OnNotEnoughContentToProceedAndNoInternetConnection(); }
+    public void OnSetupComplete() { _bundleUpdateService.AsyncCheckForUpdate(); }
+    public void OnCheckForUpdateStart() { BundleState = "Checking for update"; }
+    public void OnCheckForUpdateProcess(float progress) { LoadingProcess = (int)(progress * 100); }
+    public void OnCheckForUpdateFailure() { LogState("Check for update failed"); }
+    public void OnCheckForUpdateComplete() { LogState("Check for update done"); }
+    public void OnInitialDownloadStart() { BundleState = "Downloading"; }
+
+    public void OnInitialDownloadProcess(float progress)
+    {
+        BundleState = "Downloading";
+        LoadingProcess = (int)(progress * 100);
+        DownloadFilesStats = _bundleUpdateService.GetDownloadFilesStatus();
+    }
+
+    public void OnInitialDownloadFailure() { LogState("Initial download failed"); }
+    public void OnInitialDownloadComplete() { LogState("Initial download done"); }
+
+    public void OnNotEnoughContentToProceedAndNoInternetConnection()
+    {
+        UpdateMessage = "A connection is needed to download the game's content.";
+        LogState(UpdateMessage);
+    }
+
+    /// <summary>Called on the main thread once the bundles the game needs are in.</summary>
+    public void OnEnterGame()
+    {
+        if (_enteredGame)
+            return;
+        _enteredGame = true;
+        _bundleUpdateService.RemoveCB();
+        EnterGame();
     }
 
     private static UserDataService OpenUserDataService()

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Threading;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -129,7 +131,17 @@ namespace EvdaFen.WebService
         {
             _handler.OnCheckForUpdateStart();
             _checkForUpdateProgress.Start(1);
-            bool reached = _webService.CheckForUpdate(_id, _settings, _containerName);
+            Hashtable packingList;
+            bool reached = _webService.CheckForUpdate(_id, _settings, _containerName, out packingList);
+            if (reached)
+            {
+                // The new packing list replaces the saved one, its bundle_info.db the old one;
+                // then the initial bundles are checked against it.
+                nbus.SetPackingList(packingList, true);
+                reached = SetBundleInfoDb(packingList);
+                if (reached)
+                    nbus.CheckOutdatedBundles();
+            }
             if (reached || nbus.IsInitialBundleDownloaded)
             {
                 Log(reached ? "Packing list is up to date" : "Bundle server unreachable, using the bundles on the device");
@@ -142,6 +154,25 @@ namespace EvdaFen.WebService
                 _checkForUpdateProgress.Fail("Bundle server unreachable");
                 _handler.OnNotEnoughContentToProceedAndNoInternetConnection();
             }
+        }
+
+        /// <summary>Fetches the bundle-info archive the packing list names and waits for it.</summary>
+        private bool SetBundleInfoDb(Hashtable packingList)
+        {
+            var files = packingList["files"] as ArrayList;
+            var entry = files == null ? null : files.OfType<Hashtable>().Select(x => x["name"] as string).FirstOrDefault(x => x != null && x.Contains("bundle_info"));
+            if (entry == null)
+                return false;
+            var done = new ManualResetEventSlim();
+            var success = false;
+            nbus.SetBundleInfoDb(entry, result =>
+            {
+                success = result;
+                done.Set();
+            });
+            done.Wait();
+            Log(success ? "Bundle info " + nbus.VersionHash : "Bundle info download failed");
+            return success;
         }
 
         /// <summary>Downloads the initial bundles the device lacks.</summary>
