@@ -1,7 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit   (# starts a comment)
+// Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
+// | pause | resume | away SECONDS | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +34,9 @@ static class Program
         // with the bundle server serving the bundles in the folder "bundles" beside the data folder.
         Server.LocalServer.Address = new Uri("http://localhost/");
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
+        BuildArt();
         BuildScene();
+        PlayerLoop.SceneBuilder = name => BuildScene();
 
         string line;
         Console.Write("> ");
@@ -58,6 +61,30 @@ static class Program
             File.Copy(file, Path.Combine(csv, Path.GetFileName(file)), true);
         new DatabaseManager().CreateAppDb(appDb);
         if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
+    }
+
+    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
+    static void BuildArt()
+    {
+        var names = new List<string>();
+        using (var db = new SQLite.SQLiteConnection(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)))
+        {
+            foreach (var item in db.Table<SellaZo.Models.DB.Item>())
+                names.AddRange(item.IsEfaAsset ? new[] { item.Thumbnail, item.EfaFileName } : new[] { item.Thumbnail });
+            foreach (var props in db.Table<SellaZo.Models.DB.Props>())
+                names.AddRange(new[] { props.Thumbnail, props.PropsBundleName1, props.PropsBundleName2, props.PropsBundleName3, props.PropsBundleName4 }
+                    .Where(n => !string.IsNullOrEmpty(n)).Select((n, i) => i == 0 ? n : n + ".ggl.assetbundle"));
+            foreach (var pose in db.Table<SellaZo.Models.DB.Pose>())
+                names.AddRange(new[] { pose.GetThumbnail(), AssetEfaService.GetAnimationPath(pose.BodyAnimationAssetId) });
+            foreach (var expression in db.Table<SellaZo.Models.DB.Expression>())
+                names.AddRange(new[] { expression.GetThumbnail(), AssetEfaService.GetAnimationPath(expression.FaceAnimationAssetId) });
+        }
+        foreach (var path in names.Select(n => StoragePath.Instance.GetStreamingAssetsPath(n)).Where(p => !File.Exists(p)))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[0]);
+        }
     }
 
     static string FindSheets()
@@ -94,12 +121,18 @@ static class Program
         ortho.CharacterRoot.SetParent(ortho.transform);
 
         new GameObject("TileController").AddComponent<TileController>();
-        new GameObject("CameraController").AddComponent<CameraController>();
+        var cameraController = new GameObject("CameraController");
+        cameraController.AddComponent<CameraController>();
+        // The screen's taps that no widget takes reach the camera controller.
+        cameraController.AddComponent<TapRecognizer>();
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
-        new GameObject("UI Root").AddComponent<UICamera>();
+        var uiRoot = new GameObject("UI Root");
+        uiRoot.AddComponent<UIRoot>();
+        uiRoot.AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
+        new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
             Resources.Load<Texture2D>(texture);
@@ -117,6 +150,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
@@ -183,6 +217,15 @@ static class Program
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
         }
+        if (view is QuestPanelView quests)
+        {
+            // Each page's list sits in its page's panel; the completed list's wrap content holds
+            // the rows it recycles.
+            quests.QuestList.transform.SetParent(quests.QuestPanel.transform, false);
+            quests.TaskList.transform.SetParent(quests.TaskPanel.transform, false);
+            quests.QuestCompletedList.transform.SetParent(quests.QuestCompletedPanel.transform, false);
+            for (int i = 0; i < 4; i++) new GameObject("Row" + i).transform.SetParent(quests.QuestCompletedWrapContent.transform, false);
+        }
         if (view is DressupView dressup)
         {
             foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })
@@ -237,6 +280,16 @@ static class Program
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "tapscreen":
+                // A finger taps the empty screen: the gesture library recognizes it.
+                foreach (var recognizer in UnityEngine.Object.FindObjectsOfType<TapRecognizer>()) recognizer.Recognize();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "back":
+                // Android's back key.
+                Input.ReleaseKey(KeyCode.Escape);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "set":
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
@@ -246,13 +299,42 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "drag":
+                // A finger drags over the object by DX, DY pixels and lifts (the gesture library's OnDrag).
+                var drag = rest.Split(' ');
+                var dragged = Find(string.Join(" ", drag.Take(drag.Length - 2)));
+                var delta = new Vector2(float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1]));
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.InProgress, DeltaMove = delta }, SendMessageOptions.DontRequireReceiver);
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.Ended }, SendMessageOptions.DontRequireReceiver);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "submit":
+                // The return key on an input.
+                Find(rest).GetComponent<UIInput>().Submit();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
-                UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
+                // "no" is the Cancel button where the alert offers one, else its close button.
+                var answer = rest == "yes" ? alert.ConfirmButton : alert.CancelButton.gameObject.activeInHierarchy ? alert.CancelButton : alert.CloseButton;
+                UICamera.Notify(answer.gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "pause":
+                // The app goes to the background.
+                PlayerLoop.SendApplicationPause(true);
+                break;
+            case "resume":
+                // The app comes back to the foreground.
+                PlayerLoop.SendApplicationPause(false);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "away":
+                // The device's clock moves on, as when the player is away that long.
+                DeviceClock.MoveOn(double.Parse(rest));
                 break;
             case "quit":
                 // The player leaves the app: it goes to the background, then ends.
@@ -260,7 +342,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

@@ -8,6 +8,7 @@ using Cirrious.MvvmCross.Views;
 using EvdaFen.Services.Adcolony;
 using EvdaFen.Services.Chartboost;
 using EvdaFen.Services.Polljoy;
+using EvdaFen.Services.SaveToGallery;
 using SellaZo.Services;
 using UnityEngine;
 
@@ -39,17 +40,33 @@ public class AppDelegate : MonoBehaviour
 		Mvx.RegisterSingleton<IPolljoyService>(new PolljoyService());
 		Mvx.RegisterSingleton(new VungleService());
 		Mvx.RegisterSingleton(new OmgCrossPromoService());
+		Mvx.RegisterSingleton<ISaveToGalleryService>(new SaveToGalleryService());
 		var bundleUpdateService = new OmgBundleUpdateService();
 		bundleUpdateService.Init();
 		Mvx.RegisterSingleton(bundleUpdateService);
 		Setup.RegisterSocialMediaService();
 
+		// A reset (RestartGameMessage) starts the scene again from a fresh save.
+		_restartToken = Mvx.Resolve<IMvxMessenger>().Subscribe<RestartGameMessage>(message =>
+			new GameObject("RestartScene").AddComponent<RestartScene>());
 		MvxViewPresenter.Current.Show(typeof(StartViewModel), null, new MvxRequestedBy());
 	}
 
+	private MvxSubscriptionToken _restartToken;
+
 	/// <summary>
-	/// The app going to the background pauses the game (which saves it) and coming back resumes
-	/// it, through the messenger, once the start has set it up.
+	/// Android's back key (Escape to Unity) goes to the main menu's back handling once it is up.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetKeyUp(KeyCode.Escape) && GameController.Instance != null && GameController.Instance.MainMenuViewModel != null)
+			GameController.Instance.MainMenuViewModel.AndroidBack();
+	}
+
+	/// <summary>
+	/// The app going to the background pauses the game (which saves it, stops the game tick and
+	/// disconnects the save) and coming back resumes it, through the messenger, once the start has
+	/// set it up: the save is connected again first and the game tick runs again after it.
 	/// </summary>
 	void OnApplicationPause(bool paused)
 	{
@@ -57,9 +74,18 @@ public class AppDelegate : MonoBehaviour
 		if (!Mvx.TryResolve(out messenger))
 			return;
 		if (paused)
+		{
 			messenger.Publish(new PauseGameMessage(this));
-		else
-			messenger.Publish(new ResumeGameMessage(this));
+			return;
+		}
+		DatabaseManager db;
+		if (Mvx.TryResolve(out db) && !db.IsConnected)
+		{
+			db.Connect();
+			Mvx.Resolve<UserDataService>().ConnectDatabase(db);
+		}
+		messenger.Publish(new ResumeGameMessage(this));
+		GameController.Instance.EnableGameTick(true);
 	}
 
 	public class TransactionLog

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using Xunit;
+
+// Dress-up, customers and staff as a player reaches them through the host.
+public partial class HostTests
+{
+    const string Dressup = "UI Root/MainMenuView/UINavigationController/DressupView/";
+
+    [Fact]
+    public void AHairstyleWornFromTheLookTabIsStillWornAfterARestart()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var first = PlayIn(folder, "run 60", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10",
+            "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60", "screen",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#1/AssetButton", "run 10",
+            "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", "quit");
+
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/WornTab/Button", "run 60", "screen", "quit");
+
+        // The Look tab's hair category lists the free Short Bob first.
+        Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView#1/AssetNameLabel: \"Short Bob\"", first);
+        // The next start's Worn tab lists it beside the staff's default outfit.
+        Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Short Bob\"", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, first + screen);
+    }
+
+    [Fact]
+    public void WardrobeItemsUnlockForGemsOrShowTheVipLevelTheyNeedAndAShortageOpensTheGemShop()
+    {
+        const string item = Dressup + "ProductCollectionView/DressupAssetElementView";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10",
+            "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60", "screen",
+            "tap " + item + "#2/AssetButton", "run 10", "tap " + item + "#2/UnlockButton", "run 30", "screen",
+            "tap " + item + "#4/AssetButton", "run 10", "tap " + item + "#4/UnlockButton", "run 30", "screen",
+            "tap " + item + "#3/AssetButton", "run 10", "tap " + item + "#3/VipUnlockButton", "run 10", "alert yes", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(item + "#2/UnlockCost: \"1\"", screens[1]);
+        Assert.Contains(item + "#3/LockedLabel: \"VIP2\"", screens[1]);
+        Assert.Contains(item + "#4/LockedLabel: \"Lv.2\"", screens[1]);
+        // Braided Crown costs the first start's one gem.
+        Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Braided Crown\"", screens[2]);
+        Assert.Contains(Dressup + "LabelGem: \"0\"", screens[2]);
+        // Long Waves before level 2 costs 19 gems: none are spent, the gem shop is asked for.
+        Assert.Contains("IapPanel", screen);
+        Assert.Contains(item + "#4/LockedLabel: \"Lv.2\"", screens[3]);
+        Assert.Contains(Dressup + "LabelGem: \"0\"", screens[3]);
+        // Silver Updo needs VIP 2: the VIP panel opens on that level.
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 2\"", screens[4]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void AMannequinBoughtInTheDisplaysTabIsDressedInAStockedProductFromItsBubble()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+        const string mannequin = "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#6/AnimatedActionPopover/CoinButton";
+        // Linen Shirt is ordered and stocked, so it may be worn; then a mannequin is bought.
+        PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
+            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "quit");
+        var bought = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
+            "set " + decorate + "FurnitureGroups/UIContainer/ToggleDisplays true", "run 30", "screen",
+            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            "tap " + decorate + "BuildView/ElementCollectionView/DecorateElementView#1/FurnitureButton", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/BuyButton", "run 30", "quit");
+
+        // The next start leaves the first dress-up for the shop floor, where the mannequin's bubble dresses it.
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", mannequin, "run 30", "screen",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#1/AssetButton", "run 30",
+            "tap " + Dressup + "BackButton", "run 30", mannequin, "run 30", "tap " + Dressup + "TabGrid/WornTab/Button", "run 60", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Mannequins\"", bought);
+        Assert.Contains(Dressup + "CharacterNameLabel: \"Mannequin\"", screens[1]);
+        // Saved on leaving: the mannequin's Worn tab lists the shirt when it is dressed again.
+        Assert.Contains("Dressup_Mannequin", screens[1]);
+        Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Linen Shirt\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, bought + screen);
+    }
+}
