@@ -221,7 +221,10 @@ public class BuildViewModel : BaseViewModel
         }
     }
 
-    /// <summary>Picking a piece of furniture builds it: a placeholder in the shop, in build mode; a locked one is refused.</summary>
+    /// <summary>
+    /// Picking a piece of furniture builds it: a placeholder in the shop, in build mode; a wallpaper
+    /// or floor tile shows its tile applier; a locked element is refused.
+    /// </summary>
     private void OnElementSelected(DecorateElementViewModel element)
     {
         // A locked element (or one hidden for its lock, not for its download) can't be picked: it
@@ -242,6 +245,31 @@ public class BuildViewModel : BaseViewModel
             var furnitureService = GameController.Instance.FurnitureService;
             furnitureService.RemoveAllPlaceHolder();
             Publish(FurnitureCollectionViewChangeModeMessage.ChangeToBuildMode(this, furnitureService.AddPlaceHolder(furniture.FurnitureInfo)));
+        }
+        // A wallpaper or floor tile shows its tile applier over the shop.
+        TileApplierViewModel applier = null;
+        Action close = () =>
+        {
+            Close(applier);
+            SelectedElement = null;
+            foreach (var e in Elements)
+            {
+                e.UpdateElement();
+            }
+        };
+        var wallpaper = element.displayObject as OmgWallpaper;
+        var floorTile = element.displayObject as OmgFloorTile;
+        if (wallpaper != null)
+        {
+            applier = GameController.Instance.WallpaperService.CreateTileApplier(wallpaper, close);
+        }
+        else if (floorTile != null)
+        {
+            applier = GameController.Instance.FloorTileService.CreateTileApplier(floorTile, close);
+        }
+        if (applier != null)
+        {
+            ShowViewModel<TileApplierViewModel>(applier);
         }
     }
 

@@ -56,4 +56,31 @@ public partial class HostTests
         Assert.NotEqual(0.0, (double)plants[1][1]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void AWallpaperAndAFloorTileAreBoughtLaidAndKeptForTheNextStart()
+    {
+        var folder = NewFolder();
+        const string applier = "tap UI Root/TileApplierPopover/";
+        var wallFloor = new[] { "run 60", DecorateButton, "run 30", "set " + Decorate + "FurnitureGroups/UIContainer/ToggleWallFloor true", "run 30" };
+        var second = "tap " + Decorate + "BuildView/ElementCollectionView/DecorateElementView#2/FurnitureButton";
+        PlayIn(folder, wallFloor.Concat(new[] {
+            // Mint Damask (40 coins a piece) on one wall piece; on all 16 it would cost 600.
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", second, "run 10", applier + "ExpandAllButton", "run 10", applier + "CancelButton",
+            // Checker Floor (30 coins) on one floor cell.
+            "tap " + Decorate + "FurnitureGroups/ExpandButton", "run 10",
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", "quit" }).ToArray());
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"30\"", screen);
+        var boutique = SaveRows(folder, "select wallpaper_id_grid, floor_tile_id_grid from user_boutique")[0];
+        Assert.Equal("203," + string.Join(",", Enumerable.Repeat(201, 15)), boutique[0]);
+        Assert.Equal("303," + string.Join(",", Enumerable.Repeat(301, 63)), boutique[1]);
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_wallpaper_inventory where wallpaper_id = 203")[0][0]));
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_floor_tile_inventory where floor_tile_id = 303")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

@@ -1,9 +1,12 @@
 // The floor tiles of the boutiques (GameController.FloorTileService). A boutique's floor is its
-// UserBoutique.FloorTileIdGrid: one floor tile id per floor cell, comma separated; an empty grid
-// is the boutique's default tile. Quests and contests count the cells.
+// UserBoutique.FloorTileIdGrid: one floor tile id per floor cell, comma separated; the cells the
+// grid leaves out show the boutique's default tile, as many as the boutique's level has tiles.
+// The TileController lays them on the shop's floor grid; a tile applier covers them. Quests and
+// contests count the cells.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EvdaFen.Data;
 using Rotorz.Tile;
 using SellaZo.Models.DB;
 using UnityEngine;
@@ -38,6 +41,7 @@ namespace SellaZo.Services
             {
                 _floorTileDict[floorTile.FloorTileId] = new OmgFloorTile(floorTile, _userDataService.GetUserFloorTileInventory(floorTile.FloorTileId));
             }
+            LayFloor();
         }
 
         /// <summary>Loads the boutique's floor tile prefab, then calls back with whether it was found.</summary>
@@ -76,16 +80,57 @@ namespace SellaZo.Services
             return omgFloorTile;
         }
 
+        /// <summary>The floor tile on each floor cell of the boutique at its level.</summary>
+        private List<int> GetCells(UserBoutique userBoutique)
+        {
+            Boutique boutique = _userDataService.GetBoutique(userBoutique.BoutiqueId);
+            ExpandBoutique level = _userDataService.GetExpandBoutique(userBoutique.BoutiqueId, userBoutique.BoutiqueLevel);
+            return WallpaperService.GetPieces(userBoutique.FloorTileIdGrid, boutique != null ? boutique.DefaultTileId : 0, level != null ? level.TilesAtThisLevel : 0);
+        }
+
         /// <summary>The floor tile ids of a boutique's floor, or of every owned boutique for 0.</summary>
         private List<int> GetFloorTileIds(int boutiqueId)
         {
             var ids = new List<int>();
             foreach (UserBoutique userBoutique in _userDataService.UserBoutiqueList.Where(x => boutiqueId == 0 || x.BoutiqueId == boutiqueId))
             {
-                Boutique boutique = _userDataService.GetBoutique(userBoutique.BoutiqueId);
-                ids.AddRange(WallpaperService.ParseIdGrid(userBoutique.FloorTileIdGrid, boutique != null ? boutique.DefaultTileId : 0));
+                ids.AddRange(GetCells(userBoutique));
             }
             return ids;
+        }
+
+        /// <summary>Lays the loaded boutique's saved floor on the shop's floor grid.</summary>
+        private void LayFloor()
+        {
+            UserBoutique userBoutique = _userDataService.GetUserBoutiqueByBoutiqueId(_boutiqueId);
+            if (TileSystem != null && userBoutique != null)
+            {
+                _tileController.LayFloor(TileSystem, GetCells(userBoutique));
+            }
+        }
+
+        /// <summary>
+        /// The tile applier of a floor tile on the loaded boutique's floor: paying for each cell it
+        /// covers, the floor and the stock are saved and laid, quests and contests told; close
+        /// closes it.
+        /// </summary>
+        public TileApplierViewModel CreateTileApplier(OmgFloorTile floorTile, Action close)
+        {
+            UserBoutique userBoutique = _userDataService.GetUserBoutiqueByBoutiqueId(_boutiqueId);
+            return WallpaperService.CreateTileApplier(floorTile, GetCells(userBoutique), (cells, covered) =>
+            {
+                userBoutique.FloorTileIdGrid = string.Join(",", cells);
+                userBoutique.Save();
+                floorTile.UserFloorTileInventory.Quantity += covered;
+                floorTile.UserFloorTileInventory.Save();
+                if (!_userDataService.HasUserUnlockItem(floorTile))
+                {
+                    _userDataService.AddUserUnlockItem(floorTile);
+                }
+                LayFloor();
+                GameController.Instance.QuestService.UpdatePlaceFloorTile();
+                GameController.Instance.ContestRequirementService.OnFloorChanged();
+            }, LayFloor, close);
         }
 
         /// <summary>Floor cells of the loaded boutique with the tile (any tile for 0).</summary>

@@ -1,6 +1,7 @@
 // The wallpapers of the boutiques (GameController.WallpaperService). A boutique's walls are its
-// UserBoutique.WallpaperIdGrid: one wallpaper id per wall piece, comma separated; an empty grid
-// is the boutique's default wallpaper on its one wall. Quests and contests count the pieces.
+// UserBoutique.WallpaperIdGrid: one wallpaper id per wall piece, comma separated; the pieces the
+// grid leaves out (all of them for an empty grid) show the boutique's default wallpaper, as many
+// as the boutique's level has walls. A tile applier papers them. Quests and contests count the pieces.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,16 +70,107 @@ namespace SellaZo.Services
                 .Select(x => int.Parse(x)).Where(x => x > 0).ToList();
         }
 
+        /// <summary>
+        /// The pieces of a grid at the boutique's level: the grid's ids, then the default id on
+        /// each piece the level has beyond them (count: the level's walls or floor tiles).
+        /// </summary>
+        public static List<int> GetPieces(string grid, int defaultId, int count)
+        {
+            List<int> pieces = ParseIdGrid(grid, defaultId);
+            while (pieces.Count < count && defaultId > 0)
+            {
+                pieces.Add(defaultId);
+            }
+            return pieces;
+        }
+
+        /// <summary>The wallpaper on each wall piece of the boutique at its level.</summary>
+        private List<int> GetWalls(UserBoutique userBoutique)
+        {
+            Boutique boutique = _userDataService.GetBoutique(userBoutique.BoutiqueId);
+            ExpandBoutique level = _userDataService.GetExpandBoutique(userBoutique.BoutiqueId, userBoutique.BoutiqueLevel);
+            return GetPieces(userBoutique.WallpaperIdGrid, boutique != null ? boutique.DefaultWallpaperId : 0, level != null ? level.WallsAtThisLevel : 0);
+        }
+
         /// <summary>The wallpaper ids on the walls of a boutique, or of every owned boutique for 0.</summary>
         private List<int> GetWallpaperIds(int boutiqueId)
         {
             var ids = new List<int>();
             foreach (UserBoutique userBoutique in _userDataService.UserBoutiqueList.Where(x => boutiqueId == 0 || x.BoutiqueId == boutiqueId))
             {
-                Boutique boutique = _userDataService.GetBoutique(userBoutique.BoutiqueId);
-                ids.AddRange(ParseIdGrid(userBoutique.WallpaperIdGrid, boutique != null ? boutique.DefaultWallpaperId : 0));
+                ids.AddRange(GetWalls(userBoutique));
             }
             return ids;
+        }
+
+        /// <summary>
+        /// The tile applier of a wallpaper on the loaded boutique's walls: paying for each piece
+        /// it covers, the walls and the stock are saved, quests and contests told; close closes it.
+        /// </summary>
+        public TileApplierViewModel CreateTileApplier(OmgWallpaper wallpaper, Action close)
+        {
+            UserBoutique userBoutique = _userDataService.GetUserBoutiqueByBoutiqueId(_boutiqueId);
+            return CreateTileApplier(wallpaper, GetWalls(userBoutique), (walls, covered) =>
+            {
+                userBoutique.WallpaperIdGrid = string.Join(",", walls);
+                userBoutique.Save();
+                UserWallpaperInventory inventory = wallpaper.UserWallpaperInventory ?? new UserWallpaperInventory { WallpaperId = wallpaper.Id };
+                inventory.Quantity += covered;
+                if (wallpaper.UserWallpaperInventory == null)
+                {
+                    inventory.Create();
+                    wallpaper.UserWallpaperInventory = inventory;
+                }
+                else
+                {
+                    inventory.Save();
+                }
+                if (!_userDataService.HasUserUnlockItem(wallpaper))
+                {
+                    _userDataService.AddUserUnlockItem(wallpaper);
+                }
+                GameController.Instance.QuestService.UpdatePlaceWallpaper();
+                GameController.Instance.ContestRequirementService.OnWallChanged();
+            }, Cancel, close);
+        }
+
+        /// <summary>
+        /// A tile applier of a wallpaper or floor tile over a boutique's pieces: Apply covers the
+        /// first piece not showing it, Expand all every such piece. Each pays the tile's price per
+        /// piece covered, then save gets the pieces and how many it covered, and the applier
+        /// closes; with nothing to cover it only closes. Cancel runs cancel and closes.
+        /// </summary>
+        public static TileApplierViewModel CreateTileApplier(IDecorationElement tile, List<int> pieces, Action<List<int>, int> save, Action cancel, Action close)
+        {
+            Action<bool> apply = all =>
+            {
+                var covered = Enumerable.Range(0, pieces.Count).Where(i => pieces[i] != tile.UnlockId).Take(all ? pieces.Count : 1).ToList();
+                if (covered.Count == 0)
+                {
+                    close();
+                    return;
+                }
+                CurrencyType currency = tile.IsGemItem ? CurrencyType.CURRENCY_GEM : CurrencyType.CURRENCY_COIN;
+                GameController.Instance.SpendCurrency(currency, tile.DisplayCost * covered.Count, success =>
+                {
+                    if (!success)
+                    {
+                        return;
+                    }
+                    foreach (int i in covered)
+                    {
+                        pieces[i] = tile.UnlockId;
+                    }
+                    save(pieces, covered.Count);
+                    close();
+                }, TransactionPlace.DESIGN);
+            };
+            return new TileApplierViewModel(tile, () => apply(false), () => { cancel(); close(); }, null, () => apply(true))
+            {
+                TileName = tile.Name,
+                IsBuy = tile.DisplayCost > 0,
+                TotalCost = tile.DisplayCost,
+            };
         }
 
         /// <summary>Wall pieces of the loaded boutique that show the wallpaper (any wallpaper for 0).</summary>

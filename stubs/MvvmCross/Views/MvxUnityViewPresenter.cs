@@ -1,7 +1,7 @@
 // Stand-in for the MvvmCross Unity port's presenter and view-model loader: Show builds the view
 // model (the parameter itself when it is one, else by constructor injection), calls Init with the
-// parameter and Start, then builds its view controller under the UI root, calls ViewDidLoad and the
-// appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
+// parameter and Start, then builds its view controller (else its plain view, a popover) under the UI
+// root, calls ViewDidLoad and the appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
 // built (whose Dispose runs the onClose callback; a view model that is not disposable gets the
 // callback called with null); closing a tab's view model deselects its tab, as a tab bar controller does.
 using System;
@@ -18,7 +18,7 @@ namespace Cirrious.MvvmCross.Unity.Views
 {
     public class MvxUnityViewPresenter : IMvxViewPresenter
     {
-        class Shown { public UIViewController View; public bool Built; }
+        class Shown { public MvxUnityViewBase View; public bool Built; }
 
         readonly Dictionary<IMvxViewModel, Shown> shown = new Dictionary<IMvxViewModel, Shown>();
         readonly Dictionary<IMvxViewModel, UIViewController> tabs = new Dictionary<IMvxViewModel, UIViewController>();
@@ -46,17 +46,22 @@ namespace Cirrious.MvvmCross.Unity.Views
                 CallInit(viewModel, parameter);
                 viewModel.Start();
             }
-            var viewType = MvxUnityViewFactory.FindViewType(viewModelType, typeof(UIViewController));
+            // A view controller, else a plain view (a popover over the world).
+            var viewType = MvxUnityViewFactory.FindViewType(viewModelType, typeof(UIViewController))
+                ?? MvxUnityViewFactory.FindViewType(viewModelType, typeof(MvxUnityViewBase));
             if (viewType == null)
             {
                 Debug.LogError("No view found for " + viewModelType.Name);
                 return false;
             }
-            var view = (UIViewController)MvxUnityViewFactory.CreateView(viewType, Root.transform, viewModel);
+            var view = MvxUnityViewFactory.CreateView(viewType, Root.transform, viewModel);
             shown[viewModel] = new Shown { View = view, Built = built };
-            view.ViewDidLoad();
-            view.ViewWillAppear(false);
-            view.ViewDidAppear(false);
+            if (view is UIViewController controller)
+            {
+                controller.ViewDidLoad();
+                controller.ViewWillAppear(false);
+                controller.ViewDidAppear(false);
+            }
             return true;
         }
 
@@ -76,7 +81,8 @@ namespace Cirrious.MvvmCross.Unity.Views
             if (viewModel != null && tabs.TryGetValue(viewModel, out var tab)) return Deselect(tab);
             if (viewModel == null || !shown.TryGetValue(viewModel, out var entry)) return false;
             shown.Remove(viewModel);
-            CloseView(entry.View);
+            if (entry.View is UIViewController controller) CloseView(controller);
+            else if (entry.View != null) UnityEngine.Object.Destroy(entry.View.gameObject);
             if (entry.Built)
             {
                 if (viewModel is IDisposable disposable) disposable.Dispose();
