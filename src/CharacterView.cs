@@ -1,5 +1,5 @@
 // The scene object of a customer or staff member. It registers itself with CharacterService
-// (through GameController) while it is alive.
+// (through GameController) while it is alive, and hands a tap on it to the character collection view.
 using SellaZo.Services;
 using UnityEngine;
 
@@ -13,6 +13,16 @@ public class CharacterView : MonoBehaviour
         if (GameController.Instance != null && GameController.Instance.CharacterService != null)
         {
             GameController.Instance.RegisterCharacterView(this);
+        }
+    }
+
+    /// <summary>A tap on the character (UICamera sends OnClick to the object under the touch).</summary>
+    void OnClick()
+    {
+        var collection = FindObjectOfType<CharacterCollectionView>();
+        if (collection != null)
+        {
+            collection.OnCharacterTapped(this);
         }
     }
 

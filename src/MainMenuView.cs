@@ -115,6 +115,12 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
             var furnitureCollectionView = new GameObject("FurnitureCollectionView").AddComponent<FurnitureCollectionView>();
             furnitureCollectionView.transform.SetParent(transform, false);
             furnitureCollectionView.DataContext = furnitureList;
+            // The customers' and staff's popovers and info views follow the character list.
+            var characterList = new CharacterListViewModel(ViewModel.UserDataService);
+            characterList.Init();
+            var characterCollectionView = new GameObject("CharacterCollectionView").AddComponent<CharacterCollectionView>();
+            characterCollectionView.transform.SetParent(transform, false);
+            characterCollectionView.DataContext = characterList;
 
             AskForAdviceView = GameController.Instance.AskForAdviceViewObject;
             set.Bind(AskForAdviceView).For(v => v.DataContext).To(vm => vm.AskForAdvice);

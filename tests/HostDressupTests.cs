@@ -88,4 +88,27 @@ public partial class HostTests
         Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Linen Shirt\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, bought + screen);
     }
+
+    [Fact]
+    public void TheFirstShopperAsksForHelpAndServingItPaysCoinsAndTappingTheStaffOpensItsInfoAndDressUp()
+    {
+        const string characters = "UI Root/MainMenuView/CharacterCollectionView/";
+        // The first start's dress-up is left for the shop floor, where a minute brings customers.
+        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 1800", "screen",
+            "tap " + characters + "CharacterActionPopover(Clone)#2/AnimatedActionPopover/CleanUpButton", "run 300", "screen",
+            "tap Emma", "run 10", "screen", "tap " + characters + "CharacterInfoView(Clone)/DressupButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // Emma is the first character; the first customer after her asks for an outfit.
+        Assert.Contains(characters + "CharacterActionPopover(Clone)#2/TextLabel: \"Outfit for", screens[1]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[1]);
+        var reward = System.Text.RegularExpressions.Regex.Match(screens[2], "CharacterActionPopover\\(Clone\\)#2/AnimatedReward/CoinsLabel: \"\\+(\\d+) cash\"");
+        Assert.True(reward.Success);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"" + (100 + int.Parse(reward.Groups[1].Value)) + "\"", screens[2]);
+        Assert.Contains(characters + "CharacterInfoView(Clone)/NameLabel: \"Emma\"", screens[3]);
+        // Its dress-up button opens Emma's dress-up.
+        Assert.Contains("Tracking open_dressup_character", screens[3].Substring(screens[3].IndexOf("DressupButton\n")));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

@@ -96,12 +96,23 @@ namespace SellaZo.Services
         }
 
         /// <summary>
-        /// The next customer should ask for help when there are assist tasks, a staff member to
-        /// help and no customer already waiting for help.
+        /// The next customer asks for help when there is a staff member to help and no customer
+        /// already waiting for help: for a quest's assist task while one is started (then
+        /// GameController.AssistTask is set), else while today's assists are under the level's
+        /// cap, raised by the VIP level.
         /// </summary>
         public bool NeedAssist(int assistTaskCount)
         {
-            return CheatAssistEnabled && assistTaskCount > 0 && AssistStaff != null && !CharacterList.Any(x => x.NeedAssist && !x.Assisted);
+            if (!CheatAssistEnabled || AssistStaff == null || CharacterList.Any(x => x.NeedAssist && !x.Assisted))
+            {
+                return false;
+            }
+            if (assistTaskCount > 0)
+            {
+                GameController.Instance.AssistTask = true;
+                return true;
+            }
+            return _userDataService.UserData.SuccessfulAssistCount < _userDataService.getVipAssistCap(_userDataService.CurrentVIPLevelConfig.VipLevel, _userDataService.CurrentLevelConfig.MaxAssistCap);
         }
 
         /// <summary>Spawns the customer at the shop's spawn point with the assist need GameController chose.</summary>
@@ -226,17 +237,45 @@ namespace SellaZo.Services
             ShowCharacters(false);
         }
 
+        /// <summary>The staff's walking speed in the shop, in squares a second.</summary>
+        private const float StaffWalkSpeed = 4f;
+
         /// <summary>
         /// Sends the assist staff on the task: it fails when the shop has no staff or the shopper
-        /// to assist has left; otherwise the staff starts and finishes it.
+        /// to assist has left; otherwise the staff walks to the shopper or the furniture, then
+        /// starts and finishes it (at once while the staff is not shown).
         /// </summary>
         public void RequestStaffTask(StaffTask task)
         {
-            bool shopperHere = task.ActionType != HandleActionType.Assist || CharacterList.Any(x => x.CharacterCount == task.CharacterCount);
-            if (AssistStaff == null || !shopperHere)
+            CharacterView shopper = CharacterViewList.FirstOrDefault(x => x && x.Character.CharacterCount == task.CharacterCount);
+            if (AssistStaff == null || (task.ActionType == HandleActionType.Assist && shopper == null))
             {
                 task.Fail();
                 return;
+            }
+            CharacterView staff = CharacterViewList.FirstOrDefault(x => x && x.Character == AssistStaff);
+            FurnitureView furniture = task.ActionType == HandleActionType.Assist ? null : GameController.Instance.FurnitureService.GetFurnitureView(task.UserFurnitureId);
+            Transform target = shopper != null ? shopper.transform : furniture != null ? furniture.transform : null;
+            if (staff == null || !staff.gameObject.activeInHierarchy || target == null)
+            {
+                task.Start();
+                task.Succeed();
+                return;
+            }
+            staff.StartCoroutine(WalkAndDo(staff.transform, target, task));
+        }
+
+        private System.Collections.IEnumerator WalkAndDo(Transform staff, Transform target, StaffTask task)
+        {
+            while (target && staff.position != target.position)
+            {
+                staff.position = Vector3.MoveTowards(staff.position, target.position, StaffWalkSpeed * UnityEngine.Time.deltaTime);
+                yield return null;
+            }
+            if (!target)
+            {
+                task.Fail();
+                yield break;
             }
             task.Start();
             task.Succeed();
