@@ -29,6 +29,8 @@ public class StartViewModel : BaseViewModel
         // Game time goes on from the saved game time and the time away; the game tick waits for it.
         EvdaFen.GameTime.Calculate(userDataService.UserData.GameTime, userDataService.UserData.SignOutTime, UnbiasedTime.Instance.Now(true).ToUniversalTime());
         userDataService.OfflineGameCalculations(EvdaFen.GameTime.CurrentGameTime, EvdaFen.GameTime.ElapsedOfflineGameTime);
+        // The server's time, which the server-date daily specials and the quests' day limits read.
+        EvdaFen.GameTime.GetServerTime("StartViewModel", time => LogState("Server time " + time));
         LogState("GameController.Init");
         // Init builds its first services from the field before it assigns the parameter.
         GameController.Instance.UserDataService = userDataService;
@@ -46,15 +48,20 @@ public class StartViewModel : BaseViewModel
             Name = UserDbName,
             AttachmentNames = new List<string> { ProjectPath.APP_DB }
         };
+        if (File.Exists(userDbPath))
+        {
+            databaseManager.CheckUserDB();
+        }
+        // The check moves a save it cannot read aside (user_crash.db); a new one is made then.
         if (!File.Exists(userDbPath))
         {
             databaseManager.CreateUserDb(userDbPath);
         }
-        else
-        {
-            databaseManager.CheckUserDB();
-        }
         databaseManager.Connect();
+        // An older save gets the tables and columns added since; Upgrade reads no version.
+        databaseManager.Upgrade(null);
+        // Settings kept in the player preferences by older versions move into the save.
+        databaseManager.TransferPlayerPreference(databaseManager.Connection);
 
         var userDataService = new UserDataService();
         userDataService.ConnectDatabase(databaseManager);
