@@ -190,8 +190,8 @@ public class MysterySetElementView : BaseCollectionViewCell<MysterySetElementVie
         set.Apply();
 
         // Both replacing UserMysterySet and changing its State redraw the cell.
-        this.WeakSubscribe(() => ViewModel.UserMysterySet, (s, e) => OnUserMysteryBoxChanged());
-        this.WeakSubscribe(() => ViewModel.UserMysterySet.State, (s, e) => OnUserMysteryBoxChanged());
+        AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.UserMysterySet, (s, e) => OnUserMysteryBoxChanged()));
+        AddDisposable(ViewModel.UserMysterySet.WeakSubscribe(() => ViewModel.UserMysterySet.State, (s, e) => OnUserMysteryBoxChanged()));
 
         // Draws once now, since the subscriptions above react only to later changes.
         OnUserMysteryBoxChanged();

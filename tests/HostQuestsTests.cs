@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.IO;
 using Xunit;
 
 // Quests and offers as a player reaches them through the host.
 public partial class HostTests
 {
-    const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
     const string Quests = "UI Root/QuestPanelView/";
 
     /// <summary>The first start's story, up to the quest panel listing quest 4001.</summary>
@@ -26,7 +27,7 @@ public partial class HostTests
     }
 
     [Fact]
-    public void AQuestsTaskIsSkippedForGemsAndTheNextQuestFollowsTheFirstsReward()
+    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsTheFirstsRewardAndLevelTwoOpensAMysteryBox()
     {
         var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
         const string tasks = Quests + "TaskPanel/TaskList/";
@@ -43,8 +44,11 @@ public partial class HostTests
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
             "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "screen",
             "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "quit");
+        // Level 2 opens the mystery boxes: the first box pays what it holds.
         var third = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
-            "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "quit");
+            "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
+            "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
         var screens = (first + second + third).Split("> screen");
 
         // The city toggle draws the list again for this city.
@@ -62,6 +66,15 @@ public partial class HostTests
         Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Sundress\"", screens[6]);
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"A Special Visitor\"", screens[7]);
         Assert.Contains(Quests + "QuestCompletedPanel/QuestCompletedList/QuestCompletedElementView/LabelQuestTitle: \"Grand Opening\"", screens[8]);
+        Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick 2 Boxes!\"", screens[9]);
+        var reward = Regex.Match(screens[9], "LastRewardType: \"Last reward: (\\w+)\"").Groups[1].Value;
+        var paid = new Dictionary<string, string>
+        {
+            { "LowCash", "CoinLabel: \"600\"" }, { "MediumCash", "CoinLabel: \"700\"" }, { "HighCash", "CoinLabel: \"950\"" },
+            { "LowGem", "GemLabel: \"7\"" }, { "HighGem", "GemLabel: \"9\"" }, { "Ticket", "TicketLabel: \"2\"" }, { "XP", "XpLabel: \"25/150\"" },
+        };
+        if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
+        else Assert.Contains(reward, new[] { "Item", "Furniture" });
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
     }

@@ -1,7 +1,7 @@
 // Mystery boxes and mystery sets (GameController.MysteryService). A mystery set is a collection
 // of things (its contents) with a reward for completing it; the player's unlocked sets are the
 // user_mystery_set rows. The boxes (user_mystery_box) are refilled every TimePeriod hours; a box
-// gets its reward type when refilled and its content when opened.
+// gets its reward type, content and amount when refilled and pays them when opened.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,11 +116,27 @@ namespace SellaZo.Services
             WaitingToInitialize = false;
         }
 
-        /// <summary>Replaces the player's boxes with count closed ones, each of a reward type drawn by weight.</summary>
+        /// <summary>What a box of each currency, ticket and XP reward type pays.</summary>
+        public static readonly Dictionary<string, int> CurrencyAmounts = new Dictionary<string, int>
+        {
+            { MysteryBoxRewardType.LowCash, 50 },
+            { MysteryBoxRewardType.MediumCash, 150 },
+            { MysteryBoxRewardType.HighCash, 400 },
+            { MysteryBoxRewardType.LowGem, 1 },
+            { MysteryBoxRewardType.HighGem, 3 },
+            { MysteryBoxRewardType.Ticket, 1 },
+            { MysteryBoxRewardType.XP, 20 },
+        };
+
+        /// <summary>
+        /// Replaces the player's boxes with count closed ones, each of a reward type drawn by
+        /// weight among the types that have something to give, with its content and amount.
+        /// </summary>
         public void RefreshBoxes(int count)
         {
             _userDataService.Connection.DeleteAll<UserMysteryBox>();
-            List<MysteryBoxRewardType> types = _userDataService.Connection.Table<MysteryBoxRewardType>().Where(x => x.Weight > 0).ToList();
+            List<MysteryBoxRewardType> types = _userDataService.Connection.Table<MysteryBoxRewardType>().Where(x => x.Weight > 0).ToList()
+                .Where(x => CurrencyAmounts.ContainsKey(x.Name) || GetCandidates(x.Name).Count > 0).ToList();
             int totalWeight = types.Sum(x => x.Weight);
             for (int i = 0; i < count && totalWeight > 0; i++)
             {
@@ -128,7 +144,16 @@ namespace SellaZo.Services
                 MysteryBoxRewardType type = types.First(x => (roll -= x.Weight) < 0);
                 var box = new UserMysteryBox { ContentTypeName = type.Name, State = UserMysteryBox.BoxState.CLOSE };
                 box.Create();
+                GenerateRewardItem(box);
             }
+        }
+
+        /// <summary>The contents of the player's sets of the type that the player does not own yet.</summary>
+        private List<MysterySetContent> GetCandidates(string contentTypeName)
+        {
+            return UnlockedMysterySet.Keys
+                .SelectMany(set => FullMysterySetDict[set])
+                .Where(x => x.ContentTypeName == contentTypeName && !IsContentUnlocked(x)).ToList();
         }
 
         public MysterySet GetMysterySetById(int mysterySetId)
@@ -300,26 +325,37 @@ namespace SellaZo.Services
             RaisePropertyChanged(() => NewMysterySetCount);
         }
 
-        /// <summary>Gives a box its content: a thing of its reward type from the player's sets, or an amount.</summary>
+        /// <summary>
+        /// Gives a box its content, once: a thing of its reward type from the player's sets, or
+        /// the amount its currency type pays.
+        /// </summary>
         public void GenerateRewardItem(UserMysteryBox box)
         {
-            var candidates = UnlockedMysterySet.Keys
-                .SelectMany(set => FullMysterySetDict[set])
-                .Where(x => x.ContentTypeName == box.ContentTypeName && !IsContentUnlocked(x)).ToList();
-            if (candidates.Count > 0)
+            if (box.ContentId > 0 || box.Amount > 0)
             {
-                MysterySetContent content = candidates[Random.Next(candidates.Count)];
-                box.ContentId = content.ContentId;
-                box.Amount = Math.Max(1, content.Quantity);
+                return;
+            }
+            if (CurrencyAmounts.ContainsKey(box.ContentTypeName))
+            {
+                box.Amount = CurrencyAmounts[box.ContentTypeName];
             }
             else
             {
-                box.Amount = Math.Max(1, box.Amount);
+                var candidates = GetCandidates(box.ContentTypeName);
+                if (candidates.Count > 0)
+                {
+                    MysterySetContent content = candidates[Random.Next(candidates.Count)];
+                    box.ContentId = content.ContentId;
+                    box.Amount = Math.Max(1, content.Quantity);
+                }
             }
             box.Save();
         }
 
-        /// <summary>Opens a box: uses a pick unless free, gives its content and marks it opened.</summary>
+        /// <summary>
+        /// Opens a box: uses a pick unless free, pays its currency or gives its content (a set
+        /// whose contents are then all owned is ready for its reward) and marks it opened.
+        /// </summary>
         public void OpenMysteryBox(UserMysteryBox box, bool free)
         {
             if (!free)
@@ -328,13 +364,31 @@ namespace SellaZo.Services
                 _userDataService.UserData.Save();
             }
             GenerateRewardItem(box);
-            if (box.ContentTypeName == MysteryBoxRewardType.Ticket)
+            switch (box.RewardType)
             {
-                _userDataService.EarnTicket(box.Amount);
-            }
-            else if (box.ContentId > 0)
-            {
-                _userDataService.AddUserUnlockItem(box.ContentTypeName, box.ContentId);
+                case MysteryBoxTypeEnum.LowCash:
+                case MysteryBoxTypeEnum.MediumCash:
+                case MysteryBoxTypeEnum.HighCash:
+                    _userDataService.EarnCoin(box.Amount, TransactionPlace.MYSTERY_BOX);
+                    break;
+                case MysteryBoxTypeEnum.LowGem:
+                case MysteryBoxTypeEnum.HighGem:
+                    _userDataService.EarnGem(box.Amount, TransactionPlace.MYSTERY_BOX);
+                    break;
+                case MysteryBoxTypeEnum.Ticket:
+                    _userDataService.EarnTicket(box.Amount, TransactionPlace.MYSTERY_BOX);
+                    break;
+                case MysteryBoxTypeEnum.XP:
+                    _userDataService.EarnXp(box.Amount);
+                    break;
+                default:
+                    MysterySetContent content = ContentList.FirstOrDefault(x => x.ContentTypeName == box.ContentTypeName && x.ContentId == box.ContentId);
+                    UserMysterySet userSet = content == null ? null : AddMysterySetContentItem(content);
+                    if (userSet != null && (userSet.State == UserMysterySetState.PROGRESS || userSet.State == UserMysterySetState.NEWS))
+                    {
+                        SetMysterySetState(userSet, UserMysterySetState.READY);
+                    }
+                    break;
             }
             SetBoxState(box, UserMysteryBox.BoxState.OPEN);
         }
