@@ -17,12 +17,14 @@ public class VIPPanelViewModel : BaseViewModel
         UserDataService = userDataService;
         CurrentVIPLevelConfig = UserDataService.CurrentVIPLevelConfig;
         VIPLevelList = new ObservableCollection<VIPLevelElementViewModel>(
-            UserDataService.VIPLevelConfigList.Where(x => x.VipLevel > 0).OrderBy(x => x.VipLevel)
+            UserDataService.VIPLevelConfigList.OrderBy(x => x.VipLevel)
                 .Select(x => new VIPLevelElementViewModel(x, c => SelectedVIPLevelConfig = c)));
         var next = UserDataService.VIPLevelConfigList.Where(x => x.VipLevel > CurrentVIPLevelConfig.VipLevel)
             .OrderBy(x => x.VipLevel).FirstOrDefault();
-        VipPtBarProgress = next == null || next.RequirePoints <= 0 ? 1f
-            : System.Math.Min(1f, (float)UserDataService.UserData.UserVIP_Pt / next.RequirePoints);
+        // A level's RequirePoints are the points that leave it (as the status bar reads them).
+        VipPtBarProgress = CurrentVIPLevelConfig.RequirePoints <= 0 ? 1f
+            : System.Math.Min(1f, (float)UserDataService.UserData.UserVIP_Pt / CurrentVIPLevelConfig.RequirePoints);
+        RequiredPoint = CurrentVIPLevelConfig.RequirePoints.ToString();
         SelectedVIPLevelConfig = next ?? CurrentVIPLevelConfig;
     }
 
@@ -81,7 +83,6 @@ public class VIPPanelViewModel : BaseViewModel
             if (value != null)
             {
                 Islocked = value.VipLevel > CurrentVIPLevelConfig.VipLevel;
-                RequiredPoint = value.RequirePoints.ToString();
                 VipLogoLevel = value.DisplayName;
                 VIPLevelTexturePath = value.BGPath;
                 VIPBonusList = new ObservableCollection<VIPBonusElementViewModel>(

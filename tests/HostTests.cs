@@ -110,12 +110,24 @@ public partial class HostTests
     [Fact]
     public void TheVipPanelShowsTheLevelThePointsAndTheNextLevelsNeed()
     {
-        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/VipBtn", "run 30", "screen", "quit");
+        const string levels = "UI Root/VIPPanelView/VIPLevelList/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/VipBtn", "run 30", "screen",
+            "tap " + levels + "VIPLevelElementView#1/SelectBtn", "run 10", "screen",
+            "tap " + levels + "VIPLevelElementView#11/SelectBtn", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
 
-        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 1\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/VIPLevelList/VIPLevelElementView#1/SelectBtn: button (disabled)", screen);
+        // A new player is VIP 0; the panel opens on the next level, VIP 1, reached at 10 points.
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 1\"", screens[1]);
+        Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screens[1]);
+        Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screens[1]);
+        Assert.Contains(levels + "VIPLevelElementView#2/SelectBtn: button (disabled)", screens[1]);
+        Assert.Contains("VIPBonusElementView#1/BenefitValueLabel: \"2%\"", screens[1]);
+        // Every level opens, the player's own and the last.
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 0\"", screens[2]);
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 10\"", screens[3]);
+        Assert.Contains("UI Root/VIPPanelView/requiredPointsToLevelLabel: \"3000\"", screens[3]);
+        Assert.Contains("VIPBonusElementView#1/BenefitValueLabel: \"20%\"", screens[3]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 
     [Fact]
