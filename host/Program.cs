@@ -1,8 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit
-// (# starts a comment)
+// Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
+// | pause | resume | away SECONDS | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +32,7 @@ static class Program
         BuildAppDb(sheets);
         BuildArt();
         BuildScene();
+        PlayerLoop.SceneBuilder = name => BuildScene();
 
         string line;
         Console.Write("> ");
@@ -116,12 +117,18 @@ static class Program
         ortho.CharacterRoot.SetParent(ortho.transform);
 
         new GameObject("TileController").AddComponent<TileController>();
-        new GameObject("CameraController").AddComponent<CameraController>();
+        var cameraController = new GameObject("CameraController");
+        cameraController.AddComponent<CameraController>();
+        // The screen's taps that no widget takes reach the camera controller.
+        cameraController.AddComponent<TapRecognizer>();
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
-        new GameObject("UI Root").AddComponent<UICamera>();
+        var uiRoot = new GameObject("UI Root");
+        uiRoot.AddComponent<UIRoot>();
+        uiRoot.AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
+        new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
             Resources.Load<Texture2D>(texture);
@@ -139,6 +146,7 @@ static class Program
         gameController.OccupiedBrushSettings = brushes;
         foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
@@ -268,6 +276,16 @@ static class Program
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "tapscreen":
+                // A finger taps the empty screen: the gesture library recognizes it.
+                foreach (var recognizer in UnityEngine.Object.FindObjectsOfType<TapRecognizer>()) recognizer.Recognize();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "back":
+                // Android's back key.
+                Input.ReleaseKey(KeyCode.Escape);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "set":
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
@@ -277,12 +295,28 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "drag":
+                // A finger drags over the object by DX, DY pixels and lifts (the gesture library's OnDrag).
+                var drag = rest.Split(' ');
+                var dragged = Find(string.Join(" ", drag.Take(drag.Length - 2)));
+                var delta = new Vector2(float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1]));
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.InProgress, DeltaMove = delta }, SendMessageOptions.DontRequireReceiver);
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.Ended }, SendMessageOptions.DontRequireReceiver);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "submit":
+                // The return key on an input.
+                Find(rest).GetComponent<UIInput>().Submit();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
-                UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
+                // "no" is the Cancel button where the alert offers one, else its close button.
+                var answer = rest == "yes" ? alert.ConfirmButton : alert.CancelButton.gameObject.activeInHierarchy ? alert.CancelButton : alert.CloseButton;
+                UICamera.Notify(answer.gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "pause":
@@ -304,7 +338,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

@@ -46,7 +46,21 @@ public class AppDelegate : MonoBehaviour
 		Mvx.RegisterSingleton(bundleUpdateService);
 		Setup.RegisterSocialMediaService();
 
+		// A reset (RestartGameMessage) starts the scene again from a fresh save.
+		_restartToken = Mvx.Resolve<IMvxMessenger>().Subscribe<RestartGameMessage>(message =>
+			new GameObject("RestartScene").AddComponent<RestartScene>());
 		MvxViewPresenter.Current.Show(typeof(StartViewModel), null, new MvxRequestedBy());
+	}
+
+	private MvxSubscriptionToken _restartToken;
+
+	/// <summary>
+	/// Android's back key (Escape to Unity) goes to the main menu's back handling once it is up.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetKeyUp(KeyCode.Escape) && GameController.Instance != null && GameController.Instance.MainMenuViewModel != null)
+			GameController.Instance.MainMenuViewModel.AndroidBack();
 	}
 
 	/// <summary>

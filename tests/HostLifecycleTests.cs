@@ -101,4 +101,32 @@ public partial class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheSettingsResetDeletesTheSaveAndStartsTheGameAgain()
+    {
+        const string settings = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton";
+        var screen = Play("run 60", settings, "run 10", "set UI Root/SettingsView/ConfirmGemToggle false",
+            "tap UI Root/SettingsView/SettingsTitleButton", "tap UI Root/SettingsView/ResetButton", "run 90",
+            settings, "run 10", "screen", "quit");
+
+        // The scene started again on a new save, whose settings are the defaults.
+        Assert.Equal(2, screen.Split("StartViewModel: Open databases").Length - 1);
+        Assert.Contains("UI Root/SettingsView/ConfirmGemToggle: toggle on", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void QuittingWithAnOrderInASlotSchedulesItsReminderAndTheComingEvents()
+    {
+        var folder = NewFolder();
+        var screen = PlayIn(folder, [.. OrderLinenShirt, "quit"]);
+
+        var reminders = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "local_notifications.txt"));
+        // The 60 s order, about a minute from now; the sheet's event still to come, not the past ones.
+        var ready = System.DateTime.ParseExact(reminders[0].Split(',')[0], "yyyy-MM-dd HH:mm:ss", null);
+        Assert.InRange((ready - System.DateTime.Now).TotalSeconds, 30, 61);
+        Assert.Equal(["Linen Shirt is ready!", "The Summer Fair starts today!"], System.Array.ConvertAll(reminders, x => x.Split(',', 2)[1]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
