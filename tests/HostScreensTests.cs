@@ -7,14 +7,20 @@ public partial class HostTests
     const string MenuBar = "UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/";
 
     [Fact]
-    public void LeavingTheStorysDressUpClosesItsTabAndTheMenuBarReturns()
+    public void LeavingTheStorysDressUpClosesItsTabAndTheMenuBarReturnsThenTheClubPanelOpensAndCloses()
     {
-        var screen = Play("run 60", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
-            "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30", "alert yes", "run 30", "screen", "quit");
-        var last = screen.Substring(screen.LastIndexOf("> screen"));
+        const string next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
+        var screen = Play("run 60", next, "run 10",
+            "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30", "alert yes", "run 30", "screen",
+            next, "run 10", next, "run 10", next, "run 40", "tap UI Root/QuestPanelView/BtnClose", "run 10",
+            "tap UI Root/MainMenuView/StatusBarView/ClubContainerButton", "run 30", "screen",
+            "tap UI Root/ClubFindPanelView/CloseButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
 
-        Assert.DoesNotContain("UINavigationController/DressupView", last);
-        Assert.Contains(MenuBar + "DressupButton: button", last);
+        Assert.DoesNotContain("UINavigationController/DressupView", screens[1]);
+        Assert.Contains(MenuBar + "DressupButton: button", screens[1]);
+        Assert.Contains("UI Root/ClubFindPanelView/CloseButton: button", screens[2]);
+        Assert.DoesNotContain("ClubFindPanelView", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

@@ -1,0 +1,6 @@
+using Cirrious.MvvmCross.Unity.Views;
+
+[MvxUnityView("Views/UI/ClubFindPanelView")]
+public class ClubFindPanelView : SocialPanelView<ClubFindPanelViewModel>, IMvxModalUnityView
+{
+}

@@ -1,0 +1,6 @@
+using Cirrious.MvvmCross.Unity.Views;
+
+[MvxUnityView("Views/UI/ClubInfoEditView")]
+public class ClubInfoEditView : SocialPanelView<ClubInfoEditViewModel>, IMvxModalUnityView
+{
+}
