@@ -4,7 +4,6 @@ using Xunit;
 // The app's life cycle and the hosts it calls, played through the host.
 public partial class HostTests
 {
-    const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
     const string FirstSlot = "UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/";
 
     static readonly string[] OrderLinenShirt =
@@ -40,11 +39,6 @@ public partial class HostTests
         // The quit after the resume paused and saved the game again.
         Assert.Matches(",Pause,.*\n.*,resume,.*\n.*,Pause,", File.ReadAllText(Path.Combine(folder, "data", "Persistent", "time_log.txt")));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
-    }
-
-    static string NewFolder()
-    {
-        return Path.Combine(Path.GetTempPath(), "program-host-" + System.Guid.NewGuid().ToString("N"));
     }
 
     static string SaveIn(string folder)

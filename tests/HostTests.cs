@@ -9,6 +9,13 @@ public partial class HostTests
 {
     internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
+    internal const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+
+    internal static string NewFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+    }
+
     internal static string Play(params string[] commands)
     {
         return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
