@@ -27,12 +27,11 @@ public partial class HostTests
     [Fact]
     public void TappingTheEmptyScreenLeavesOrderingAndTheBackKeyLeavesDecorating()
     {
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
-        string[] pick = { "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton" };
+        string[] pick = { "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "OrderButton" };
         var screen = Play(new[] { "run 60", "tap " + MenuBar + "OrderButtonContainer/Button" }.Concat(pick).Concat(pick).Concat(new[] {
             // Both slots are busy: the third order's alert has only OK and its close button.
-            "tap " + order + "OrderButton", "screen", "alert no", "tapscreen", "run 10", "screen",
+            "tap " + Order + "OrderButton", "screen", "alert no", "tapscreen", "run 10", "screen",
             "tap " + MenuBar + "DecorateButton", "run 30", "back", "run 10", "screen", "quit" }).ToArray());
         var screens = screen.Split("> screen");
 
@@ -49,7 +48,6 @@ public partial class HostTests
     public void AfterSettingsTheFirstQuestsRewardIsFollowedByTheLevelUpPopupWhichClosesToTheNextQueuedPopup()
     {
         const string quests = "UI Root/QuestPanelView/", next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
         var screen = Play("run 60", next, "run 10", "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30",
             "alert yes", "run 30", next, "run 10", next, "run 10", next, "run 40",
             "tap " + quests + "QuestPanel/QuestList/QuestElementView/BtnQuest", "run 10",
@@ -57,8 +55,8 @@ public partial class HostTests
             // Settings opened and closed hold back no later popup.
             "tap " + MenuBar + "SettingsButton", "run 10", "screen", "tap UI Root/SettingsView/CloseButton", "run 10",
             // Stocking an ordered top finishes quest 4001.
-            "tap " + MenuBar + "OrderButtonContainer/Button", "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
+            "tap " + MenuBar + "OrderButtonContainer/Button", "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "OrderButton", "run 1860",
             "tapscreen", "run 10", "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
             "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
             "tap UI Root/QuestRewardView/BtnCollect", "run 120", "screen", "tap UI Root/LevelUpPanelView/CollectButton", "run 30", "screen", "quit");
@@ -76,18 +74,18 @@ public partial class HostTests
     [Fact]
     public void TheOrderFilterNarrowsTheProductListToTheChosenCategory()
     {
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/", filter = "UI Root/FilterView/";
+        const string filter = "UI Root/FilterView/";
         var screen = Play("run 60", "tap " + MenuBar + "OrderButtonContainer/Button",
-            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button", "run 5", "tap " + order + "FilterButton", "run 5",
+            "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button", "run 5", "tap " + Order + "FilterButton", "run 5",
             "tap " + filter + "FilterTypeCollectionView/FilterElementView#2/Button", "run 5", "screen",
             "tap " + filter + "FilterSubCollectionView/FilterSubElementView#2/Button", "tap " + filter + "CloseButton", "run 5", "screen", "quit");
         var screens = screen.Split("> screen");
 
         // All fashion lists eight products; the filter offers its categories.
-        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#8/ButtonSelect", screens[1]);
+        Assert.Contains(Order + "AssetList/AssetCollectionView/ProductElementView#8/ButtonSelect", screens[1]);
         Assert.Contains(filter + "FilterSubCollectionView/FilterSubElementView#2/LabelName: \"Dresses\"", screens[1]);
         Assert.DoesNotContain("FilterView", screens[2]);
-        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#5/ButtonSelect", screens[2]);
+        Assert.Contains(Order + "AssetList/AssetCollectionView/ProductElementView#5/ButtonSelect", screens[2]);
         Assert.DoesNotContain("ProductElementView#6", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
