@@ -144,12 +144,26 @@ static class Program
         brushes.DecorationBrushes = new List<Brush>(brushes.OccupiedBrushes);
         brushes.ContainerBrushes = new List<Brush>(brushes.OccupiedBrushes);
         gameController.OccupiedBrushSettings = brushes;
-        foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
+        // Each boutique's shop, and its shop at each level of the expansion sheet.
+        foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
+    }
+
+    /// <summary>The shop prefabs GameController.LoadShop loads: ShopNN/ShopNN and ShopNN/ShopNN_L0x for the sheets' boutiques.</summary>
+    static IEnumerable<string> ShopPrefabs()
+    {
+        var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        using (var connection = new SQLite.SQLiteConnection(appDb, false))
+        {
+            foreach (var row in connection.Query("select boutique_id from boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}", Convert.ToInt32(row[0]));
+            foreach (var row in connection.Query("select boutique_id, boutique_level from expand_boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}_L{1:00}", Convert.ToInt32(row[0]), Convert.ToInt32(row[1]));
+        }
     }
 
     /// <summary>A boutique prefab (asset bundles are not in the repo): the placeholder loaded at the

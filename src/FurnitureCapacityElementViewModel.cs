@@ -5,8 +5,9 @@ using Cirrious.MvvmCross.ViewModels;
 /// <summary>
 /// The capacity hint of one furniture type in the decorate panel: places used and places owned
 /// (type 1 racks, 2 tables). Selecting it offers one more place for coins; confirming buys it,
-/// cancelling hides the offer. Type -1 stands for expanding the boutique: it has no places and
-/// shows a congratulation banner when the boutique grows.
+/// cancelling hides the offer. Type -1 stands for expanding the boutique: it shows the boutique's
+/// level and its highest, offers the next level for that expansion's coins or gems, and on
+/// confirming levels the boutique up, reloads the shop and shows a congratulation banner.
 /// </summary>
 public class FurnitureCapacityElementViewModel : BaseViewModel
 {
@@ -33,8 +34,13 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
     /// </summary>
     public void RefreshOccupied(object sender = null, PropertyChangedEventArgs e = null)
     {
-        if (_furnitureTypeId <= 0 || GameController.Instance == null || GameController.Instance.FurnitureService == null)
+        if (GameController.Instance == null || GameController.Instance.FurnitureService == null)
         {
+            return;
+        }
+        if (_furnitureTypeId <= 0)
+        {
+            RefreshExpand();
             return;
         }
         var service = GameController.Instance.FurnitureService;
@@ -70,11 +76,55 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Capacity is sold for coins only, so this stays 0 and the gem button stays hidden.
+    /// Capacity is sold for coins only, so this stays 0 for it and the gem button stays hidden.
     /// </summary>
+    private int _gemPrice;
     public int GemPrice
     {
-        get { return 0; }
+        get { return _gemPrice; }
+        set { _gemPrice = value; RaisePropertyChanged(() => GemPrice); }
+    }
+
+    /// <summary>The boutique's level and highest level; while offered, the next expansion's price.</summary>
+    private void RefreshExpand()
+    {
+        int boutiqueId = GameController.Instance.CurrentBoutiqueId;
+        var userBoutique = UserDataService.GetUserBoutiqueByBoutiqueId(boutiqueId);
+        var max = UserDataService.GetMaxLevelBoutiqueByBoutiqueId(boutiqueId);
+        var next = UserDataService.GetNextLevelBoutiqueByBoutiqueId(boutiqueId);
+        CurrentOccupiedCapacity = userBoutique != null ? userBoutique.BoutiqueLevel.ToString() : null;
+        CurrentMaxCapacity = max != null ? max.BoutiqueLevel.ToString() : null;
+        CoinPrice = ShowConfirmCancel && next != null && next.GemCost <= 0 ? next.CoinCost : 0;
+        GemPrice = ShowConfirmCancel && next != null ? next.GemCost : 0;
+        UpdateGrid = !UpdateGrid;
+    }
+
+    /// <summary>
+    /// Pays for the boutique's next level, raises the boutique to it, tells the quests, reloads the
+    /// shop at its new level and congratulates.
+    /// </summary>
+    private void ExpandBoutique(CurrencyType currency, int price)
+    {
+        int boutiqueId = GameController.Instance.CurrentBoutiqueId;
+        var next = UserDataService.GetNextLevelBoutiqueByBoutiqueId(boutiqueId);
+        if (next == null)
+        {
+            return;
+        }
+        GameController.Instance.SpendCurrency(currency, price, success =>
+        {
+            ShowConfirmCancel = false;
+            if (success)
+            {
+                UserDataService.BoutiqueLevelUp(boutiqueId);
+                GameController.Instance.QuestService.ExpandBoutique(next.BoutiqueLevel);
+                GameController.Instance.SetCurrentBoutiqueId(boutiqueId);
+                GameController.Instance.ReloadWholeShop();
+                ExpandBoutiqueCongratsMessage = string.Format("Your boutique grew to level {0}!", next.BoutiqueLevel);
+                ShowExpandBoutiqueCongrats = true;
+            }
+            RefreshOccupied();
+        }, TransactionPlace.BOUTIQUE);
     }
 
     private bool _showConfirmCancel;
@@ -113,7 +163,7 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
         {
             return new MvxCommand(() =>
             {
-                if (_furnitureTypeId <= 0)
+                if (_furnitureTypeId <= 0 && UserDataService.GetNextLevelBoutiqueByBoutiqueId(GameController.Instance.CurrentBoutiqueId) == null)
                 {
                     return;
                 }
@@ -129,6 +179,11 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
         {
             return new MvxCommand(() =>
             {
+                if (_furnitureTypeId <= 0)
+                {
+                    ExpandBoutique(CurrencyType.CURRENCY_COIN, CoinPrice);
+                    return;
+                }
                 int boutiqueId = GameController.Instance.CurrentBoutiqueId;
                 GameController.Instance.SpendCurrency(CurrencyType.CURRENCY_COIN, UserDataService.GetCapacityUpgradeCost(boutiqueId, _furnitureTypeId), success =>
                 {
@@ -145,7 +200,7 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
 
     public ICommand OnConfirmGemCommand
     {
-        get { return new MvxCommand(() => { }); }
+        get { return new MvxCommand(() => ExpandBoutique(CurrencyType.CURRENCY_GEM, GemPrice)); }
     }
 
     public ICommand OnCancelCommand

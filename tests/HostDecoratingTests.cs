@@ -12,11 +12,10 @@ public partial class HostTests
     const string Decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
     const string Edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
 
-    /// <summary>Rows of the save the host left in folder.</summary>
+    /// <summary>Rows of the save the host left in folder (or, for an update, none).</summary>
     static List<object[]> SaveRows(string folder, string sql)
     {
-        var userDb = Directory.GetFiles(folder, "user.db", SearchOption.AllDirectories).Single();
-        using (var connection = new SQLiteConnection(userDb, false))
+        using (var connection = new SQLiteConnection(SaveIn(folder), false))
             return connection.Query(sql);
     }
 
@@ -81,6 +80,32 @@ public partial class HostTests
         Assert.Equal("303," + string.Join(",", Enumerable.Repeat(301, 63)), boutique[1]);
         Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_wallpaper_inventory where wallpaper_id = 203")[0][0]));
         Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_floor_tile_inventory where floor_tile_id = 303")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void TheBoutiqueExpandsToItsNextLevelForItsPriceAndNotWithoutTheCoins()
+    {
+        var folder = NewFolder();
+        const string expand = "tap " + Decorate + "FurnitureCapacityView/ExpandBoutiqueCapacityElementView/";
+        var commands = new[] { "run 90", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            expand + "BuyCapacity", "run 5", "screen", expand + "ConfirmCoinBtn", "run 60", "screen", "quit" };
+        PlayIn(folder, "run 60", "quit");
+        // Level 5 opens the expansion; level 2 of the boutique costs 5,000 coins.
+        SaveRows(folder, "update user_data set user_level = 5, user_coin = 4000");
+        var refused = PlayIn(folder, commands).Split("> screen");
+        SaveRows(folder, "update user_data set user_coin = 6000");
+        var screen = PlayIn(folder, commands);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("ExpandBoutiqueCapacityElementView/CoinPriceLabel: \"5000\"", refused[1]);
+        Assert.Contains("CoinContainer/CoinLabel: \"4000\"", refused[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"1\"", refused[2]);
+        Assert.Contains("CoinContainer/CoinLabel: \"1000\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"2\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCongratsMessage: \"Your boutique grew to level 2!\"", screens[2]);
+        Assert.Contains("Breadcrumb: boutique id:1,boutique level:2", screens[1]);
+        Assert.Equal(2, Convert.ToInt32(SaveRows(folder, "select boutique_level from user_boutique")[0][0]));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }
