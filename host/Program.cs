@@ -230,6 +230,11 @@ static class Program
             foreach (var child in bar.transform.Cast<Transform>().ToList())
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
+            // The snapshot buttons sit in their panels: taking, then the preview of the picture.
+            foreach (var button in new Component[] { main.TakeSnapshotBackButton, main.TakeBoutiqueSnapshotButton })
+                button.transform.SetParent(main.TakeBoutiqueSnapshotPanel.transform, false);
+            foreach (var part in new Component[] { main.SaveBoutiqueSnapshotButton, main.CancelBoutiqueSnapshotButton, main.ShareBoutiqueSnapshotButton, main.OkBoutiqueSnapshotButton, main.SnapshotBoutiqueTexture })
+                part.transform.SetParent(main.ShowBoutiqueSnapshotPreviewPanel.transform, false);
         }
         if (view is QuestPanelView quests)
         {

@@ -239,7 +239,9 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
         private void OnBoutiqueSnapshotTextureChanged(object sender, PropertyChangedEventArgs e)
         {
             // Keeps a fixed display height of 613 and scales width by aspect. For example,
-            // 1024×768 gives 1.333 × 613 ≈ 817. Expects a non-null texture.
+            // 1024×768 gives 1.333 × 613 ≈ 817. A cleared texture (after saving) leaves it.
+            if (ViewModel.BoutiqueSnapshotTexture == null)
+                return;
             float aspectRatio = (float)ViewModel.BoutiqueSnapshotTexture.width / (float)ViewModel.BoutiqueSnapshotTexture.height;
             float width = 613 * aspectRatio;
             SnapshotBoutiqueTexture.width = (int)width;

@@ -209,9 +209,17 @@ public class SettingsViewModel : BaseNetworkViewModel
         get { return GameController.Instance.MainMenuViewModel.ResetGameCommand; }
     }
 
+    /// <summary>Settings close and the main menu enters the boutique snapshot.</summary>
     public ICommand OpenTakeBoutiqueSnapshotPanelCommand
     {
-        get { return new MvxCommand(() => DoClose()); }
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                DoClose();
+                GameController.Instance.MainMenuViewModel.EnterBoutiqueSnapshot();
+            });
+        }
     }
 
     public ICommand ExitCommand

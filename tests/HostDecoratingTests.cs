@@ -108,4 +108,25 @@ public partial class HostTests
         Assert.Equal(2, Convert.ToInt32(SaveRows(folder, "select boutique_level from user_boutique")[0][0]));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void ABoutiqueSnapshotTakenFromTheSettingsIsSavedToTheAlbum()
+    {
+        var folder = NewFolder();
+        const string main = "UI Root/MainMenuView/";
+        var screen = PlayIn(folder, "run 60", "tap " + main + "MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
+            "tap UI Root/SettingsView/BoutiqueSnapshotButton", "run 10", "screen",
+            "tap " + main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton", "run 30", "screen",
+            "tap " + main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton", "run 10", "screen", "alert yes", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.DoesNotContain("[SettingsView]", screens[1]);
+        Assert.Contains(main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton: button", screens[1]);
+        Assert.Contains(main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton: button", screens[2]);
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[3]);
+        // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
+        Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[4]);
+        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

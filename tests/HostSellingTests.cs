@@ -8,7 +8,6 @@ using Xunit;
 // boost panel, sales while away and the returning report, try-on-free products.
 public partial class HostTests
 {
-    const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
     const string Info = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureInfoView(Clone)/";
     const string NoException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
@@ -22,11 +21,6 @@ public partial class HostTests
         "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
         "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
     };
-
-    static string NewFolder()
-    {
-        return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
-    }
 
     /// <summary>Changes the player's row of the save between two starts (what time away or a purchase would).</summary>
     static void EditUserData(string folder, string assignment, long value)
