@@ -9,7 +9,6 @@ using Xunit;
 public partial class HostTests
 {
     const string Info = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureInfoView(Clone)/";
-    const string NoException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
     /// <summary>Orders the first quest's Linen Shirt (10 pieces, 30 customers an hour) and stocks it on the rack.</summary>
     static readonly string[] StockLinenShirt =
@@ -51,6 +50,6 @@ public partial class HostTests
         // The sales wait at the register, whose coin bubble collects them.
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"90\"", screens[3]);
-        Assert.DoesNotMatch(NoException, screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
