@@ -148,12 +148,26 @@ static class Program
         brushes.DecorationBrushes = new List<Brush>(brushes.OccupiedBrushes);
         brushes.ContainerBrushes = new List<Brush>(brushes.OccupiedBrushes);
         gameController.OccupiedBrushSettings = brushes;
-        foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
+        // Each boutique's shop, and its shop at each level of the expansion sheet.
+        foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
+    }
+
+    /// <summary>The shop prefabs GameController.LoadShop loads: ShopNN/ShopNN and ShopNN/ShopNN_L0x for the sheets' boutiques.</summary>
+    static IEnumerable<string> ShopPrefabs()
+    {
+        var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        using (var connection = new SQLite.SQLiteConnection(appDb, false))
+        {
+            foreach (var row in connection.Query("select boutique_id from boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}", Convert.ToInt32(row[0]));
+            foreach (var row in connection.Query("select boutique_id, boutique_level from expand_boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}_L{1:00}", Convert.ToInt32(row[0]), Convert.ToInt32(row[1]));
+        }
     }
 
     /// <summary>A boutique prefab (asset bundles are not in the repo): the placeholder loaded at the
@@ -219,6 +233,11 @@ static class Program
             foreach (var child in bar.transform.Cast<Transform>().ToList())
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
+            // The snapshot buttons sit in their panels: taking, then the preview of the picture.
+            foreach (var button in new Component[] { main.TakeSnapshotBackButton, main.TakeBoutiqueSnapshotButton })
+                button.transform.SetParent(main.TakeBoutiqueSnapshotPanel.transform, false);
+            foreach (var part in new Component[] { main.SaveBoutiqueSnapshotButton, main.CancelBoutiqueSnapshotButton, main.ShareBoutiqueSnapshotButton, main.OkBoutiqueSnapshotButton, main.SnapshotBoutiqueTexture })
+                part.transform.SetParent(main.ShowBoutiqueSnapshotPreviewPanel.transform, false);
         }
         if (view is QuestPanelView quests)
         {
