@@ -760,6 +760,7 @@ public class DatabaseManager : SQLiteDatabaseManager
                     connection.CreateTable<SellaZo.Models.DB.TestAsset>();
                     connection.CreateTable<SellaZo.Models.DB.SpecialDeal>();
                     connection.CreateTable<SellaZo.Models.DB.SpecialDealContent>();
+                    connection.CreateTable<SellaZo.Models.DB.Iap>();
                     connection.CreateTable<SellaZo.Models.DB.Achievement>();
                     connection.CreateTable<SellaZo.Models.DB.GeneralConfig>();
                     connection.CreateTable<SellaZo.Models.DB.VIPLevelConfig>();
@@ -883,6 +884,8 @@ public class DatabaseManager : SQLiteDatabaseManager
 
                     var countryBundleLevelImporter = new CountryBundleLevelImporter("OMG Balancing - CountryBundleLevel.csv");
                     countryBundleLevelImporter.Import();
+
+                    new IapImporter("OMG Balancing - IAP.csv").Import();
 
                     var specialDealImporter = new SpecialDealImporter("OMG Balancing - Deals.csv");
                     specialDealImporter.Import();

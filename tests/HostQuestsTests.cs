@@ -78,4 +78,25 @@ public partial class HostTests
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
     }
+
+    [Fact]
+    public void TheShopListsTheStorePackagesWithTheirPricesAndAnUnpaidPurchaseGrantsNothing()
+    {
+        const string shop = "UI Root/IapPanelView/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/CoinContainer/Button", "run 10", "screen",
+            "tap " + shop + "PackageList/IapElementView#1/Button", "run 10", "tap " + shop + "BtnGems", "run 10", "screen",
+            "tap " + shop + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/GemContainer/Button", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(shop + "PackageList/IapElementView#1/GainLabel: \"1000 Cash\"", screens[1]);
+        Assert.Contains(shop + "PackageList/IapElementView#1/PriceLabel: \"$0.99\"", screens[1]);
+        // The store answers unpaid: the shop stays open and the wallet as it was.
+        Assert.Contains("Purchase not paid: cash_1", screens[1]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[2]);
+        Assert.Contains(shop + "PackageList/IapElementView#2/GainLabel: \"60 Gems\"", screens[2]);
+        Assert.Contains(shop + "PackageList/IapElementView#2/PriceLabel: \"$4.99\"", screens[2]);
+        // Closed, the shop opens again on the gem tab.
+        Assert.Contains(shop + "PackageList/IapElementView#1/GainLabel: \"10 Gems\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }
