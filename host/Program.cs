@@ -30,6 +30,11 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        // The setting that points the game's servers at this machine: the local server stand-in,
+        // with the game's contest, profile, club and chat server keeping its state in the data folder.
+        Server.LocalServer.Address = new Uri("http://localhost/");
+        Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
+            Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();

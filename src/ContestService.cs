@@ -1,6 +1,7 @@
-// The fashion and boutique contests (GameController.ContestService). The contests come from the
-// game's server, which this build never reaches, so the contest list stays empty; the player's
-// entries are the user_contest rows of the save.
+// The fashion and boutique contests (GameController.ContestService): the client of the game's
+// contest server (ProjectPath.CONTEST_SERVER_PATH), which answers the contests' times, takes
+// entries and votes and ranks them; the contests are the game's contest table's, the player's
+// entries the user_contest rows of the save.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using System.Linq;
 using Cirrious.CrossCore;
 using EvdaFen.Data;
 using EvdaFen.IO;
+using BestHTTP;
 using EvdaFen.Services.SaveToGallery;
 using SellaZo.Models.DB;
 using SellaZo.Services;
@@ -134,15 +136,15 @@ public class ContestService
     }
 
     /// <summary>
-    /// Reads an entry's meta: "itemId,itemId,...;userContestId;boardId;uploadPhotoURL". Missing
-    /// parts give no items, -1 and an empty URL.
+    /// Reads an entry's meta: "itemId,itemId,...;poseId;expressionId;key". Missing parts give no
+    /// items, -1 and an empty key.
     /// </summary>
-    public void ResolveMetaStrintoItemIdBeta(string meta, out List<Item> equippedItem, out int userContestId, out int boardId, out string uploadPhotoURL)
+    public void ResolveMetaStrintoItemIdBeta(string meta, out List<Item> equippedItem, out int poseId, out int expressionId, out string key)
     {
         equippedItem = new List<Item>();
-        userContestId = -1;
-        boardId = -1;
-        uploadPhotoURL = string.Empty;
+        poseId = -1;
+        expressionId = -1;
+        key = string.Empty;
         if (string.IsNullOrEmpty(meta))
         {
             return;
@@ -157,9 +159,9 @@ public class ContestService
                 equippedItem.Add(item);
             }
         }
-        if (parts.Length > 1) int.TryParse(parts[1], out userContestId);
-        if (parts.Length > 2) int.TryParse(parts[2], out boardId);
-        if (parts.Length > 3) uploadPhotoURL = parts[3];
+        if (parts.Length > 1) int.TryParse(parts[1], out poseId);
+        if (parts.Length > 2) int.TryParse(parts[2], out expressionId);
+        if (parts.Length > 3) key = parts[3];
     }
 
     /// <summary>The server's time as seconds since 1970 (UTC).</summary>
@@ -195,10 +197,15 @@ public class ContestService
         return UserContestDictionary.TryGetValue(contestId, out userContest) ? userContest : null;
     }
 
-    /// <summary>The newest contest the player can still enter; null when there is none.</summary>
+    /// <summary>The newest contest the player can still enter; null when there is none or contests are locked at the player's level.</summary>
     public Contest NewestEnterableContest
     {
-        get { return GetEnterList().Where(x => !HasJoinContest(x.ContestId)).OrderByDescending(x => x.StartTimestamp).FirstOrDefault(); }
+        get
+        {
+            if (!_userDataService.IsContestUnlocked)
+                return null;
+            return GetEnterList().Where(x => !HasJoinContest(x.ContestId)).OrderByDescending(x => x.StartTimestamp).FirstOrDefault();
+        }
     }
 
     public bool CanJoinContest
@@ -326,7 +333,7 @@ public class ContestService
         get { return _globalGroupTypeList ?? (_globalGroupTypeList = _userDataService.Connection.Table<GlobalGroup>().ToList()); }
     }
 
-    /// <summary>The meta of the outfit being worn: the dress-up's worn item ids, as ResolveMetaStrintoItemIdBeta reads them.</summary>
+    /// <summary>The meta of the outfit being worn: "items;pose;expression" as ResolveMetaStrintoItemIdBeta reads them.</summary>
     public string GetCurrentDressingMeta()
     {
         var manager = GameController.Instance.MainMenuViewModel.DressupViewModel._dressupManager as DressupViewModel.CharacterDressupManager;
@@ -334,8 +341,11 @@ public class ContestService
         {
             return string.Empty;
         }
-        List<Item> worn = manager.GetCurrentWornItemList();
-        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray());
+        List<Item> worn = manager.GetCurrentWornItemList(true);
+        UserCharacter userCharacter = _userDataService.GetUserCharacterByCharacterId(manager.Character.CharacterId);
+        Pose pose = _userDataService.GetUserCharacterEquippedPose(userCharacter);
+        Expression expression = _userDataService.GetUserCharacterEquippedExpression(userCharacter);
+        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray()) + ";" + (pose != null ? pose.PoseId : -1) + ";" + (expression != null ? expression.ExpressionId : -1);
     }
 
     /// <summary>Time left before a submitted item can be submitted again; none for an item the player has not unlocked.</summary>
@@ -395,76 +405,291 @@ public class ContestService
         Preferences.Instance.Save();
     }
 
-    // ---------- Server calls: the contest server is not reachable, so each one fails as offline. ----------
+    // ---------- Server calls: form posts to the contest server, answered in JSON. ----------
 
-    /// <summary>Fetches the contests and the player's entries from the server.</summary>
+    /// <summary>The error code of a call the server did not answer (0 is "time over", -1 "not enough keys", -2 a server error).</summary>
+    public const int ErrorNoConnection = -3;
+
+    /// <summary>Posts the fields to the game server's action; the callback gets the decoded JSON answer, null when none came.</summary>
+    public static void ServerPost(string action, Dictionary<string, string> fields, Action<object> callback)
+    {
+        var request = new HTTPRequest(new Uri(ProjectPath.CONTEST_SERVER_PATH + action), HTTPMethods.Post, (req, response) =>
+            callback(response != null && response.IsSuccess ? MiniJSON.jsonDecode(response.DataAsText) : null));
+        foreach (KeyValuePair<string, string> field in fields)
+        {
+            request.AddField(field.Key, field.Value);
+        }
+        request.Send();
+    }
+
+    private Dictionary<string, string> ContestFields(Contest contest)
+    {
+        return new Dictionary<string, string> { { "contest_id", contest.ContestId.ToString() }, { "user_id", DynamoDBService.UserId } };
+    }
+
+    private static int ToInt(object value)
+    {
+        return value == null ? 0 : (int)Convert.ToDouble(value);
+    }
+
+    /// <summary>Fetches the contests and their times from the server; the contests themselves are the game's contest table's.</summary>
     public void InitUpdate(Action<bool, int> callback)
     {
         IsContestServiceReady = false;
-        Offline("InitUpdate", callback);
+        ServerPost("contests", new Dictionary<string, string>(), answer =>
+        {
+            ArrayList list = answer as ArrayList;
+            if (list == null)
+            {
+                callback(false, ErrorNoConnection);
+                return;
+            }
+            ContestDictionary.Clear();
+            foreach (Hashtable row in list)
+            {
+                Contest contest = _userDataService.GetContest(ToInt(row["contest_id"]));
+                if (contest == null)
+                    continue;
+                contest.StartTimestamp = ToInt(row["start"]);
+                contest.EndTimestamp = ToInt(row["end"]);
+                contest.StartTime = new DateTime(1970, 1, 1).AddSeconds(contest.StartTimestamp);
+                contest.EndTime = new DateTime(1970, 1, 1).AddSeconds(contest.EndTimestamp);
+                ContestDictionary[contest.ContestId] = contest;
+            }
+            callback(true, 0);
+        });
     }
 
-    /// <summary>Looks for finished contests the player entered and has not been rewarded for (needs the server's results).</summary>
+    /// <summary>
+    /// Fetches the results of the finished contests the player entered and has not been rewarded
+    /// for, and queues their result popups.
+    /// </summary>
     public void CheckContestFinishedAndNotRewardYet()
     {
-        Debug.Log("ContestService.CheckContestFinishedAndNotRewardYet: offline, no results");
+        InitUpdate((success, errorCode) =>
+        {
+            foreach (Contest contest in JoinedFinishContest.Where(x => GetUserContest(x.ContestId).Rewarded == 0))
+            {
+                Contest finished = contest;
+                UpdateContestAndTopTen(finished, (ok, code) =>
+                {
+                    if (ok && !ContestResultPopupDataQueue.Any(x => x.Contest.ContestId == finished.ContestId))
+                    {
+                        UserContest userContest = GetUserContest(finished.ContestId);
+                        List<TopTenData> topTen = GetTopTenList(finished);
+                        ContestResultPopupDataQueue.Add(new ResultPopupData
+                        {
+                            Contest = finished,
+                            UserContest = userContest,
+                            WinnerData = topTen.FirstOrDefault(),
+                            Score = GetScore(userContest.Ranking, userContest.TotalUser, finished.BasePercent),
+                            IsGemRewarded = CanShowGoodGreatRewardInResult(finished, (int)RewardType.Gem),
+                            IsItemRewarded = CanShowGoodGreatRewardInResult(finished, (int)RewardType.Item),
+                            RewardItem = finished.GetRewardItem(_userDataService),
+                        });
+                    }
+                });
+            }
+        });
     }
 
+    /// <summary>Fetches the player's ranking and the top ten of the contest; the ranking is saved with the entry.</summary>
     public void UpdateContestAndTopTen(Contest contest, Action<bool, int> callback, bool byCheat = false)
     {
-        Offline("UpdateContestAndTopTen", callback);
+        ServerPost("result", ContestFields(contest), answer =>
+        {
+            Hashtable result = answer as Hashtable;
+            if (result == null)
+            {
+                callback(false, ErrorNoConnection);
+                return;
+            }
+            var topTen = new List<TopTenData>();
+            var names = new Dictionary<string, string>();
+            foreach (Hashtable entry in (ArrayList)result["top"])
+            {
+                topTen.Add(new TopTenData { RecordId = ToInt(entry["record_id"]), ImagePath = ProjectPath.CONTEST_SERVER_PATH + "image/" + ToInt(entry["record_id"]), Score = ToInt(entry["votes"]), Rank = topTen.Count + 1, Meta = entry["meta"] as string });
+                names[(string)entry["user_id"]] = entry["name"] as string;
+            }
+            _topTenByContestId[contest.ContestId] = topTen;
+            TopTenUserIdByContestId[contest.ContestId] = names;
+            UserContest userContest = GetUserContest(contest.ContestId);
+            if (userContest != null && ToInt(result["ranking"]) > 0)
+            {
+                userContest.Ranking = ToInt(result["ranking"]);
+                userContest.TotalUser = ToInt(result["total_user"]);
+                userContest.Save();
+            }
+            callback(true, 0);
+        });
     }
 
+    /// <summary>
+    /// Pays the result's rewards once: the participant's coins, the good reward (gems or coins)
+    /// and the great reward (the item) when the score reaches their percents; marks the entry
+    /// rewarded and counts it for the quests.
+    /// </summary>
     public void GetReward(Contest contest, Action<bool, int> callback)
     {
-        Offline("GetReward", callback);
+        UserContest userContest = GetUserContest(contest.ContestId);
+        if (userContest == null || userContest.Rewarded != 0)
+        {
+            callback(false, -2);
+            return;
+        }
+        int score = GetScore(userContest.Ranking, userContest.TotalUser, contest.BasePercent);
+        if (score >= contest.ParticipantResultPercent)
+        {
+            _userDataService.EarnCoin(GetParticipantRewardBasedOnLevel(contest.RewardParticipantValue), TransactionPlace.CHALLENGE);
+        }
+        if (CanShowGoodGreatRewardInResult(contest, (int)RewardType.Gem))
+        {
+            if (contest.RewardGoodType == Contest.RewardCoinText)
+                _userDataService.EarnCoin(contest.RewardGoodValue, TransactionPlace.CHALLENGE);
+            else
+                _userDataService.EarnGem(contest.RewardGoodValue, TransactionPlace.CHALLENGE);
+        }
+        if (CanShowGoodGreatRewardInResult(contest, (int)RewardType.Item))
+        {
+            if (contest.RewardGreatType == Contest.RewardeGemText)
+                _userDataService.EarnGem(contest.RewardGreatValue, TransactionPlace.CHALLENGE);
+            else if (contest.GetRewardItem(_userDataService) != null)
+                _userDataService.AddUserUnlockItem(UserUnlockItem.GetUnlockType(UnlockTypeEnum.Item), contest.RewardGreatValue);
+        }
+        userContest.Rewarded = 1;
+        userContest.Save();
+        GameController.Instance.QuestService.GetContestReward(contest, score);
+        GameController.Instance.QuestService.GetContestTopResult(contest, userContest.Ranking);
+        callback(true, 0);
     }
 
+    /// <summary>Asks the server for two other players' entries to vote on, then loads their images.</summary>
     public void GetVotingList(Contest contest, Action<int, byte[], int, byte[]> onLoaded, Action<int> onError, Action onCancel, bool byCheat, bool isDemo, Action<int, byte[]> onImageReady)
     {
-        Debug.Log("ContestService.GetVotingList: offline");
-        if (onError != null) onError(-1);
+        ServerPost("vote_pair", ContestFields(contest), answer =>
+        {
+            ArrayList pair = answer as ArrayList;
+            if (pair == null || pair.Count < 2)
+            {
+                onError(pair == null ? ErrorNoConnection : -2);
+                return;
+            }
+            int first = ToInt(((Hashtable)pair[0])["record_id"]), second = ToInt(((Hashtable)pair[1])["record_id"]);
+            byte[] firstImage = Convert.FromBase64String(((Hashtable)pair[0])["image"] as string ?? "");
+            byte[] secondImage = Convert.FromBase64String(((Hashtable)pair[1])["image"] as string ?? "");
+            onLoaded(first, firstImage, second, secondImage);
+            if (onImageReady != null)
+            {
+                onImageReady(first, firstImage);
+                onImageReady(second, secondImage);
+            }
+        });
     }
 
+    /// <summary>Sends a vote; onDone gets both entries' record id, ratio (votes in percent of times shown) and rank as text.</summary>
     public void Vote(Contest contest, int winnerRecordId, int loserRecordId, Action<Hashtable, Hashtable, bool> onDone, Action<int> onError, bool byCheat = false, bool isDemo = false)
     {
-        Debug.Log("ContestService.Vote: offline");
-        if (onError != null) onError(-1);
+        Dictionary<string, string> fields = ContestFields(contest);
+        fields["winner"] = winnerRecordId.ToString();
+        fields["loser"] = loserRecordId.ToString();
+        ServerPost("vote", fields, answer =>
+        {
+            Hashtable result = answer as Hashtable;
+            if (result == null)
+            {
+                onError(ErrorNoConnection);
+                return;
+            }
+            UserContest userContest = GetUserContest(contest.ContestId);
+            if (userContest != null)
+            {
+                userContest.VotedCount++;
+                userContest.Save();
+            }
+            onDone(VoteData((Hashtable)result["winner"], 1), VoteData((Hashtable)result["loser"], 2), GetContestEnterRemainingTimeSecs(contest) <= 0 && AllFinishContestList.Contains(contest));
+        });
     }
 
+    private static Hashtable VoteData(Hashtable entry, int rank)
+    {
+        int shown = Math.Max(1, ToInt(entry["shown"]));
+        return new Hashtable { { "record_id", ToInt(entry["record_id"]).ToString() }, { "ratio", (ToInt(entry["votes"]) * 100 / shown).ToString() }, { "rank", rank.ToString() } };
+    }
+
+    /// <summary>Skips a pair: nothing is counted; onDone gets the first entry and both ratios as zero.</summary>
     public void SkipVote(Contest contest, int winnerRecordId, int loserRecordId, Action<int, int, int, bool> onDone, Action<int> onError, bool byCheat = false, bool isDemo = false)
     {
-        Debug.Log("ContestService.SkipVote: offline");
-        if (onError != null) onError(-1);
+        onDone(winnerRecordId, 0, 0, false);
     }
 
-    /// <summary>Sends an entry; false when it could not be sent.</summary>
+    /// <summary>
+    /// Sends an entry: the snapshot and the worn look's meta. False, with code -1, when the player
+    /// lacks the contest's keys; the keys are spent and the entry saved once the server took it.
+    /// </summary>
     public bool SubmitSnapshot(Contest contest, Texture2D snapshot, bool isForInstagram, Action<bool, int> callback)
     {
-        Offline("SubmitSnapshot", callback);
-        return false;
+        if (!_userDataService.CanSpendKey(contest.ReqKey))
+        {
+            callback(false, -1);
+            return false;
+        }
+        if (GetContestEnterRemainingTimeSecs(contest) <= 0)
+        {
+            callback(false, 0);
+            return false;
+        }
+        string meta = contest.IsBoutiqueContest ? string.Empty : GetCurrentDressingMeta();
+        Dictionary<string, string> fields = ContestFields(contest);
+        fields["meta"] = meta;
+        fields["image"] = snapshot == null ? string.Empty : Convert.ToBase64String(snapshot.EncodeToJPG());
+        ServerPost("submit", fields, answer =>
+        {
+            Hashtable result = answer as Hashtable;
+            if (result == null)
+            {
+                callback(false, ErrorNoConnection);
+                return;
+            }
+            _userDataService.SpendKey(contest.ReqKey);
+            UserContest userContest = GetUserContest(contest.ContestId);
+            if (userContest == null)
+            {
+                userContest = new UserContest { ContestId = contest.ContestId };
+                userContest.Create();
+                UserContestDictionary[contest.ContestId] = userContest;
+            }
+            userContest.SubmittedCount++;
+            userContest.ServerRecordId = ToInt(result["record_id"]);
+            userContest.SubmittedPath = ProjectPath.CONTEST_SERVER_PATH + "image/" + userContest.ServerRecordId;
+            userContest.Meta = meta;
+            userContest.UserLastUpdate = ServerTime;
+            userContest.Save();
+            callback(true, 0);
+        });
+        return true;
     }
 
     public void CheatSubmitSnapshot(Contest contest, byte[] imageData, Action<bool, int> callback)
     {
-        Offline("CheatSubmitSnapshot", callback);
+        Debug.Log("ContestService.CheatSubmitSnapshot: not offered by the server");
+        if (callback != null) callback(false, -2);
     }
 
     public void CheatResetVoting(Contest contest, Action<bool> callback)
     {
-        Debug.Log("ContestService.CheatResetVoting: offline");
+        Debug.Log("ContestService.CheatResetVoting: not offered by the server");
         if (callback != null) callback(false);
     }
 
     public void CheatResultTop10(Contest contest)
     {
-        Debug.Log("ContestService.CheatResultTop10: offline");
+        Debug.Log("ContestService.CheatResultTop10: not offered by the server");
     }
 
     /// <summary>Cheat: takes back the keys the contests cost.</summary>
     public void CheatResetKey()
     {
-        Debug.Log("ContestService.CheatResetKey: offline");
+        Debug.Log("ContestService.CheatResetKey: not offered by the server");
     }
 
     /// <summary>Uploads an image for sharing; the callback gets the image's URL.</summary>
@@ -477,8 +702,11 @@ public class ContestService
     /// <summary>Loads an entry's image from its URL; the callback gets the record id, success and the bytes.</summary>
     public static IEnumerator LoadImageAsyncEnumerator(int recordId, string imagePath, Action<int, bool, byte[]> callback)
     {
-        Debug.Log("ContestService.LoadImageAsyncEnumerator: offline, " + imagePath);
-        if (callback != null) callback(recordId, false, null);
+        var request = new HTTPRequest(new Uri(imagePath), (req, response) =>
+        {
+            if (callback != null) callback(recordId, response != null && response.IsSuccess, response != null ? response.Data : null);
+        });
+        request.Send();
         yield break;
     }
 
@@ -529,9 +757,4 @@ public class ContestService
         return true;
     }
 
-    private static void Offline(string call, Action<bool, int> callback)
-    {
-        Debug.Log("ContestService." + call + ": offline");
-        if (callback != null) callback(false, -1);
-    }
 }

@@ -805,7 +805,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
 
         if (selectDefault) {
             SelectedTab = DressupTabEnum.Fashion;
-            _loadSubcategoryElements();
+            _loadSubcategoryElements(true);
         }
 
         TitleBarText = _contest.Title;

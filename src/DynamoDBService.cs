@@ -16,6 +16,12 @@ public static class DynamoDBService
     public const int MAX_STATUS_MSG_LIMIT = 150;
     public const int MAX_CONTACT_INFO_LIMIT = 100;
 
+    /// <summary>The player's id on the game's server: the save's device id.</summary>
+    public static string UserId
+    {
+        get { return GameController.Instance.UserDataService.UserData.DeviceId; }
+    }
+
     /// <summary>Raised when a profile load has replaced MyUserProfile's contents.</summary>
     public static event Action OnProfileChanged;
 

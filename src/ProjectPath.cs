@@ -21,6 +21,12 @@ public class ProjectPath
     private static readonly string ACP_CONTEST_SERVER_PATH = "http://acp.example:3737/";
     private static readonly string AWS_CONTEST_SERVER_PATH = "https://contest-api.example/dev/";
     #endregion
+
+    /// <summary>The contest server's root: the ACP server when content loads from ACP, else the live one.</summary>
+    public static string CONTEST_SERVER_PATH
+    {
+        get { return EvdaFen.Net.HttpRequest.CurrentLoadLocation == EvdaFen.Net.HttpRequest.LoadLocation.EvdaFenACP ? ACP_CONTEST_SERVER_PATH : AWS_CONTEST_SERVER_PATH; }
+    }
     /// <summary>
     /// Each read makes sure the Generated folder exists under the persistent data path.
     /// </summary>

@@ -1,0 +1,226 @@
+// Stands in for the game's own server (contests, player profiles, clubs and chat), behind the
+// local server stand-in (LocalServer) at the contest server's address. Its state (entries,
+// votes, profiles, clubs, chat lines) is kept in a JSON file under the data folder. The contests
+// and their times are those of the contest table the game ships (app.db); entries' images are
+// files in a folder beside the state file. Each contest has
+// entries of the stand-in's own players to vote on. Requests are form posts; answers are JSON.
+//   contests                                   -> [{contest_id, start, end}] (seconds since 1970)
+//   submit   contest_id user_id meta image     -> {record_id}
+//   vote_pair contest_id user_id               -> [entry, entry]: the two least shown others' entries
+//   vote     contest_id winner loser           -> {winner: entry, loser: entry}
+//   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
+//   image/RECORD_ID                            -> the entry's image
+//   profile_get user_id / profile_put user_id name status contact level -> profile
+//   club_list, club_create user_id name description, club_join user_id club_id -> club(s)
+//   chat_send user_id club_id message / chat_history club_id -> chat line(s)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Microsoft.Data.Sqlite;
+
+namespace Server
+{
+    public static class GameServer
+    {
+        public class Entry
+        {
+            public int record_id { get; set; }
+            public int contest_id { get; set; }
+            public string user_id { get; set; }
+            public string name { get; set; }
+            public string meta { get; set; }
+            public int votes { get; set; }
+            public int shown { get; set; }
+        }
+
+        public class Profile
+        {
+            public string user_id { get; set; }
+            public string name { get; set; }
+            public string status { get; set; }
+            public string contact { get; set; }
+            public int level { get; set; }
+            public string club_id { get; set; }
+        }
+
+        public class Club
+        {
+            public string club_id { get; set; }
+            public string name { get; set; }
+            public string description { get; set; }
+            public string leader { get; set; }
+            public List<string> members { get; set; } = new List<string>();
+        }
+
+        public class ChatLine
+        {
+            public string message_id { get; set; }
+            public string club_id { get; set; }
+            public string user_id { get; set; }
+            public string name { get; set; }
+            public string message { get; set; }
+            public long time { get; set; }
+        }
+
+        public class State
+        {
+            public int next_record_id { get; set; } = 1;
+            public List<Entry> entries { get; set; } = new List<Entry>();
+            public Dictionary<string, Profile> profiles { get; set; } = new Dictionary<string, Profile>();
+            public List<Club> clubs { get; set; } = new List<Club>();
+            public List<ChatLine> chat { get; set; } = new List<ChatLine>();
+        }
+
+        /// <summary>The stand-in's own players, whose entries fill each contest.</summary>
+        private static readonly string[] OwnPlayers = { "Mia", "Zoe", "Lily" };
+        private static string _stateFile, _appDb;
+        private static State _state;
+
+        /// <summary>Serves at the contest server's address, keeping its state in stateFile.</summary>
+        public static void Start(string address, string stateFile, string appDb)
+        {
+            _stateFile = stateFile;
+            _appDb = appDb;
+            _state = File.Exists(stateFile) ? JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile)) : new State();
+            LocalServer.Route(address, Answer);
+        }
+
+        private static ServerResponse Answer(ServerRequest request)
+        {
+            var form = request.Form;
+            Func<string, string> field = key => form.TryGetValue(key, out var v) ? v : request.Query.TryGetValue(key, out v) ? v : "";
+            lock (_state)
+            {
+                if (request.Path.StartsWith("image/"))
+                {
+                    var entry = _state.entries.FirstOrDefault(x => x.record_id.ToString() == request.Path.Substring(6));
+                    return entry == null ? ServerResponse.NotFound : new ServerResponse(200, ImageOf(entry));
+                }
+                object answer = Handle(request.Path, field);
+                if (answer == null) return ServerResponse.NotFound;
+                File.WriteAllText(_stateFile, JsonSerializer.Serialize(_state));
+                return new ServerResponse(JsonSerializer.Serialize(answer));
+            }
+        }
+
+        private static object Handle(string action, Func<string, string> field)
+        {
+            int contestId;
+            int.TryParse(field("contest_id"), out contestId);
+            string userId = field("user_id");
+            switch (action)
+            {
+                case "contests":
+                    return Contests();
+                case "submit":
+                    var submitted = new Entry { record_id = _state.next_record_id++, contest_id = contestId, user_id = userId, name = ProfileOf(userId).name, meta = field("meta") };
+                    _state.entries.Add(submitted);
+                    Directory.CreateDirectory(ImageFolder);
+                    File.WriteAllBytes(Path.Combine(ImageFolder, submitted.record_id + ".jpg"), Convert.FromBase64String(field("image")));
+                    return new { submitted.record_id };
+                case "vote_pair":
+                    var others = EntriesOf(contestId).Where(x => x.user_id != userId).OrderBy(x => x.shown).ThenBy(x => x.record_id).Take(2).ToList();
+                    if (others.Count < 2) return new object[0];
+                    others.ForEach(x => x.shown++);
+                    return others.Select(x => new { x.record_id, x.name, x.votes, x.shown, image = Convert.ToBase64String(ImageOf(x)) }).ToList();
+                case "vote":
+                    var winner = _state.entries.FirstOrDefault(x => x.record_id.ToString() == field("winner"));
+                    var loser = _state.entries.FirstOrDefault(x => x.record_id.ToString() == field("loser"));
+                    if (winner == null || loser == null) return null;
+                    winner.votes++;
+                    return new { winner, loser };
+                case "result":
+                    var ranked = EntriesOf(contestId).OrderByDescending(x => x.votes).ThenBy(x => x.record_id).ToList();
+                    var own = ranked.FindIndex(x => x.user_id == userId);
+                    return new { ranking = own + 1, total_user = ranked.Count, top = ranked.Take(10).ToList() };
+                case "profile_get":
+                    return ProfileOf(userId);
+                case "profile_put":
+                    var profile = ProfileOf(userId);
+                    profile.name = field("name");
+                    profile.status = field("status");
+                    profile.contact = field("contact");
+                    int level;
+                    if (int.TryParse(field("level"), out level)) profile.level = level;
+                    return profile;
+                case "club_list":
+                    return _state.clubs;
+                case "club_create":
+                    if (field("name").Trim().Length == 0) return new { error = "empty name" };
+                    var club = new Club { club_id = "club" + (_state.clubs.Count + 1), name = field("name"), description = field("description"), leader = userId };
+                    _state.clubs.Add(club);
+                    return Join(club, userId);
+                case "club_join":
+                    var joined = _state.clubs.FirstOrDefault(x => x.club_id == field("club_id"));
+                    return joined == null ? null : Join(joined, userId);
+                case "chat_send":
+                    if (field("message").Trim().Length == 0) return new { error = "empty message" };
+                    var line = new ChatLine { message_id = Guid.NewGuid().ToString("N"), club_id = field("club_id"), user_id = userId, name = ProfileOf(userId).name, message = field("message"), time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                    _state.chat.Add(line);
+                    return line;
+                case "chat_history":
+                    return _state.chat.Where(x => x.club_id == field("club_id")).ToList();
+            }
+            return null;
+        }
+
+        private static string ImageFolder
+        {
+            get { return Path.Combine(Path.GetDirectoryName(_stateFile), "game_server_images"); }
+        }
+
+        /// <summary>The entry's image; the stand-in's own players' entries have none.</summary>
+        private static byte[] ImageOf(Entry entry)
+        {
+            var path = Path.Combine(ImageFolder, entry.record_id + ".jpg");
+            return File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+        }
+
+        private static Club Join(Club club, string userId)
+        {
+            foreach (var other in _state.clubs) other.members.Remove(userId);
+            club.members.Add(userId);
+            ProfileOf(userId).club_id = club.club_id;
+            return club;
+        }
+
+        private static Profile ProfileOf(string userId)
+        {
+            Profile profile;
+            if (!_state.profiles.TryGetValue(userId, out profile))
+                _state.profiles[userId] = profile = new Profile { user_id = userId, name = "Player " + userId.Substring(0, Math.Min(6, userId.Length)), status = "", contact = "", level = 1 };
+            return profile;
+        }
+
+        /// <summary>The contest's entries; the stand-in's own players enter each contest once.</summary>
+        private static List<Entry> EntriesOf(int contestId)
+        {
+            foreach (var player in OwnPlayers.Where(p => !_state.entries.Any(x => x.contest_id == contestId && x.user_id == p)))
+                _state.entries.Add(new Entry { record_id = _state.next_record_id++, contest_id = contestId, user_id = player, name = player, meta = "", votes = Array.IndexOf(OwnPlayers, player) + 1 });
+            return _state.entries.Where(x => x.contest_id == contestId).ToList();
+        }
+
+        /// <summary>The contests of the game's contest table, with their times.</summary>
+        private static List<object> Contests()
+        {
+            var contests = new List<object>();
+            using (var connection = new SqliteConnection("Data Source=" + _appDb + ";Mode=ReadOnly"))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "SELECT contest_id, start_time, end_time FROM contest";
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                        contests.Add(new { contest_id = reader.GetInt32(0), start = Seconds(reader.GetString(1)), end = Seconds(reader.GetString(2)) });
+            }
+            return contests;
+        }
+
+        private static long Seconds(string time)
+        {
+            return new DateTimeOffset(DateTime.SpecifyKind(DateTime.Parse(time, System.Globalization.CultureInfo.InvariantCulture), DateTimeKind.Utc)).ToUnixTimeSeconds();
+        }
+    }
+}
