@@ -31,9 +31,12 @@ static class Program
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
         // The setting that points the game's servers at this machine: the local server stand-in,
-        // with the bundle server serving the bundles in the folder "bundles" beside the data folder.
+        // with the bundle server serving the bundles in the folder "bundles" beside the data folder and
+        // the game's contest, profile, club and chat server keeping its state in the data folder.
         Server.LocalServer.Address = new Uri("http://localhost/");
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
+        Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
+            Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
