@@ -1,13 +1,18 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
+using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
+using SellaZo.Models.DB;
 using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
 /// The settings panel: music and sound, the purchase confirmations and notification choices
-/// (kept in the user config), and the main, advanced and style-group pages. Facebook sign-in is a
-/// host that answers "not signed in", and restoring purchases finds nothing to restore.
+/// (kept in the user config), and the main, advanced and style-group pages (the style groups
+/// from style_group). Facebook sign-in is a host that answers "not signed in"; restoring
+/// purchases asks the store billing (OmgIapService); Google, reset and the boutique snapshot are
+/// the main menu's.
 /// </summary>
 public class SettingsViewModel : BaseNetworkViewModel
 {
@@ -23,6 +28,15 @@ public class SettingsViewModel : BaseNetworkViewModel
         ShowRestoreButton = true;
         ShowVideoAdButton = true;
         StyleGroupList = new ObservableCollection<BaseViewModel>();
+    }
+
+    /// <summary>The style-group page lists the style groups (style_group).</summary>
+    private void ShowStyleGroups()
+    {
+        StyleGroupList.Clear();
+        foreach (StyleGroup group in Mvx.Resolve<UserDataService>().Connection.Table<StyleGroup>().ToList())
+            StyleGroupList.Add(new StyleGroupElementViewModel(group.Title, group.Url, group.Country1, group.Country2, group.Country3, group.Country4, group.GameBrowser));
+        ShowPage(false, false, true);
     }
 
     private bool GetSetting(string key, bool defaultValue)
@@ -172,7 +186,7 @@ public class SettingsViewModel : BaseNetworkViewModel
     }
 
     public ICommand AdvancedButtonCommand { get { return new MvxCommand(() => ShowPage(false, true, false)); } }
-    public ICommand StyleGroupsButtonCommand { get { return new MvxCommand(() => ShowPage(false, false, true)); } }
+    public ICommand StyleGroupsButtonCommand { get { return new MvxCommand(ShowStyleGroups); } }
     public ICommand BackButtonToMainPanelCommand { get { return new MvxCommand(() => ShowPage(true, false, false)); } }
 
     /// <summary>
@@ -189,29 +203,42 @@ public class SettingsViewModel : BaseNetworkViewModel
     }
 
     public ICommand FacebookLoginInfoCommand { get { return new MvxCommand(() => { }); } }
-    public ICommand ShowGoogleCommand { get { return new MvxCommand(() => { }); } }
+    public ICommand ShowGoogleCommand
+    {
+        get { return new MvxCommand(() => GameController.Instance.MainMenuViewModel.ShowGoogleCommand.Execute(null)); }
+    }
     public ICommand BackupHintsCommand { get { return new MvxCommand(() => { }); } }
     public ICommand FAQCommand { get { return new MvxCommand(() => { }); } }
     public ICommand EmailCommand { get { return new MvxCommand(() => { }); } }
 
-    /// <summary>
-    /// Store billing answers that nothing was bought, so there is nothing to restore.
-    /// </summary>
+    /// <summary>Asks the store for the purchases to restore.</summary>
     public ICommand RestoreButtonCommand
     {
-        get { return new MvxCommand(() => RestoreText = "Nothing to restore"); }
+        get
+        {
+            return new MvxCommand(() => Mvx.Resolve<OmgIapService>().RestorePurchases(
+                count => RestoreText = count == 0 ? "Nothing to restore" : "Restored " + count));
+        }
     }
 
     public ICommand ReDownloadButtonCommand { get { return new MvxCommand(() => { }); } }
     /// <summary>The main menu's reset: the save is deleted and the game starts again.</summary>
     public ICommand ResetButtonCommand
     {
-        get { return GameController.Instance.MainMenuViewModel.ResetGameCommand; }
+        get { return new MvxCommand(() => GameController.Instance.MainMenuViewModel.ResetGameCommand.Execute(null)); }
     }
 
+    /// <summary>Closes the settings for the main menu's boutique snapshot.</summary>
     public ICommand OpenTakeBoutiqueSnapshotPanelCommand
     {
-        get { return new MvxCommand(() => DoClose()); }
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                DoClose();
+                GameController.Instance.MainMenuViewModel.OpenTakeBoutiqueSnapshotPanelCommand.Execute(null);
+            });
+        }
     }
 
     public ICommand ExitCommand

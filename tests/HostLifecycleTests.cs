@@ -103,13 +103,16 @@ public partial class HostTests
     }
 
     [Fact]
-    public void TheSettingsResetDeletesTheSaveAndStartsTheGameAgain()
+    public void TheSettingsRestoreAsksTheStoreAndTheResetDeletesTheSaveAndStartsTheGameAgain()
     {
         const string settings = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton";
-        var screen = Play("run 60", settings, "run 10", "set UI Root/SettingsView/ConfirmGemToggle false",
+        var screen = Play("run 60", settings, "run 10", "tap UI Root/SettingsView/RestoreButton",
+            "set UI Root/SettingsView/ConfirmGemToggle false",
             "tap UI Root/SettingsView/SettingsTitleButton", "tap UI Root/SettingsView/ResetButton", "run 90",
             settings, "run 10", "screen", "quit");
 
+        // Restoring asks the store billing, which finds no purchase.
+        Assert.Contains("Restore: no purchase", screen);
         // The scene started again on a new save, whose settings are the defaults.
         Assert.Equal(2, screen.Split("StartViewModel: Open databases").Length - 1);
         Assert.Contains("UI Root/SettingsView/ConfirmGemToggle: toggle on", screen);

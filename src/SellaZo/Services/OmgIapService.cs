@@ -5,7 +5,7 @@ namespace SellaZo.Services
 {
     /// <summary>
     /// Buys store products. Store billing is a host: it answers that nothing is paid, so every
-    /// purchase reports failure and grants nothing.
+    /// purchase reports failure and grants nothing, and a restore finds no purchase.
     /// </summary>
     public class OmgIapService
     {
@@ -22,6 +22,16 @@ namespace SellaZo.Services
             if (callback != null)
             {
                 callback(false, null);
+            }
+        }
+
+        /// <summary>Restores the store purchases; the callback gets how many were restored.</summary>
+        public void RestorePurchases(Action<int> callback)
+        {
+            Debug.Log("Restore: no purchase");
+            if (callback != null)
+            {
+                callback(0);
             }
         }
     }
