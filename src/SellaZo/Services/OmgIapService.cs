@@ -12,7 +12,7 @@ namespace SellaZo.Services
     /// The game's purchases through the store (IapService): the store is asked for the packages'
     /// and deals' products at start; a purchase is requested from the store and, when the store
     /// answers paid, granted: a package's currency with the VIP level's bonus and its VIP points,
-    /// or a deal's contents and VIP points.
+    /// or a deal's contents and VIP points. A restore finds no purchase.
     /// </summary>
     public class OmgIapService
     {
@@ -99,6 +99,16 @@ namespace SellaZo.Services
             }
             _userDataService.EarnVIP_Pt(package.VipPoint, TransactionPlace.IAP);
             return package;
+        }
+
+        /// <summary>Restores the store purchases; the callback gets how many were restored.</summary>
+        public void RestorePurchases(Action<int> callback)
+        {
+            Debug.Log("Restore: no purchase");
+            if (callback != null)
+            {
+                callback(0);
+            }
         }
     }
 }
