@@ -9,8 +9,7 @@ using UnityEngine;
 /// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
 /// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away;
 /// the selected piece (one being built or moved) gets the edit view, which goes when its piece leaves
-/// the list; one selected in the Normal state gets its info view. Each piece's scene object gets its
-/// view model.
+/// the list, and in the Normal state its info view. Each piece's scene object gets its view model.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {

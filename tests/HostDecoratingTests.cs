@@ -12,11 +12,10 @@ public partial class HostTests
     const string Decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
     const string Edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
 
-    /// <summary>Rows of the save the host left in folder.</summary>
+    /// <summary>Rows of the save the host left in folder (or, for an update, none).</summary>
     static List<object[]> SaveRows(string folder, string sql)
     {
-        var userDb = Directory.GetFiles(folder, "user.db", SearchOption.AllDirectories).Single();
-        using (var connection = new SQLiteConnection(userDb, false))
+        using (var connection = new SQLiteConnection(SaveIn(folder), false))
             return connection.Query(sql);
     }
 
@@ -54,6 +53,80 @@ public partial class HostTests
         Assert.Equal(new[] { 6.5, 2.5 }, plants[0].Skip(1).Take(2).Select(Convert.ToDouble));
         Assert.DoesNotContain(rows.Take(rows.Count - 1), r => r[1].Equals(plants[1][1]) && r[2].Equals(plants[1][2]));
         Assert.NotEqual(0.0, (double)plants[1][1]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void AWallpaperAndAFloorTileAreBoughtLaidAndKeptForTheNextStart()
+    {
+        var folder = NewFolder();
+        const string applier = "tap UI Root/TileApplierPopover/";
+        var wallFloor = new[] { "run 60", DecorateButton, "run 30", "set " + Decorate + "FurnitureGroups/UIContainer/ToggleWallFloor true", "run 30" };
+        var second = "tap " + Decorate + "BuildView/ElementCollectionView/DecorateElementView#2/FurnitureButton";
+        PlayIn(folder, wallFloor.Concat(new[] {
+            // Mint Damask (40 coins a piece) on one wall piece; on all 16 it would cost 600.
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", second, "run 10", applier + "ExpandAllButton", "run 10", applier + "CancelButton",
+            // Checker Floor (30 coins) on one floor cell.
+            "tap " + Decorate + "FurnitureGroups/ExpandButton", "run 10",
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", "quit" }).ToArray());
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"30\"", screen);
+        var boutique = SaveRows(folder, "select wallpaper_id_grid, floor_tile_id_grid from user_boutique")[0];
+        Assert.Equal("203," + string.Join(",", Enumerable.Repeat(201, 15)), boutique[0]);
+        Assert.Equal("303," + string.Join(",", Enumerable.Repeat(301, 63)), boutique[1]);
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_wallpaper_inventory where wallpaper_id = 203")[0][0]));
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_floor_tile_inventory where floor_tile_id = 303")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void TheBoutiqueExpandsToItsNextLevelForItsPriceAndNotWithoutTheCoins()
+    {
+        var folder = NewFolder();
+        const string expand = "tap " + Decorate + "FurnitureCapacityView/ExpandBoutiqueCapacityElementView/";
+        var commands = new[] { "run 90", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            expand + "BuyCapacity", "run 5", "screen", expand + "ConfirmCoinBtn", "run 60", "screen", "quit" };
+        PlayIn(folder, "run 60", "quit");
+        // Level 5 opens the expansion; level 2 of the boutique costs 5,000 coins.
+        SaveRows(folder, "update user_data set user_level = 5, user_coin = 4000");
+        var refused = PlayIn(folder, commands).Split("> screen");
+        SaveRows(folder, "update user_data set user_coin = 6000");
+        var screen = PlayIn(folder, commands);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("ExpandBoutiqueCapacityElementView/CoinPriceLabel: \"5000\"", refused[1]);
+        Assert.Contains("CoinContainer/CoinLabel: \"4000\"", refused[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"1\"", refused[2]);
+        Assert.Contains("CoinContainer/CoinLabel: \"1000\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"2\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCongratsMessage: \"Your boutique grew to level 2!\"", screens[2]);
+        Assert.Contains("Breadcrumb: boutique id:1,boutique level:2", screens[1]);
+        Assert.Equal(2, Convert.ToInt32(SaveRows(folder, "select boutique_level from user_boutique")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void ABoutiqueSnapshotTakenFromTheSettingsIsSavedToTheAlbum()
+    {
+        var folder = NewFolder();
+        const string main = "UI Root/MainMenuView/";
+        var screen = PlayIn(folder, "run 60", "tap " + main + "MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
+            "tap UI Root/SettingsView/BoutiqueSnapshotButton", "run 10", "screen",
+            "tap " + main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton", "run 30", "screen",
+            "tap " + main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton", "run 10", "screen", "alert yes", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.DoesNotContain("[SettingsView]", screens[1]);
+        Assert.Contains(main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton: button", screens[1]);
+        Assert.Contains(main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton: button", screens[2]);
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[3]);
+        // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
+        Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[4]);
+        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 }
