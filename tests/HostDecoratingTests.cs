@@ -129,4 +129,30 @@ public partial class HostTests
         Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheMapListsTheSecondBoutiqueAndUnlockingItChargesItsPrice()
+    {
+        var folder = NewFolder();
+        const string map = "UI Root/MainMenuView/UINavigationController/MultiBoutiquesPanelView/BoutiqueCollectionView/";
+        var commands = new[] { "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/MapButtonContainer/Button", "run 30", "screen",
+            "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30", "screen", "quit" };
+        PlayIn(folder, "run 60", "quit");
+        // The map opens at level 7; Uptown costs 1,000 coins.
+        SaveRows(folder, "update user_data set user_level = 7, user_coin = 800");
+        var refused = PlayIn(folder, commands).Split("> screen");
+        SaveRows(folder, "update user_data set user_coin = 1500");
+        var screen = PlayIn(folder, commands);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(map + "MultiBoutiquesElementView#2/LabelBoutiqueName: \"Uptown Boutique\"", refused[1]);
+        Assert.Contains(map + "MultiBoutiquesElementView#2/LabelLockLevel: \"Lv.7\"", refused[1]);
+        Assert.Contains(map + "MultiBoutiquesElementView#2/LabelLockCoins: \"1000\"", refused[1]);
+        Assert.Contains("CoinContainer/CoinLabel: \"800\"", refused[2]);
+        Assert.Contains("CoinContainer/CoinLabel: \"500\"", screens[2]);
+        Assert.Equal(new[] { 1, 2 }, SaveRows(folder, "select boutique_id from user_boutique order by boutique_id").Select(r => Convert.ToInt32(r[0])));
+        // Its shop's bundles are not on this machine: the map says it is still downloading.
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Downloading\"", screens[2]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

@@ -50,9 +50,10 @@ namespace EvdaFen.IO
             }
         }
 
+        /// <summary>An empty record (BundleInfoId 0) for a file not in the manifest.</summary>
         public BundleInfo GetBundleInfoByFileName(string fileName)
         {
-            return Select(x => x.FileName == fileName).FirstOrDefault();
+            return Select(x => x.FileName == fileName).FirstOrDefault() ?? new BundleInfo();
         }
 
         public List<BundleInfo> GetBundleInfoListByBundleName(string bundleName)

@@ -3,8 +3,8 @@ using System;
 namespace SellaZo.Services
 {
     /// <summary>
-    /// Covers the screen while something loads: for BOUTIQUE, switching to the boutique Id. When
-    /// the load is done the callback runs and the panel closes.
+    /// Covers the screen while something loads: for BOUTIQUE, switching to the boutique Id and
+    /// reloading the whole shop for it. When the load is done the callback runs and the panel closes.
     /// </summary>
     public class FullScreenLoadingPanelViewModel : BaseViewModel
     {
@@ -37,6 +37,7 @@ namespace SellaZo.Services
                 if (_parameters != null && _parameters.LoadType == LoadType.BOUTIQUE)
                 {
                     GameController.Instance.SetCurrentBoutiqueId(_parameters.Id);
+                    GameController.Instance.ReloadWholeShop();
                 }
                 if (_parameters != null && _parameters.Callback != null)
                 {
