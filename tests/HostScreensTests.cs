@@ -7,14 +7,20 @@ public partial class HostTests
     const string MenuBar = "UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/";
 
     [Fact]
-    public void LeavingTheStorysDressUpClosesItsTabAndTheMenuBarReturns()
+    public void LeavingTheStorysDressUpClosesItsTabAndTheMenuBarReturnsThenTheClubPanelOpensAndCloses()
     {
-        var screen = Play("run 60", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
-            "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30", "alert yes", "run 30", "screen", "quit");
-        var last = screen.Substring(screen.LastIndexOf("> screen"));
+        const string next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
+        var screen = Play("run 60", next, "run 10",
+            "tap UI Root/MainMenuView/UINavigationController/DressupView/BackButton", "run 30", "alert yes", "run 30", "screen",
+            next, "run 10", next, "run 10", next, "run 40", "tap UI Root/QuestPanelView/BtnClose", "run 10",
+            "tap UI Root/MainMenuView/StatusBarView/ClubContainerButton", "run 30", "screen",
+            "tap UI Root/ClubFindPanelView/CloseButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
 
-        Assert.DoesNotContain("UINavigationController/DressupView", last);
-        Assert.Contains(MenuBar + "DressupButton: button", last);
+        Assert.DoesNotContain("UINavigationController/DressupView", screens[1]);
+        Assert.Contains(MenuBar + "DressupButton: button", screens[1]);
+        Assert.Contains("UI Root/ClubFindPanelView/CloseButton: button", screens[2]);
+        Assert.DoesNotContain("ClubFindPanelView", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
@@ -64,6 +70,25 @@ public partial class HostTests
         Assert.Contains("UI Root/LevelUpPanelView/CollectionView/UnlockElementView#1/ProductNameLabel: \"Silk Blouse\"", screens[2]);
         Assert.DoesNotContain("LevelUpPanelView", screens[3]);
         Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void TheOrderFilterNarrowsTheProductListToTheChosenCategory()
+    {
+        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/", filter = "UI Root/FilterView/";
+        var screen = Play("run 60", "tap " + MenuBar + "OrderButtonContainer/Button",
+            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button", "run 5", "tap " + order + "FilterButton", "run 5",
+            "tap " + filter + "FilterTypeCollectionView/FilterElementView#2/Button", "run 5", "screen",
+            "tap " + filter + "FilterSubCollectionView/FilterSubElementView#2/Button", "tap " + filter + "CloseButton", "run 5", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // All fashion lists eight products; the filter offers its categories.
+        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#8/ButtonSelect", screens[1]);
+        Assert.Contains(filter + "FilterSubCollectionView/FilterSubElementView#2/LabelName: \"Dresses\"", screens[1]);
+        Assert.DoesNotContain("FilterView", screens[2]);
+        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#5/ButtonSelect", screens[2]);
+        Assert.DoesNotContain("ProductElementView#6", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
