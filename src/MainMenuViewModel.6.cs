@@ -82,10 +82,12 @@ public partial class MainMenuViewModel : BaseViewModel
 
 		GameController.Instance.Log ("ShowReturnPopups: "+GameTime.Time);
 
-		// Popups are queued in this order: sales report, special deal, then contest popups.
+		// Popups are queued in this order: sales report, special deal, daily special, then contest
+		// popups.
 		// Contest popups are skipped for confirmed cheaters.
 		TryShowSaleReport (totalCoinsGained, totalOfflineSeconds);
 		TryShowSpecialDeal (totalOfflineSeconds);
+		TryShowDailySpecial ();
 		if (!GameController.Instance.IsConfirmedCheat)
 		{
 			// When joining is closed, only the winner popup applies. Otherwise the result and the
@@ -358,6 +360,7 @@ public partial class MainMenuViewModel : BaseViewModel
             }
             else
             {
+    			GameController.Instance.QueuePopupService.EnqueuePopupState(QueuePopupService.QueuePopupState.DailySpecial);
     			StateService.Instance.GoToPopupState ();
             }
 		});

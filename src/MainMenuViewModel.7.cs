@@ -40,8 +40,8 @@ public partial class MainMenuViewModel : BaseViewModel
 		var nextPopup =
             GameController.Instance.QueuePopupService.DequeuePopupState();
 
-		// DailySpecial and unknown states fall into default. They show nothing and do not call
-		// DoPopup, so the chain ends there.
+		// Unknown states fall into default. They show nothing and do not call DoPopup, so the
+		// chain ends there.
 		switch (nextPopup)
 		{
 			case SellaZo.Services.QueuePopupService.QueuePopupState.Empty:
@@ -441,6 +441,8 @@ public partial class MainMenuViewModel : BaseViewModel
 				break;
 			}
 			case SellaZo.Services.QueuePopupService.QueuePopupState.DailySpecial:
+				ShowDailySpecial(() => this.DoPopup(0f));
+				break;
 			default:
 				break;
 		    case SellaZo.Services.QueuePopupService.QueuePopupState.VideoAdOpeningDialog:

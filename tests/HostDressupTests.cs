@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Dress-up, customers and staff as a player reaches them through the host.
@@ -108,6 +109,64 @@ public partial class HostTests
         Assert.Contains(characters + "CharacterInfoView(Clone)/NameLabel: \"Emma\"", screens[3]);
         // Its dress-up button opens Emma's dress-up.
         Assert.Contains("Tracking open_dressup_character", screens[3].Substring(screens[3].IndexOf("DressupButton\n")));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    /// <summary>The save's player reaches level 4 with 1000 coins and 100 gems (as playing long enough would).</summary>
+    static void ToLevelFour(string folder)
+    {
+        using var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db") + ";Pooling=False");
+        db.Open();
+        using var update = db.CreateCommand();
+        update.CommandText = "UPDATE user_data SET user_level = $level, user_coin = $coins, user_gem = $gems";
+        update.Parameters.AddWithValue("$level", 4);
+        update.Parameters.AddWithValue("$coins", 1000);
+        update.Parameters.AddWithValue("$gems", 100);
+        update.ExecuteNonQuery();
+    }
+
+    [Fact]
+    public void FromLevelFourTheDressUpPhotographsTheOutfitIntoTheGallery()
+    {
+        var folder = NewFolder();
+        var first = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30", "screen", "quit");
+        ToLevelFour(folder);
+
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "BtnSavingPanel", "run 30", "tap " + Dressup + "BtnSave", "run 30", "screen", "quit");
+
+        // Below level 4 the dress-up offers no photo.
+        Assert.DoesNotContain(Dressup + "BtnSavingPanel", first);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Saved to Device!\"", screen);
+        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "snapshot_*.png"));
+        Assert.DoesNotMatch(NoUnexpectedException, first + screen);
+    }
+
+    [Fact]
+    public void FromLevelFourTheDailySpecialOpensOnReturnAndSellsAnItemAtItsDiscount()
+    {
+        const string next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
+        const string item = "UI Root/DailySpecialPanelView/CollectionView/DailySpecialElementView#1/";
+        var story = new[] { next, "run 10", "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30" };
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "run 1", "quit");
+        ToLevelFour(folder);
+
+        // Back in the game, the day's items wait behind the colleague's dialogue.
+        var screen = PlayIn(folder, new[] { "run 90", "pause", "resume", "run 30" }.Concat(story)
+            .Concat(new[] { "screen", "tap " + item + "BuyBtn", "run 30", "screen", "quit" }).ToArray());
+        var screens = screen.Split("> screen");
+
+        var price = System.Text.RegularExpressions.Regex.Match(screens[1], "#1/PriceLabel: \"(\\d+)\"");
+        var oldPrice = System.Text.RegularExpressions.Regex.Match(screens[1], "#1/OldPriceLabel: \"(\\d+)\"");
+        Assert.True(int.Parse(price.Groups[1].Value) < int.Parse(oldPrice.Groups[1].Value) || price.Groups[1].Value == "1");
+        Assert.Matches(item + "DiscountLabel: \"\\d+% off\"", screens[1]);
+        // Bought at its price in its currency: the coins (1000) or the gems (100) go down by it.
+        var gem = screens[1].Contains(item + "CurrencyIcon: sprite gem");
+        Assert.Contains(gem ? "GemContainer/GemLabel: \"" + (100 - int.Parse(price.Groups[1].Value)) + "\""
+            : "CoinContainer/CoinLabel: \"" + (1000 - int.Parse(price.Groups[1].Value)) + "\"", screens[2]);
+        Assert.DoesNotContain(item + "BuyBtn", screens[2]);
+        Assert.Contains("[UnlockPopupView]", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

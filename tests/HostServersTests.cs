@@ -21,7 +21,9 @@ public partial class HostTests
     [Fact]
     public void PlayGamesOpensFromSettingsAndItsAchievementsSignALocalPlayerInAndSendTheEarnedOnes()
     {
-        var screen = PlayIn(LevelSixFolder(), "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30",
+        // From level 4 the day's special items open first.
+        var screen = PlayIn(LevelSixFolder(), "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30",
+            "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30",
             "tap UI Root/SettingsView/GooglePlayButton", "run 30", "screen",
             "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit");
 
