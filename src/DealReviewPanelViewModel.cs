@@ -1,20 +1,29 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
 using SellaZo.Models.DB;
 
 /// <summary>
-/// Shows a deal the player has bought: its name, picture and the items it gave. Back closes it.
+/// Shows a deal the player has bought, or a reward deal set: its name, picture and the items it
+/// gives. Back closes it.
 /// </summary>
 public class DealReviewPanelViewModel : BaseViewModel
 {
     public class Params
     {
         public int SpecialDealId { get; set; }
+        /// <summary>When set, the panel shows this reward deal set instead of a deal.</summary>
+        public int RewardDealSetId { get; set; }
     }
 
     public void Init(Params parameters)
     {
+        if (parameters != null && parameters.RewardDealSetId > 0)
+        {
+            InitRewardDealSet(parameters.RewardDealSetId);
+            return;
+        }
         var deal = parameters == null ? null : UserDataService.GetSpecialDeal(parameters.SpecialDealId);
         if (deal == null)
         {
@@ -32,6 +41,19 @@ public class DealReviewPanelViewModel : BaseViewModel
             }
         }
         DisplayItemList = list;
+    }
+
+    private void InitRewardDealSet(int rewardDealSetId)
+    {
+        var reward = UserDataService.FullRewardDealSetDict.Keys.FirstOrDefault(x => x.RewardDealSetId == rewardDealSetId);
+        if (reward == null)
+        {
+            return;
+        }
+        DealName = reward.DisplayName;
+        DealTexture = reward.ImagePath;
+        DisplayItemList = new ObservableCollection<DealElementViewModel>(
+            UserDataService.GetRewardDealContent(rewardDealSetId).Select((x, i) => new DealElementViewModel(i, UserDataService, x)));
     }
 
     public string DealName { get; private set; }

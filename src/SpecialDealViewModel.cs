@@ -216,6 +216,8 @@ public class SpecialDealViewModel : BaseViewModel
 		}
 
         SpecialDealItemList = tempList;
+        // The store's product list may already be there: the new deal's price is looked up now.
+        OnListChanged();
     }
 
     // Buy command

@@ -27,7 +27,7 @@ public partial class HostTests
     }
 
     [Fact]
-    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsTheFirstsRewardAndLevelTwoOpensAMysteryBox()
+    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardAndItOpensTheMysteryBoxesAndItsDeal()
     {
         var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
         const string tasks = Quests + "TaskPanel/TaskList/";
@@ -49,7 +49,13 @@ public partial class HostTests
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
-        var screens = (first + second + third).Split("> screen");
+        // The mystery boxes pop up at the start; 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
+        // unpaid; the deal collector shows the reward set its page earns.
+        const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
+        var fourth = PlayIn(folder, "run 60", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
+            "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
+            "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
+        var screens = (first + second + third + fourth).Split("> screen");
 
         // The city toggle draws the list again for this city.
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[1]);
@@ -75,8 +81,17 @@ public partial class HostTests
         };
         if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
+        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[10]);
+        Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[10]);
+        Assert.Contains("UI Root/SpecialDealView/RemainingTimeLabel: \"1d23h", screens[10]);
+        Assert.Contains("SpecialDealItemList/SpecialDealElementView#1/InfoName: \"Party Dress\"", screens[10]);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Purchase Failed\"", screens[11]);
+        Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[12]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[13]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[13]);
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
+        Assert.DoesNotMatch(NoUnexpectedException, fourth);
     }
 
     [Fact]

@@ -13,15 +13,25 @@ namespace SellaZo.Models.DB
         private readonly Action<DealElementViewModel> _onSelected;
 
         public DealElementViewModel(int index, UserDataService userDataService, SpecialDealContent content, Action<DealElementViewModel> onSelected)
+            : this(index, userDataService, content, content.Quantity, onSelected)
+        {
+            Content = content;
+        }
+
+        /// <summary>An item of a reward deal set (the deal collector's reward).</summary>
+        public DealElementViewModel(int index, UserDataService userDataService, RewardDealSetContent content)
+            : this(index, userDataService, content, content.Quantity, null)
+        {
+        }
+
+        private DealElementViewModel(int index, UserDataService userDataService, IUnlockableElement element, int quantity, Action<DealElementViewModel> onSelected)
         {
             Index = index;
             UserDataService = userDataService;
-            Content = content;
             _onSelected = onSelected;
-            var element = (IUnlockableElement)content;
             ItemThumbnail = userDataService.GetThumbnail(element.UnlockType, element.UnlockId);
             Name = userDataService.DisplayName(element.UnlockType, element.UnlockId);
-            Info = content.Quantity > 1 ? string.Format("x{0}", content.Quantity) : string.Empty;
+            Info = quantity > 1 ? string.Format("x{0}", quantity) : string.Empty;
         }
 
         public int Index { get; private set; }

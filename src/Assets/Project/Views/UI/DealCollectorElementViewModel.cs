@@ -110,9 +110,19 @@ namespace Assets.Project.Views.UI
         public ICommand DealCommand3 { get { return new MvxCommand(() => ShowDeal(2)); } }
         public ICommand DealCommand4 { get { return new MvxCommand(() => ShowDeal(3)); } }
 
+        /// <summary>Shows the page's reward deal set and what it gives.</summary>
         public ICommand DealRewardCommand
         {
-            get { return new MvxCommand(() => { }); }
+            get
+            {
+                return new MvxCommand(() =>
+                {
+                    if (Reward != null)
+                    {
+                        ShowViewModel<DealReviewPanelViewModel>(new DealReviewPanelViewModel.Params { RewardDealSetId = Reward.RewardDealSetId });
+                    }
+                });
+            }
         }
 
         private void ShowDeal(int index)
