@@ -30,6 +30,13 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        // The setting that points the game's servers at this machine: the local server stand-in,
+        // with the bundle server serving the bundles in the folder "bundles" beside the data folder and
+        // the game's contest, profile, club and chat server keeping its state in the data folder.
+        Server.LocalServer.Address = new Uri("http://localhost/");
+        Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
+        Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
+            Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
@@ -144,12 +151,26 @@ static class Program
         brushes.DecorationBrushes = new List<Brush>(brushes.OccupiedBrushes);
         brushes.ContainerBrushes = new List<Brush>(brushes.OccupiedBrushes);
         gameController.OccupiedBrushSettings = brushes;
-        foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
+        // Each boutique's shop, and its shop at each level of the expansion sheet.
+        foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
+    }
+
+    /// <summary>The shop prefabs GameController.LoadShop loads: ShopNN/ShopNN and ShopNN/ShopNN_L0x for the sheets' boutiques.</summary>
+    static IEnumerable<string> ShopPrefabs()
+    {
+        var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        using (var connection = new SQLite.SQLiteConnection(appDb, false))
+        {
+            foreach (var row in connection.Query("select boutique_id from boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}", Convert.ToInt32(row[0]));
+            foreach (var row in connection.Query("select boutique_id, boutique_level from expand_boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}_L{1:00}", Convert.ToInt32(row[0]), Convert.ToInt32(row[1]));
+        }
     }
 
     /// <summary>A boutique prefab (asset bundles are not in the repo): the placeholder loaded at the
@@ -198,6 +219,9 @@ static class Program
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
                 Child<UIToggle>(order.ToggleGrid.transform, tab);
         }
+        // A filter option's name input sits in its name container, shown for the name option only.
+        if (view is FilterSubElementView option)
+            option.Input.transform.SetParent(option.NameContainer.transform, false);
         if (view is DecorateView decorate)
             foreach (var tab in new[] { "ToggleFurniture", "ToggleWallFloor", "ToggleDisplays" })
                 Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);
@@ -212,6 +236,11 @@ static class Program
             foreach (var child in bar.transform.Cast<Transform>().ToList())
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
+            // The snapshot buttons sit in their panels: taking, then the preview of the picture.
+            foreach (var button in new Component[] { main.TakeSnapshotBackButton, main.TakeBoutiqueSnapshotButton })
+                button.transform.SetParent(main.TakeBoutiqueSnapshotPanel.transform, false);
+            foreach (var part in new Component[] { main.SaveBoutiqueSnapshotButton, main.CancelBoutiqueSnapshotButton, main.ShareBoutiqueSnapshotButton, main.OkBoutiqueSnapshotButton, main.SnapshotBoutiqueTexture })
+                part.transform.SetParent(main.ShowBoutiqueSnapshotPreviewPanel.transform, false);
         }
         if (view is QuestPanelView quests)
         {

@@ -9,13 +9,14 @@ using UnityEngine;
 /// its action popover (collect coins, clean up, sold out); in stock mode each empty piece the ready
 /// slot can go on gets a stock popover, whose arrow stocks it, and leaving the mode takes those away;
 /// the selected piece (one being built or moved) gets the edit view, which goes when its piece leaves
-/// the list. Each piece's scene object gets its view model.
+/// the list, and in the Normal state its info view. Each piece's scene object gets its view model.
 /// </summary>
 public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 {
 	private readonly List<FurnitureStockPopover> _stockPopovers = new List<FurnitureStockPopover>();
 	private readonly Dictionary<FurnitureViewModel, FurnitureActionPopover> _actionPopovers = new Dictionary<FurnitureViewModel, FurnitureActionPopover>();
 	private FurnitureEditView _editView;
+	private FurnitureInfoView _infoView;
 
 	protected override void Awake()
 	{
@@ -61,7 +62,16 @@ public class FurnitureCollectionView : BaseView<FurnitureListViewModel>
 			Destroy(_editView.gameObject);
 			_editView = null;
 		}
-		if (ViewModel.SelectedItem != null)
+		if (_infoView != null)
+		{
+			Destroy(_infoView.gameObject);
+			_infoView = null;
+		}
+		if (ViewModel.SelectedItem != null && ViewModel.Mode == FurnitureCollectionViewMode.Normal)
+		{
+			_infoView = Create<FurnitureInfoView>("Views/WorldOverlay/FurnitureInfoView", ViewModel.SelectedItem);
+		}
+		else if (ViewModel.SelectedItem != null)
 		{
 			_editView = Create<FurnitureEditView>("Views/WorldOverlay/FurnitureEditView", ViewModel.SelectedItem);
 		}

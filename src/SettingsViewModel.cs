@@ -209,13 +209,33 @@ public class SettingsViewModel : BaseNetworkViewModel
         get { return GameController.Instance.MainMenuViewModel.ResetGameCommand; }
     }
 
+    /// <summary>Settings close and the main menu enters the boutique snapshot.</summary>
     public ICommand OpenTakeBoutiqueSnapshotPanelCommand
     {
-        get { return new MvxCommand(() => DoClose()); }
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                DoClose();
+                GameController.Instance.MainMenuViewModel.EnterBoutiqueSnapshot();
+            });
+        }
     }
 
     public ICommand ExitCommand
     {
         get { return new MvxCommand(() => Application.Quit()); }
+    }
+
+    /// <summary>
+    /// Closing undoes what opening did (MainMenuViewModel.ShowSettingsCommand): the settings flag
+    /// that holds back popups is cleared, and the slot bar and the characters show again.
+    /// </summary>
+    protected override bool DoClose()
+    {
+        GameController.Instance.IsSettingPanelShowing = false;
+        GameController.Instance.MainMenuViewModel.SlotPanel.IsShow = true;
+        GameController.Instance.CharacterService.ShowCharacters();
+        return base.DoClose();
     }
 }

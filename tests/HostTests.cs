@@ -9,6 +9,13 @@ public partial class HostTests
 {
     internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
+    internal const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+
+    internal static string NewFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+    }
+
     internal static string Play(params string[] commands)
     {
         return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
@@ -163,8 +170,8 @@ public partial class HostTests
             "tap " + order + "OrderButton", "run 1860",
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
             "tap " + popover, "run 300", "screen",
-            // Three minutes of game time sell a piece; the rack's coin bubble collects it.
-            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1/AnimatedActionPopover/CoinButton",
+            // Three minutes of game time sell a piece; the register's coin bubble collects it.
+            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton",
             "run 300", "screen", "quit");
         var screens = screen.Split("> screen");
 

@@ -102,16 +102,24 @@ namespace SellaZo.Models.DB
         }
 
         /// <summary>
-        /// A tap on a placed piece while decorating picks it to move: the furniture list goes to
-        /// its move mode, which shows the piece's edit view (rotate, colours, put away, place); a
-        /// piece being built is given up.
+        /// A tap on a placed piece (NGUI's OnClick): while decorating it picks the piece to move: the
+        /// furniture list goes to its move mode, which shows the piece's edit view (rotate, colours,
+        /// put away, place), and a piece being built is given up; in the Normal state it selects the
+        /// piece, which shows its info.
         /// </summary>
         void OnClick()
         {
             GameController controller = GameController.Instance;
-            if (controller == null || !controller.IsDecorateTabOpen || FurnitureNew == null || FurnitureNew.IsPlaceHolder
-                || !controller.FurnitureService.CanSelectFurniture)
+            if (controller == null || FurnitureNew == null || FurnitureNew.IsPlaceHolder || !controller.FurnitureService.CanSelectFurniture)
             {
+                return;
+            }
+            if (!controller.IsDecorateTabOpen)
+            {
+                if (ViewModel != null && ViewModel.Parent.Mode == FurnitureCollectionViewMode.Normal)
+                {
+                    ViewModel.Parent.SelectedItem = ViewModel;
+                }
                 return;
             }
             controller.FurnitureService.RemoveAllPlaceHolder();
