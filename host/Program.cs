@@ -295,7 +295,7 @@ static class Program
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
                 var value = rest.Substring(at + 1);
-                var toggle = go.GetComponent<UIToggle>();
+                var toggle = Own<UIToggle>(go.transform); // not one made by the lookup on a placeholder input
                 if (toggle != null) toggle.value = bool.Parse(value);
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
@@ -311,7 +311,7 @@ static class Program
                 break;
             case "submit":
                 // The return key on an input.
-                Find(rest).GetComponent<UIInput>().Submit();
+                Own<UIInput>(Find(rest).transform).Submit();
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "screen":

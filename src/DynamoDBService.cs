@@ -1,9 +1,11 @@
 /*
- * The game server's profile and time service. No server is reached: profile calls answer as when
- * the device is offline, so the profile stays the local one; the server time is this machine's UTC
- * clock (DeviceClock, which the host's `away` moves on).
+ * The game server's profile and time service: the client of the game's server (through
+ * ContestService.ServerPost), which keeps each player's profile by the save's device id; the
+ * server time is this machine's UTC clock (DeviceClock, which the host's `away` moves on).
  */
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using SellaZo.Services;
 using UnityEngine;
 
@@ -16,10 +18,10 @@ public static class DynamoDBService
     public const int MAX_STATUS_MSG_LIMIT = 150;
     public const int MAX_CONTACT_INFO_LIMIT = 100;
 
-    /// <summary>The player's id on the game's server: the save's device id.</summary>
+    /// <summary>The player's id on the game's server: the device's id, as the save keeps it.</summary>
     public static string UserId
     {
-        get { return GameController.Instance.UserDataService.UserData.DeviceId; }
+        get { return EvdaFen.SystemInfo.DeviceUniqueIdentifier; }
     }
 
     /// <summary>Raised when a profile load has replaced MyUserProfile's contents.</summary>
@@ -35,30 +37,59 @@ public static class DynamoDBService
     public static LoadingStatus ProfileStatus { get; private set; }
 
     /// <summary>
-    /// Loads the player's profile (by Facebook id when given) into MyUserProfile. Offline, the
-    /// load fails: ProfileStatus becomes FAIL and the callback gets FAIL with the local profile,
-    /// and OnProfileChanged is not raised.
+    /// Loads the player's profile from the game's server into MyUserProfile (the server makes it
+    /// on first use). On success ProfileStatus and the callback get SUCCESS and OnProfileChanged
+    /// is raised; when the server does not answer they get FAIL with the local profile.
     /// </summary>
     public static void GetUserProfile(Action<LoadingStatus, UserProfile> callback, string facebookId, bool createIfMissing, bool forceReload)
     {
-        ProfileStatus = LoadingStatus.FAIL;
-        if (callback != null)
-            callback(LoadingStatus.FAIL, MyUserProfile);
+        ContestService.ServerPost("profile_get", new Dictionary<string, string> { { "user_id", UserId } }, answer =>
+        {
+            Hashtable profile = answer as Hashtable;
+            if (profile != null)
+            {
+                Fill(profile);
+            }
+            ProfileStatus = profile != null ? LoadingStatus.SUCCESS : LoadingStatus.FAIL;
+            if (callback != null)
+                callback(ProfileStatus, MyUserProfile);
+            if (profile != null && OnProfileChanged != null)
+                OnProfileChanged();
+        });
+    }
+
+    /// <summary>Copies the server's profile fields into MyUserProfile.</summary>
+    private static void Fill(Hashtable profile)
+    {
+        _myUserProfile.user_id = (string)profile["user_id"];
+        _myUserProfile.user_display_name = profile["name"] as string ?? string.Empty;
+        _myUserProfile.status_message = profile["status"] as string ?? string.Empty;
+        _myUserProfile.contact_info = profile["contact"] as string ?? string.Empty;
+        _myUserProfile.user_level = Convert.ToInt32(profile["level"]).ToString();
+        _myUserProfile.club_id = profile["club_id"] as string ?? "none";
     }
 
     /// <summary>
-    /// Sends the editable parts of MyUserProfile (name, status message, contact, outfit and pose)
-    /// to the server; offline, nothing is sent and the local profile keeps the changes.
+    /// Sends the editable parts of MyUserProfile (name, status message, contact) and the level to
+    /// the server; when it does not answer, the local profile keeps the changes.
     /// </summary>
     public static void UpdateUserProfile()
     {
-        Debug.Log("DynamoDBService.UpdateUserProfile: offline, profile of " + MyUserProfile.user_id + " not sent");
+        ContestService.ServerPost("profile_put", new Dictionary<string, string>
+        {
+            { "user_id", UserId }, { "name", MyUserProfile.user_display_name }, { "status", MyUserProfile.status_message },
+            { "contact", MyUserProfile.contact_info }, { "level", MyUserProfile.user_level },
+        }, answer =>
+        {
+            if (answer == null)
+                Debug.Log("DynamoDBService.UpdateUserProfile: no answer, profile of " + MyUserProfile.user_id + " not sent");
+        });
     }
 
-    /// <summary>Sends MyUserProfile.user_level to the server; offline, nothing is sent.</summary>
+    /// <summary>Sends MyUserProfile.user_level to the server with the rest of the profile.</summary>
     public static void UpdateUserLevel()
     {
-        Debug.Log("DynamoDBService.UpdateUserLevel: offline, level " + MyUserProfile.user_level + " not sent");
+        UpdateUserProfile();
     }
 
     /// <summary>Asks the server for its current time (UTC); the callback gets SUCCESS with it.</summary>

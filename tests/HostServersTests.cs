@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Contests, the profile, clubs and Play Games, played through the host on a level-6 save.
@@ -66,5 +67,20 @@ public partial class HostTests
             Assert.Equal(0, save.ExecuteScalar<int>("SELECT count(*) FROM user_contest"));
         }
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void TheProfilesNameEditIsKeptByTheServerAcrossARestart()
+    {
+        const string profile = "UI Root/ProfilePanelView/";
+        var folder = LevelSixFolder();
+        var open = new[] { "run 90", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60" };
+        var first = PlayIn(folder, open.Concat(new[] { "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10", "quit" }).ToArray());
+        var second = PlayIn(folder, open.Concat(new[] { "screen", "quit" }).ToArray());
+
+        Assert.Contains(profile + "ProfileStatusList/ProfileStatusElementView#1/InformationLabel: \"6\"", first);
+        Assert.Contains(profile + "UserNameLabel: \"Player ", first);
+        Assert.Contains(profile + "UserNameLabel: \"Ava\"", second);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", first + second);
     }
 }
