@@ -476,17 +476,24 @@ public class ContestService
                     if (ok && !ContestResultPopupDataQueue.Any(x => x.Contest.ContestId == finished.ContestId))
                     {
                         UserContest userContest = GetUserContest(finished.ContestId);
-                        List<TopTenData> topTen = GetTopTenList(finished);
-                        ContestResultPopupDataQueue.Add(new ResultPopupData
+                        TopTenData winner = GetTopTenList(finished).FirstOrDefault();
+                        var data = new ResultPopupData
                         {
                             Contest = finished,
                             UserContest = userContest,
-                            WinnerData = topTen.FirstOrDefault(),
+                            WinnerData = winner,
                             Score = GetScore(userContest.Ranking, userContest.TotalUser, finished.BasePercent),
                             IsGemRewarded = CanShowGoodGreatRewardInResult(finished, (int)RewardType.Gem),
+                            IsCoinRewarded = CanShowGoodGreatRewardInResult(finished, (int)RewardType.Coin),
                             IsItemRewarded = CanShowGoodGreatRewardInResult(finished, (int)RewardType.Item),
-                            RewardItem = finished.GetRewardItem(_userDataService),
-                        });
+                            RewardItem = _userDataService.GetItem(finished.RewardGreatValue),
+                        };
+                        // The popup is queued once both the entry's and the winner's images have loaded.
+                        LoadImageAsyncEnumerator(userContest.ServerRecordId, userContest.SubmittedPath, (rid, loaded, raw) => data.UserSubmittedImageRaw = raw).MoveNext();
+                        if (winner != null)
+                            LoadImageAsyncEnumerator(winner.RecordId, winner.ImagePath, (rid, loaded, raw) => data.WinnerImageRaw = raw).MoveNext();
+                        if (data.UserSubmittedImageRaw != null && (winner == null || data.WinnerImageRaw != null))
+                            ContestResultPopupDataQueue.Add(data);
                     }
                 });
             }
@@ -525,9 +532,10 @@ public class ContestService
     }
 
     /// <summary>
-    /// Pays the result's rewards once: the participant's coins, the good reward (gems or coins)
-    /// and the great reward (the item) when the score reaches their percents; marks the entry
-    /// rewarded and counts it for the quests.
+    /// Pays the result's rewards once, as the result popup shows them: the participant's coins
+    /// and the gems of the player's rank tier when the score reaches the good percent, the award
+    /// item (or its gems) when it reaches the great percent; marks the entry rewarded and counts
+    /// it for the quests.
     /// </summary>
     public void GetReward(Contest contest, Action<bool, int> callback)
     {
@@ -538,16 +546,15 @@ public class ContestService
             return;
         }
         int score = GetScore(userContest.Ranking, userContest.TotalUser, contest.BasePercent);
-        if (score >= contest.ParticipantResultPercent)
+        if (CanShowGoodGreatRewardInResult(contest, (int)RewardType.Coin))
         {
             _userDataService.EarnCoin(GetParticipantRewardBasedOnLevel(contest.RewardParticipantValue), TransactionPlace.CHALLENGE);
         }
         if (CanShowGoodGreatRewardInResult(contest, (int)RewardType.Gem))
         {
-            if (contest.RewardGoodType == Contest.RewardCoinText)
-                _userDataService.EarnCoin(contest.RewardGoodValue, TransactionPlace.CHALLENGE);
-            else
-                _userDataService.EarnGem(contest.RewardGoodValue, TransactionPlace.CHALLENGE);
+            int rank = userContest.Ranking;
+            _userDataService.EarnGem(rank <= contest.TopHighValue ? contest.TopHighGems : rank <= contest.TopMidValue ? contest.TopMidGems
+                : rank <= contest.TopLowValue ? contest.TopLowGems : contest.RewardGoodValue, TransactionPlace.CHALLENGE);
         }
         if (CanShowGoodGreatRewardInResult(contest, (int)RewardType.Item))
         {
