@@ -1,8 +1,8 @@
 // The Unity player's part: builds the first scene's objects in code (there is no scene file), runs
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
-// Commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit
-// (# starts a comment)
+// Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
+// | pause | resume | away SECONDS | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,13 @@ static class Program
         // StoragePath's LocalData and the balancing sheets are found relative to the working directory.
         Directory.SetCurrentDirectory(dataFolder);
         BuildAppDb(sheets);
+        // The setting that points the game's servers at this machine: the local server stand-in,
+        // with the bundle server serving the bundles in the folder "bundles" beside the data folder and
+        // the game's contest, profile, club and chat server keeping its state in the data folder.
+        Server.LocalServer.Address = new Uri("http://localhost/");
+        Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
+        Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
+            Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
@@ -117,10 +124,15 @@ static class Program
         ortho.CharacterRoot.SetParent(ortho.transform);
 
         new GameObject("TileController").AddComponent<TileController>();
-        new GameObject("CameraController").AddComponent<CameraController>();
+        var cameraController = new GameObject("CameraController");
+        cameraController.AddComponent<CameraController>();
+        // The screen's taps that no widget takes reach the camera controller.
+        cameraController.AddComponent<TapRecognizer>();
         new GameObject("SpawnPool (Props)").AddComponent<SpawnPool>();
         new GameObject("SpawnPool (Baked)").AddComponent<SpawnPool>();
-        new GameObject("UI Root").AddComponent<UICamera>();
+        var uiRoot = new GameObject("UI Root");
+        uiRoot.AddComponent<UIRoot>();
+        uiRoot.AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
         new GameObject("NotificationController").AddComponent<NotificationController>();
@@ -139,12 +151,26 @@ static class Program
         brushes.DecorationBrushes = new List<Brush>(brushes.OccupiedBrushes);
         brushes.ContainerBrushes = new List<Brush>(brushes.OccupiedBrushes);
         gameController.OccupiedBrushSettings = brushes;
-        foreach (var shop in new[] { "Shop01/Shop01_L01", "Shop01/Shop01" })
+        // Each boutique's shop, and its shop at each level of the expansion sheet.
+        foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
         foreach (var component in Resources.FindObjectsOfTypeAll<MonoBehaviour>()) Deserialize(component);
+    }
+
+    /// <summary>The shop prefabs GameController.LoadShop loads: ShopNN/ShopNN and ShopNN/ShopNN_L0x for the sheets' boutiques.</summary>
+    static IEnumerable<string> ShopPrefabs()
+    {
+        var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        using (var connection = new SQLite.SQLiteConnection(appDb, false))
+        {
+            foreach (var row in connection.Query("select boutique_id from boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}", Convert.ToInt32(row[0]));
+            foreach (var row in connection.Query("select boutique_id, boutique_level from expand_boutique"))
+                yield return string.Format("Shop{0:00}/Shop{0:00}_L{1:00}", Convert.ToInt32(row[0]), Convert.ToInt32(row[1]));
+        }
     }
 
     /// <summary>A boutique prefab (asset bundles are not in the repo): the placeholder loaded at the
@@ -193,6 +219,9 @@ static class Program
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
                 Child<UIToggle>(order.ToggleGrid.transform, tab);
         }
+        // A filter option's name input sits in its name container, shown for the name option only.
+        if (view is FilterSubElementView option)
+            option.Input.transform.SetParent(option.NameContainer.transform, false);
         if (view is DecorateView decorate)
             foreach (var tab in new[] { "ToggleFurniture", "ToggleWallFloor", "ToggleDisplays" })
                 Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);
@@ -207,6 +236,20 @@ static class Program
             foreach (var child in bar.transform.Cast<Transform>().ToList())
                 if (child.gameObject != bar.TopRightMenuBar) child.SetParent(bar.TopRightMenuBar.transform, false);
             bar.transform.SetParent(null, false);
+            // The snapshot buttons sit in their panels: taking, then the preview of the picture.
+            foreach (var button in new Component[] { main.TakeSnapshotBackButton, main.TakeBoutiqueSnapshotButton })
+                button.transform.SetParent(main.TakeBoutiqueSnapshotPanel.transform, false);
+            foreach (var part in new Component[] { main.SaveBoutiqueSnapshotButton, main.CancelBoutiqueSnapshotButton, main.ShareBoutiqueSnapshotButton, main.OkBoutiqueSnapshotButton, main.SnapshotBoutiqueTexture })
+                part.transform.SetParent(main.ShowBoutiqueSnapshotPreviewPanel.transform, false);
+        }
+        if (view is QuestPanelView quests)
+        {
+            // Each page's list sits in its page's panel; the completed list's wrap content holds
+            // the rows it recycles.
+            quests.QuestList.transform.SetParent(quests.QuestPanel.transform, false);
+            quests.TaskList.transform.SetParent(quests.TaskPanel.transform, false);
+            quests.QuestCompletedList.transform.SetParent(quests.QuestCompletedPanel.transform, false);
+            for (int i = 0; i < 4; i++) new GameObject("Row" + i).transform.SetParent(quests.QuestCompletedWrapContent.transform, false);
         }
         if (view is DressupView dressup)
         {
@@ -262,6 +305,16 @@ static class Program
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "tapscreen":
+                // A finger taps the empty screen: the gesture library recognizes it.
+                foreach (var recognizer in UnityEngine.Object.FindObjectsOfType<TapRecognizer>()) recognizer.Recognize();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "back":
+                // Android's back key.
+                Input.ReleaseKey(KeyCode.Escape);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "set":
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
@@ -271,12 +324,28 @@ static class Program
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
                 break;
+            case "drag":
+                // A finger drags over the object by DX, DY pixels and lifts (the gesture library's OnDrag).
+                var drag = rest.Split(' ');
+                var dragged = Find(string.Join(" ", drag.Take(drag.Length - 2)));
+                var delta = new Vector2(float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1]));
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.InProgress, DeltaMove = delta }, SendMessageOptions.DontRequireReceiver);
+                dragged.SendMessage("OnDrag", new DragGesture { State = GestureRecognitionState.Ended }, SendMessageOptions.DontRequireReceiver);
+                PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "submit":
+                // The return key on an input.
+                Find(rest).GetComponent<UIInput>().Submit();
+                PlayerLoop.RunFrame(FrameTime);
+                break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
-                UICamera.Notify((rest == "yes" ? alert.ConfirmButton : alert.CancelButton).gameObject, "OnClick", null);
+                // "no" is the Cancel button where the alert offers one, else its close button.
+                var answer = rest == "yes" ? alert.ConfirmButton : alert.CancelButton.gameObject.activeInHierarchy ? alert.CancelButton : alert.CloseButton;
+                UICamera.Notify(answer.gameObject, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "pause":
@@ -298,7 +367,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | set PATH VALUE | screen | alert yes|no | pause | resume | away SECONDS | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit");
                 break;
         }
     }

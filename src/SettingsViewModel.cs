@@ -228,7 +228,7 @@ public class SettingsViewModel : BaseNetworkViewModel
         get { return new MvxCommand(() => GameController.Instance.MainMenuViewModel.ResetGameCommand.Execute(null)); }
     }
 
-    /// <summary>Closes the settings for the main menu's boutique snapshot.</summary>
+    /// <summary>Settings close and the main menu enters the boutique snapshot.</summary>
     public ICommand OpenTakeBoutiqueSnapshotPanelCommand
     {
         get
@@ -236,7 +236,7 @@ public class SettingsViewModel : BaseNetworkViewModel
             return new MvxCommand(() =>
             {
                 DoClose();
-                GameController.Instance.MainMenuViewModel.OpenTakeBoutiqueSnapshotPanelCommand.Execute(null);
+                GameController.Instance.MainMenuViewModel.EnterBoutiqueSnapshot();
             });
         }
     }
@@ -244,5 +244,17 @@ public class SettingsViewModel : BaseNetworkViewModel
     public ICommand ExitCommand
     {
         get { return new MvxCommand(() => Application.Quit()); }
+    }
+
+    /// <summary>
+    /// Closing undoes what opening did (MainMenuViewModel.ShowSettingsCommand): the settings flag
+    /// that holds back popups is cleared, and the slot bar and the characters show again.
+    /// </summary>
+    protected override bool DoClose()
+    {
+        GameController.Instance.IsSettingPanelShowing = false;
+        GameController.Instance.MainMenuViewModel.SlotPanel.IsShow = true;
+        GameController.Instance.CharacterService.ShowCharacters();
+        return base.DoClose();
     }
 }

@@ -7,6 +7,15 @@ using Xunit;
 // commands, its screen read back.
 public partial class HostTests
 {
+    internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
+
+    internal const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+
+    internal static string NewFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+    }
+
     internal static string Play(params string[] commands)
     {
         return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
@@ -85,7 +94,8 @@ public partial class HostTests
         // The wall-and-floor tab lists the wallpaper and floor tile types.
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Wallpapers\"", screens[2]);
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/DisplayTextLabel: \"Floor Tiles\"", screens[2]);
-        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"100\"", screens[3]);
+        // 100 coins, escalated by 1.1 for each copy owned: the shop has one, so 100 x 1.1^2 = 121.
+        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"121\"", screens[3]);
         Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
@@ -102,20 +112,32 @@ public partial class HostTests
         Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Before we open, let us pick an outfit for me.\"", screens[1]);
         Assert.Contains("UI Root/MainMenuView/UINavigationController/DressupView/CharacterNameLabel: \"Emma\"", screens[2]);
         Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Welcome to your new boutique! I am Emma, your assistant.\"", screens[3]);
-        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
-        Assert.Contains("UI Root/QuestPanelView/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
+        Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
+        Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 
     [Fact]
     public void TheVipPanelShowsTheLevelThePointsAndTheNextLevelsNeed()
     {
-        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/VipBtn", "run 30", "screen", "quit");
+        const string levels = "UI Root/VIPPanelView/VIPLevelList/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/StatusBarView/VipBtn", "run 30", "screen",
+            "tap " + levels + "VIPLevelElementView#1/SelectBtn", "run 10", "screen",
+            "tap " + levels + "VIPLevelElementView#11/SelectBtn", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
 
-        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 1\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screen);
-        Assert.Contains("UI Root/VIPPanelView/VIPLevelList/VIPLevelElementView#1/SelectBtn: button (disabled)", screen);
+        // A new player is VIP 0; the panel opens on the next level, VIP 1, reached at 10 points.
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 1\"", screens[1]);
+        Assert.Contains("UI Root/VIPPanelView/CurrentVipPoint: \"0\"", screens[1]);
+        Assert.Contains("UI Root/VIPPanelView/RequireVIPPoint: \"10\"", screens[1]);
+        Assert.Contains(levels + "VIPLevelElementView#2/SelectBtn: button (disabled)", screens[1]);
+        Assert.Contains("VIPBonusElementView#1/BenefitValueLabel: \"2%\"", screens[1]);
+        // Every level opens, the player's own and the last.
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 0\"", screens[2]);
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 10\"", screens[3]);
+        Assert.Contains("UI Root/VIPPanelView/requiredPointsToLevelLabel: \"3000\"", screens[3]);
+        Assert.Contains("VIPBonusElementView#1/BenefitValueLabel: \"20%\"", screens[3]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
 
     [Fact]
@@ -148,8 +170,8 @@ public partial class HostTests
             "tap " + order + "OrderButton", "run 1860",
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
             "tap " + popover, "run 300", "screen",
-            // Three minutes of game time sell a piece; the rack's coin bubble collects it.
-            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1/AnimatedActionPopover/CoinButton",
+            // Three minutes of game time sell a piece; the register's coin bubble collects it.
+            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton",
             "run 300", "screen", "quit");
         var screens = screen.Split("> screen");
 

@@ -1,9 +1,9 @@
 // Stand-in for the MvvmCross Unity port's presenter and view-model loader: Show builds the view
 // model (the parameter itself when it is one, else by constructor injection), calls Init with the
-// parameter and Start, then builds its view controller under the UI root, calls ViewDidLoad and the
-// appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
+// parameter and Start, then builds its view controller (else its plain view, a popover) under the UI
+// root, calls ViewDidLoad and the appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
 // built (whose Dispose runs the onClose callback; a view model that is not disposable gets the
-// callback called with null).
+// callback called with null); closing a tab's view model deselects its tab, as a tab bar controller does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +18,10 @@ namespace Cirrious.MvvmCross.Unity.Views
 {
     public class MvxUnityViewPresenter : IMvxViewPresenter
     {
-        class Shown { public UIViewController View; public bool Built; }
+        class Shown { public MvxUnityViewBase View; public bool Built; }
 
         readonly Dictionary<IMvxViewModel, Shown> shown = new Dictionary<IMvxViewModel, Shown>();
+        readonly Dictionary<IMvxViewModel, UIViewController> tabs = new Dictionary<IMvxViewModel, UIViewController>();
         GameObject root;
 
         /// <summary>Parent of the views: the host's UI root, else an object named "UI Root" (made
@@ -45,17 +46,22 @@ namespace Cirrious.MvvmCross.Unity.Views
                 CallInit(viewModel, parameter);
                 viewModel.Start();
             }
-            var viewType = MvxUnityViewFactory.FindViewType(viewModelType, typeof(UIViewController));
+            // A view controller, else a plain view (a popover over the world).
+            var viewType = MvxUnityViewFactory.FindViewType(viewModelType, typeof(UIViewController))
+                ?? MvxUnityViewFactory.FindViewType(viewModelType, typeof(MvxUnityViewBase));
             if (viewType == null)
             {
                 Debug.LogError("No view found for " + viewModelType.Name);
                 return false;
             }
-            var view = (UIViewController)MvxUnityViewFactory.CreateView(viewType, Root.transform, viewModel);
+            var view = MvxUnityViewFactory.CreateView(viewType, Root.transform, viewModel);
             shown[viewModel] = new Shown { View = view, Built = built };
-            view.ViewDidLoad();
-            view.ViewWillAppear(false);
-            view.ViewDidAppear(false);
+            if (view is UIViewController controller)
+            {
+                controller.ViewDidLoad();
+                controller.ViewWillAppear(false);
+                controller.ViewDidAppear(false);
+            }
             return true;
         }
 
@@ -65,21 +71,34 @@ namespace Cirrious.MvvmCross.Unity.Views
             var viewType = MvxUnityViewFactory.FindViewType(viewModel.GetType(), typeof(UIViewController));
             if (viewType == null) throw new InvalidOperationException("No view found for " + viewModel.GetType().Name);
             var view = (UIViewController)MvxUnityViewFactory.CreateView(viewType, parent, viewModel);
+            tabs[viewModel] = view;
             view.ViewDidLoad();
             return view;
         }
 
         public bool Close(IMvxViewModel viewModel)
         {
+            if (viewModel != null && tabs.TryGetValue(viewModel, out var tab)) return Deselect(tab);
             if (viewModel == null || !shown.TryGetValue(viewModel, out var entry)) return false;
             shown.Remove(viewModel);
-            CloseView(entry.View);
+            if (entry.View is UIViewController controller) CloseView(controller);
+            else if (entry.View != null) UnityEngine.Object.Destroy(entry.View.gameObject);
             if (entry.Built)
             {
                 if (viewModel is IDisposable disposable) disposable.Dispose();
                 else viewModel.RequestedBy?.CallBack?.Invoke(null);
             }
             return true;
+        }
+
+        /// <summary>Deselects the tab that holds view (in its navigation controller), when selected.</summary>
+        static bool Deselect(UIViewController view)
+        {
+            var tabBar = view == null ? null : view.gameObject.GetComponentsInParent<UITabBarController>(true).FirstOrDefault(t => t != view);
+            if (tabBar == null) return false;
+            var index = tabBar.ViewControllers.FindIndex(vc => vc != null && view.transform.IsChildOf(vc.transform));
+            if (index >= 0 && index == tabBar.SelectedIndex) tabBar.SelectedIndex = -1;
+            return index >= 0;
         }
 
         /// <summary>Makes the disappear calls and destroys the view's object.</summary>

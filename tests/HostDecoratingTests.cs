@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SQLite;
+using Xunit;
+
+// Decorating and the boutiques as a player reaches them (tests/HostTests.cs has the helpers).
+public partial class HostTests
+{
+    const string DecorateButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton";
+    const string Decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+    const string Edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
+
+    /// <summary>Rows of the save the host left in folder (or, for an update, none).</summary>
+    static List<object[]> SaveRows(string folder, string sql)
+    {
+        using (var connection = new SQLiteConnection(SaveIn(folder), false))
+            return connection.Query(sql);
+    }
+
+    [Fact]
+    public void APlacedPieceIsMovedTurnedRecolouredOrPutAwayAndANewOneStandsOnAFreeSquare()
+    {
+        var folder = NewFolder();
+        var list = "tap " + Decorate + "BuildView/ElementCollectionView/";
+        var screen = PlayIn(folder, "run 60", DecorateButton, "run 30",
+            // The rack: picked by a tap, dragged two squares along x, turned, painted black, placed.
+            "tap Rack16", "run 10", "drag Rack16 76 0", "tap " + Edit + "RotateButton",
+            "tap " + Edit + "ColorVariationView/ColorVariation1", "tap " + Edit + "PlaceButton", "run 10",
+            // A plant goes back to stock.
+            "tap Deco1Plant", "run 10", "tap " + Edit + "RemoveButton", "run 10", "screen",
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            // The Beauty Counter unlocks at level 2.
+            list + "DecorateElementView#8/FurnitureButton", "run 10", "screen", "alert yes",
+            // A plant picked, closed (its edit view goes with it), picked again and bought.
+            list + "DecorateElementView#3/FurnitureButton", "run 10", "tap " + Edit + "CloseButton", "run 10", "screen",
+            list + "DecorateElementView#3/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[1]);
+        Assert.Contains("\"Beauty Counter unlocks at a higher level.\"", screens[2]);
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[2]);
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[3]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[3]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[4]);
+        // The save keeps the rack's new square, its quarter turn from 90 and its second colour.
+        var rows = SaveRows(folder, "select furniture_id, position_x, position_z, rotation_y, furniture_color_id from user_furniture order by user_furniture_id");
+        Assert.Equal(new[] { 101, 3.5, 3.5, 180, 2 }, rows[0].Select(Convert.ToDouble));
+        // One default plant is in stock; the bought one stands on a square no other piece takes.
+        var plants = rows.Where(r => Convert.ToInt64(r[0]) == 103).ToList();
+        Assert.Equal(2, plants.Count);
+        Assert.Equal(new[] { 6.5, 2.5 }, plants[0].Skip(1).Take(2).Select(Convert.ToDouble));
+        Assert.DoesNotContain(rows.Take(rows.Count - 1), r => r[1].Equals(plants[1][1]) && r[2].Equals(plants[1][2]));
+        Assert.NotEqual(0.0, (double)plants[1][1]);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void AWallpaperAndAFloorTileAreBoughtLaidAndKeptForTheNextStart()
+    {
+        var folder = NewFolder();
+        const string applier = "tap UI Root/TileApplierPopover/";
+        var wallFloor = new[] { "run 60", DecorateButton, "run 30", "set " + Decorate + "FurnitureGroups/UIContainer/ToggleWallFloor true", "run 30" };
+        var second = "tap " + Decorate + "BuildView/ElementCollectionView/DecorateElementView#2/FurnitureButton";
+        PlayIn(folder, wallFloor.Concat(new[] {
+            // Mint Damask (40 coins a piece) on one wall piece; on all 16 it would cost 600.
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", second, "run 10", applier + "ExpandAllButton", "run 10", applier + "CancelButton",
+            // Checker Floor (30 coins) on one floor cell.
+            "tap " + Decorate + "FurnitureGroups/ExpandButton", "run 10",
+            "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            second, "run 10", applier + "ApplyButton", "run 10", "quit" }).ToArray());
+
+        var screen = PlayIn(folder, "run 90", "screen", "quit");
+
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"30\"", screen);
+        var boutique = SaveRows(folder, "select wallpaper_id_grid, floor_tile_id_grid from user_boutique")[0];
+        Assert.Equal("203," + string.Join(",", Enumerable.Repeat(201, 15)), boutique[0]);
+        Assert.Equal("303," + string.Join(",", Enumerable.Repeat(301, 63)), boutique[1]);
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_wallpaper_inventory where wallpaper_id = 203")[0][0]));
+        Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_floor_tile_inventory where floor_tile_id = 303")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void TheBoutiqueExpandsToItsNextLevelForItsPriceAndNotWithoutTheCoins()
+    {
+        var folder = NewFolder();
+        const string expand = "tap " + Decorate + "FurnitureCapacityView/ExpandBoutiqueCapacityElementView/";
+        var commands = new[] { "run 90", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            expand + "BuyCapacity", "run 5", "screen", expand + "ConfirmCoinBtn", "run 60", "screen", "quit" };
+        PlayIn(folder, "run 60", "quit");
+        // Level 5 opens the expansion; level 2 of the boutique costs 5,000 coins.
+        SaveRows(folder, "update user_data set user_level = 5, user_coin = 4000");
+        var refused = PlayIn(folder, commands).Split("> screen");
+        SaveRows(folder, "update user_data set user_coin = 6000");
+        var screen = PlayIn(folder, commands);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("ExpandBoutiqueCapacityElementView/CoinPriceLabel: \"5000\"", refused[1]);
+        Assert.Contains("CoinContainer/CoinLabel: \"4000\"", refused[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"1\"", refused[2]);
+        Assert.Contains("CoinContainer/CoinLabel: \"1000\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCapacityElementView/LabelCurrentOccupied: \"2\"", screens[2]);
+        Assert.Contains("ExpandBoutiqueCongratsMessage: \"Your boutique grew to level 2!\"", screens[2]);
+        Assert.Contains("Breadcrumb: boutique id:1,boutique level:2", screens[1]);
+        Assert.Equal(2, Convert.ToInt32(SaveRows(folder, "select boutique_level from user_boutique")[0][0]));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+
+    [Fact]
+    public void ABoutiqueSnapshotTakenFromTheSettingsIsSavedToTheAlbum()
+    {
+        var folder = NewFolder();
+        const string main = "UI Root/MainMenuView/";
+        var screen = PlayIn(folder, "run 60", "tap " + main + "MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
+            "tap UI Root/SettingsView/BoutiqueSnapshotButton", "run 10", "screen",
+            "tap " + main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton", "run 30", "screen",
+            "tap " + main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton", "run 10", "screen", "alert yes", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.DoesNotContain("[SettingsView]", screens[1]);
+        Assert.Contains(main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton: button", screens[1]);
+        Assert.Contains(main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton: button", screens[2]);
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[3]);
+        // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
+        Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[4]);
+        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
+}
