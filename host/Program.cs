@@ -2,7 +2,7 @@
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
 // Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
-// | pause | resume | away SECONDS | quit   (# starts a comment)
+// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,11 +50,17 @@ static class Program
         return 0;
     }
 
-    /// <summary>The editor's build step: app.db from the sheets into streaming assets, when absent.</summary>
+    /// <summary>The editor's build step: app.db from the sheets into streaming assets, when absent
+    /// or without content (a failed build rolls every table back).</summary>
     static void BuildAppDb(string sheets)
     {
         var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
-        if (File.Exists(appDb)) return;
+        if (File.Exists(appDb))
+        {
+            using (var db = new SQLite.SQLiteConnection(appDb))
+                if (db.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table'") > 0) return;
+            File.Delete(appDb);
+        }
         var csv = StoragePath.Instance.GetApplicationPath("Assets", "Project", "CSV");
         Directory.CreateDirectory(csv);
         foreach (var file in Directory.GetFiles(sheets, "*.csv"))
@@ -132,6 +138,8 @@ static class Program
         uiRoot.AddComponent<UICamera>();
         new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
+        // The developer menu's object; its debug console button is off until cheat mode turns it on.
+        new GameObject("DevManager(NGUI)").AddComponent<DebugConsoleButton>().enabled = false;
         new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
@@ -274,11 +282,46 @@ static class Program
         switch (parts[0])
         {
             case "run":
-                PlayerLoop.RunFrames(rest.Length > 0 ? int.Parse(rest) : 1, FrameTime);
+                for (var frames = rest.Length > 0 ? int.Parse(rest) : 1; frames > 0; frames--) RunFrame();
+                break;
+            case "wait":
+                // Frames run in real time (the downloads run on worker threads) for that many seconds.
+                for (var frames = (int)(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) / FrameTime); frames > 0; frames--)
+                {
+                    RunFrame();
+                    System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+                }
+                break;
+            case "tap" when rest.StartsWith("GUI/"):
+                // A button of the last OnGUI pass, by its text (line breaks as spaces).
+                GUILayout.Press(GUILayout.Drawn.FirstOrDefault(b => b.Replace('\n', ' ') == rest.Substring(4)) ?? throw new ArgumentException("no GUI button " + rest));
+                RunFrame();
+                RunFrame();
                 break;
             case "tap":
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
+                break;
+            case "tool":
+                // The editor's database tools, as its menu runs them: the file they work on
+                // (default: app.db in the streaming assets, or a new file in the data folder), then
+                // the files they wrote.
+                var tool = rest.Split(' ', 2);
+                var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+                var target = Path.GetFullPath(tool.Length > 1 ? tool[1] : tool[0] == "CreateAppDb" ? "app_tool.db" : tool[0] == "CreateUserDb" ? "user_tool.db" : appDb);
+                var before = Directory.GetFiles(".", "*", SearchOption.AllDirectories).ToDictionary(f => Path.GetFullPath(f), File.GetLastWriteTimeUtc);
+                var manager = new DatabaseManager();
+                switch (tool[0])
+                {
+                    case "CreateAppDb": manager.CreateAppDb(target); break;
+                    case "CreateUserDb": manager.CreateUserDb(target); break;
+                    case "CheckUserDB": (Cirrious.CrossCore.Mvx.CanResolve<DatabaseManager>() ? Cirrious.CrossCore.Mvx.Resolve<DatabaseManager>() : manager).CheckUserDB(); break;
+                    case "GeneratingContestToolSql": manager.GeneratingContestToolSql(target); break;
+                    case "ExportProductTime": manager.ExportProductTime(target); break;
+                    default: throw new ArgumentException("tools: CreateAppDb | CreateUserDb | CheckUserDB | GeneratingContestToolSql | ExportProductTime");
+                }
+                foreach (var file in Directory.GetFiles(".", "*", SearchOption.AllDirectories).Select(Path.GetFullPath))
+                    if (!before.TryGetValue(file, out var time) || time != File.GetLastWriteTimeUtc(file)) Console.WriteLine("wrote " + file);
                 break;
             case "tapscreen":
                 // A finger taps the empty screen: the gesture library recognizes it.
@@ -315,6 +358,8 @@ static class Program
                 break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
+                if (GUILayout.Drawn.Count > 0) Console.WriteLine("[GUI]");
+                foreach (var button in GUILayout.Drawn) Console.WriteLine("  GUI/" + button.Replace('\n', ' ') + ": button");
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
@@ -342,9 +387,18 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | quit");
                 break;
         }
+    }
+
+    /// <summary>A frame. The start's bundle update steps run on worker threads, which on a device have
+    /// real time between frames: while the start view shows, a frame first lets them finish (up to 1 s).</summary>
+    static void RunFrame()
+    {
+        if (GameObject.Find("UI Root") != null && Views().OfType<StartView>().Any())
+            System.Threading.SpinWait.SpinUntil(() => EvdaFen.Threading.ThreadService.SmartThreadPool.IsIdle, 1000);
+        PlayerLoop.RunFrame(FrameTime);
     }
 
     /// <summary>The active views: view controllers under the UI root not inside another view.</summary>

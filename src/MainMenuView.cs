@@ -129,6 +129,7 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
             set.Bind(_menuBarInstance.ContestButtonContainer.MapIndicatorLabel).To(vm => vm.ReadyContestCount).WithConversion(Converters.StringFormat, "{0}");
             BtnResetCrossPromo.gameObject.SetActive(false);
             set.Bind(ToggleCheatLabel.gameObject).To(vm => vm.UserDataService.UserData.IsCheating);
+            set.Bind(ToggleCheatButton).To(vm => vm.ToggleCheatCommand);
             set.Bind(_menuBarInstance.DecorateButton).To(vm => vm.TabCommand).CommandParameter(1);
             AddDisposable(ViewModel.WeakSubscribe(
                 () => ViewModel.ShowMainMenuBar,

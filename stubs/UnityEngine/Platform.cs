@@ -74,11 +74,27 @@ namespace UnityEngine
 
     public sealed class GUILayoutOption { }
 
+    /// <summary>Immediate-mode GUI: each frame's OnGUI pass lists the buttons it draws (Drawn, which
+    /// the host's screen prints); a button pressed by the user (Press) answers true once, in the next pass.</summary>
     public static class GUILayout
     {
+        public static readonly List<string> Drawn = new List<string>();
+        private static string _pressed;
+
+        public static void Press(string text) { _pressed = text; }
+
+        internal static void BeginPass() { Drawn.Clear(); }
+
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            Drawn.Add(text);
+            if (text != _pressed) return false;
+            _pressed = null;
+            return true;
+        }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }
 

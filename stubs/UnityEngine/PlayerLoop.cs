@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's frame loop (not Unity API): the host and the tests run frames with
-// it. A frame: pending Starts, FixedUpdate, Update, coroutines, invokes, LateUpdate, end-of-frame
+// it. A frame: pending Starts, FixedUpdate, Update, coroutines, invokes, LateUpdate, the OnGUI pass, end-of-frame
 // coroutines, then the frame's destroys and a pending scene load.
 using System;
 using System.Collections;
@@ -52,6 +52,8 @@ namespace UnityEngine
                 Messages.Send(inv.owner, inv.method);
             }
             ForEachStarted("LateUpdate");
+            GUILayout.BeginPass();
+            ForEachStarted("OnGUI");
             foreach (var co in coroutines.ToList())
                 if (!co.done && co.endOfFrame) { co.endOfFrame = false; co.Step(); }
             coroutines.RemoveAll(c => c.done);
