@@ -2,7 +2,7 @@
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
 // Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
-// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | quit   (# starts a comment)
+// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH "NAME" | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,6 +140,8 @@ static class Program
         new GameObject("GameTimeRunner").AddComponent<EvdaFen.GameTimeRunner>();
         // The developer menu's object; its debug console button is off until cheat mode turns it on.
         new GameObject("DevManager(NGUI)").AddComponent<DebugConsoleButton>().enabled = false;
+        // The bench the editor's inspector runs its database, preferences and download tests from.
+        new GameObject("DebugComponent").AddComponent<Debugging.DebugComponent>();
         new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
@@ -323,6 +325,18 @@ static class Program
                 foreach (var file in Directory.GetFiles(".", "*", SearchOption.AllDirectories).Select(Path.GetFullPath))
                     if (!before.TryGetValue(file, out var time) || time != File.GetLastWriteTimeUtc(file)) Console.WriteLine("wrote " + file);
                 break;
+            case "menu":
+                // The inspector's context menu: the action of that name on a component of the object.
+                var quote = rest.IndexOf('"');
+                var item = rest.Substring(quote).Trim('"');
+                var holder = Find(rest.Substring(0, quote).Trim());
+                var actions = holder.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == holder)
+                    .SelectMany(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                        .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item)).Select(m => (c, m))).ToList();
+                if (actions.Count == 0) throw new ArgumentException("no context menu item \"" + item + "\"");
+                actions[0].m.Invoke(actions[0].c, null);
+                RunFrame();
+                break;
             case "tapscreen":
                 // A finger taps the empty screen: the gesture library recognizes it.
                 foreach (var recognizer in UnityEngine.Object.FindObjectsOfType<TapRecognizer>()) recognizer.Recognize();
@@ -387,7 +401,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH \"NAME\" | quit");
                 break;
         }
     }

@@ -78,4 +78,15 @@ public partial class HostTests
         Assert.DoesNotContain("error:", screen);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
     }
+
+    [Fact]
+    public void TheInspectorsContextMenuActionsRunFromTheHost()
+    {
+        var screen = Play("run 60", "menu DebugComponent \"Database Ops\"", "menu GameController \"Add Time\"", "menu GameController \"No Such Action\"", "quit");
+
+        Assert.Contains("> menu DebugComponent \"Database Ops\"\nTime:", screen);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "(?m)^error: "));
+        Assert.Contains("error: no context menu item \"No Such Action\"", screen);
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }
