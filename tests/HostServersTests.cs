@@ -22,7 +22,7 @@ public partial class HostTests
     [Fact]
     public void PlayGamesOpensFromSettingsAndItsAchievementsSignALocalPlayerInAndSendTheEarnedOnes()
     {
-        // From level 4 the day's special items open first, then the started contests.
+        // From level 4 the day's special items open first, then the contest that started.
         var screen = PlayIn(LevelSixFolder(), "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30",
             "tap UI Root/ContestStartedPanelView/CloseButton", "run 10",
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30",
@@ -45,7 +45,8 @@ public partial class HostTests
     public void AFashionContestIsEnteredFromItsPopupAndTheLookSubmittedForItsKey(int keys)
     {
         var folder = LevelSixFolder(keys);
-        var screen = PlayIn(folder, "run 90", "screen", "tap UI Root/ContestStartedPanelView/GoButton", "run 60", "tap " + Contest + "BtnGo",
+        // From level 4 the day's special items open before the contest's popup.
+        var screen = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestStartedPanelView/GoButton", "run 60", "tap " + Contest + "BtnGo",
             // The contest dress-up's swipe hint plays before a snapshot can be taken.
             "run 150", "screen", "tap " + Dressup + "BtnContestSnapShot", "run 30", "tap " + Dressup + "BtnContestSubmit", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");

@@ -242,20 +242,20 @@ namespace SellaZo.Services
 
         /// <summary>
         /// Sends the assist staff on the task: it fails when the shop has no staff or the shopper
-        /// to assist has left; otherwise the staff walks to the shopper or the furniture, then
-        /// starts and finishes it (at once while the staff is not shown).
+        /// to assist has left; otherwise the staff walks to the shopper (the furniture's own
+        /// timing covers stocking and cleaning), then starts and finishes it (at once while the
+        /// staff is not shown).
         /// </summary>
         public void RequestStaffTask(StaffTask task)
         {
-            CharacterView shopper = CharacterViewList.FirstOrDefault(x => x && x.Character.CharacterCount == task.CharacterCount);
+            CharacterView shopper = task.ActionType == HandleActionType.Assist ? CharacterViewList.FirstOrDefault(x => x && x.Character.CharacterCount == task.CharacterCount) : null;
             if (AssistStaff == null || (task.ActionType == HandleActionType.Assist && shopper == null))
             {
                 task.Fail();
                 return;
             }
             CharacterView staff = CharacterViewList.FirstOrDefault(x => x && x.Character == AssistStaff);
-            FurnitureView furniture = task.ActionType == HandleActionType.Assist ? null : GameController.Instance.FurnitureService.GetFurnitureView(task.UserFurnitureId);
-            Transform target = shopper != null ? shopper.transform : furniture != null ? furniture.transform : null;
+            Transform target = shopper != null ? shopper.transform : null;
             if (staff == null || !staff.gameObject.activeInHierarchy || target == null)
             {
                 task.Start();
