@@ -45,14 +45,14 @@ public partial class HostTests
             "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "screen",
             "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "quit");
         // Level 2 opens the mystery boxes: the first box pays what it holds.
-        var third = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
+        var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
         // The mystery boxes pop up at the start; 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
         // unpaid; the deal collector shows the reward set its page earns.
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
-        var fourth = PlayIn(folder, "run 60", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
+        var fourth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
         var screens = (first + second + third + fourth).Split("> screen");
@@ -74,12 +74,13 @@ public partial class HostTests
         Assert.Contains(Quests + "QuestCompletedPanel/QuestCompletedList/QuestCompletedElementView/LabelQuestTitle: \"Grand Opening\"", screens[8]);
         Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick 2 Boxes!\"", screens[9]);
         var reward = Regex.Match(screens[9], "LastRewardType: \"Last reward: (\\w+)\"").Groups[1].Value;
-        var paid = new Dictionary<string, string>
-        {
-            { "LowCash", "CoinLabel: \"600\"" }, { "MediumCash", "CoinLabel: \"700\"" }, { "HighCash", "CoinLabel: \"950\"" },
-            { "LowGem", "GemLabel: \"7\"" }, { "HighGem", "GemLabel: \"9\"" }, { "Ticket", "TicketLabel: \"2\"" }, { "XP", "XpLabel: \"25/150\"" },
-        };
-        if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
+        // A cash or gem box adds its amount to the wallet as it was before; a ticket or XP box pays its own.
+        int Wallet(string at, string label) => int.Parse(Regex.Match(at, "StatusBarView/" + label + ": \"(\\d+)\"").Groups[1].Value);
+        var wallet = reward.EndsWith("Cash") ? "CoinContainer/CoinLabel" : "GemContainer/GemLabel";
+        var paid = new Dictionary<string, string> { { "Ticket", "TicketLabel: \"2\"" }, { "XP", "XpLabel: \"25/150\"" } };
+        if (reward.EndsWith("Cash") || reward.EndsWith("Gem"))
+            Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
+        else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
         Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[10]);
         Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[10]);

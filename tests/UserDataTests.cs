@@ -15,7 +15,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("PlayerLoop")]
-public class UserDataTests : IDisposable
+public partial class UserDataTests : IDisposable
 {
     static readonly Lazy<byte[]> AppDb = new Lazy<byte[]>(BuildAppDb);
     readonly DatabaseManager manager;
