@@ -145,6 +145,8 @@ static class Program
         gameController.DialogCamera = dialogCamera;
         // The dialog and orthographic cameras' light mode 0 (the scene's colour is not known: white).
         gameController.DialogAmbientLights = new[] { Color.white };
+        // The scene turns the daily special feature on.
+        gameController.DailySpecialFeature = true;
         // The tile brushes: index 0 paints a free square.
         var brushes = new OccupiedBrushSettings();
         brushes.OccupiedBrushes = new List<Brush> { new Brush { tilesetIndex = 0, solid = false } };
@@ -319,7 +321,7 @@ static class Program
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
                 var value = rest.Substring(at + 1);
-                var toggle = go.GetComponent<UIToggle>();
+                var toggle = Own<UIToggle>(go.transform); // not one made by the lookup on a placeholder input
                 if (toggle != null) toggle.value = bool.Parse(value);
                 else go.GetComponent<UIInput>().value = value;
                 PlayerLoop.RunFrame(FrameTime);
@@ -335,7 +337,7 @@ static class Program
                 break;
             case "submit":
                 // The return key on an input.
-                Find(rest).GetComponent<UIInput>().Submit();
+                Own<UIInput>(Find(rest).transform).Submit();
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "screen":

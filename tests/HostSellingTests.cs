@@ -1,48 +1,31 @@
-using System;
-using System.IO;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // Selling: sales at the customers' rate into the register, the info overlay and quick-sell, the
-// boost panel, sales while away and the returning report, try-on-free products.
+// boost panel, sales while away and the returning report, products with no try-on furniture.
 public partial class HostTests
 {
     const string Info = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureInfoView(Clone)/";
+    const string RegisterCoin = "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton";
 
-    /// <summary>Orders the first quest's Linen Shirt (10 pieces, 30 customers an hour) and stocks it on the rack.</summary>
+    /// <summary>The first quest's Linen Shirt (10 pieces, 30 customers an hour), ordered and stocked on the rack.</summary>
     static readonly string[] StockLinenShirt =
-    {
-        "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-        "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-        "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-        "tap " + Order + "OrderButton", "run 1860",
-        "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
+    [
+        .. OrderLinenShirt, "run 1830", "tap " + FirstSlot + "Button", "run 30",
         "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
-    };
-
-    /// <summary>Changes the player's row of the save between two starts (what time away or a purchase would).</summary>
-    static void EditUserData(string folder, string assignment, long value)
-    {
-        using var connection = new SqliteConnection("Data Source=" + Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db"));
-        connection.Open();
-        using var command = connection.CreateCommand();
-        command.CommandText = "UPDATE user_data SET " + assignment;
-        command.Parameters.AddWithValue("$value", value);
-        command.ExecuteNonQuery();
-    }
+    ];
 
     [Fact]
     public void AStockedRackSellsAtTheRateItsInfoShowsIntoTheRegisterAndQuickSellShortOfGemsAsksForThem()
     {
-        var screen = Play(StockLinenShirt.Concat(new[] { "tap Rack16", "run 30", "screen", "tap " + Info + "QuickSellButton", "run 16200", "screen",
-            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton", "run 300", "screen", "quit" }).ToArray());
+        var screen = Play([.. StockLinenShirt, "tap Rack16", "run 30", "screen", "tap " + Info + "QuickSellButton", "run 16200", "screen",
+            RegisterCoin, "run 300", "screen", "quit"]);
         var screens = screen.Split("> screen");
 
         Assert.Contains(Info + "FurnitureName: \"Basic Rack\"", screens[1]);
         Assert.Contains(Info + "Quantity: \"Qty 10\"", screens[1]);
         Assert.Contains(Info + "SellTimeLabel: \"[000000]Sells out in approx 20m0s[-]\"", screens[1]);
-        // Quick-selling costs 5 gems; the player has 1, so the store's panel is asked for the 4 missing.
+        // Quick-selling costs 5 gems; the player has 1, so the store's panel is asked for.
         Assert.Contains("Not enough CURRENCY_GEM to spend 5", screen);
         Assert.Contains("IapPanelView", screen);
         // Nine minutes sell 4.5 customers' worth, as the overlay's 20 minutes for 10 pieces say.
@@ -51,5 +34,53 @@ public partial class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"90\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void AtLevelFiveTheBoostPanelsVideoMakesTheRackSellFaster()
+    {
+        var folder = NewFolder();
+        PlayIn(folder, [.. StockLinenShirt, "quit"]);
+        PastTheFirstQuest(folder, 5);
+
+        var screen = PlayIn(folder, "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SoldOutBoostButton", "run 10", "screen",
+            "tap UI Root/MainMenuView/BoostUpPanelView/ShowVedioAdsButton", "run 30", "tap Rack16", "run 30", "screen", "run 16200", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("UI Root/MainMenuView/BoostUpPanelView/TitleLabel: \"Activate Fast Sell Boost!\"", screens[1]);
+        Assert.Contains("UI Root/MainMenuView/BoostUpPanelView/TitleLabel: \"Extend Fast Sell Boost!\"", screens[2]);
+        // 1.25 times the customers: the 20 minutes become 16 (counting down), and nine minutes sell 5 pieces, not 4.
+        Assert.Matches(System.Text.RegularExpressions.Regex.Escape(Info + "SellTimeLabel: \"[000000]Sells out in approx [-][27b200]") + "1[56]m", screens[2]);
+        Assert.Contains(Info + "Quantity: \"Qty 5\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    /// <summary>A later start's save: the first quest done (no dialogue), the player at the level given.</summary>
+    static void PastTheFirstQuest(string folder, int level)
+    {
+        using var save = new SQLite.SQLiteConnection(SaveIn(folder));
+        save.Execute("UPDATE user_quest SET state = 'rewarded'");
+        save.Execute("UPDATE user_data SET user_level = ?", level);
+    }
+
+    [Fact]
+    public void SalesWhileAwayWaitAtTheRegisterAcrossStartsAndHalfAnHourAwayBringsTheirReport()
+    {
+        var folder = NewFolder();
+        var first = PlayIn(folder, [.. StockLinenShirt, "pause", "away 600", "resume", "run 60", "tap Rack16", "run 30", "screen", "quit"]);
+        PastTheFirstQuest(folder, 1);
+        var screen = PlayIn(folder, "run 90", RegisterCoin, "run 300", "screen", "pause", "away 2400", "resume", "run 60", "screen",
+            "tap UI Root/ReturningSalesReportPanelView/CollectButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // Ten minutes away sell 5 pieces (counted once), and the first three-minute sale after it one more.
+        Assert.Contains(Info + "Quantity: \"Qty 4\"", first);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", first);
+        // Their coins were kept at the register over the restart.
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"110\"", screens[1]);
+        // Forty minutes away sell the last 4: the returning report shows them, collecting pays them.
+        Assert.Contains("UI Root/ReturningSalesReportPanelView/LabelCoinsEarnedSinceGone: \"40\"", screens[2]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"150\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, first + screen);
     }
 }
