@@ -5,10 +5,9 @@ using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
-/// The club chat over the realtime service: one channel per club, named by ClubChannelName.
-/// There is no realtime server in this build, so the service never connects: subscriptions are
-/// only recorded, and a sent message is built and returned for the sender's own list but reaches
-/// nobody, so no echo or other message ever arrives.
+/// The club chat: one channel per club, named by ClubChannelName. Connect reaches the game's
+/// server (through ContestService.ServerPost); a sent text line is posted to it and, once the
+/// server has taken it, comes back to the channel's subscriber as the echo.
 /// </summary>
 public static class ChatService
 {
@@ -24,6 +23,18 @@ public static class ChatService
 
     /// <summary>Successful connections this session.</summary>
     public static int ConnectedCount { get; private set; }
+
+    /// <summary>Connects to the chat server: IsConnected once it answers.</summary>
+    public static void Connect()
+    {
+        TriedConnect++;
+        ContestService.ServerPost("chat_history", new Dictionary<string, string> { { "club_id", string.Empty } }, answer =>
+        {
+            IsConnected = answer != null;
+            if (IsConnected)
+                ConnectedCount++;
+        });
+    }
 
     /// <summary>The channel of clubId, or of the player's own club when clubId is empty.</summary>
     public static string ClubChannelName(string clubId)
@@ -126,10 +137,17 @@ public static class ChatService
 
     private static ChatInfo Send(ChatInfo info)
     {
-        if (!IsConnected)
+        if (!IsConnected || info.MessageType != ChatType.TEXT_MESSAGE)
         {
-            Debug.Log("ChatService: offline, " + info.MessageType + " " + info.MessageId + " not sent");
+            Debug.Log("ChatService: " + info.MessageType + " " + info.MessageId + " not sent");
+            return info;
         }
+        ContestService.ServerPost("chat_send", new Dictionary<string, string> { { "user_id", info.UserId }, { "club_id", info.ClubId }, { "message", info.Message } }, answer =>
+        {
+            Action<ChatInfo> onMessage;
+            if (answer != null && _Channels.TryGetValue(info.Channel, out onMessage))
+                onMessage(info);
+        });
         return info;
     }
 }

@@ -113,4 +113,18 @@ public partial class HostTests
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", second);
         Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", first + second);
     }
+
+    [Fact]
+    public void TheChatConnectsToTheServerAndALineTypedInTheStatusBarIsSent()
+    {
+        const string status = "UI Root/MainMenuView/StatusBarView/";
+        var folder = LevelSixFolder();
+        var screen = PlayIn(folder, "run 90", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap " + status + "SocialBtn3", "run 30",
+            "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "quit");
+
+        Assert.Contains("Connection: True", screen);
+        Assert.Contains("Try Send MSG: Hello", screen);
+        Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+    }
 }

@@ -4,10 +4,9 @@ using Cirrious.CrossCore;
 namespace SellaZo.Services
 {
     /// <summary>
-    /// Connects the social services (profile, clubs, club chat): loads the player's profile, then
-    /// starts the club service with it. Sign-in is a host that answers "not signed in", so the
-    /// profile load fails, the club service starts from the local profile, and onRegistered,
-    /// which runs only after a successful load, is not called.
+    /// Connects the social services (profile, clubs, club chat): loads the player's profile from
+    /// the game's server, connects the chat, then starts the club service with the profile;
+    /// onRegistered runs only after a successful load.
     /// </summary>
     public static class Setup
     {
@@ -24,6 +23,10 @@ namespace SellaZo.Services
             }
             DynamoDBService.GetUserProfile((status, profile) =>
             {
+                if (status == LoadingStatus.SUCCESS && !ChatService.IsConnected)
+                {
+                    ChatService.Connect();
+                }
                 Mvx.Resolve<ClubService>().Init(DynamoDBService.MyUserProfile, clubStatus =>
                 {
                     if (GameController.Instance != null && GameController.Instance.StatusBarViewModel != null)
