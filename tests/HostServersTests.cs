@@ -77,7 +77,7 @@ public partial class HostTests
     {
         const string profile = "UI Root/ProfilePanelView/";
         var folder = LevelSixFolder();
-        var open = new[] { "run 90", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60" };
+        var open = new[] { "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60" };
         var first = PlayIn(folder, open.Concat(new[] { "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10", "quit" }).ToArray());
         var second = PlayIn(folder, open.Concat(new[] { "screen", "quit" }).ToArray());
 
@@ -100,7 +100,7 @@ public partial class HostTests
             File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"next_record_id\":51,\"entries\":[{\"record_id\":50,\"contest_id\":20001,\"user_id\":\"" + player +
                 "\",\"name\":\"Me\",\"meta\":\"\",\"votes\":10,\"shown\":10}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
         }
-        var first = PlayIn(folder, "run 90", "screen", "tap UI Root/ContestResultPanelView/CollectButton", "run 30", "screen", "quit");
+        var first = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestResultPanelView/CollectButton", "run 30", "screen", "quit");
         var second = PlayIn(folder, "run 90", "screen", "quit");
         var screens = first.Split("> screen");
 
