@@ -9,7 +9,7 @@ using SQLite;
 using UnityEngine;
 using Xunit;
 
-[Collection("Database")]
+[Collection("PlayerLoop")]
 public class CsvTests : IDisposable
 {
     static readonly string Root = FindRoot();

@@ -7,7 +7,7 @@ using SellaZo.Models.DB;
 using SQLite;
 using Xunit;
 
-[Collection("Database")]
+[Collection("PlayerLoop")]
 public class DataTests : IDisposable
 {
     // A user_config table as an older build made it, before the value column.

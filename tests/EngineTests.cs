@@ -1,10 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// The player loop, the data folder and the game's static connections are shared: tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
+// The player loop, the data folder and the game's static connections are shared: the tests run in this
+// process share one collection, PlayerLoop, and run one at a time.
 // Game components from the first commit running under the engine stand-in's player loop.
+[Collection("PlayerLoop")]
 public class EngineTests
 {
     [Fact]

@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The shop floor grid (first-commit BaseGridSystem): occupancy on layers and characters queueing for a square.
+[Collection("PlayerLoop")]
 public class GridTests
 {
     static BaseGridSystem NewGrid()

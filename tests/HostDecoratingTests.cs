@@ -4,9 +4,10 @@ using System.IO;
 using System.Linq;
 using SQLite;
 using Xunit;
+using static HostTests;
 
 // Decorating and the boutiques as a player reaches them (tests/HostTests.cs has the helpers).
-public partial class HostTests
+public class HostDecoratingTests
 {
     const string DecorateButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton";
     const string Decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
@@ -53,7 +54,7 @@ public partial class HostTests
         Assert.Equal(new[] { 6.5, 2.5 }, plants[0].Skip(1).Take(2).Select(Convert.ToDouble));
         Assert.DoesNotContain(rows.Take(rows.Count - 1), r => r[1].Equals(plants[1][1]) && r[2].Equals(plants[1][2]));
         Assert.NotEqual(0.0, (double)plants[1][1]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -80,7 +81,7 @@ public partial class HostTests
         Assert.Equal("303," + string.Join(",", Enumerable.Repeat(301, 63)), boutique[1]);
         Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_wallpaper_inventory where wallpaper_id = 203")[0][0]));
         Assert.Equal(1, Convert.ToInt32(SaveRows(folder, "select quantity from user_floor_tile_inventory where floor_tile_id = 303")[0][0]));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -106,7 +107,7 @@ public partial class HostTests
         Assert.Contains("ExpandBoutiqueCongratsMessage: \"Your boutique grew to level 2!\"", screens[2]);
         Assert.Contains("Breadcrumb: boutique id:1,boutique level:2", screens[1]);
         Assert.Equal(2, Convert.ToInt32(SaveRows(folder, "select boutique_level from user_boutique")[0][0]));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -127,7 +128,7 @@ public partial class HostTests
         // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
         Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[4]);
         Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -153,6 +154,6 @@ public partial class HostTests
         Assert.Equal(new[] { 1, 2 }, SaveRows(folder, "select boutique_id from user_boutique order by boutique_id").Select(r => Convert.ToInt32(r[0])));
         // Its shop's bundles are not on this machine: the map says it is still downloading.
         Assert.Contains("UI Root/AlertView/TitleLabel: \"Downloading\"", screens[2]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -2,16 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static HostTests;
 
 // Dress-up, customers and staff as a player reaches them through the host.
-public partial class HostTests
+public class HostDressupTests
 {
-    const string Dressup = "UI Root/MainMenuView/UINavigationController/DressupView/";
-
     [Fact]
     public void AHairstyleWornFromTheLookTabIsStillWornAfterARestart()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         var first = PlayIn(folder, "run 60", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
             "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10",
             "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60", "screen",
@@ -58,16 +57,11 @@ public partial class HostTests
     [Fact]
     public void AMannequinBoughtInTheDisplaysTabIsDressedInAStockedProductFromItsBubble()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+        var folder = NewFolder();
         const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
         const string mannequin = "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#6/AnimatedActionPopover/CoinButton";
         // Linen Shirt is ordered and stocked, so it may be worn; then a mannequin is bought.
-        PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
-            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
-            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "quit");
+        PlayIn(folder, [.. StockLinenShirt, "quit"]);
         var bought = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
             "set " + decorate + "FurnitureGroups/UIContainer/ToggleDisplays true", "run 30", "screen",
             "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",

@@ -1,19 +1,10 @@
 using System.IO;
 using Xunit;
+using static HostTests;
 
 // The app's life cycle and the hosts it calls, played through the host.
-public partial class HostTests
+public class HostLifecycleTests
 {
-    const string FirstSlot = "UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/";
-
-    static readonly string[] OrderLinenShirt =
-    {
-        "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-        "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-        "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-        "tap " + Order + "OrderButton", "run 30",
-    };
-
     [Fact]
     public void ASlotsSpeedUpVideoFinishesItsOrder()
     {
@@ -23,7 +14,7 @@ public partial class HostTests
         // Under ten minutes left, the watched video takes all of it off the 60 s order.
         Assert.Contains("LevelSpeedupSlots/Level_1", screen);
         Assert.DoesNotContain(FirstSlot + "TimeLabel", screen.Substring(screen.LastIndexOf("> screen")));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -38,12 +29,7 @@ public partial class HostTests
         Assert.DoesNotContain(FirstSlot + "TimeLabel", screens[2]);
         // The quit after the resume paused and saved the game again.
         Assert.Matches(",Pause,.*\n.*,resume,.*\n.*,Pause,", File.ReadAllText(Path.Combine(folder, "data", "Persistent", "time_log.txt")));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
-    }
-
-    static string SaveIn(string folder)
-    {
-        return Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db");
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -62,7 +48,7 @@ public partial class HostTests
 
         Assert.Contains("StatusBarView/XPContainer/LevelLabel: \"Lv2\"", screen);
         Assert.DoesNotContain("no such table", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Theory]
@@ -93,7 +79,7 @@ public partial class HostTests
         Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(SaveIn(folder)), "user_crash.db")));
         Assert.Contains(unreadable ? "file is not a database" : "Done Fixing user db", screen);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -110,7 +96,7 @@ public partial class HostTests
         // The scene started again on a new save, whose settings are the defaults.
         Assert.Equal(2, screen.Split("StartViewModel: Open databases").Length - 1);
         Assert.Contains("UI Root/SettingsView/ConfirmGemToggle: toggle on", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -124,6 +110,6 @@ public partial class HostTests
         var ready = System.DateTime.ParseExact(reminders[0].Split(',')[0], "yyyy-MM-dd HH:mm:ss", null);
         Assert.InRange((ready - System.DateTime.Now).TotalSeconds, 30, 61);
         Assert.Equal(["Linen Shirt is ready!", "The Summer Fair starts today!"], System.Array.ConvertAll(reminders, x => x.Split(',', 2)[1]));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.IO;
 using Xunit;
+using static HostTests;
 
 // Quests and offers as a player reaches them through the host.
-public partial class HostTests
+public class HostQuestsTests
 {
     const string Quests = "UI Root/QuestPanelView/";
 
@@ -29,7 +30,7 @@ public partial class HostTests
     [Fact]
     public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardAndItOpensTheMysteryBoxesAndItsDeal()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         const string tasks = Quests + "TaskPanel/TaskList/";
         const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
         var first = PlayIn(folder, After(FirstStory, "set " + Quests + "CityToggle true", "run 5", "screen",
@@ -38,12 +39,7 @@ public partial class HostTests
             "tap " + tasks + "TaskElementView#3/BtnSkip", "run 10", "tap " + tasks + "TaskElementView#1/BtnSkip", "run 10", "screen",
             "tap " + tasks + "TaskElementView#1/BtnGo", "run 30", "screen", "quit"));
         // The next start: stocking a top finishes 4001, whose reward unlocks the Sundress.
-        var second = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + order + "OrderButton", "run 1860",
-            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
-            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300", "screen",
-            "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "quit");
+        var second = PlayIn(folder, [.. StockLinenShirt, "screen", "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "quit"]);
         // Level 2 opens the mystery boxes: the first box pays what it holds.
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",

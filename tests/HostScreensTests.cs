@@ -1,8 +1,9 @@
 using System.Linq;
 using Xunit;
+using static HostTests;
 
 // Screens as a player opens and closes them: tabs, popups and their chain, the host's taps and keys.
-public partial class HostTests
+public class HostScreensTests
 {
     const string MenuBar = "UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/";
 

@@ -1,19 +1,13 @@
 using System.Linq;
 using Xunit;
+using static HostTests;
 
 // Selling: sales at the customers' rate into the register, the info overlay and quick-sell, the
 // boost panel, sales while away and the returning report, products with no try-on furniture.
-public partial class HostTests
+public class HostSellingTests
 {
     const string Info = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureInfoView(Clone)/";
     const string RegisterCoin = "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton";
-
-    /// <summary>The first quest's Linen Shirt (10 pieces, 30 customers an hour), ordered and stocked on the rack.</summary>
-    static readonly string[] StockLinenShirt =
-    [
-        .. OrderLinenShirt, "run 1830", "tap " + FirstSlot + "Button", "run 30",
-        "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
-    ];
 
     [Fact]
     public void AStockedRackSellsAtTheRateItsInfoShowsIntoTheRegisterAndQuickSellShortOfGemsAsksForThem()

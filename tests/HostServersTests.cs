@@ -2,14 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static HostTests;
 
 // Contests, the profile, clubs and Play Games, played through the host on a level-6 save.
-public partial class HostTests
+public class HostServersTests
 {
     /// <summary>A save past the first quest at level 6 with the keys, 100 gems and 1000 coins.</summary>
     static string LevelSixFolder(int keys = 10)
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         PlayIn(folder, "run 60", "quit");
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
         {
@@ -34,7 +35,7 @@ public partial class HostTests
         // Level 6 has earned app.db's level-2 achievement; the achievements screen follows the sign-in.
         Assert.Contains("Google Play Games: achievement ach_rising_star Rising Star", screen);
         Assert.Contains("Google Play Games: the achievements screen (1 unlocked)", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     const string Contest = "UI Root/MainMenuView/UINavigationController/ContestView/";
@@ -69,7 +70,7 @@ public partial class HostTests
             Assert.DoesNotContain(Dressup + "ContestIndicatorView", screens[2]);
             Assert.Equal(0, save.ExecuteScalar<int>("SELECT count(*) FROM user_contest"));
         }
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -84,7 +85,7 @@ public partial class HostTests
         Assert.Contains(profile + "ProfileStatusList/ProfileStatusElementView#1/InformationLabel: \"6\"", first);
         Assert.Contains(profile + "UserNameLabel: \"Player ", first);
         Assert.Contains(profile + "UserNameLabel: \"Ava\"", second);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", first + second);
+        Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
 
     [Fact]
@@ -114,7 +115,7 @@ public partial class HostTests
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT count(*) FROM user_unlock_item WHERE unlock_id = 1302"));
         Assert.DoesNotContain("[ContestResultPanelView]", second);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", second);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", first + second);
+        Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
 
     [Fact]
@@ -128,6 +129,6 @@ public partial class HostTests
         Assert.Contains("Connection: True", screen);
         Assert.Contains("Try Send MSG: Hello", screen);
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

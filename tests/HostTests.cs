@@ -4,12 +4,38 @@ using System.IO;
 using Xunit;
 
 // The jobs as a player reaches them: the host program started on a fresh data folder, fed typed
-// commands, its screen read back.
-public partial class HostTests
+// commands, its screen read back. Each area's class is its own collection, so the host processes run
+// side by side; the tests run in this process share the engine's state in one collection, PlayerLoop.
+public class HostTests
 {
     internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";
 
     internal const string Order = "UI Root/MainMenuView/UINavigationController/OrderView/";
+
+    internal const string Dressup = "UI Root/MainMenuView/UINavigationController/DressupView/";
+
+    internal const string FirstSlot = "UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/";
+
+    /// <summary>The first quest's Linen Shirt (50 coins, 60 s to make) ordered into the first slot.</summary>
+    internal static readonly string[] OrderLinenShirt =
+    {
+        "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+        "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+        "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
+        "tap " + Order + "OrderButton", "run 30",
+    };
+
+    /// <summary>The Linen Shirt (10 pieces, 30 customers an hour) ordered, made and stocked on the rack.</summary>
+    internal static readonly string[] StockLinenShirt =
+    [
+        .. OrderLinenShirt, "run 1830", "tap " + FirstSlot + "Button", "run 30",
+        "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
+    ];
+
+    internal static string SaveIn(string folder)
+    {
+        return Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db");
+    }
 
     internal static string NewFolder()
     {
@@ -18,7 +44,7 @@ public partial class HostTests
 
     internal static string Play(params string[] commands)
     {
-        return PlayIn(Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N")), commands);
+        return PlayIn(NewFolder(), commands);
     }
 
     /// <summary>A start on the data folder under folder, which a later start may reuse.</summary>
@@ -48,7 +74,7 @@ public partial class HostTests
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"1\"", screen);
         Assert.Contains("StatusBarView/XPContainer/LevelLabel: \"Lv1\"", screen);
         // Offline, the bundle package list was never downloaded; nothing else may fail.
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -77,7 +103,7 @@ public partial class HostTests
         Assert.Contains(dressup + "CharacterNameLabel: \"Emma\"", screen);
         Assert.Contains(dressup + "ProductCollectionView/DressupAssetElementView#1/AssetNameLabel: \"Linen Shirt\"", screen);
         Assert.Contains(dressup + "ProductCollectionView/DressupAssetElementView#3/LockedLabel: \"Lv.2\"", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -97,7 +123,7 @@ public partial class HostTests
         // 100 coins, escalated by 1.1 for each copy owned: the shop has one, so 100 x 1.1^2 = 121.
         Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"121\"", screens[3]);
         Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screens[3]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -114,7 +140,7 @@ public partial class HostTests
         Assert.Contains("UI Root/SingleAvatarDialogView/DialogContentLabel: \"Welcome to your new boutique! I am Emma, your assistant.\"", screens[3]);
         Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[4]);
         Assert.Contains("UI Root/QuestPanelView/QuestPanel/QuestList/QuestElementView/LabelFinishTask: \"1 of 3\"", screens[4]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -137,18 +163,14 @@ public partial class HostTests
         Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 10\"", screens[3]);
         Assert.Contains("UI Root/VIPPanelView/requiredPointsToLevelLabel: \"3000\"", screens[3]);
         Assert.Contains("VIPBonusElementView#1/BenefitValueLabel: \"20%\"", screens[3]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
     public void TheNextStartGoesOnFromTheSavedWalletSlotAndGameTime()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
-        PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-            "tap " + order + "OrderButton", "run 1860", "quit");
+        var folder = NewFolder();
+        PlayIn(folder, [.. OrderLinenShirt, "run 1830", "quit"]);
 
         var screen = PlayIn(folder, "run 90", "screen", "quit");
 
@@ -156,7 +178,7 @@ public partial class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screen);
         Assert.Contains("SlotElementView#1/AnimatedSlot/Button", screen);
         Assert.DoesNotContain("AnimatedSlot/TimeLabel", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -182,7 +204,7 @@ public partial class HostTests
         Assert.Contains("SlotElementView#1/TapToOrderLabel: \"Tap to order\"", screens[2]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"60\"", screens[3]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -201,6 +223,6 @@ public partial class HostTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[2]);
         Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
         Assert.DoesNotContain("FurnitureEditView", screens[2]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -2,10 +2,11 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using Xunit;
+using static HostTests;
 
 // Tools and downloads as a player reaches them: the start's bundle update against the local
 // bundle server stand-in.
-public partial class HostTests
+public class HostToolsTests
 {
     static void Bundle(string folder, string tag, string name, string file, string text)
     {
@@ -18,7 +19,7 @@ public partial class HostTests
     [Fact]
     public void TheFirstStartDownloadsTheInitialBundlesFromTheBundleServerAndTheNextStartUsesThem()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         Bundle(folder, "initial-bundle", "ui.bun", "Images/2x/ui_atlas.txt", "atlas");
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
         var first = PlayIn(folder, "run 2", "screen", "wait 3", "screen", "quit");
@@ -30,7 +31,7 @@ public partial class HostTests
         Assert.Equal("atlas", File.ReadAllText(Path.Combine(secure, "StreamingAssets", "Images", "2x", "ui_atlas.txt")));
         Assert.False(File.Exists(Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt")));
         // A first install has no packing list yet; nothing else may fail.
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", first);
+        Assert.DoesNotMatch(NoUnexpectedException, first);
 
         var next = PlayIn(folder, "wait 2", "screen", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
@@ -41,7 +42,7 @@ public partial class HostTests
     [Fact]
     public void AnAppDbLeftEmptyByAFailedContentBuildIsBuiltAgain()
     {
-        var folder = Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));
+        var folder = NewFolder();
         var streaming = Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets");
         Directory.CreateDirectory(streaming);
         File.WriteAllBytes(Path.Combine(streaming, "app.db"), new byte[0]);
@@ -49,7 +50,7 @@ public partial class HostTests
         var screen = PlayIn(folder, "run 60", "screen", "quit");
         Assert.Contains("CREATE DB END", screen);
         Assert.Contains("StatusBarView/XPContainer/LevelLabel: \"Lv1\"", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -64,7 +65,7 @@ public partial class HostTests
         Assert.Contains("GUI/Reset Gem: button", screens[3]);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"1\"", screens[3]);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"0\"", screens[4]);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -76,7 +77,7 @@ public partial class HostTests
         Assert.Matches("(?m)^wrote .*/ProductTime.txt$", screen);
         Assert.Matches("(?m)^wrote .*/sql_contest_tool_data.sql$", screen);
         Assert.DoesNotContain("error:", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -87,6 +88,6 @@ public partial class HostTests
         Assert.Contains("> menu DebugComponent \"Database Ops\"\nTime:", screen);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "(?m)^error: "));
         Assert.Contains("error: no context menu item \"No Such Action\"", screen);
-        Assert.DoesNotMatch("(?m)^Exception: (?!FileNotFoundException: .*bundle-package)", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -4,6 +4,7 @@ using SellaZo.Services;
 using Xunit;
 
 // The selling rules that the order screen asks of the furniture service.
+[Collection("PlayerLoop")]
 public class SellingTests
 {
     [Fact]

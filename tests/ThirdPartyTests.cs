@@ -13,6 +13,7 @@ using EvdaFen.Threading;
 using UnityEngine;
 using Xunit;
 
+[Collection("PlayerLoop")]
 public class ThirdPartyTests
 {
     [Fact]
