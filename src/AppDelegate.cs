@@ -31,6 +31,9 @@ public class AppDelegate : MonoBehaviour
 	{
 		// The thread the player loop runs on, which ThreadService.IsMainThread compares against.
 		EvdaFen.Threading.ThreadService.SetMainThread();
+		// The dispatcher takes the thread that makes it for the main thread: made here, before the
+		// bundle update's worker threads reach it, its save events run at once on this thread.
+		var dispatcher = EvdaFen.Threading.UIThreadDispatcher.Instance;
 		new MvxUnitySetup().Initialize();
 
 		Mvx.RegisterSingleton(new StatisticsService());

@@ -77,4 +77,36 @@ public class HostSellingTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"150\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, first + screen);
     }
+
+    [Fact]
+    public void AShoeNeedingNoTryOnPlaceIsRefusedWithoutADisplayAndOrderedOnceAShoeDisplayStands()
+    {
+        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
+        string[] orderSneakers = ["tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
+            "set " + Order + "AssetGroups/UIContainer/ToggleGrid/ToggleAccessory true", "run 10",
+            "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#1/ButtonSelect", "run 10", "tap " + Order + "OrderButton", "run 30"];
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        PastTheFirstQuest(folder, 2);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            save.Execute("UPDATE user_data SET user_coin = 500, user_gem = 10");
+
+        // Sneakers are designed first (2 gems); with no shoe display (nor table) the order is refused.
+        var screen = PlayIn(folder, ["run 90", .. orderSneakers.Take(5), "tap " + Order + "DesignPopupView/DesignButton", "run 30", .. orderSneakers.Skip(4),
+            "screen", "alert no", "tapscreen", "run 30", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
+            "set " + decorate + "FurnitureGroups/UIContainer/ToggleDisplays true", "run 30",
+            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            "tap " + decorate + "BuildView/ElementCollectionView/DecorateElementView#1/FurnitureButton", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/BuyButton", "run 30", "tapscreen", "run 30",
+            .. orderSneakers, "screen", "quit"]);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("No Furniture", screens[1]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"500\"", screens[1]);
+        // The shoe display (120 x 1.1 = 132 coins) stands; the Sneakers (50 coins) are ordered into the first slot.
+        Assert.Contains(FirstSlot + "TimeLabel: \"1m0s\"", screens[2]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"318\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }
