@@ -145,6 +145,26 @@ static class Program
         new GameObject("DevManager(NGUI)").AddComponent<DebugConsoleButton>().enabled = false;
         // The bench the editor's inspector runs its database, preferences and download tests from.
         new GameObject("DebugComponent").AddComponent<Debugging.DebugComponent>();
+        // The engineering benches, each on its own object with what its inspector sets: a test
+        // texture and three materials to show the results, a camera rendering into a texture, a
+        // prefab to instantiate Count times.
+        new GameObject("SceneUtils").AddComponent<SceneUtils>();
+        new GameObject("ShaderCollection").AddComponent<ShaderCollection>();
+        new GameObject("ProducerConsumerTester").AddComponent<ProducerConsumerTester>();
+        var natives = new GameObject("NativePluginsDebugger").AddComponent<NativePluginsDebugger>();
+        natives.TestTexture = new Texture2D(64, 64, TextureFormat.RGBA32, true);
+        natives.TargetMat = new Material(Shader.Find("Unlit/Texture"));
+        natives.TargetMat2 = new Material(natives.TargetMat);
+        natives.TargetMat3 = new Material(natives.TargetMat);
+        var reader = new GameObject("RenderTextureReader").AddComponent<RenderTextureReader>();
+        reader.RTTexture = new RenderTexture(64, 64, 24, RenderTextureFormat.ARGB32);
+        reader.TheCamera = Child<Camera>(reader.transform, "Camera");
+        reader.TheCamera.targetTexture = (RenderTexture)reader.RTTexture;
+        reader.TheBaseSkinTexture = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+        reader.QuadMaterial = new Material(natives.TargetMat);
+        var prefabs = new GameObject("PrefabPerformanceTester").AddComponent<PrefabPerformanceTester>();
+        prefabs.PrefabForTest = (GameObject)Resources.Load("Views/UI/FurnitureActionPopover");
+        prefabs.Count = 10;
         new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
@@ -361,7 +381,13 @@ static class Program
                     .SelectMany(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                         .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item)).Select(m => (c, m))).ToList();
                 if (actions.Count == 0) throw new ArgumentException("no context menu item \"" + item + "\"");
-                actions[0].m.Invoke(actions[0].c, null);
+                // An action's own exception is reported as the inspector shows it (a native library this
+                // machine lacks: DllNotFoundException).
+                try { actions[0].m.Invoke(actions[0].c, null); }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    throw new InvalidOperationException(e.InnerException.GetType().Name + ": " + e.InnerException.Message.Split('\n')[0].Trim());
+                }
                 RunFrame();
                 break;
             case "tapscreen":

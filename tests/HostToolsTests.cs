@@ -17,25 +17,33 @@ public class HostToolsTests
     }
 
     [Fact]
-    public void TheFirstStartDownloadsTheInitialBundlesFromTheBundleServerAndTheNextStartUsesThem()
+    public void TheFirstStartDownloadsTheInitialBundlesAndALevelTwoStartItsLevelsBundleExtractedAndRecorded()
     {
         var folder = NewFolder();
         Bundle(folder, "initial-bundle", "ui.bun", "Images/2x/ui_atlas.txt", "atlas");
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
         var first = PlayIn(folder, "run 2", "screen", "wait 3", "screen", "quit");
         var secure = Path.Combine(folder, "data", "LocalData", "SecureDocuments");
+        var dress = Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt");
 
         Assert.Contains("UI Root/StartView/LabelLoadingMessage: \"Checking for update 0%\"", first);
         Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"ui.bun\"", first);
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", first.Substring(first.LastIndexOf("> screen")));
         Assert.Equal("atlas", File.ReadAllText(Path.Combine(secure, "StreamingAssets", "Images", "2x", "ui_atlas.txt")));
-        Assert.False(File.Exists(Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt")));
+        Assert.False(File.Exists(dress));
         // A first install has no packing list yet; nothing else may fail.
         Assert.DoesNotMatch(NoUnexpectedException, first);
 
-        var next = PlayIn(folder, "wait 2", "screen", "quit");
+        // At level 2 the main menu downloads that level's bundle in the background.
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
+        var next = PlayIn(folder, "wait 3", "screen", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
-        Assert.DoesNotContain("bundle_download_complete", next);
+        Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"level2-items.bun\"", next);
+        Assert.DoesNotContain("\"bundle\":\"ui.bun\"", next);
+        Assert.Equal("dress", File.ReadAllText(dress));
+        using (var history = new SQLite.SQLiteConnection(Path.Combine(secure, "bundle-history.default.general.ggl-hd_pvretc1-2x.db")))
+            Assert.Equal("Downloaded", history.ExecuteScalar<string>("SELECT status FROM UserBundleDownloadInfo WHERE bundle_info_name = ?", "Images/2x/Items/dress.txt"));
         Assert.DoesNotMatch("(?m)^Exception: ", next);
     }
 
@@ -81,13 +89,33 @@ public class HostToolsTests
     }
 
     [Fact]
-    public void TheInspectorsContextMenuActionsRunFromTheHost()
+    public void TheInspectorsContextMenuActionsRunFromTheHostOnTheSceneAndItsBenches()
     {
-        var screen = Play("run 60", "menu DebugComponent \"Database Ops\"", "menu GameController \"Add Time\"", "menu GameController \"No Such Action\"", "quit");
+        const string decorate = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton";
+        const string character = "UI Root/MainMenuView/CharacterCollectionView/CharacterActionPopover(Clone)#1";
+        const string furniture = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1";
+        var screen = Play("run 60", "menu DebugComponent \"Database Ops\"", "menu GameController \"Add Time\"", "menu GameController \"No Such Action\"",
+            "menu " + character + " \"Test AI Buy Animations\"", "menu " + furniture + " \"Test Tips Animations\"", "screen",
+            "menu ShaderCollection \"AddToShaderVariant\"", "menu RenderTextureReader \"ReadAndSave\"", "menu NativePluginsDebugger \"Search and reduce\"",
+            "menu NativePluginsDebugger \"CompressPVRTC\"", "menu NativePluginsDebugger \"Init ETC1 plugin\"",
+            "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 2", "menu ProducerConsumerTester \"Stop Consumer\"",
+            // A turned piece has its grid controller, which the scene check lists.
+            decorate, "run 30", "tap Rack16", "run 10", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/RotateButton",
+            "menu SceneUtils \"Check\"", "quit");
 
         Assert.Contains("> menu DebugComponent \"Database Ops\"\nTime:", screen);
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "(?m)^error: "));
         Assert.Contains("error: no context menu item \"No Such Action\"", screen);
+        Assert.Contains(character + "/AnimatedReward/CoinsLabel: \"+1000 cash\"", screen);
+        Assert.Contains(character + "/AnimatedReward/XpLabel: \"+1000 exp\"", screen);
+        Assert.Contains(furniture + "/AnimatedReward/TipsLabel: \"+25 tips\"", screen);
+        // The texture encoders' native libraries are not on this machine: the managed encoder runs,
+        // the native one is reported missing.
+        Assert.Matches("PVRTC compress:\\d+\nerror: DllNotFoundException: .*'PVRTCEncoder'", screen);
+        Assert.Matches("error: DllNotFoundException: .*'ETC1Encoder'", screen);
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(screen, "(?m)^error: ").Count);
+        Assert.Contains("Doing work:", screen);
+        Assert.Contains("Observer thread exited!!", screen);
+        Assert.Contains("Object count:1\nGame Object:Rack16", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
