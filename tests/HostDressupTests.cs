@@ -55,7 +55,7 @@ public class HostDressupTests
     }
 
     [Fact]
-    public void AMannequinBoughtInTheDisplaysTabIsDressedInAStockedProductFromItsBubble()
+    public void AMannequinBoughtInTheDisplaysTabIsDressedInAStockedProductFromItsBubbleButNotInALockedOne()
     {
         var folder = NewFolder();
         const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
@@ -72,51 +72,83 @@ public class HostDressupTests
         var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
             "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", mannequin, "run 30", "screen",
             "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#1/AssetButton", "run 30",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#3/AssetButton", "run 30",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#3/UnlockButton", "run 30",
             "tap " + Dressup + "BackButton", "run 30", mannequin, "run 30", "tap " + Dressup + "TabGrid/WornTab/Button", "run 60", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains(decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/DisplayTextLabel: \"Mannequins\"", bought);
         Assert.Contains(Dressup + "CharacterNameLabel: \"Mannequin\"", screens[1]);
-        // Saved on leaving: the mannequin's Worn tab lists the shirt when it is dressed again.
+        // Silk Blouse (level 2, 21 gems) is only previewed; its unlock asks the gem shop, the one gem stays.
+        Assert.Contains("#3/AssetNameLabel: \"Silk Blouse\"", screens[1]);
+        Assert.Contains("[IapPanelView]", screens[2]);
+        Assert.Contains(Dressup + "LabelGem: \"1\"", screens[2]);
+        // Saved on leaving: the mannequin's Worn tab lists the shirt alone when it is dressed again.
         Assert.Contains("Dressup_Mannequin", screens[1]);
         Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Linen Shirt\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, bought + screen);
     }
 
     [Fact]
-    public void TheFirstShopperAsksForHelpAndServingItPaysCoinsAndTappingTheStaffOpensItsInfoAndDressUp()
+    public void TheFirstShopperAsksForHelpTheStaffWalksThereOnceAndServingItPaysCoinsAndTappingTheStaffOpensItsInfoAndDressUp()
     {
         const string characters = "UI Root/MainMenuView/CharacterCollectionView/";
+        const string help = "tap " + characters + "CharacterActionPopover(Clone)#2/AnimatedActionPopover/CleanUpButton";
         // The first start's dress-up is left for the shop floor, where a minute brings customers.
         var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
             "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 1800", "screen",
-            "tap " + characters + "CharacterActionPopover(Clone)#2/AnimatedActionPopover/CleanUpButton", "run 300", "screen",
+            help, help, "screen", "run 300", "screen",
             "tap Emma", "run 10", "screen", "tap " + characters + "CharacterInfoView(Clone)/DressupButton", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         // Emma is the first character; the first customer after her asks for an outfit.
         Assert.Contains(characters + "CharacterActionPopover(Clone)#2/TextLabel: \"Outfit for", screens[1]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[1]);
-        var reward = System.Text.RegularExpressions.Regex.Match(screens[2], "CharacterActionPopover\\(Clone\\)#2/AnimatedReward/CoinsLabel: \"\\+(\\d+) cash\"");
+        // Emma walks over from her square first; the second tap while she is on the way is ignored.
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[2]);
+        var reward = System.Text.RegularExpressions.Regex.Match(screens[3], "CharacterActionPopover\\(Clone\\)#2/AnimatedReward/CoinsLabel: \"\\+(\\d+) cash\"");
         Assert.True(reward.Success);
-        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"" + (100 + int.Parse(reward.Groups[1].Value)) + "\"", screens[2]);
-        Assert.Contains(characters + "CharacterInfoView(Clone)/NameLabel: \"Emma\"", screens[3]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"" + (100 + int.Parse(reward.Groups[1].Value)) + "\"", screens[3]);
+        Assert.Contains(characters + "CharacterInfoView(Clone)/NameLabel: \"Emma\"", screens[4]);
         // Its dress-up button opens Emma's dress-up.
-        Assert.Contains("Tracking open_dressup_character", screens[3].Substring(screens[3].IndexOf("DressupButton\n")));
+        Assert.Contains("Tracking open_dressup_character", screens[4].Substring(screens[4].IndexOf("DressupButton\n")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
-    /// <summary>The save's player reaches level 4 with 1000 coins and 100 gems (as playing long enough would).</summary>
-    static void ToLevelFour(string folder)
+    /// <summary>The save's player reaches the level with 1000 coins and 100 gems (as playing long enough would).</summary>
+    static void ToLevel(string folder, int level)
     {
         using var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db") + ";Pooling=False");
         db.Open();
         using var update = db.CreateCommand();
         update.CommandText = "UPDATE user_data SET user_level = $level, user_coin = $coins, user_gem = $gems";
-        update.Parameters.AddWithValue("$level", 4);
+        update.Parameters.AddWithValue("$level", level);
         update.Parameters.AddWithValue("$coins", 1000);
         update.Parameters.AddWithValue("$gems", 100);
         update.ExecuteNonQuery();
+    }
+
+    [Fact]
+    public void FromLevelFiveAVideoItemUnlocksWhenItsRewardedVideoIsWatched()
+    {
+        const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        ToLevel(folder, 5);
+
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10",
+            "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60", "screen",
+            "tap " + item + "AssetButton", "run 10", "tap " + item + "VideoUnlockButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        // Pixie Cut (level 5) is a video item, listed first: the watched video unlocks it, no gems spent.
+        Assert.Contains(item + "AssetNameLabel: \"Pixie Cut\"", screens[1]);
+        Assert.Contains(item + "VideoUnlockButton", screens[1]);
+        Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Pixie Cut\"", screens[2]);
+        Assert.DoesNotContain(item + "VideoUnlockButton", screens[2]);
+        Assert.Contains(Dressup + "LabelGem: \"100\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -124,7 +156,7 @@ public class HostDressupTests
     {
         var folder = NewFolder();
         var first = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30", "screen", "quit");
-        ToLevelFour(folder);
+        ToLevel(folder, 4);
 
         var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
             "tap " + Dressup + "BtnSavingPanel", "run 30", "tap " + Dressup + "BtnSave", "run 30", "screen", "quit");
@@ -137,14 +169,14 @@ public class HostDressupTests
     }
 
     [Fact]
-    public void FromLevelFourTheDailySpecialOpensOnReturnAndSellsAnItemAtItsDiscount()
+    public void FromLevelFourTheDailySpecialOpensOnReturnSellsAnItemAtItsDiscountAndChangesWithTheDay()
     {
         const string next = "tap UI Root/SingleAvatarDialogView/BtnNextMessage";
         const string item = "UI Root/DailySpecialPanelView/CollectionView/DailySpecialElementView#1/";
         var story = new[] { next, "run 10", "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30" };
         var folder = NewFolder();
         PlayIn(folder, "run 60", "run 1", "quit");
-        ToLevelFour(folder);
+        ToLevel(folder, 4);
 
         // Back in the game, the day's items wait behind the colleague's dialogue.
         var screen = PlayIn(folder, new[] { "run 90", "pause", "resume", "run 30" }.Concat(story)
@@ -161,6 +193,12 @@ public class HostDressupTests
             : "CoinContainer/CoinLabel: \"" + (1000 - int.Parse(price.Groups[1].Value)) + "\"", screens[2]);
         Assert.DoesNotContain(item + "BuyBtn", screens[2]);
         Assert.Contains("[UnlockPopupView]", screens[2]);
-        Assert.DoesNotMatch(NoUnexpectedException, screen);
+
+        // A day later the panel opens again with the new day's items, which leave out the one bought.
+        var nextDay = PlayIn(folder, new[] { "away 86400", "run 90", "pause", "resume", "run 30" }.Concat(story).Concat(new[] { "screen", "quit" }).ToArray());
+        var name = System.Text.RegularExpressions.Regex.Match(screens[1], "#1/InfoName: (\".*\")").Groups[1].Value;
+        Assert.Contains("UI Root/DailySpecialPanelView/CollectionView/DailySpecialElementView#4/BuyBtn", nextDay);
+        Assert.DoesNotContain("InfoName: " + name, nextDay);
+        Assert.DoesNotMatch(NoUnexpectedException, screen + nextDay);
     }
 }

@@ -197,6 +197,12 @@ namespace SellaZo.Services
                 staff.EquipmentController.EquipAllItems(_userDataService.GetUserCharacterWornItemList(staff.UserCharacter).Select(x => _userDataService.GetItem(x.ItemId)), false);
             }
             Spawn(staff, GameController.Instance != null ? GameController.Instance.SpawnPoint : null);
+            // The staff waits on a free square of the shop's floor, from where it walks to the shoppers.
+            CharacterView view = CharacterViewList.LastOrDefault();
+            if (BaseGridSystem.Instance != null && view != null && view.Character == staff)
+            {
+                view.transform.position = BaseGridSystem.Instance.GetRandomFreePosition();
+            }
         }
 
         private void Spawn(OmgCharacter character, Transform spawnPoint)
