@@ -119,7 +119,7 @@ public class FrameworkTests
         PlayerLoop.RunFrame(0.1f);
         Assert.Equal(loopThread, ranOn);
         Assert.Equal(new[] { "start" }, steps);
-        PlayerLoop.RunFrames(3, 0.1f);
+        TestSetup.RunFrames(3, 0.1f);
         Assert.Equal(new[] { "start" }, steps); // 0.3 s of the 0.5 s wait
         PlayerLoop.RunFrame(0.3f);
         Assert.Equal(new[] { "start", "nested", "end" }, steps);

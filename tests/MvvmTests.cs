@@ -54,13 +54,13 @@ public class MvvmTests
         var view = ShowTip(2, r => closed++);
         Assert.Equal("3", view.CounterLabel.text);
 
-        PlayerLoop.RunFrames(50, 0.02f);
+        TestSetup.RunFrames(50, 0.02f);
         Assert.Equal("2", view.CounterLabel.text);
         Tap(view.CloseButton);
         PlayerLoop.RunFrame(0.02f);
         Assert.True(view != null);
 
-        PlayerLoop.RunFrames(110, 0.02f);
+        TestSetup.RunFrames(110, 0.02f);
         Assert.True(view == null);
         Assert.Equal(1, closed);
     }

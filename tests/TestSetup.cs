@@ -16,4 +16,9 @@ static class TestSetup
         Application.SetDataFolder(folder);
         var storage = StoragePath.Instance;
     }
+
+    internal static void RunFrames(int n, float deltaTime)
+    {
+        for (int i = 0; i < n; i++) PlayerLoop.RunFrame(deltaTime);
+    }
 }

@@ -100,7 +100,7 @@ public partial class UserDataTests : IDisposable
     {
         game.UserDataService = data;
         game.Init(data);
-        PlayerLoop.RunFrames(2, 0.1f);
+        TestSetup.RunFrames(2, 0.1f);
     }
 
     [Fact]

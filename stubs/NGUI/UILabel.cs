@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely }
 
     string mText = "";
 
@@ -74,7 +74,7 @@ public class UILabel : UIWidget
 
 public static class NGUIText
 {
-    public enum Alignment { Automatic, Left, Center, Right, Justified }
+    public enum Alignment { Automatic, Left, Center }
 }
 
 /// <summary>A bitmap font asset; labels only pass it along.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIDrawCall : MonoBehaviour
 {
-    public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
+    public enum Clipping { None }
 }
 
 public class UIPanel : UIRect
@@ -15,8 +15,6 @@ public class UIPanel : UIRect
     public int depth { get; set; }
     public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
     public Vector2 clipOffset;
-    /// <summary>Centre (x, y) and size (z, w) of the clipped area.</summary>
-    public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
 
     public override float alpha
     {
@@ -24,17 +22,16 @@ public class UIPanel : UIRect
         set { mAlpha = Mathf.Clamp01(value); }
     }
 
-    /// <summary>The clipped area's size, or the screen's when the panel does not clip.</summary>
+    /// <summary>The screen's size: no panel clips here.</summary>
     public Vector2 GetViewSize()
     {
-        if (clipping == UIDrawCall.Clipping.None) return new Vector2(Screen.width, Screen.height);
-        return new Vector2(baseClipRegion.z, baseClipRegion.w);
+        return new Vector2(Screen.width, Screen.height);
     }
 }
 
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted }
+    public enum Movement { Horizontal, Vertical }
 
     public delegate void OnDragNotification();
 

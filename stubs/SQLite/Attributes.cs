@@ -17,7 +17,6 @@ namespace SQLite
     public class ColumnAttribute : Attribute
     {
         public string Name { get; set; }
-        public ColumnAttribute() { }
         public ColumnAttribute(string name) { Name = name; }
     }
 

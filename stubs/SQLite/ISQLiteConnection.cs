@@ -49,8 +49,5 @@ namespace SQLite
         int Update(object obj, Type objType);
     }
 
-    public interface ISQLiteCommand
-    {
-        int ExecuteNonQuery();
-    }
+    public interface ISQLiteCommand { }
 }

@@ -172,18 +172,14 @@ namespace SQLite
 
         public ISQLiteCommand CreateCommand(string cmdText, params object[] ps)
         {
-            return new Command(this, cmdText, ps);
+            return new Command(cmdText);
         }
 
         class Command : ISQLiteCommand
         {
-            readonly SQLiteConnection _conn;
             readonly string _text;
-            readonly object[] _args;
 
-            public Command(SQLiteConnection conn, string text, object[] args) { _conn = conn; _text = text; _args = args; }
-
-            public int ExecuteNonQuery() { return _conn.Execute(_text, _args); }
+            public Command(string text) { _text = text; }
 
             public override string ToString() { return _text; }
         }

@@ -8,11 +8,7 @@ using System.Reflection;
 
 namespace SQLite
 {
-    public interface ITableMapping
-    {
-        string TableName { get; }
-        Type MappedType { get; }
-    }
+    public interface ITableMapping { }
 
     public class TableMapping : ITableMapping
     {

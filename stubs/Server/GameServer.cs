@@ -1,6 +1,6 @@
-// Stands in for the game's own server (contests, player profiles, clubs and chat), behind the
+// Stands in for the game's own server (contests, player profiles and chat), behind the
 // local server stand-in (LocalServer) at the contest server's address. Its state (entries,
-// votes, profiles, clubs, chat lines) is kept in a JSON file under the data folder. The contests
+// votes, profiles, chat lines) is kept in a JSON file under the data folder. The contests
 // and their times are those of the contest table the game ships (app.db); entries' images are
 // files in a folder beside the state file. Each contest has
 // entries of the stand-in's own players to vote on. Requests are form posts; answers are JSON.
@@ -11,7 +11,6 @@
 //   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
 //   image/RECORD_ID                            -> the entry's image
 //   profile_get user_id / profile_put user_id name status contact level -> profile
-//   club_list, club_create user_id name description, club_join user_id club_id -> club(s)
 //   chat_send user_id club_id message / chat_history club_id -> chat line(s)
 using System;
 using System.Collections.Generic;
@@ -42,16 +41,6 @@ namespace Server
             public string status { get; set; }
             public string contact { get; set; }
             public int level { get; set; }
-            public string club_id { get; set; }
-        }
-
-        public class Club
-        {
-            public string club_id { get; set; }
-            public string name { get; set; }
-            public string description { get; set; }
-            public string leader { get; set; }
-            public List<string> members { get; set; } = new List<string>();
         }
 
         public class ChatLine
@@ -69,7 +58,6 @@ namespace Server
             public int next_record_id { get; set; } = 1;
             public List<Entry> entries { get; set; } = new List<Entry>();
             public Dictionary<string, Profile> profiles { get; set; } = new Dictionary<string, Profile>();
-            public List<Club> clubs { get; set; } = new List<Club>();
             public List<ChatLine> chat { get; set; } = new List<ChatLine>();
         }
 
@@ -145,16 +133,6 @@ namespace Server
                     int level;
                     if (int.TryParse(field("level"), out level)) profile.level = level;
                     return profile;
-                case "club_list":
-                    return _state.clubs;
-                case "club_create":
-                    if (field("name").Trim().Length == 0) return new { error = "empty name" };
-                    var club = new Club { club_id = "club" + (_state.clubs.Count + 1), name = field("name"), description = field("description"), leader = userId };
-                    _state.clubs.Add(club);
-                    return Join(club, userId);
-                case "club_join":
-                    var joined = _state.clubs.FirstOrDefault(x => x.club_id == field("club_id"));
-                    return joined == null ? null : Join(joined, userId);
                 case "chat_send":
                     if (field("message").Trim().Length == 0) return new { error = "empty message" };
                     var line = new ChatLine { message_id = Guid.NewGuid().ToString("N"), club_id = field("club_id"), user_id = userId, name = ProfileOf(userId).name, message = field("message"), time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
@@ -176,14 +154,6 @@ namespace Server
         {
             var path = Path.Combine(ImageFolder, entry.record_id + ".jpg");
             return File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
-        }
-
-        private static Club Join(Club club, string userId)
-        {
-            foreach (var other in _state.clubs) other.members.Remove(userId);
-            club.members.Add(userId);
-            ProfileOf(userId).club_id = club.club_id;
-            return club;
         }
 
         private static Profile ProfileOf(string userId)

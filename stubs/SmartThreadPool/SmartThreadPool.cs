@@ -7,7 +7,7 @@ using System.Threading;
 
 namespace Amib.Threading
 {
-    public enum WorkItemPriority { Lowest, BelowNormal, Normal, AboveNormal, Highest }
+    public enum WorkItemPriority { Lowest, Normal, AboveNormal, Highest }
 
     public class STPStartInfo
     {
@@ -39,7 +39,7 @@ namespace Amib.Threading
         [ThreadStatic] private static WorkItem _current;
 
         private readonly object _lock = new object();
-        private readonly Queue<WorkItem>[] _queues = new Queue<WorkItem>[5];
+        private readonly Queue<WorkItem>[] _queues = new Queue<WorkItem>[4];
         private readonly List<Thread> _threads = new List<Thread>();
         private readonly STPStartInfo _info;
         private int _inUse;

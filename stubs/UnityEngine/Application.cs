@@ -11,7 +11,7 @@ namespace UnityEngine
 
         static string folder;
 
-        /// <summary>Not Unity API: points dataPath ("Assets"), streamingAssetsPath, persistentDataPath
+        /// <summary>Not Unity API: points dataPath ("Assets"), persistentDataPath
         /// ("Persistent") and temporaryCachePath ("Cache") into this folder.</summary>
         public static void SetDataFolder(string path)
         {
@@ -31,7 +31,6 @@ namespace UnityEngine
         }
 
         public static string dataPath { get { return Path.Combine(dataFolder, "Assets").Replace('\\', '/'); } }
-        public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         public static string persistentDataPath { get { return Path.Combine(dataFolder, "Persistent").Replace('\\', '/'); } }
         public static string temporaryCachePath { get { return Path.Combine(dataFolder, "Cache").Replace('\\', '/'); } }
 

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public void Expand(float amount) { ext += new Vector3(amount, amount, amount) * 0.5f; }
 
-        public void Expand(Vector3 amount) { ext += amount * 0.5f; }
-
         public bool Intersects(Bounds b)
         {
             Vector3 amin = min, amax = max, bmin = b.min, bmax = b.max;

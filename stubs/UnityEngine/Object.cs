@@ -47,27 +47,20 @@ namespace UnityEngine
         // ---------- Instantiate ----------
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null);
+            return Clone(original);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            var clone = Clone(original, null);
+            var clone = Clone(original);
             var t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
             return clone;
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent);
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
-        static Object Clone(Object original, Transform parent)
+        static Object Clone(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -84,7 +77,6 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component src && !(src is Transform))
                     CopyFields(src, (Component)pair.Value, map);
-            if (parent != null) root.transform.SetParent(parent, false);
             GameObject.Activate(root);
             return map[original];
         }
@@ -190,8 +182,6 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) { return FindAll(type, false).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
         public static Object[] FindObjectsOfType(Type type) { return FindAll(type, false).ToArray(); }
 

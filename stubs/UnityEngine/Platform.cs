@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's platform statics: Screen (a portrait phone screen), SystemInfo, Input
 // (a key the host releases is up for the next frame), LayerMask (built-in layers, other names get user layers on first
-// use), GUILayout (immediate-mode debug UI that draws nothing), WWW (offline), TextAsset,
+// use), GUILayout (immediate-mode debug UI: the buttons each pass draws), WWW (offline), TextAsset,
 // ScriptableObject, and the Android Java bridge (not on Android: answers default values).
 using System;
 using System.Collections;
@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2 }
 
     public struct Resolution
     {
@@ -31,9 +31,9 @@ namespace UnityEngine
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { }
 
     public static class Input
     {
@@ -53,11 +53,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
-
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 
         public static int NameToLayer(string layerName)
         {
@@ -114,8 +109,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
+        public TextAsset() { text = ""; }
 
         public string text { get; }
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }

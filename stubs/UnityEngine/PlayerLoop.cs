@@ -27,11 +27,6 @@ namespace UnityEngine
         internal static void Register(Component c) { if (c is MonoBehaviour mb) behaviours.Add(mb); }
         internal static void Unregister(Component c) { if (c is MonoBehaviour mb) behaviours.Remove(mb); }
 
-        public static void RunFrames(int n, float deltaTime)
-        {
-            for (int i = 0; i < n; i++) RunFrame(deltaTime);
-        }
-
         public static void RunFrame(float deltaTime)
         {
             Time.frameCount++;
@@ -149,8 +144,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal bool endOfFrame;
@@ -161,7 +154,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 

@@ -6,7 +6,7 @@ using Cirrious.CrossCore.Platform;
 
 namespace Cirrious.CrossCore.Platform
 {
-    public enum MvxTraceLevel { Diagnostic, Warning, Error }
+    public enum MvxTraceLevel { Warning, Error }
 }
 
 namespace Cirrious.MvvmCross.Binding
@@ -36,8 +36,6 @@ namespace Cirrious.MvvmCross.Binding.Bindings.Target
 
         public virtual MvxBindingMode DefaultMode { get { return MvxBindingMode.OneWay; } }
 
-        public abstract void SetValue(object value);
-
         public void Dispose() { Dispose(true); }
 
         protected virtual void Dispose(bool isDisposing) { }
@@ -46,13 +44,6 @@ namespace Cirrious.MvvmCross.Binding.Bindings.Target
     public abstract class MvxConvertingTargetBinding : MvxTargetBinding
     {
         protected MvxConvertingTargetBinding(object target) : base(target) { }
-
-        public override void SetValue(object value)
-        {
-            var target = Target;
-            if (target == null) return;
-            SetValueImpl(target, value);
-        }
 
         protected abstract void SetValueImpl(object target, object value);
     }

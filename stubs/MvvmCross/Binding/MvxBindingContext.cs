@@ -5,10 +5,7 @@ using System.Collections.Generic;
 
 namespace Cirrious.MvvmCross.Binding.BindingContext
 {
-    public interface IMvxBindingContextOwner
-    {
-        IMvxBindingContext BindingContext { get; set; }
-    }
+    public interface IMvxBindingContextOwner { }
 
     public interface IMvxBindingContext
     {

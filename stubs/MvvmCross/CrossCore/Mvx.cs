@@ -16,13 +16,6 @@ namespace Cirrious.CrossCore
             lock (resolvers) resolvers[typeof(TInterface)] = () => instance;
         }
 
-        /// <summary>The singleton is built on the first resolve.</summary>
-        public static void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
-        {
-            var made = new Lazy<TInterface>(constructor);
-            lock (resolvers) resolvers[typeof(TInterface)] = () => made.Value;
-        }
-
         public static bool CanResolve<T>() where T : class { return CanResolve(typeof(T)); }
 
         public static bool CanResolve(Type type)

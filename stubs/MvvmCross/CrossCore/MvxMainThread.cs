@@ -59,8 +59,5 @@ namespace Cirrious.CrossCore.Core
         void Update() { MvxMainThread.Pump(); }
     }
 
-    public interface IMvxDataConsumer
-    {
-        object DataContext { get; set; }
-    }
+    public interface IMvxDataConsumer { }
 }

@@ -38,7 +38,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
     {
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, string tag = null) where TMessage : MvxMessage;
         MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, string tag = null) where TMessage : MvxMessage;
-        void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionToken) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
 
@@ -74,11 +73,6 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         {
             lock (subscriptions)
                 if (subscriptions.TryGetValue(type, out var list)) list.RemoveAll(s => s.Id == id);
-        }
-
-        public void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionToken) where TMessage : MvxMessage
-        {
-            if (subscriptionToken != null) Remove(typeof(TMessage), subscriptionToken.Id);
         }
 
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage

@@ -13,10 +13,7 @@ using UnityEngine;
 
 namespace Cirrious.MvvmCross.Views
 {
-    public interface IMvxView : IMvxDataConsumer
-    {
-        IMvxViewModel ViewModel { get; set; }
-    }
+    public interface IMvxView : IMvxDataConsumer { }
 }
 
 namespace Cirrious.MvvmCross.Unity.Views

@@ -212,7 +212,6 @@ public interface PJAsyncTaskListener
 
 public interface PJAudioClipAsyncTaskLsitener
 {
-    void taskCompletedCallback(AudioClip audioClip);
     void taskFailedCallback(string e);
 }
 
