@@ -111,4 +111,22 @@ public class HostQuestsTests
         Assert.Contains(shop + "PackageList/IapElementView#1/GainLabel: \"10 Gems\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void TheTimedVideoOfferShowsOnceItsImagesAreServedAndItsVideoPaysTheOffer()
+    {
+        var folder = NewFolder();
+        foreach (var image in new[] { "offer_icon.png", "more_gems.png", "more_coins.png" })
+            HostToolsTests.Bundle(folder, "ads-offer", image + ".bun", "ads_offer/" + image, "png");
+        var screen = PlayIn(folder, "run 100", "wait 2", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AdsOfferButton", "run 10", "screen",
+            "tap UI Root/AdsOfferPanelView/VideoAdsButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        var offer = Regex.Match(screens[1], "AdsOfferPanelView/Description: \"Watch a video for (\\d+) free (gems|coins)\"");
+        Assert.True(offer.Success);
+        var wallet = offer.Groups[2].Value == "gems" ? "GemContainer/GemLabel: \"" + (1 + int.Parse(offer.Groups[1].Value)) : "CoinContainer/CoinLabel: \"" + (100 + int.Parse(offer.Groups[1].Value));
+        Assert.DoesNotContain("[AdsOfferPanelView]", screens[2]);
+        Assert.Contains("StatusBarView/" + wallet + "\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

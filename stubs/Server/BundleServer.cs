@@ -6,7 +6,8 @@
 // - under base_url (.../omg/bundles/MAJOR.MINOR/VERSION_HASH/): bundle_info.bun, a zip holding
 //   bundle_info.db (one bundle_info row per file in a bundle: bundle, file, md5, size, tag), and
 //   each bundle by its name;
-// - single files of the bundles under .../StreamingAssets/ and .../omg/sources/.
+// - single files of the bundles under .../StreamingAssets/, .../omg/sources/ and, for the images
+//   the game loads one by one (ResourcesManager), bundles.example/omg/.
 // The version hash changes whenever a bundle changes.
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ namespace Server
             }
             LocalServer.Route("build.example:10001/Projects/SellaZo/SellaZo/StreamingAssets/", SourceFile);
             LocalServer.Route("cdn.example/omg/sources/", SourceFile);
+            LocalServer.Route("bundles.example/omg/", SourceFile);
         }
 
         private static List<Bundle> Bundles()

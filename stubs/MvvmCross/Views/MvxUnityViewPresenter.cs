@@ -1,8 +1,8 @@
 // Stand-in for the MvvmCross Unity port's presenter and view-model loader: Show builds the view
-// model (the parameter itself when it is one, else by constructor injection), calls Init with the
-// parameter and Start, then builds its view controller (else its plain view, a popover) under the UI
-// root, calls ViewDidLoad and the appear calls. Close makes the disappear calls, destroys the view and disposes the view model it
-// built (whose Dispose runs the onClose callback; a view model that is not disposable gets the
+// model (the parameter itself when it is one, made for this show, else by constructor injection), calls
+// Init (with the parameter when it built the view model) and Start, then builds its view controller (else its plain view, a popover) under the UI
+// root, calls ViewDidLoad and the appear calls. Close makes the disappear calls, destroys the view and disposes the view model
+// (whose Dispose runs the onClose callback; a view model that is not disposable gets the
 // callback called with null); closing a tab's view model deselects its tab, as a tab bar controller does.
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ namespace Cirrious.MvvmCross.Unity.Views
 {
     public class MvxUnityViewPresenter : IMvxViewPresenter
     {
-        class Shown { public MvxUnityViewBase View; public bool Built; }
+        class Shown { public MvxUnityViewBase View; }
 
         readonly Dictionary<IMvxViewModel, Shown> shown = new Dictionary<IMvxViewModel, Shown>();
         readonly Dictionary<IMvxViewModel, UIViewController> tabs = new Dictionary<IMvxViewModel, UIViewController>();
@@ -41,11 +41,8 @@ namespace Cirrious.MvvmCross.Unity.Views
             bool built = !viewModelType.IsInstanceOfType(parameter);
             var viewModel = built ? (IMvxViewModel)Mvx.IocConstruct(viewModelType) : (IMvxViewModel)parameter;
             viewModel.RequestedBy = requestedBy;
-            if (built)
-            {
-                CallInit(viewModel, parameter);
-                viewModel.Start();
-            }
+            CallInit(viewModel, built ? parameter : null);
+            viewModel.Start();
             // A view controller, else a plain view (a popover over the world).
             var viewType = MvxUnityViewFactory.FindViewType(viewModelType, typeof(UIViewController))
                 ?? MvxUnityViewFactory.FindViewType(viewModelType, typeof(MvxUnityViewBase));
@@ -55,7 +52,7 @@ namespace Cirrious.MvvmCross.Unity.Views
                 return false;
             }
             var view = MvxUnityViewFactory.CreateView(viewType, Root.transform, viewModel);
-            shown[viewModel] = new Shown { View = view, Built = built };
+            shown[viewModel] = new Shown { View = view };
             if (view is UIViewController controller)
             {
                 controller.ViewDidLoad();
@@ -83,11 +80,8 @@ namespace Cirrious.MvvmCross.Unity.Views
             shown.Remove(viewModel);
             if (entry.View is UIViewController controller) CloseView(controller);
             else if (entry.View != null) UnityEngine.Object.Destroy(entry.View.gameObject);
-            if (entry.Built)
-            {
-                if (viewModel is IDisposable disposable) disposable.Dispose();
-                else viewModel.RequestedBy?.CallBack?.Invoke(null);
-            }
+            if (viewModel is IDisposable disposable) disposable.Dispose();
+            else viewModel.RequestedBy?.CallBack?.Invoke(null);
             return true;
         }
 
