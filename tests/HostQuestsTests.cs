@@ -51,7 +51,12 @@ public class HostQuestsTests
         var fourth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
-        var screens = (first + second + third + fourth).Split("> screen");
+        // In cheat mode the deal is granted without the store: its 10 VIP points reach VIP 1, whose reward (a Display Table)
+        // is granted and the VIP level-up panel collects it.
+        var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
+            "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "quit");
+        var screens = (first + second + third + fourth + fifth).Split("> screen");
 
         // The city toggle draws the list again for this city.
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[1]);
@@ -86,9 +91,14 @@ public class HostQuestsTests
         Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[12]);
         Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[13]);
         Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[13]);
+        Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[14]);
+        Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[15]);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
         Assert.DoesNotMatch(NoUnexpectedException, fourth);
+        Assert.DoesNotMatch(NoUnexpectedException, fifth);
     }
 
     [Fact]
