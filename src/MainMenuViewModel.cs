@@ -477,6 +477,7 @@ public partial class MainMenuViewModel : BaseViewModel
 
             message = "MainMenuLog:_triggerSpecialDealBundleDownload start";
             _triggerSpecialDealBundleDownload();
+            GameController.Instance.OmgBundleUpdateService.PreCheckBundleDownloaded();
 
             message = "MainMenuLog:Stats LogLoadingFinished start";
             Mvx.Resolve<StatisticsService>().LogLoadingFinished(seconds);

@@ -28,9 +28,11 @@ public class HostQuestsTests
     }
 
     [Fact]
-    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardAndItOpensTheMysteryBoxesAndItsDeal()
+    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardOpensTheMysteryBoxesAndSetsAndItsDealReachesVip()
     {
         var folder = NewFolder();
+        HostToolsTests.Bundle(folder, "mystery_set_1", "mystery_set_1.bun", "Images/2x/MysterySet/1.jpg", "jpg");
+        HostToolsTests.Bundle(folder, "mystery_set_1", "mystery_set_1_icon.bun", "Images/2x/MysterySet/Icon/1.jpg", "jpg");
         const string tasks = Quests + "TaskPanel/TaskList/";
         const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
         var first = PlayIn(folder, After(FirstStory, "set " + Quests + "CityToggle true", "run 5", "screen",
@@ -45,10 +47,16 @@ public class HostQuestsTests
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
-        // The mystery boxes pop up at the start; 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
+        // The mystery boxes pop up at the start, the set whose bundle the level-2 start downloaded showing its progress; the
+        // contents the player lacks bought with a ticket complete it, which pays its reward.
+        // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
         // unpaid; the deal collector shows the reward set its page earns.
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
-        var fourth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
+        const string mystery = "UI Root/MysteryPanelView/";
+        const string contents = mystery + "MysterySetContentList/MysteryContentElementView#";
+        var fourth = PlayIn(folder, "run 900", "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
+            "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
+            "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
         // In cheat mode the deal is granted without the store: its 10 VIP points reach VIP 1, whose reward (a Display Table)
@@ -83,16 +91,20 @@ public class HostQuestsTests
             Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
         else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
-        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[10]);
-        Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[10]);
-        Assert.Contains("UI Root/SpecialDealView/RemainingTimeLabel: \"1d23h", screens[10]);
-        Assert.Contains("SpecialDealItemList/SpecialDealElementView#1/InfoName: \"Party Dress\"", screens[10]);
-        Assert.Contains("UI Root/AlertView/TitleLabel: \"Purchase Failed\"", screens[11]);
-        Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[12]);
-        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[13]);
-        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[13]);
-        Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[14]);
-        Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[15]);
+        Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"[4D4D4D]2 of 3[-]\"", screens[10]);
+        Assert.Contains(mystery + "CountLabel: \"[17CC39]Completed[-]\"", screens[11]);
+        Assert.Contains(mystery + "SetRewardName: \"Star Collection collection complete!", screens[11]);
+        Assert.Equal(Wallet(screens[10], "GemContainer/GemLabel") + 10, Wallet(screens[11], "GemContainer/GemLabel"));
+        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[12]);
+        Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[12]);
+        Assert.Contains("UI Root/SpecialDealView/RemainingTimeLabel: \"1d23h", screens[12]);
+        Assert.Contains("SpecialDealItemList/SpecialDealElementView#1/InfoName: \"Party Dress\"", screens[12]);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Purchase Failed\"", screens[13]);
+        Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[14]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[15]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[15]);
+        Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[16]);
+        Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
         Assert.DoesNotMatch(NoUnexpectedException, first);

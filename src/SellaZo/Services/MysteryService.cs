@@ -99,8 +99,8 @@ namespace SellaZo.Services
         }
 
         /// <summary>
-        /// The first boxes: unlocks the sets the player's level and quests allow, starts the refill
-        /// period, fills the picks and the boxes.
+        /// The first boxes: unlocks the sets the player's level and quests allow (their bundles
+        /// downloaded), starts the refill period, fills the picks and the boxes.
         /// </summary>
         public void InitializeMysteryBox()
         {
@@ -110,6 +110,7 @@ namespace SellaZo.Services
             {
                 var userSet = new UserMysterySet { MysterySetId = set.MysterySetId, State = UserMysterySetState.NEWS };
                 userSet.Create();
+                GameController.Instance.OmgBundleUpdateService.DownloadMysterySet(set.MysterySetId);
             }
             _userDataService.RefillMysteryPicks(true);
             RefreshBoxes(9);
@@ -238,8 +239,8 @@ namespace SellaZo.Services
         }
 
         /// <summary>
-        /// Gives the player a content of a set. Returns the player's set when this completes it,
-        /// otherwise null.
+        /// Gives the player a content of a set. When this completes the set, the player's set is
+        /// finished (its reward waits for the set to be opened) and returned; otherwise null.
         /// </summary>
         public UserMysterySet AddMysterySetContentItem(MysterySetContent content)
         {
@@ -249,7 +250,12 @@ namespace SellaZo.Services
             {
                 return null;
             }
-            return UserMysterySetList.FirstOrDefault(x => x.MysterySetId == set.MysterySetId);
+            UserMysterySet userSet = UserMysterySetList.FirstOrDefault(x => x.MysterySetId == set.MysterySetId);
+            if (userSet != null && userSet.State != UserMysterySetState.REWARD)
+            {
+                SetMysterySetState(userSet, UserMysterySetState.FINISH);
+            }
+            return userSet;
         }
 
         /// <summary>True once the player owns any content of any set.</summary>
@@ -308,7 +314,7 @@ namespace SellaZo.Services
             return set.IsDurationSet && userSet != null && now > userSet.EndTime;
         }
 
-        /// <summary>Unlocks the sets the player's level and quests now allow (all of them when cheating).</summary>
+        /// <summary>Unlocks the sets the player's level and quests now allow (all of them when cheating) and downloads their bundles.</summary>
         public void UpdateAvailableMysterySet(bool isCheating)
         {
             var unlocked = UnlockedMysterySet;
@@ -321,6 +327,7 @@ namespace SellaZo.Services
                     userSet.EndTime = EvdaFen.GameTime.StartGameServerTime.AddSeconds(EvdaFen.GameTime.TimeSinceReturn).Add(set.DurationTimeSpan);
                 }
                 userSet.Create();
+                GameController.Instance.OmgBundleUpdateService.DownloadMysterySet(set.MysterySetId);
             }
             RaisePropertyChanged(() => NewMysterySetCount);
         }
