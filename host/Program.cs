@@ -37,6 +37,8 @@ static class Program
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
         Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
             Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
+        // The poll server answers from the polls the game ships.
+        Server.PollServer.Start(Path.Combine(Path.GetDirectoryName(sheets), "Polljoy", "polls.json"));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
@@ -166,6 +168,8 @@ static class Program
         // Each boutique's shop, and its shop at each level of the expansion sheet.
         foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        foreach (var poll in new[] { PolljoyConstants.POLLJOY_APP_UI_MANAGER_16X9, PolljoyConstants.POLLJOY_APP_UI_MANAGER_3X2, PolljoyConstants.POLLJOY_APP_UI_MANAGER_4X3 })
+            BuildPollPrefab(poll);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
@@ -209,6 +213,39 @@ static class Program
         var gridSystem = container.Find("GridSystem").GetComponent<BaseGridSystem>();
         gridSystem.OccupiedMatrix = container.Find("GridSystem/OccupiedMatrix").GetComponent<TileSystem>();
         gridSystem.OccupiedMatrix.CreateSystem(Rows, Columns);
+    }
+
+    /// <summary>The poll SDK's window prefab: the parts Polljoy finds by name (question, choices, close,
+    /// reward and thank-you parts), the buttons taking taps through PollSelectScript.</summary>
+    static void BuildPollPrefab(string path)
+    {
+        var ui = Resources.Load<GameObject>(path).transform;
+        var parts = new List<string>
+        {
+            PolljoyConstants.POLL_MAIN_PANEL, PolljoyConstants.POLL_BG, PolljoyConstants.POLL_OVERLAY, PolljoyConstants.POLL_TEXTURE,
+            PolljoyConstants.POLL_QUESTION_VIEW, PolljoyConstants.POLL_QUESTION, PolljoyConstants.POLL_OPEN_RESPONSE,
+            PolljoyConstants.POLL_SUBMIT_BUTTON_SUBMIT, PolljoyConstants.POLL_CLOSE_BUTTON_COLOR, PolljoyConstants.POLL_CLOSE_BUTTON_TEXTURE,
+            PolljoyConstants.POLL_REWARD_VIEW, PolljoyConstants.POLL_REWARD_BUTTON, PolljoyConstants.POLL_EARN_VIEW,
+            PolljoyConstants.POLL_EARN_VIEW_EARN_LABEL, PolljoyConstants.POLL_COLLECT_EARN_VIEW, PolljoyConstants.POLL_COLLECT_EARN_COUNT,
+            PolljoyConstants.POLL_DEFAULT_REWARD_ICON, PolljoyConstants.POLL_THANKS_BUTTON_LABEL,
+        };
+        var buttons = new List<string>
+        {
+            PolljoyConstants.POLL_CLOSE_BUTTON, PolljoyConstants.POLL_SUBMIT_BUTTON, PolljoyConstants.POLL_COLLECT_REWARD_BUTTON,
+            PolljoyConstants.POLL_IMAGEPOLL_MAIN_TEXTURE, PolljoyConstants.POLL_IMAGEPOLL_CONFIRM_BUTTON,
+        };
+        for (var i = 1; i <= 4; i++)
+            buttons.Add(PolljoyConstants.POLL_IMAGEPOLL_TEXTURE + i);
+        foreach (var part in parts) ui.Find(part);
+        foreach (var button in buttons) ui.Find(button).gameObject.AddComponent<PollSelectScript>();
+        // A choice: its option takes the tap, its button shows the choice in its label.
+        for (var i = 1; i <= 4; i++)
+        {
+            var option = ui.Find(PolljoyConstants.POLL_MC_OPTION_PREFIX + i);
+            option.gameObject.AddComponent<PollSelectScript>();
+            var button = option.Find(PolljoyConstants.POLL_MC_BUTTON_PREFIX + i);
+            button.GetComponent<QuestionUIManger>().Label = button.Find(PolljoyConstants.POLL_MC_LABEL_PREFIX + i).gameObject;
+        }
     }
 
     /// <summary>What a component's prefab holds beyond its fields that the code reads: children as a
@@ -399,6 +436,7 @@ static class Program
                 break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
+                if (Polljoy.polljoyUI != null) Print(Polljoy.polljoyUI.transform, "Polljoy", Polljoy.polljoyUI.name);
                 if (GUILayout.Drawn.Count > 0) Console.WriteLine("[GUI]");
                 foreach (var button in GUILayout.Drawn) Console.WriteLine("  GUI/" + button.Replace('\n', ' ') + ": button");
                 break;

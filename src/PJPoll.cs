@@ -43,6 +43,9 @@ public class PJPoll
 
     private string Text(string key) { var v = data[key]; return v == null ? string.Empty : v.ToString(); }
 
+    /// <summary>The poll as the server sent it.</summary>
+    internal IDictionary Data { get { return data; } }
+
     public PJApp App { get; private set; }
     public string Type { get { return Text("Type"); } }
     public string PollToken { get { return Text("PollToken"); } }

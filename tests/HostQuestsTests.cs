@@ -151,4 +151,20 @@ public class HostQuestsTests
         Assert.Contains("StatusBarView/" + wallet + "\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void APollFromThePollServerIsShownAndItsAnswerPaysItsReward()
+    {
+        const string poll = "PolljoyUI_16x9(Clone)/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager", "tap GUI/Game Dev Tester", "tap GUI/Polljoy", "run 10", "screen",
+            "tap " + poll + "PollMCOption3", "run 10", "tap " + poll + "PollCollectRewardButton", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(poll + "PollQuestion: \"Which look should the boutique carry more of?\"", screens[1]);
+        Assert.Contains(poll + "PollMCOption3/PollMCButton3/PollMCLabel3: \"Dresses\"", screens[1]);
+        // The answer goes to the poll server, whose reply pays the poll's 2 gems.
+        Assert.DoesNotContain("[Polljoy]", screens[2]);
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"3\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

@@ -3,12 +3,14 @@
 // hold: PolljoyCore, PolljoyConstants, PJDebug, PJApp, ChoiceUrlsBO, the status and style enums,
 // PJUserType, the PJ* task components and their listeners, WebTextureCache, QuestionUIManger,
 // PolljoyOrientationChangeManger and PolljoyMiniJSON. PJPoll, PolljoyPolls and PolljoyDelegate
-// are typed with src's Poll, so they sit in src/. The poll server is never called: a session
-// cannot be registered, a poll request answers that no poll was found, and downloads fail.
+// are typed with src's Poll, so they sit in src/. The session, poll and answer requests go to the
+// poll server at the SDK's endpoint through the local server stand-in (stubs/Server/PollServer.cs;
+// offline they fail); image and sound downloads fail (the poll shows without them).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public enum PJResponseStatus { PJPollSucceed = 0, PJNoPollFound = 1, PJSessionRegistrationFail = 2 }
@@ -219,7 +221,19 @@ public interface PJAudioClipAsyncTaskLsitener
 /// <summary>Base of the SDK's request components: a call answers its listener on the next frame.</summary>
 public abstract class PJAsyncTask : MonoBehaviour
 {
+    public const string APIEndpoint = "https://api.polljoy.com/2.2/poll/";
+
     public PJAsyncTaskListener taskListener;
+
+    /// <summary>Posts the fields to the poll server; its reply (or the failure) answers the listener. Returns the reply.</summary>
+    protected string Post(string path, Dictionary<string, string> fields)
+    {
+        var body = string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? string.Empty)));
+        var reply = Server.LocalServer.Send("POST", new Uri(APIEndpoint + path), System.Text.Encoding.UTF8.GetBytes(body));
+        var text = reply == null || !reply.IsSuccess ? null : System.Text.Encoding.UTF8.GetString(reply.Data);
+        Answer(text != null, text ?? "Polljoy server not reachable");
+        return text;
+    }
 
     protected void Answer(bool completed, string text)
     {
@@ -239,41 +253,54 @@ public abstract class PJAsyncTask : MonoBehaviour
 public class PJStartSessionTask : PJAsyncTask
 {
     internal static bool Running;
+    /// <summary>The session the last registration got.</summary>
+    internal static string SessionId;
 
     public string appId;
     public string deviceId;
     public string deviceModel;
     public string osVersion;
 
-    /// <summary>The poll server is not reachable, so registration fails.</summary>
+    /// <summary>Registers a session with the poll server.</summary>
     public void executeCall()
     {
         Running = true;
-        StartCoroutine(Fail());
+        var reply = Post("registerSession", new Dictionary<string, string> { { "appId", appId }, { "deviceId", deviceId }, { "deviceModel", deviceModel }, { "osVersion", osVersion } });
+        var app = (MiniJSON.jsonDecode(reply ?? string.Empty) as IDictionary)?["app"] as IDictionary;
+        SessionId = app == null ? null : app["SessionId"] as string;
+        StartCoroutine(Ended());
     }
 
-    private IEnumerator Fail()
+    private IEnumerator Ended()
     {
         yield return null;
         Running = false;
-        if (taskListener != null) taskListener.taskFailedCallback("Polljoy server not reachable");
     }
 }
 
 public class PJGetPollAsyncTask : PJAsyncTask
 {
+    private Dictionary<string, string> fields;
+
     public void SetContents(string sessionId, string deviceId, string deviceModel, string devicePlatform, string deviceOS,
         string appVersion, int level, int session, int timeSinceInstall, string userType, string tags)
     {
+        fields = new Dictionary<string, string>
+        {
+            { "sessionId", sessionId }, { "deviceId", deviceId }, { "deviceModel", deviceModel }, { "platform", devicePlatform },
+            { "osVersion", deviceOS }, { "appVersion", appVersion }, { "level", level.ToString(CultureInfo.InvariantCulture) },
+            { "session", session.ToString(CultureInfo.InvariantCulture) }, { "timeSinceInstall", timeSinceInstall.ToString(CultureInfo.InvariantCulture) },
+            { "userType", userType }, { "tags", tags },
+        };
     }
 
-    /// <summary>The server has no poll to give: the reply says no poll was found.</summary>
+    /// <summary>Asks the poll server for the player's polls.</summary>
     public void executeCall()
     {
-        Answer(true, "{\"status\":" + (int)PJResponseStatus.PJNoPollFound + "}");
+        Post("smartget", fields);
     }
 
-    /// <summary>Sends the request once the running session call has ended.</summary>
+    /// <summary>Sends the request once the running session call has ended, in the session it registered.</summary>
     public void WaitForSessionRegistration()
     {
         StartCoroutine(AfterSession());
@@ -282,19 +309,26 @@ public class PJGetPollAsyncTask : PJAsyncTask
     private IEnumerator AfterSession()
     {
         while (PJStartSessionTask.Running) yield return null;
+        if (fields != null && string.IsNullOrEmpty(fields["sessionId"])) fields["sessionId"] = PJStartSessionTask.SessionId;
         executeCall();
     }
 }
 
 public class PJPollResponseTask : PJAsyncTask
 {
+    private Dictionary<string, string> fields;
+    private string token;
+
     public void SetContents(string sessionId, string deviceId, string pollToken, string response)
     {
+        token = pollToken;
+        fields = new Dictionary<string, string> { { "sessionId", sessionId }, { "deviceId", deviceId }, { "response", response } };
     }
 
+    /// <summary>Sends the player's answer to the poll server.</summary>
     public void executeCall()
     {
-        Answer(false, "Polljoy server not reachable");
+        Post("response/" + Uri.EscapeDataString(token ?? string.Empty), fields);
     }
 }
 

@@ -11,5 +11,12 @@ namespace EvdaFen.Services.Polljoy
         public PJPoll(IDictionary poll) : base(poll)
         {
         }
+
+        /// <summary>The SDK's poll as answered: its reward (zeroed for an answer that earns none) and answer.</summary>
+        public PJPoll(global::PJPoll poll) : base(poll.Data)
+        {
+            VirtualAmount = poll.VirtualAmount;
+            Response = poll.Response;
+        }
     }
 }

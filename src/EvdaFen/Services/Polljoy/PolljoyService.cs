@@ -1,6 +1,7 @@
 /*
- * Stand-in for the poll server behind IPolljoyService: no server is reached, so every request
- * answers that no poll was found, and no poll is ever shown or answered.
+ * The game's Polljoy service over the Polljoy SDK (Polljoy.cs): the first request starts the SDK's
+ * session with the poll server, a poll it gets ready is shown, and each answered poll is reported
+ * (PollDidResponded) for the game to pay its reward.
  */
 using System;
 using System.Collections.Generic;
@@ -11,10 +12,16 @@ namespace EvdaFen.Services.Polljoy
     {
         public event Action<PJPoll> PollDidResponded;
 
+        private bool _sessionStarted;
+
         public void GetPoll(string appVersion, int level, int session, int timeSinceInstall, string userType, string tags, PolljoyDelegate pollDelegate)
         {
-            if (pollDelegate != null)
-                pollDelegate.PJPollNotAvailable(PJResponseStatus.PJNoPollFound);
+            if (!_sessionStarted)
+            {
+                global::Polljoy.startSession(EvdaFenApplicationDetails.CurrentDetails.AppCode);
+                _sessionStarted = true;
+            }
+            global::Polljoy.getPoll(appVersion, level, session, timeSinceInstall, userType, tags, pollDelegate);
         }
 
         public void PJPollNotAvailable(PJResponseStatus status)
@@ -23,6 +30,7 @@ namespace EvdaFen.Services.Polljoy
 
         public void PJPollIsReady(List<global::PJPoll> polls)
         {
+            global::Polljoy.showPoll();
         }
 
         public void PJPollWillShow(global::PJPoll poll)
@@ -43,9 +51,8 @@ namespace EvdaFen.Services.Polljoy
 
         public void PJPollDidResponded(global::PJPoll poll)
         {
-            var answered = poll as PJPoll;
-            if (answered != null && PollDidResponded != null)
-                PollDidResponded(answered);
+            if (poll != null && PollDidResponded != null)
+                PollDidResponded(poll as PJPoll ?? new PJPoll(poll));
         }
 
         public void PJPollDidSkipped(global::PJPoll poll)
