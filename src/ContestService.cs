@@ -219,11 +219,11 @@ public class ContestService
         return GetEnterList().Count(x => !HasJoinContest(x.ContestId));
     }
 
-    /// <summary>The contests in their voting time: started, and the voting hours after the entries are not over.</summary>
+    /// <summary>The contests in their voting time: the entries are closed, and the voting hours after them are not over.</summary>
     public List<Contest> GetVoteList()
     {
         int now = ServerTime;
-        return ContestDictionary.Values.Where(x => x.StartTimestamp <= now && VotingEndTimestamp(x) > now).ToList();
+        return ContestDictionary.Values.Where(x => x.EndTimestamp <= now && VotingEndTimestamp(x) > now).ToList();
     }
 
     /// <summary>The contests that have not started yet.</summary>
@@ -454,6 +454,8 @@ public class ContestService
                 contest.EndTimestamp = ToInt(row["end"]);
                 contest.StartTime = new DateTime(1970, 1, 1).AddSeconds(contest.StartTimestamp);
                 contest.EndTime = new DateTime(1970, 1, 1).AddSeconds(contest.EndTimestamp);
+                // A background downloaded earlier (by its bundle tag) marks the fresh row.
+                contest.IsContestBGDownloaded = GameController.Instance.OmgBundleUpdateService.IsContestBgDownloaded(contest);
                 ContestDictionary[contest.ContestId] = contest;
             }
             callback(true, 0);
@@ -593,7 +595,7 @@ public class ContestService
         });
     }
 
-    /// <summary>Sends a vote; onDone gets both entries' record id, ratio (votes in percent of times shown) and rank as text.</summary>
+    /// <summary>Sends a vote; onDone gets both entries' record id, ratio and rank as text.</summary>
     public void Vote(Contest contest, int winnerRecordId, int loserRecordId, Action<Hashtable, Hashtable, bool> onDone, Action<int> onError, bool byCheat = false, bool isDemo = false)
     {
         Dictionary<string, string> fields = ContestFields(contest);
@@ -613,14 +615,16 @@ public class ContestService
                 userContest.VotedCount++;
                 userContest.Save();
             }
-            onDone(VoteData((Hashtable)result["winner"], 1), VoteData((Hashtable)result["loser"], 2), GetContestEnterRemainingTimeSecs(contest) <= 0 && AllFinishContestList.Contains(contest));
+            int total = Math.Max(1, ToInt(result["total_user"]));
+            onDone(VoteData((Hashtable)result["winner"], total), VoteData((Hashtable)result["loser"], total), GetContestEnterRemainingTimeSecs(contest) <= 0 && AllFinishContestList.Contains(contest));
         });
     }
 
-    private static Hashtable VoteData(Hashtable entry, int rank)
+    /// <summary>An entry's record id, rank, and ratio: the share of the entries ranked at or above it, in percent.</summary>
+    private static Hashtable VoteData(Hashtable entry, int total)
     {
-        int shown = Math.Max(1, ToInt(entry["shown"]));
-        return new Hashtable { { "record_id", ToInt(entry["record_id"]).ToString() }, { "ratio", (ToInt(entry["votes"]) * 100 / shown).ToString() }, { "rank", rank.ToString() } };
+        int rank = ToInt(entry["rank"]);
+        return new Hashtable { { "record_id", ToInt(entry["record_id"]).ToString() }, { "ratio", (rank * 100 / total).ToString() }, { "rank", rank.ToString() } };
     }
 
     /// <summary>Skips a pair: nothing is counted; onDone gets the first entry and both ratios as zero.</summary>

@@ -131,4 +131,25 @@ public class HostServersTests
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void AContestInItsVotingHoursGetsAVoteOnItsPairOfOtherEntriesOnceItsBackgroundIsDownloaded()
+    {
+        var folder = LevelSixFolder();
+        // Spring Looks' entries closed an hour ago; its background comes from the bundle server.
+        using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
+            app.Execute("UPDATE contest SET end_time = ? WHERE contest_id = 30001", DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+        HostToolsTests.Bundle(folder, "contest-bg-30001", "contest-bg-30001.bun", "Images/2x/Contest/moodboard/0.png", "background");
+        var screen = PlayIn(folder, "wait 3", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+            "tap " + Contest + "BtnVote", "run 30", "screen", "tap " + Contest + "BtnVotingNow", "run 30", "tap " + Contest + "BtnVote1", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(Contest + "MainMenuContestList/ContestElementView/LabelVoteReward: \"10\"", screens[1]);
+        Assert.DoesNotContain("[AlertView]", screens[1]);
+        // Mia's entry (1 vote of the server's 1, 2, 3) takes the vote: second of three, 67%; Zoe's third, 50%.
+        Assert.Contains(Contest + "LabelVote1Result: \"Score 67%\"", screens[2]);
+        Assert.Contains(Contest + "LabelVote2Result: \"Score 50%\"", screens[2]);
+        Assert.Contains("\"user_id\":\"Mia\",\"name\":\"Mia\",\"meta\":\"\",\"votes\":2", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

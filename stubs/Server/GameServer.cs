@@ -7,7 +7,7 @@
 //   contests                                   -> [{contest_id, start, end}] (seconds since 1970)
 //   submit   contest_id user_id meta image     -> {record_id}
 //   vote_pair contest_id user_id               -> [entry, entry]: the two least shown others' entries
-//   vote     contest_id winner loser           -> {winner: entry, loser: entry}
+//   vote     contest_id winner loser           -> {winner: {record_id, rank}, loser: {...}, total_user} (by votes)
 //   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
 //   image/RECORD_ID                            -> the entry's image
 //   profile_get user_id / profile_put user_id name status contact level -> profile
@@ -130,9 +130,10 @@ namespace Server
                     var loser = _state.entries.FirstOrDefault(x => x.record_id.ToString() == field("loser"));
                     if (winner == null || loser == null) return null;
                     winner.votes++;
-                    return new { winner, loser };
+                    var standing = Ranked(contestId);
+                    return new { winner = new { winner.record_id, rank = standing.IndexOf(winner) + 1 }, loser = new { loser.record_id, rank = standing.IndexOf(loser) + 1 }, total_user = standing.Count };
                 case "result":
-                    var ranked = EntriesOf(contestId).OrderByDescending(x => x.votes).ThenBy(x => x.record_id).ToList();
+                    var ranked = Ranked(contestId);
                     var own = ranked.FindIndex(x => x.user_id == userId);
                     return new { ranking = own + 1, total_user = ranked.Count, top = ranked.Take(10).ToList() };
                 case "profile_get":
@@ -192,6 +193,12 @@ namespace Server
             if (!_state.profiles.TryGetValue(userId, out profile))
                 _state.profiles[userId] = profile = new Profile { user_id = userId, name = "Player " + userId.Substring(0, Math.Min(6, userId.Length)), status = "", contact = "", level = 1 };
             return profile;
+        }
+
+        /// <summary>The contest's entries by votes, most first.</summary>
+        private static List<Entry> Ranked(int contestId)
+        {
+            return EntriesOf(contestId).OrderByDescending(x => x.votes).ThenBy(x => x.record_id).ToList();
         }
 
         /// <summary>The contest's entries; the stand-in's own players enter each contest once.</summary>
