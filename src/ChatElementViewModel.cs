@@ -66,6 +66,22 @@ public class ChatElementViewModel : BaseViewModel
         return this;
     }
 
+    /// <summary>A tap on the line, its heart, its delete button: raised to the status bar.</summary>
+    public ICommand ClickCommand
+    {
+        get { return new MvxCommand(() => { if (OnChatClickEvent != null) OnChatClickEvent(this); }); }
+    }
+
+    public ICommand LikeCommand
+    {
+        get { return new MvxCommand(() => { if (OnChatLikeClickEvent != null) OnChatLikeClickEvent(this); }); }
+    }
+
+    public ICommand DeleteCommand
+    {
+        get { return new MvxCommand(() => { if (OnChatDeleteClickEvent != null) OnChatDeleteClickEvent(this); }); }
+    }
+
     public ICommand ShowSendingCommand
     {
         get { return _ShowSendingCommand ?? (_ShowSendingCommand = new MvxCommand<bool>(sending => IsSending = sending)); }

@@ -20,15 +20,22 @@ public class HostServersTests
         return folder;
     }
 
+    /// <summary>
+    /// The start's popups at level 6 in the order the return popups queue them: the day's special
+    /// items, then the contest that started (shown each session while one can be entered).
+    /// </summary>
+    static readonly string[] PastThePopups =
+    {
+        "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10",
+    };
+
     [Fact]
     public void PlayGamesOpensFromSettingsAndItsAchievementsSignALocalPlayerInAndSendTheEarnedOnes()
     {
-        // From level 4 the day's special items open first, then the contest that started.
-        var screen = PlayIn(LevelSixFolder(), "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30",
-            "tap UI Root/ContestStartedPanelView/CloseButton", "run 10",
+        var screen = PlayIn(LevelSixFolder(), [.. PastThePopups,
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30",
             "tap UI Root/SettingsView/GooglePlayButton", "run 30", "screen",
-            "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit");
+            "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit"]);
 
         Assert.Contains("UI Root/GooglePanelView/SignInOutButton: button", screen);
         Assert.Contains("Google Play Games: signed in", screen);
@@ -78,7 +85,7 @@ public class HostServersTests
     {
         const string profile = "UI Root/ProfilePanelView/";
         var folder = LevelSixFolder();
-        var open = new[] { "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60" };
+        string[] open = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60"];
         var first = PlayIn(folder, open.Concat(new[] { "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10", "quit" }).ToArray());
         var second = PlayIn(folder, open.Concat(new[] { "screen", "quit" }).ToArray());
 
@@ -123,11 +130,12 @@ public class HostServersTests
     {
         const string status = "UI Root/MainMenuView/StatusBarView/";
         var folder = LevelSixFolder();
-        var screen = PlayIn(folder, "run 90", "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap " + status + "SocialBtn3", "run 30",
-            "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "quit");
+        var screen = PlayIn(folder, [.. PastThePopups, "tap " + status + "SocialBtn3", "run 30",
+            "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "screen", "quit"]);
 
         Assert.Contains("Connection: True", screen);
         Assert.Contains("Try Send MSG: Hello", screen);
+        Assert.Contains(status + "ChatList/ChatElementView/LabelMessage: \"Hello\"", screen);
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
@@ -150,6 +158,19 @@ public class HostServersTests
         Assert.Contains(Contest + "LabelVote1Result: \"Score 67%\"", screens[2]);
         Assert.Contains(Contest + "LabelVote2Result: \"Score 50%\"", screens[2]);
         Assert.Contains("\"user_id\":\"Mia\",\"name\":\"Mia\",\"meta\":\"\",\"votes\":2", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void TheContestsGlobalGroupsListTheSheetsGroupsAndATapOpensItsLink()
+    {
+        var screen = PlayIn(LevelSixFolder(), [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+            "tap " + Contest + "BtnGlobal", "run 10", "screen", "tap " + Contest + "GlobalGroupCollectionView/GlobalGroupElementView/Button", "quit"]);
+
+        Assert.Contains(Contest + "GlobalGroupCollectionView/GlobalGroupElementView/LabelGroupName: \"Boutique Owners\"", screen);
+        Assert.Contains(Contest + "GlobalGroupCollectionView/GlobalGroupElementView/Sprite1: sprite US", screen);
+        Assert.Contains("Application.OpenURL: https://example.invalid/group", screen);
+        Assert.DoesNotContain("No cell view found", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
