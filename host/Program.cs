@@ -37,6 +37,10 @@ static class Program
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
         Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
             Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
+        // The config server beside it answers from the settings the game ships, copied into the data folder when absent.
+        var remoteConfig = Path.Combine(dataFolder, "remote_config.json");
+        if (!File.Exists(remoteConfig)) File.Copy(Path.Combine(Path.GetDirectoryName(sheets), "remote_config.json"), remoteConfig);
+        Server.ConfigServer.Start("contest-api.example/dev/", remoteConfig);
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();

@@ -8,7 +8,7 @@ using UnityEngine;
 /*
  * GameController's members that no first-commit piece declares: logging, profiling, delayed and
  * frame-skipped actions, the pop-up gate, spending currency, and the start-up checks and
- * fetches (remote config, bundle download callbacks), which make no network calls in this build.
+ * fetches (the remote config and A/B tests from the game's server, bundle download callbacks).
  */
 public partial class GameController
 {
@@ -26,6 +26,10 @@ public partial class GameController
         public int Frames;
         public Action Action;
     }
+
+    /// <summary>Where settings' FAQ and Email buttons go, as the remote config gives them.</summary>
+    public string FaqUrl = string.Empty;
+    public string SupportEmail = string.Empty;
 
     public bool IsLockedCamera
     {
@@ -175,16 +179,53 @@ public partial class GameController
         }
     }
 
-    /// <summary>Fetches the remote game config. Offline in this build: the local defaults stay.</summary>
+    /// <summary>
+    /// Fetches the remote game config from the game's server: whether video-ad customers are on
+    /// (their parameters are set up again once it is known), whether transactions go to the
+    /// statistics, and the FAQ page and support address. Without an answer the local defaults stay.
+    /// </summary>
     private void GetConfig()
     {
-        Log("GetConfig: offline, local config kept");
+        ContestService.ServerPost("config", new Dictionary<string, string> { { "user_id", DynamoDBService.UserId } }, answer =>
+        {
+            Hashtable config = answer as Hashtable;
+            if (config == null)
+            {
+                Log("GetConfig: no answer, local config kept");
+                return;
+            }
+            EableVideoAdByRemote = Convert.ToBoolean(config["video_ad"]);
+            SendTransactionStat = Convert.ToBoolean(config["transaction_stat"]);
+            FaqUrl = config["faq_url"] as string ?? FaqUrl;
+            SupportEmail = config["support_email"] as string ?? SupportEmail;
+            Cirrious.CrossCore.Mvx.Resolve<StatisticsService>().SendTransactionStat = SendTransactionStat;
+            InitVideoAdParameter();
+        });
     }
 
-    /// <summary>Fetches the advanced settings from the server. Offline in this build: the defaults stay.</summary>
+    /// <summary>
+    /// Fetches the advanced settings from the game's server: the A/B tests, each with its groups'
+    /// shares (the player's group is drawn once and kept) and whether it runs. Without an answer
+    /// no test runs.
+    /// </summary>
     private void GetAdvancedSettings()
     {
-        Log("GetAdvancedSettings: offline, defaults kept");
+        ContestService.ServerPost("advanced_settings", new Dictionary<string, string> { { "user_id", DynamoDBService.UserId } }, answer =>
+        {
+            Hashtable settings = answer as Hashtable;
+            if (settings == null)
+            {
+                Log("GetAdvancedSettings: no answer, defaults kept");
+                return;
+            }
+            foreach (Hashtable test in (ArrayList)settings["ab_tests"])
+            {
+                string name = (string)test["name"];
+                string group = ABTestService.InitUserTestGroup(name, Convert.ToInt32(test["a"]), Convert.ToInt32(test["b"]), Convert.ToInt32(test["c"] ?? 0));
+                ABTestService.SetTestEnable(name, Convert.ToBoolean(test["enable"]));
+                Log("A/B test " + name + ": group " + group + (ABTestService.IsABTestEnable(name) ? ", running" : ", off"));
+            }
+        });
     }
 
     private void OnBundleDownloadComplete(IStateAndProgress state)

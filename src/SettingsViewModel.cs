@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
+using EvdaFen.Services.WebPage;
 using SellaZo.Models.DB;
 using SellaZo.Services;
 using UnityEngine;
@@ -12,7 +13,7 @@ using UnityEngine;
 /// (kept in the user config), and the main, advanced and style-group pages (the style groups
 /// from style_group). Facebook sign-in is a host that answers "not signed in"; restoring
 /// purchases asks the store billing (OmgIapService); Google, reset and the boutique snapshot are
-/// the main menu's.
+/// the main menu's; the FAQ and the mail to support go to the device, re-download to the bundle update.
 /// </summary>
 public class SettingsViewModel : BaseNetworkViewModel
 {
@@ -205,8 +206,28 @@ public class SettingsViewModel : BaseNetworkViewModel
     public ICommand FacebookLoginInfoCommand { get { return new MvxCommand(() => { }); } }
     public ICommand ShowGoogleCommand { get { return GameController.Instance.MainMenuViewModel.ShowGoogleCommand; } }
     public ICommand BackupHintsCommand { get { return new MvxCommand(() => { }); } }
-    public ICommand FAQCommand { get { return new MvxCommand(() => { }); } }
-    public ICommand EmailCommand { get { return new MvxCommand(() => { }); } }
+
+    /// <summary>The FAQ page (the remote config's) in the game's web view.</summary>
+    public ICommand FAQCommand
+    {
+        get { return new MvxCommand(() => WebPageService.ShowWebView(GameController.Instance.FaqUrl)); }
+    }
+
+    /// <summary>A mail to support (the remote config's address) with the player's and the app's details.</summary>
+    public ICommand EmailCommand
+    {
+        get
+        {
+            return new MvxCommand(() =>
+            {
+                var info = new EvdaFen.EmailInfo { Email = GameController.Instance.SupportEmail };
+                string body = info.SendContent;
+                if (info.WithDebugInfo)
+                    body += "\nUser: " + DynamoDBService.UserId + "\nVersion: " + VersionNumber + "\nLevel: " + Mvx.Resolve<UserDataService>().UserData.UserLevel;
+                DeviceApps.ComposeMail(info.Email, "Support " + VersionNumber + info.ExtraTitle, body.Trim());
+            });
+        }
+    }
 
     /// <summary>Asks the store for the purchases to restore.</summary>
     public ICommand RestoreButtonCommand
@@ -218,7 +239,15 @@ public class SettingsViewModel : BaseNetworkViewModel
         }
     }
 
-    public ICommand ReDownloadButtonCommand { get { return new MvxCommand(() => { }); } }
+    /// <summary>Travel mended: the bundles of the boutiques the player's level opens are downloaded again.</summary>
+    public ICommand ReDownloadButtonCommand
+    {
+        get
+        {
+            return new MvxCommand(() => GameController.Instance.OmgBundleUpdateService.ForceDownlaodBoutiqueBundle(
+                Mvx.Resolve<UserDataService>().UserData.UserLevel));
+        }
+    }
     /// <summary>The main menu's reset: the save is deleted and the game starts again.</summary>
     public ICommand ResetButtonCommand
     {

@@ -112,4 +112,61 @@ public class HostLifecycleTests
         Assert.Equal(["Linen Shirt is ready!", "The Summer Fair starts today!"], System.Array.ConvertAll(reminders, x => x.Split(',', 2)[1]));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void TheRemoteConfigTurnsOnVideoCustomersAndTransactionStatisticsAndRunsTheABTestsItSets()
+    {
+        var folder = NewFolder();
+        // The config server's settings, with the first-order-time test running and everyone in group B.
+        const string settings = "{\"config\": {\"video_ad\": true, \"transaction_stat\": true}, \"advanced_settings\": {\"ab_tests\": "
+            + "[{\"name\": \"NUXFirstOrderTime\", \"a\": 0, \"b\": 100, \"c\": 0, \"enable\": true}]}}";
+        Directory.CreateDirectory(Path.Combine(folder, "data"));
+        File.WriteAllText(Path.Combine(folder, "data", "remote_config.json"), settings);
+
+        var screen = PlayIn(folder, [.. OrderLinenShirt, "screen", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager",
+            "tap GUI/Game Dev Tester", "tap GUI/Check Video Customer value", "quit"]);
+
+        // Group B's first order of a first launch takes 5 s, not the Linen Shirt's 60.
+        Assert.Contains("A/B test NUXFirstOrderTime: group B, running", screen);
+        Assert.Matches(FirstSlot + "TimeLabel: \"[0-5]s\"", screen.Substring(screen.LastIndexOf("> screen")));
+        Assert.Contains("Statistics transaction {\"type\":\"coins_out\"", screen);
+        Assert.Contains("Statistics level_up {\"level\":1}", screen);
+        // The day's first start refilled the video customers' allowance to the config's limit.
+        Assert.Matches("GlobalVideoAdCustomerCount:[1-9]", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void SettingsFaqAndEmailGoToTheDeviceAndReDownloadFetchesTheOpenBoutiquesBundlesAgain()
+    {
+        var folder = NewFolder();
+        HostToolsTests.Bundle(folder, "shop-1", "shop1.bun", "Images/2x/shop1.txt", "shop");
+        var screen = PlayIn(folder, "wait 2", "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
+            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2", "quit");
+
+        var requests = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "device_requests.txt"));
+        Assert.Equal("web,https://help.example/faq", requests[0]);
+        Assert.Matches("^mail,support@help.example,Support v[0-9.]+,User: [0-9a-f]+ \\| Version: .* \\| Level: 1$", requests[1]);
+        // The open boutique's bundle, which the start leaves alone, is downloaded.
+        var reDownload = screen.IndexOf("tap UI Root/SettingsView/FixTravelButton");
+        Assert.DoesNotContain("shop1.bun", screen.Substring(0, reDownload));
+        Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"shop1.bun\"", screen.Substring(reDownload));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void TheFirstStockReminderToggleLeavesOnlyTheFirstOrdersReminder()
+    {
+        var folder = NewFolder();
+        var screen = PlayIn(folder, [.. OrderLinenShirt, "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
+            "tap " + Order + "OrderButton", "run 30", "tapscreen", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton",
+            "run 10", "set UI Root/SettingsView/FirstStockNoticationToggle/Toggle true", "screen", "quit"]);
+
+        // Two orders in two slots; the all-stock toggle turned off with it, only the first is reminded.
+        Assert.Contains(FirstSlot.Replace("#1", "#2") + "TimeLabel", screen);
+        Assert.Contains("UI Root/SettingsView/AllStockNoticationToggle/Toggle: toggle off", screen);
+        var reminders = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "local_notifications.txt"));
+        Assert.Equal(["Linen Shirt is ready!", "The Summer Fair starts today!"], System.Array.ConvertAll(reminders, x => x.Split(',', 2)[1]));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

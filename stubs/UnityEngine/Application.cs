@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: paths inside a data folder the host sets, log events,
-// OpenURL (logged, nothing opens), Quit.
+// OpenURL (to the device's browser stand-in, DeviceApps, which records it), Quit.
 using System;
 using System.IO;
 
@@ -47,7 +47,7 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        public static void OpenURL(string url) { DeviceApps.OpenWebPage(url); }
 
         public static void Quit()
         {

@@ -40,9 +40,10 @@ namespace SellaZo.Services
             set { UserConfigService.Instance.SetBool(UserConfigKey.IsScheduleFirstStockNotication, value); }
         }
 
+        /// <summary>Each order's reminder (on until the player turns it off); the first-stock one is only the first order's.</summary>
         public bool IsScheduleAllStockNotification
         {
-            get { return UserConfigService.Instance.GetBool(UserConfigKey.IsScheduleAllStockNotication); }
+            get { return UserConfigService.Instance.GetInt(UserConfigKey.IsScheduleAllStockNotication, 1) == 1; }
             set { UserConfigService.Instance.SetBool(UserConfigKey.IsScheduleAllStockNotication, value); }
         }
 
@@ -60,8 +61,8 @@ namespace SellaZo.Services
 
         /// <summary>
         /// Replaces the reminders scheduled with the device, unless the player said no when asked:
-        /// each slot's order when it is ready, the next mystery box when the player wants it, and
-        /// the events (event_notification) still to come.
+        /// each slot's order when it is ready (or only the first, or none, as the player chose), the
+        /// next mystery box when the player wants it, and the events (event_notification) still to come.
         /// </summary>
         public static void ScheduleNotifications()
         {
@@ -70,7 +71,10 @@ namespace SellaZo.Services
                 return;
             var userDataService = Mvx.Resolve<UserDataService>();
             DateTime now = UnbiasedTime.Instance.Now();
-            foreach (UserSlot slot in userDataService.UserSlotList.Where(x => x.ProductId > 0 && userDataService.GetSlotRemainingTime(x) > 0))
+            bool allStock = UserConfigService.Instance.GetInt(UserConfigKey.IsScheduleAllStockNotication, 1) == 1;
+            var slots = userDataService.UserSlotList.Where(x => x.ProductId > 0 && userDataService.GetSlotRemainingTime(x) > 0)
+                .OrderBy(x => userDataService.GetSlotRemainingTime(x));
+            foreach (UserSlot slot in slots.Take(allStock ? int.MaxValue : UserConfigService.Instance.GetBool(UserConfigKey.IsScheduleFirstStockNotication) ? 1 : 0))
             {
                 // Game time runs TimeScale times as fast as the clock.
                 float seconds = userDataService.GetSlotRemainingTime(slot) / EvdaFen.GameTime.TimeScale;

@@ -141,9 +141,10 @@ namespace SellaZo.Services
 			Write(eventName, json);
 		}
 
+		/// <summary>The player's level, as it is after a level-up and at each start.</summary>
 		public void LogLevelUp()
 		{
-			Write("level_up", "{}");
+			Write("level_up", Json("level", Mvx.Resolve<UserDataService>().UserData.UserLevel));
 		}
 
 		public void LogLoadingStart()
