@@ -18,7 +18,6 @@ public static class DeviceApps
 
     static void Record(string line)
     {
-        Debug.Log("Device: " + line);
         File.AppendAllText(Path.Combine(Application.persistentDataPath, "device_requests.txt"), line + "\n");
     }
 }

@@ -10,6 +10,7 @@ namespace EvdaFen.Services.WebPage
 	{
 		public static void ShowWebView(string url)
 		{
+			Debug.Log("WebPageService.ShowWebView: " + url);
 			DeviceApps.OpenWebPage(url);
 		}
 	}
