@@ -1,5 +1,6 @@
 // The scene object of a customer or staff member. It registers itself with CharacterService
-// (through GameController) while it is alive, and hands a tap on it to the character collection view.
+// (through GameController) while it is alive, steps a customer's visit, and hands a tap on it to the
+// character collection view.
 using SellaZo.Services;
 using UnityEngine;
 
@@ -13,6 +14,15 @@ public class CharacterView : MonoBehaviour
         if (GameController.Instance != null && GameController.Instance.CharacterService != null)
         {
             GameController.Instance.RegisterCharacterView(this);
+        }
+    }
+
+    /// <summary>A shown customer goes on with its visit each frame.</summary>
+    void Update()
+    {
+        if (Character != null && Character.IsCustomer() && GameController.Instance != null && GameController.Instance.CharacterService != null)
+        {
+            GameController.Instance.CharacterService.StepShopper(this);
         }
     }
 

@@ -167,7 +167,8 @@ public class FurnitureService : MvxNotifyPropertyChanged
     /// <summary>
     /// Sales while the game runs, called every interval seconds: each stocked piece of the loaded
     /// boutique sells to its product's customers per hour (SellFasterSpeedupPercent more while the
-    /// sell-faster booster runs; a share of a customer is carried to the next call), and the price,
+    /// sell-faster booster runs; a share of a customer is carried to the next call; the shoppers
+    /// browsing the piece take the pieces sold first come first served), and the price,
     /// with a tip while the tips booster runs, waits at the register to be collected.
     /// </summary>
     public void OnlineRemoveAsset(float interval)
@@ -192,6 +193,17 @@ public class FurnitureService : MvxNotifyPropertyChanged
             if (_userDataService.TipsBoosterRemainTime > 0)
             {
                 earned += Mathf.RoundToInt(earned * UnityEngine.Random.Range(GameController.Instance.TipsMin, GameController.Instance.TipsMax));
+            }
+            for (int i = 0; i < sold; i++)
+            {
+                CharacterAIModel buyer;
+                while ((buyer = userFurniture.CharacterQueue.RemoveFirst()) != null && buyer.Left)
+                {
+                }
+                if (buyer != null)
+                {
+                    buyer.Bought = product;
+                }
             }
             userFurniture.Quantity -= sold;
             userFurniture.Save();

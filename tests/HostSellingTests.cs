@@ -109,4 +109,26 @@ public class HostSellingTests
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"318\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void CustomersBrowseTheStockedRackBuyItsSalesOrNotAndLeaveMakingRoomForMoreAndQuickSellSellsTheRest()
+    {
+        var folder = NewFolder();
+        PlayIn(folder, [.. StockLinenShirt, "quit"]);
+        PastTheFirstQuest(folder, 2);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            save.Execute("UPDATE user_data SET user_gem = 10");
+        var screen = PlayIn(folder, "run 15000", "tap Rack16", "run 30", "tap " + Info + "QuickSellButton", "run 30", "screen", "quit");
+
+        // Four shoppers fill the shop (its capacity at level 2) and browse the rack for a round of sales:
+        // the first in its queue takes the round's sale to the register, the others leave without buying.
+        Assert.Matches(@"Customer \d+ \(\w+\) leaves with Linen Shirt", screen);
+        Assert.Contains("leaves without buying", screen);
+        // Their leaving makes room: later customers come in, browse and leave too.
+        Assert.Matches(@"Customer ([6-9]|\d\d) \(\w+\) leaves", screen);
+        // With the gems it costs, quick-selling sells the rest at once.
+        Assert.Contains(Info + "Quantity: \"Qty 0\"", screen);
+        Assert.DoesNotContain("Not enough CURRENCY_GEM", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

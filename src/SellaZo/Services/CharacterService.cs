@@ -78,9 +78,11 @@ namespace SellaZo.Services
             }
         }
 
+        /// <summary>A scene object that is destroyed takes its character out of the boutique.</summary>
         public void UnregisterCharacterView(CharacterView characterView)
         {
             CharacterViewList.Remove(characterView);
+            CharacterList.Remove(characterView.Character);
         }
 
         public int GetCustomerCount()
@@ -279,6 +281,73 @@ namespace SellaZo.Services
             }
             task.Start();
             task.Succeed();
+        }
+
+        /// <summary>
+        /// Each frame of a shown customer's visit: it walks to a stocked piece (to a free square when
+        /// nothing is stocked) and browses it in the piece's queue for one round of the online sales,
+        /// whose sales (FurnitureService.OnlineRemoveAsset) fall to the shoppers there first come first
+        /// served; a buyer takes its piece to the register. Then it walks out at the spawn point and
+        /// is gone, which makes room for the next customer. A shopper waiting for help stays.
+        /// </summary>
+        public void StepShopper(CharacterView view)
+        {
+            OmgCharacter shopper = view.Character;
+            CharacterAIModel visit = shopper.Visit;
+            if (visit == null)
+            {
+                shopper.Visit = visit = new CharacterAIModel();
+                visit.Furniture = GameController.Instance.FurnitureService.FurnitureList.Where(x => x.IsOwnedFurniture && x.OnSaleProductId > 0 && x.OnSaleQuantity > 0).GetRandomElement();
+                visit.Target = visit.Furniture != null ? FrontOf(visit.Furniture.UserFurniture)
+                    : BaseGridSystem.Instance != null ? BaseGridSystem.Instance.GetRandomFreePosition() : view.transform.position;
+            }
+            Transform body = view.transform;
+            if (body.position != visit.Target)
+            {
+                body.position = Vector3.MoveTowards(body.position, visit.Target, StaffWalkSpeed * UnityEngine.Time.deltaTime);
+                return;
+            }
+            switch (visit.Step)
+            {
+                case CharacterAIModel.VisitStep.ToFurniture:
+                    visit.BrowseUntil = _userDataService.GameTime + _userDataService.GetOnlineSellTimeInterval();
+                    if (visit.Furniture != null)
+                    {
+                        visit.Furniture.UserFurniture.CharacterQueue.Join(visit, 0);
+                    }
+                    visit.Step = CharacterAIModel.VisitStep.Browsing;
+                    break;
+                case CharacterAIModel.VisitStep.Browsing:
+                    if (visit.Bought == null && (_userDataService.GameTime < visit.BrowseUntil || (shopper.NeedAssist && !shopper.Assisted) || shopper.WaitForAssist))
+                    {
+                        break;
+                    }
+                    visit.Left = visit.Bought == null;
+                    OmgFurniture register = GameController.Instance.FurnitureService.FurnitureList.FirstOrDefault(x => x.IsOwnedFurniture && x.FurnitureTypeId == (int)FurnitureType.TypeIds.RegisterCounter);
+                    visit.Step = visit.Bought != null && register != null ? CharacterAIModel.VisitStep.ToRegister : CharacterAIModel.VisitStep.Out;
+                    visit.Target = visit.Step == CharacterAIModel.VisitStep.ToRegister ? FrontOf(register.UserFurniture) : ExitPosition(body);
+                    break;
+                case CharacterAIModel.VisitStep.ToRegister:
+                    visit.Step = CharacterAIModel.VisitStep.Out;
+                    visit.Target = ExitPosition(body);
+                    break;
+                default:
+                    Debug.LogFormat("Customer {0} ({1}) leaves {2}", shopper.CharacterCount, shopper.CharacterName,
+                        visit.Bought != null ? "with " + visit.Bought.Name : "without buying");
+                    UnityEngine.Object.Destroy(view.gameObject);
+                    break;
+            }
+        }
+
+        /// <summary>The square in front of a piece, where a character stands to use it.</summary>
+        private static Vector3 FrontOf(UserFurniture piece)
+        {
+            return new Vector3(piece.PositionX, piece.PositionY, piece.PositionZ) + Quaternion.Euler(0, piece.RotationY, 0) * Vector3.back;
+        }
+
+        private static Vector3 ExitPosition(Transform body)
+        {
+            return GameController.Instance.SpawnPoint ? GameController.Instance.SpawnPoint.position : body.position;
         }
 
         /// <summary>

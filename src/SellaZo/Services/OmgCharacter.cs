@@ -56,6 +56,9 @@ namespace SellaZo.Services
         public string StyleName;
         public int StyleScore;
 
+        /// <summary>A customer's visit on the shop floor (CharacterService.StepShopper).</summary>
+        public CharacterAIModel Visit;
+
         /// <summary>The clothes the character wears.</summary>
         public EquipmentController EquipmentController = new EquipmentController();
 
