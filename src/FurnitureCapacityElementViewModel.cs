@@ -1,6 +1,8 @@
+using System;
 using System.ComponentModel;
 using System.Windows.Input;
 using Cirrious.MvvmCross.ViewModels;
+using SellaZo.Models.DB;
 
 /// <summary>
 /// The capacity hint of one furniture type in the decorate panel: places used and places owned
@@ -29,8 +31,12 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
         set { _active = value; RaisePropertyChanged(() => Active); }
     }
 
+    private UserBoutique _userBoutique;
+    private IDisposable _capacityChanged;
+
     /// <summary>
-    /// Re-reads the places used and owned; also the handler of the furniture service's counts.
+    /// Re-reads the places used and owned; also the handler of the furniture service's counts and
+    /// of the current boutique's capacity (bought here or in the capacity pop-up).
     /// </summary>
     public void RefreshOccupied(object sender = null, PropertyChangedEventArgs e = null)
     {
@@ -48,6 +54,17 @@ public class FurnitureCapacityElementViewModel : BaseViewModel
         CurrentOccupiedCapacity = (_furnitureTypeId == UserDataService.RackFurnitureTypeId
             ? service.CurrentRacksOnBoutique : service.CurrentTablesOnBoutique).ToString();
         CurrentMaxCapacity = UserDataService.GetFurnitureCapacity(boutiqueId, _furnitureTypeId).ToString();
+        var userBoutique = UserDataService.GetUserBoutiqueByBoutiqueId(boutiqueId);
+        if (userBoutique != null && userBoutique != _userBoutique)
+        {
+            if (_capacityChanged != null)
+            {
+                _capacityChanged.Dispose();
+            }
+            _userBoutique = userBoutique;
+            _capacityChanged = userBoutique.WeakSubscribe(_furnitureTypeId == UserDataService.RackFurnitureTypeId ? "RackCapacity" : "TableCapacity", RefreshOccupied);
+            AddDisposable(_capacityChanged);
+        }
         CoinPrice = ShowConfirmCancel ? UserDataService.GetCapacityUpgradeCost(boutiqueId, _furnitureTypeId) : 0;
         UpdateGrid = !UpdateGrid;
     }

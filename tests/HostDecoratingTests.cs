@@ -156,4 +156,59 @@ public class HostDecoratingTests
         Assert.Contains("UI Root/AlertView/TitleLabel: \"Downloading\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void BuyingRoomInTheFullBoutiquesPopUpRaisesTheCapacityShownAndTheRackIsThenBought()
+    {
+        var folder = NewFolder();
+        const string rack = Decorate + "FurnitureCapacityView/RackCapacityElementView/";
+        PlayIn(folder, "run 60", "quit");
+        // Room for the one rack the shop has; 400 coins.
+        SaveRows(folder, "update user_boutique set rack_capacity = 1");
+        SaveRows(folder, "update user_data set user_coin = 400");
+        var screen = PlayIn(folder, "run 60", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
+            "tap " + Decorate + "BuildView/ElementCollectionView/DecorateElementView#1/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 10", "screen",
+            "tap UI Root/BuyCapacityPopupView/BtnBuyCapacity", "run 10", "screen", "tap " + Edit + "BuyButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("UI Root/BuyCapacityPopupView/LabelCost: \"150\"", screens[1]);
+        Assert.Contains(rack + "LabelCurrentMax: \"1\"", screens[1]);
+        // The room bought shows at once, before the next rack is placed.
+        Assert.Contains("CoinContainer/CoinLabel: \"250\"", screens[2]);
+        Assert.Contains(rack + "LabelCurrentMax: \"2\"", screens[2]);
+        Assert.Contains("CoinContainer/CoinLabel: \"129\"", screens[3]);
+        Assert.Contains(rack + "LabelCurrentOccupied: \"2\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void TheShopsDownloadedFromTheBundleServerAreTravelledToAndTheReturningReportListsEachBoutiquesIncome()
+    {
+        var folder = NewFolder();
+        const string map = "UI Root/MainMenuView/UINavigationController/MultiBoutiquesPanelView/BoutiqueCollectionView/";
+        const string mapButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/MapButtonContainer/Button";
+        const string report = "UI Root/ReturningSalesReportPanelView/CollectionView/BoutiqueIncomeElementView#";
+        // Each shop's bundle, loading screen and dress-up screen, under the shop's download tag.
+        foreach (var id in new[] { 1, 2 })
+            foreach (var file in new[] { $"Shop0{id}.ggl.assetbundle", $"Images/2x/Shop/icon/{id}.etc1.pvr", $"Images/2x/Shop/dressup/{id}.etc1.pvr" })
+                HostToolsTests.Bundle(folder, "shop-" + id, file.Replace('/', '_') + ".bun", file, "shop");
+        PlayIn(folder, [.. StockLinenShirt, "quit"]);
+        SaveRows(folder, "update user_data set user_level = 7, user_coin = 1500");
+        // Past level 1 the start downloads the shops of the player's level while the game runs.
+        var screen = PlayIn(folder, "run 90", "wait 3", mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
+            mapButton, "run 30", "screen", "tap " + map + "MultiBoutiquesElementView#1/BtnSelectBoutique", "run 30",
+            "pause", "away 2400", "resume", "run 60", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("Breadcrumb: boutique id:2,boutique level:1", screens[0]);
+        Assert.Contains("CoinContainer/CoinLabel: \"500\"", screens[1]);
+        Assert.Contains(map + "MultiBoutiquesElementView#2/BtnSelectBoutique: button (disabled)", screens[1]);
+        Assert.Contains("Breadcrumb: boutique id:1,boutique level:1", screens[1]);
+        // Downtown's rack sold its ten Linen Shirts while away; Uptown has sold nothing yet.
+        Assert.Contains(report + "1/BoutiqueNameLabel: \"Downtown Boutique\"", screens[2]);
+        Assert.Contains(report + "1/IncomeLabel: \"100\"", screens[2]);
+        Assert.Contains(report + "2/BoutiqueNameLabel: \"Uptown Boutique\"", screens[2]);
+        Assert.Contains(report + "2/IncomeLabel: \"0\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }

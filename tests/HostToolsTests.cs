@@ -8,7 +8,7 @@ using static HostTests;
 // bundle server stand-in.
 public class HostToolsTests
 {
-    static void Bundle(string folder, string tag, string name, string file, string text)
+    internal static void Bundle(string folder, string tag, string name, string file, string text)
     {
         Directory.CreateDirectory(Path.Combine(folder, "bundles", tag));
         using var zip = ZipFile.Open(Path.Combine(folder, "bundles", tag, name), ZipArchiveMode.Create);

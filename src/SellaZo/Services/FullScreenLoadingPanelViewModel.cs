@@ -3,8 +3,9 @@ using System;
 namespace SellaZo.Services
 {
     /// <summary>
-    /// Covers the screen while something loads: for BOUTIQUE, switching to the boutique Id and
-    /// reloading the whole shop for it. When the load is done the callback runs and the panel closes.
+    /// Covers the screen while something loads: for BOUTIQUE, switching to the boutique Id,
+    /// reloading the whole shop for it and the map's list. When the load is done the callback runs
+    /// and the panel closes.
     /// </summary>
     public class FullScreenLoadingPanelViewModel : BaseViewModel
     {
@@ -38,6 +39,8 @@ namespace SellaZo.Services
                 {
                     GameController.Instance.SetCurrentBoutiqueId(_parameters.Id);
                     GameController.Instance.ReloadWholeShop();
+                    // The map marks the boutique the player is in when its list is built.
+                    GameController.Instance.MainMenuViewModel.MultiBoutiquesPanelViewModel.ReloadBoutiqueList();
                 }
                 if (_parameters != null && _parameters.Callback != null)
                 {
