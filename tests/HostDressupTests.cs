@@ -152,6 +152,32 @@ public class HostDressupTests
     }
 
     [Fact]
+    public void FromLevelEightTheFlashSaleItemCountsDownAndLeavesTheWardrobeWhenItsEventEnds()
+    {
+        const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
+        var hair = new[] { "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10", "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60", "screen" };
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        ToLevel(folder, 8);
+
+        // Level 8 starts the one-hour Flash Sale event, whose Flower Crown shows until the event ends.
+        var screen = PlayIn(folder, new[] { "run 60" }.Concat(hair).Concat(new[] { "run 90", "screen", "pause", "away 3600", "resume", "run 30",
+            "tap UI Root/DailySpecialPanelView/CloseButton", "run 30" }).Concat(hair).Append("quit").ToArray());
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(item + "AssetNameLabel: \"Flower Crown\"", screens[1]);
+        var left = screens.Take(3).Skip(1).Select(x => System.Text.RegularExpressions.Regex.Match(x, "#1/QuestEventTimer: \"(\\d+)m(\\d+)s\"").Groups)
+            .Select(g => int.Parse(g[1].Value) * 60 + int.Parse(g[2].Value)).ToArray();
+        Assert.InRange(left[0], 3300, 3600);
+        Assert.True(left[1] < left[0]);
+        // An hour later the event is over and its item has left the list.
+        Assert.DoesNotContain("Flower Crown", screens[3]);
+        Assert.Contains(item + "AssetNameLabel", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
     public void FromLevelFourTheDressUpPhotographsTheOutfitIntoTheGallery()
     {
         var folder = NewFolder();
