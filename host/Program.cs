@@ -37,6 +37,8 @@ static class Program
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
         Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
             Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
+        // The poll server answers from the polls the game ships.
+        Server.PollServer.Start(Path.Combine(Path.GetDirectoryName(sheets), "Polljoy", "polls.json"));
         BuildArt();
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
@@ -145,6 +147,26 @@ static class Program
         new GameObject("DevManager(NGUI)").AddComponent<DebugConsoleButton>().enabled = false;
         // The bench the editor's inspector runs its database, preferences and download tests from.
         new GameObject("DebugComponent").AddComponent<Debugging.DebugComponent>();
+        // The engineering benches, each on its own object with what its inspector sets: a test
+        // texture and three materials to show the results, a camera rendering into a texture, a
+        // prefab to instantiate Count times.
+        new GameObject("SceneUtils").AddComponent<SceneUtils>();
+        new GameObject("ShaderCollection").AddComponent<ShaderCollection>();
+        new GameObject("ProducerConsumerTester").AddComponent<ProducerConsumerTester>();
+        var natives = new GameObject("NativePluginsDebugger").AddComponent<NativePluginsDebugger>();
+        natives.TestTexture = new Texture2D(64, 64, TextureFormat.RGBA32, true);
+        natives.TargetMat = new Material(Shader.Find("Unlit/Texture"));
+        natives.TargetMat2 = new Material(natives.TargetMat);
+        natives.TargetMat3 = new Material(natives.TargetMat);
+        var reader = new GameObject("RenderTextureReader").AddComponent<RenderTextureReader>();
+        reader.RTTexture = new RenderTexture(64, 64, 24, RenderTextureFormat.ARGB32);
+        reader.TheCamera = Child<Camera>(reader.transform, "Camera");
+        reader.TheCamera.targetTexture = (RenderTexture)reader.RTTexture;
+        reader.TheBaseSkinTexture = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+        reader.QuadMaterial = new Material(natives.TargetMat);
+        var prefabs = new GameObject("PrefabPerformanceTester").AddComponent<PrefabPerformanceTester>();
+        prefabs.PrefabForTest = (GameObject)Resources.Load("Views/UI/FurnitureActionPopover");
+        prefabs.Count = 10;
         new GameObject("NotificationController").AddComponent<NotificationController>();
         // Assets the build ships in Resources whose type the code reads back with a cast.
         foreach (var texture in new[] { "omg_splash", "omg_splash_comp", "new_bg_blue", "new_bg_green", "new_bg_pink", "new_bg_yellow" })
@@ -166,6 +188,8 @@ static class Program
         // Each boutique's shop, and its shop at each level of the expansion sheet.
         foreach (var shop in ShopPrefabs())
             BuildShopPrefab("Project/AssetBundles/" + shop);
+        foreach (var poll in new[] { PolljoyConstants.POLLJOY_APP_UI_MANAGER_16X9, PolljoyConstants.POLLJOY_APP_UI_MANAGER_3X2, PolljoyConstants.POLLJOY_APP_UI_MANAGER_4X3 })
+            BuildPollPrefab(poll);
         GameObject.PrefabBuilt -= BuildPrefab;
         GameObject.PrefabBuilt += BuildPrefab;
         new GameObject("AppDelegate").AddComponent<AppDelegate>();
@@ -209,6 +233,39 @@ static class Program
         var gridSystem = container.Find("GridSystem").GetComponent<BaseGridSystem>();
         gridSystem.OccupiedMatrix = container.Find("GridSystem/OccupiedMatrix").GetComponent<TileSystem>();
         gridSystem.OccupiedMatrix.CreateSystem(Rows, Columns);
+    }
+
+    /// <summary>The poll SDK's window prefab: the parts Polljoy finds by name (question, choices, close,
+    /// reward and thank-you parts), the buttons taking taps through PollSelectScript.</summary>
+    static void BuildPollPrefab(string path)
+    {
+        var ui = Resources.Load<GameObject>(path).transform;
+        var parts = new List<string>
+        {
+            PolljoyConstants.POLL_MAIN_PANEL, PolljoyConstants.POLL_BG, PolljoyConstants.POLL_OVERLAY, PolljoyConstants.POLL_TEXTURE,
+            PolljoyConstants.POLL_QUESTION_VIEW, PolljoyConstants.POLL_QUESTION, PolljoyConstants.POLL_OPEN_RESPONSE,
+            PolljoyConstants.POLL_SUBMIT_BUTTON_SUBMIT, PolljoyConstants.POLL_CLOSE_BUTTON_COLOR, PolljoyConstants.POLL_CLOSE_BUTTON_TEXTURE,
+            PolljoyConstants.POLL_REWARD_VIEW, PolljoyConstants.POLL_REWARD_BUTTON, PolljoyConstants.POLL_EARN_VIEW,
+            PolljoyConstants.POLL_EARN_VIEW_EARN_LABEL, PolljoyConstants.POLL_COLLECT_EARN_VIEW, PolljoyConstants.POLL_COLLECT_EARN_COUNT,
+            PolljoyConstants.POLL_DEFAULT_REWARD_ICON, PolljoyConstants.POLL_THANKS_BUTTON_LABEL,
+        };
+        var buttons = new List<string>
+        {
+            PolljoyConstants.POLL_CLOSE_BUTTON, PolljoyConstants.POLL_SUBMIT_BUTTON, PolljoyConstants.POLL_COLLECT_REWARD_BUTTON,
+            PolljoyConstants.POLL_IMAGEPOLL_MAIN_TEXTURE, PolljoyConstants.POLL_IMAGEPOLL_CONFIRM_BUTTON,
+        };
+        for (var i = 1; i <= 4; i++)
+            buttons.Add(PolljoyConstants.POLL_IMAGEPOLL_TEXTURE + i);
+        foreach (var part in parts) ui.Find(part);
+        foreach (var button in buttons) ui.Find(button).gameObject.AddComponent<PollSelectScript>();
+        // A choice: its option takes the tap, its button shows the choice in its label.
+        for (var i = 1; i <= 4; i++)
+        {
+            var option = ui.Find(PolljoyConstants.POLL_MC_OPTION_PREFIX + i);
+            option.gameObject.AddComponent<PollSelectScript>();
+            var button = option.Find(PolljoyConstants.POLL_MC_BUTTON_PREFIX + i);
+            button.GetComponent<QuestionUIManger>().Label = button.Find(PolljoyConstants.POLL_MC_LABEL_PREFIX + i).gameObject;
+        }
     }
 
     /// <summary>What a component's prefab holds beyond its fields that the code reads: children as a
@@ -361,7 +418,13 @@ static class Program
                     .SelectMany(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                         .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item)).Select(m => (c, m))).ToList();
                 if (actions.Count == 0) throw new ArgumentException("no context menu item \"" + item + "\"");
-                actions[0].m.Invoke(actions[0].c, null);
+                // An action's own exception is reported as the inspector shows it (a native library this
+                // machine lacks: DllNotFoundException).
+                try { actions[0].m.Invoke(actions[0].c, null); }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    throw new InvalidOperationException(e.InnerException.GetType().Name + ": " + e.InnerException.Message.Split('\n')[0].Trim());
+                }
                 RunFrame();
                 break;
             case "tapscreen":
@@ -399,6 +462,7 @@ static class Program
                 break;
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
+                if (Polljoy.polljoyUI != null) Print(Polljoy.polljoyUI.transform, "Polljoy", Polljoy.polljoyUI.name);
                 if (GUILayout.Drawn.Count > 0) Console.WriteLine("[GUI]");
                 foreach (var button in GUILayout.Drawn) Console.WriteLine("  GUI/" + button.Replace('\n', ' ') + ": button");
                 break;
