@@ -46,15 +46,16 @@ public class HostQuestsTests
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
-            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
-        // The mystery boxes pop up at the start, the set whose bundle the level-2 start downloaded showing its progress; the
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 3", "screen", "quit");
+        // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
         // contents the player lacks bought with a ticket complete it, which pays its reward.
         // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
         // unpaid; the deal collector shows the reward set its page earns.
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
         const string mystery = "UI Root/MysteryPanelView/";
         const string contents = mystery + "MysterySetContentList/MysteryContentElementView#";
-        var fourth = PlayIn(folder, "run 900", "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
+        var fourth = PlayIn(folder, "run 900", "wait 2", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
+            "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
             "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
             "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
@@ -153,18 +154,22 @@ public class HostQuestsTests
     }
 
     [Fact]
-    public void APollFromThePollServerIsShownAndItsAnswerPaysItsReward()
+    public void APollFromThePollServerIsShownAndItsAnswerPaysItsRewardButNotAnAnswerOtherThanTheRewardedOne()
     {
         const string poll = "PolljoyUI_16x9(Clone)/";
         var screen = Play("run 60", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager", "tap GUI/Game Dev Tester", "tap GUI/Polljoy", "run 10", "screen",
-            "tap " + poll + "PollMCOption3", "run 10", "tap " + poll + "PollCollectRewardButton", "run 10", "screen", "quit");
+            "tap " + poll + "PollMCOption3", "run 10", "tap " + poll + "PollCollectRewardButton", "run 10", "screen",
+            "tap " + poll + "PollMCOption1", "run 10", "tap " + poll + "PollCloseButton", "run 10", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains(poll + "PollQuestion: \"Which look should the boutique carry more of?\"", screens[1]);
         Assert.Contains(poll + "PollMCOption3/PollMCButton3/PollMCLabel3: \"Dresses\"", screens[1]);
-        // The answer goes to the poll server, whose reply pays the poll's 2 gems.
-        Assert.DoesNotContain("[Polljoy]", screens[2]);
+        // The answer goes to the poll server, whose reply pays the poll's 2 gems; the next poll follows.
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"3\"", screens[2]);
+        Assert.Contains(poll + "PollMCOption1/PollMCButton1/PollMCLabel1: \"No\"", screens[2]);
+        // Its 100 coins are for "Yes" only.
+        Assert.DoesNotContain("[Polljoy]", screens[3]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
