@@ -333,7 +333,7 @@ public class ContestService
         get { return _globalGroupTypeList ?? (_globalGroupTypeList = _userDataService.Connection.Table<GlobalGroup>().ToList()); }
     }
 
-    /// <summary>The meta of the outfit being worn: "items;pose;expression" as ResolveMetaStrintoItemIdBeta reads them.</summary>
+    /// <summary>The meta of the outfit being worn: "items;pose;expression;key" as ResolveMetaStrintoItemIdBeta reads them, the key being the player's id (the top ten's names are by it).</summary>
     public string GetCurrentDressingMeta()
     {
         var manager = GameController.Instance.MainMenuViewModel.DressupViewModel._dressupManager as DressupViewModel.CharacterDressupManager;
@@ -345,7 +345,7 @@ public class ContestService
         UserCharacter userCharacter = _userDataService.GetUserCharacterByCharacterId(manager.Character.CharacterId);
         Pose pose = _userDataService.GetUserCharacterEquippedPose(userCharacter);
         Expression expression = _userDataService.GetUserCharacterEquippedExpression(userCharacter);
-        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray()) + ";" + (pose != null ? pose.PoseId : -1) + ";" + (expression != null ? expression.ExpressionId : -1);
+        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray()) + ";" + (pose != null ? pose.PoseId : -1) + ";" + (expression != null ? expression.ExpressionId : -1) + ";" + DynamoDBService.UserId;
     }
 
     /// <summary>Time left before a submitted item can be submitted again; none for an item the player has not unlocked.</summary>

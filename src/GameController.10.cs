@@ -41,11 +41,11 @@ public partial class GameController
     }
 
     /// <summary>
-    /// Google sign-in is a host that answers "not signed in", so no sign-in is tried.
+    /// Google sign-in is tried at the start once the player has reached the scene's sign-in prompt level.
     /// </summary>
     public bool CanTryGoogleLogin
     {
-        get { return false; }
+        get { return UserDataService.UserData.UserLevel >= GoogleSignInPromptLevel; }
     }
 
     /// <summary>

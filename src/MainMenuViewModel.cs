@@ -489,6 +489,7 @@ public partial class MainMenuViewModel : BaseViewModel
                     StatisticsService.LogFacebookIssue();
                 }
             }
+            UIThreadDispatcher.Instance.EnqueueOnMainThread(AutoSignInGooglePlay());
             message = "MainMenuLog:success";
 
             Subscribe<ResumeGameMessage>(ResumeGame);

@@ -90,15 +90,23 @@ public partial class UserDataService
 	}
 
 	/// <summary>
-	/// Asks the contest server for the player's result in a contest and the top ten. The server is
-	/// not reachable, so the callback is told it failed.
+	/// Asks the contest server for the player's result in a contest and the top ten (through
+	/// ContestService); the callback gets the player's entry with its ranking, and fails without one.
 	/// </summary>
 	public void UpdateContestAndTopTen(string clubId, int contestId, int page, bool includeTopTen, Action<bool, UserContest> callback)
 	{
-		if (callback != null)
+		ContestService contestService = GameController.Instance.ContestService;
+		Contest contest = contestService.GetContest(contestId);
+		if (contest == null)
 		{
 			callback(false, null);
+			return;
 		}
+		contestService.UpdateContestAndTopTen(contest, (success, errorCode) =>
+		{
+			UserContest userContest = contestService.GetUserContest(contestId);
+			callback(success && userContest != null, userContest);
+		});
 	}
 
 	/// <summary>The catalogue entry a worn item is sold as.</summary>

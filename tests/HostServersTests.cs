@@ -30,19 +30,22 @@ public class HostServersTests
     };
 
     [Fact]
-    public void PlayGamesOpensFromSettingsAndItsAchievementsSignALocalPlayerInAndSendTheEarnedOnes()
+    public void PlayGamesSignsInAtTheStartWithTheEarnedAchievementsUntilThePlayerSignsOutInItsPanel()
     {
-        var screen = PlayIn(LevelSixFolder(), [.. PastThePopups,
-            "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30",
-            "tap UI Root/SettingsView/GooglePlayButton", "run 30", "screen",
-            "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit"]);
+        var folder = LevelSixFolder();
+        string[] panel = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30", "tap UI Root/SettingsView/GooglePlayButton", "run 30"];
+        var first = PlayIn(folder, [.. panel, "screen", "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit"]);
+        var second = PlayIn(folder, [.. panel, "tap UI Root/GooglePanelView/SignInOutButton", "run 10", "screen", "quit"]);
+        var third = PlayIn(folder, "run 90", "quit");
 
-        Assert.Contains("UI Root/GooglePanelView/SignInOutButton: button", screen);
-        Assert.Contains("Google Play Games: signed in", screen);
-        // Level 6 has earned app.db's level-2 achievement; the achievements screen follows the sign-in.
-        Assert.Contains("Google Play Games: achievement ach_rising_star Rising Star", screen);
-        Assert.Contains("Google Play Games: the achievements screen (1 unlocked)", screen);
-        Assert.DoesNotMatch(NoUnexpectedException, screen);
+        Assert.Contains("UI Root/GooglePanelView/SignInOutButton: button", first);
+        // Level 6 has earned app.db's level-2 achievement, sent at the start's sign-in.
+        Assert.Contains("Google Play Games: signed in", first.Substring(0, first.IndexOf("> tap")));
+        Assert.Contains("Google Play Games: achievement ach_rising_star Rising Star", first);
+        Assert.Contains("Google Play Games: the achievements screen (1 unlocked)", first);
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"You are signed out of Google Play Games.\"", second);
+        Assert.DoesNotContain("Google Play Games: signed in", third);
+        Assert.DoesNotMatch(NoUnexpectedException, first + second + third);
     }
 
     const string Contest = "UI Root/MainMenuView/UINavigationController/ContestView/";
@@ -171,6 +174,54 @@ public class HostServersTests
         Assert.Contains(Contest + "GlobalGroupCollectionView/GlobalGroupElementView/Sprite1: sprite US", screen);
         Assert.Contains("Application.OpenURL: https://example.invalid/group", screen);
         Assert.DoesNotContain("No cell view found", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void AFinishedContestsWinnerWoreItemsThatItsPanelSellsForGemsExceptACollectionsItem()
+    {
+        var folder = LevelSixFolder();
+        // Mia won Winter Gala in the Cotton Tee and the Sundress (a mystery collection's item).
+        File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"next_record_id\":51,\"entries\":[{\"record_id\":50,\"contest_id\":20001,\"user_id\":\"Mia\"," +
+            "\"name\":\"Mia\",\"meta\":\"1001,1003;-1;-1;Mia\",\"votes\":10,\"shown\":10}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
+        const string panel = "UI Root/WinnerItemsPanelView/CollectionView/WinnerItemsElementView#";
+        var screen = PlayIn(folder, [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+            "alert yes", "tap " + Contest + "BtnResult", "run 30", "tap " + Contest + "BtnBuyWinnerItems", "run 30", "screen",
+            "tap " + panel + "1/BuyBtn", "run 30", "tap UI Root/WinnerItemsPanelView/UnlockButton", "run 30", "screen", "quit"]);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(panel + "1/InfoName: \"Cotton Tee\"", screens[1]);
+        Assert.Contains(panel + "2/LockMessage: \"Collection\"", screens[1]);
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"98\"", screens[2]);
+        Assert.DoesNotContain(panel + "1/BuyBtn", screens[2]);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Collection Item\"", screens[2]);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            Assert.Equal("1001", save.ExecuteScalar<string>("SELECT group_concat(unlock_id) FROM user_unlock_item WHERE unlock_id IN (1001, 1003)"));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void ABoutiqueContestIsEnteredWhenItsRequirementIsMetAndTheBoutiquesPhotoSubmittedForItsKey()
+    {
+        var folder = LevelSixFolder();
+        var screen = PlayIn(folder, [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+            // The contest view opens on the vote tab, where no contest is in its voting hours.
+            "alert yes", "tap " + Contest + "BtnEnter", "run 30",
+            "tap " + Contest + "MainMenuContestList/ContestElementView#2/BtnSelf", "run 10", "tap " + Contest + "BtnGo", "run 60", "tap UI Root/ContestTipView/CloseButton", "run 10",
+            // The decorating view's snap shows the requirements; when they are met, the contest view takes the boutique's photo.
+            "tap UI Root/MainMenuView/UINavigationController/DecorateView/BtnSnap", "run 60", "screen", "tap UI Root/ContestRequirementPanelView/EnterContestButton", "run 60",
+            "tap " + Contest + "BtnSnap", "run 30", "tap " + Contest + "BtnSubmit", "run 30", "screen", "quit"]);
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("ContestElementView#2/LabelTitle: \"Cozy Corners\"", screen);
+        Assert.Contains("ContestRequirementElementView/LabelFulFill: \"1/1\"", screens[1]);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Submitted\"", screens[2]);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+        {
+            Assert.Equal(9, save.ExecuteScalar<int>("SELECT user_key FROM user_data"));
+            Assert.Equal(1, save.ExecuteScalar<int>("SELECT submitted_count FROM user_contest WHERE contest_id = 30002"));
+        }
+        Assert.Contains("\"contest_id\":30002", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -1,5 +1,5 @@
 // Google Play Games sign-in, achievements and leaderboards. The sign-in host is a stand-in: when
-// the player asks to sign in, a local player is signed in; the achievements (app.db's achievement
+// the player asks to sign in, or at the start unless they signed out, a local player is signed in; the achievements (app.db's achievement
 // rows) and leaderboard scores sent while signed in are recorded in play_games.txt in the data
 // folder instead of reaching Google.
 using System.IO;
@@ -67,14 +67,14 @@ namespace SellaZo.Services
             }
         }
 
-        /// <summary>Signs in at start without asking, unless the player signed out before.</summary>
+        /// <summary>Signs in at start without asking, unless the player signed out before; then sends the earned achievements.</summary>
         public void AutoSignInGooglePlay()
         {
             if (UserConfigService.Instance.GetBool(UserConfigKey.GooglePlayGameExplicitlySignOut))
             {
                 return;
             }
-            SignIn(null, null);
+            SignIn(status => CheckUnlockableAchievements(), null);
         }
 
         /// <summary>Signs out and remembers it, so the next start does not sign in by itself.</summary>
