@@ -238,6 +238,7 @@ public class ProfilePanelViewModel : BaseNetworkViewModel
         {
             return _ConnectFacebookCommand ?? (_ConnectFacebookCommand = new MvxCommand(() =>
             {
+                FacebookService.Login();
                 ConnectedFacebook = FacebookService.Inited && FacebookService.Me != null;
                 if (!ConnectedFacebook)
                 {
@@ -249,7 +250,11 @@ public class ProfilePanelViewModel : BaseNetworkViewModel
 
     public ICommand DisconnectFacebookCommand
     {
-        get { return _DisconnectFacebookCommand ?? (_DisconnectFacebookCommand = new MvxCommand(() => ConnectedFacebook = false)); }
+        get { return _DisconnectFacebookCommand ?? (_DisconnectFacebookCommand = new MvxCommand(() =>
+        {
+            FacebookService.Logout();
+            ConnectedFacebook = false;
+        })); }
     }
 
     /// <summary>Sends the profile again after the player's picture has changed.</summary>

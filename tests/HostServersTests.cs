@@ -84,16 +84,19 @@ public class HostServersTests
     }
 
     [Fact]
-    public void TheProfilesNameEditIsKeptByTheServerAcrossARestart()
+    public void TheProfilesNameEditIsKeptByTheServerAcrossARestartAndItsFacebookConnectSignsALocalPlayerIn()
     {
         const string profile = "UI Root/ProfilePanelView/";
         var folder = LevelSixFolder();
         string[] open = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60"];
-        var first = PlayIn(folder, open.Concat(new[] { "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10", "quit" }).ToArray());
-        var second = PlayIn(folder, open.Concat(new[] { "screen", "quit" }).ToArray());
+        var first = PlayIn(folder, [.. open, "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10",
+            "tap " + profile + "ConnectFacebookButton", "run 10", "quit"]);
+        var second = PlayIn(folder, [.. open, "screen", "quit"]);
 
         Assert.Contains(profile + "ProfileStatusList/ProfileStatusElementView#1/InformationLabel: \"6\"", first);
         Assert.Contains(profile + "UserNameLabel: \"Player ", first);
+        Assert.Contains("Facebook: signed in", first);
+        Assert.DoesNotContain("Can't connect to Facebook", first);
         Assert.Contains(profile + "UserNameLabel: \"Ava\"", second);
         Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
@@ -129,16 +132,19 @@ public class HostServersTests
     }
 
     [Fact]
-    public void TheChatConnectsToTheServerAndALineTypedInTheStatusBarIsSent()
+    public void TheChatConnectsToTheServerAndALineTypedInTheStatusBarIsSentButAnEmptyOneIsNot()
     {
         const string status = "UI Root/MainMenuView/StatusBarView/";
         var folder = LevelSixFolder();
-        var screen = PlayIn(folder, [.. PastThePopups, "tap " + status + "SocialBtn3", "run 30",
+        var screen = PlayIn(folder, [.. PastThePopups, "tap " + status + "SocialBtn3", "run 30", "tap " + status + "UserMessageSendButton", "run 10",
             "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "screen", "quit"]);
 
         Assert.Contains("Connection: True", screen);
+        Assert.Single(screen.Split("Try Send MSG: ").Skip(1));
         Assert.Contains("Try Send MSG: Hello", screen);
         Assert.Contains(status + "ChatList/ChatElementView/LabelMessage: \"Hello\"", screen);
+        Assert.DoesNotContain(status + "ChatList/ChatElementView#2", screen);
+        Assert.Single(File.ReadAllText(Path.Combine(folder, "data", "game_server.json")).Split("\"message\":").Skip(1));
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }

@@ -4,31 +4,47 @@ using UnityEngine;
 namespace SellaZo.Services
 {
 	/// <summary>
-	/// The player's Facebook sign-in. Sign-in is not part of this build: the SDK is never
-	/// initialised and nobody is signed in, so there is no Facebook id, user or picture.
+	/// The player's Facebook sign-in. The SDK is not part of this build: this stand-in signs a
+	/// local player in when the player asks (Login, from the profile), for this session; the id is
+	/// the device's user id. There is no picture to fetch.
 	/// View models expose the one instance (Instance) to their views.
 	/// </summary>
 	public class FacebookService
 	{
 		public static readonly FacebookService Instance = new FacebookService();
 
+		private static bool _signedIn;
+
 		public static bool Inited
 		{
-			get { return false; }
+			get { return _signedIn; }
 		}
 
 		public static string FacebookId
 		{
-			get { return string.Empty; }
+			get { return _signedIn ? DynamoDBService.UserId : string.Empty; }
 		}
 
-		/// <summary>Raised when the signed-in user's picture arrives (never: nobody is signed in).</summary>
+		/// <summary>Raised when the signed-in user's picture arrives (never: the stand-in has none).</summary>
 		public event Action<Texture2D> OnProfilePicChanged;
 
-		/// <summary>The signed-in user; null when not signed in.</summary>
+		/// <summary>The signed-in user (their id); null when not signed in.</summary>
 		public object Me
 		{
-			get { return null; }
+			get { return _signedIn ? FacebookId : null; }
+		}
+
+		/// <summary>Signs the local player in, as the SDK's login dialog would on the player's yes.</summary>
+		public void Login()
+		{
+			_signedIn = true;
+			Debug.Log("Facebook: signed in " + FacebookId);
+		}
+
+		/// <summary>Signs the player out.</summary>
+		public void Logout()
+		{
+			_signedIn = false;
 		}
 
 		/// <summary>The signed-in user's picture; null until one has been fetched.</summary>
