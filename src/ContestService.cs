@@ -219,11 +219,11 @@ public class ContestService
         return GetEnterList().Count(x => !HasJoinContest(x.ContestId));
     }
 
-    /// <summary>The contests in their voting time: started, and the voting hours after the entries are not over.</summary>
+    /// <summary>The contests in their voting time: the entries are closed, and the voting hours after them are not over.</summary>
     public List<Contest> GetVoteList()
     {
         int now = ServerTime;
-        return ContestDictionary.Values.Where(x => x.StartTimestamp <= now && VotingEndTimestamp(x) > now).ToList();
+        return ContestDictionary.Values.Where(x => x.EndTimestamp <= now && VotingEndTimestamp(x) > now).ToList();
     }
 
     /// <summary>The contests that have not started yet.</summary>
@@ -333,7 +333,7 @@ public class ContestService
         get { return _globalGroupTypeList ?? (_globalGroupTypeList = _userDataService.Connection.Table<GlobalGroup>().ToList()); }
     }
 
-    /// <summary>The meta of the outfit being worn: "items;pose;expression" as ResolveMetaStrintoItemIdBeta reads them.</summary>
+    /// <summary>The meta of the outfit being worn: "items;pose;expression;key" as ResolveMetaStrintoItemIdBeta reads them, the key being the player's id (the top ten's names are by it).</summary>
     public string GetCurrentDressingMeta()
     {
         var manager = GameController.Instance.MainMenuViewModel.DressupViewModel._dressupManager as DressupViewModel.CharacterDressupManager;
@@ -345,7 +345,7 @@ public class ContestService
         UserCharacter userCharacter = _userDataService.GetUserCharacterByCharacterId(manager.Character.CharacterId);
         Pose pose = _userDataService.GetUserCharacterEquippedPose(userCharacter);
         Expression expression = _userDataService.GetUserCharacterEquippedExpression(userCharacter);
-        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray()) + ";" + (pose != null ? pose.PoseId : -1) + ";" + (expression != null ? expression.ExpressionId : -1);
+        return string.Join(",", worn.Select(x => x.ItemId.ToString()).ToArray()) + ";" + (pose != null ? pose.PoseId : -1) + ";" + (expression != null ? expression.ExpressionId : -1) + ";" + DynamoDBService.UserId;
     }
 
     /// <summary>Time left before a submitted item can be submitted again; none for an item the player has not unlocked.</summary>
@@ -454,6 +454,8 @@ public class ContestService
                 contest.EndTimestamp = ToInt(row["end"]);
                 contest.StartTime = new DateTime(1970, 1, 1).AddSeconds(contest.StartTimestamp);
                 contest.EndTime = new DateTime(1970, 1, 1).AddSeconds(contest.EndTimestamp);
+                // A background downloaded earlier (by its bundle tag) marks the fresh row.
+                contest.IsContestBGDownloaded = GameController.Instance.OmgBundleUpdateService.IsContestBgDownloaded(contest);
                 ContestDictionary[contest.ContestId] = contest;
             }
             callback(true, 0);
@@ -593,7 +595,7 @@ public class ContestService
         });
     }
 
-    /// <summary>Sends a vote; onDone gets both entries' record id, ratio (votes in percent of times shown) and rank as text.</summary>
+    /// <summary>Sends a vote; onDone gets both entries' record id, ratio and rank as text.</summary>
     public void Vote(Contest contest, int winnerRecordId, int loserRecordId, Action<Hashtable, Hashtable, bool> onDone, Action<int> onError, bool byCheat = false, bool isDemo = false)
     {
         Dictionary<string, string> fields = ContestFields(contest);
@@ -613,14 +615,16 @@ public class ContestService
                 userContest.VotedCount++;
                 userContest.Save();
             }
-            onDone(VoteData((Hashtable)result["winner"], 1), VoteData((Hashtable)result["loser"], 2), GetContestEnterRemainingTimeSecs(contest) <= 0 && AllFinishContestList.Contains(contest));
+            int total = Math.Max(1, ToInt(result["total_user"]));
+            onDone(VoteData((Hashtable)result["winner"], total), VoteData((Hashtable)result["loser"], total), GetContestEnterRemainingTimeSecs(contest) <= 0 && AllFinishContestList.Contains(contest));
         });
     }
 
-    private static Hashtable VoteData(Hashtable entry, int rank)
+    /// <summary>An entry's record id, rank, and ratio: the share of the entries ranked at or above it, in percent.</summary>
+    private static Hashtable VoteData(Hashtable entry, int total)
     {
-        int shown = Math.Max(1, ToInt(entry["shown"]));
-        return new Hashtable { { "record_id", ToInt(entry["record_id"]).ToString() }, { "ratio", (ToInt(entry["votes"]) * 100 / shown).ToString() }, { "rank", rank.ToString() } };
+        int rank = ToInt(entry["rank"]);
+        return new Hashtable { { "record_id", ToInt(entry["record_id"]).ToString() }, { "ratio", (rank * 100 / total).ToString() }, { "rank", rank.ToString() } };
     }
 
     /// <summary>Skips a pair: nothing is counted; onDone gets the first entry and both ratios as zero.</summary>

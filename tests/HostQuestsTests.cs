@@ -28,9 +28,11 @@ public class HostQuestsTests
     }
 
     [Fact]
-    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardAndItOpensTheMysteryBoxesAndItsDeal()
+    public void AQuestsTaskIsSkippedForGemsTheNextQuestFollowsItsRewardOpensTheMysteryBoxesAndSetsAndItsDealReachesVip()
     {
         var folder = NewFolder();
+        HostToolsTests.Bundle(folder, "mystery_set_1", "mystery_set_1.bun", "Images/2x/MysterySet/1.jpg", "jpg");
+        HostToolsTests.Bundle(folder, "mystery_set_1", "mystery_set_1_icon.bun", "Images/2x/MysterySet/Icon/1.jpg", "jpg");
         const string tasks = Quests + "TaskPanel/TaskList/";
         const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
         var first = PlayIn(folder, After(FirstStory, "set " + Quests + "CityToggle true", "run 5", "screen",
@@ -44,14 +46,26 @@ public class HostQuestsTests
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
-            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "screen", "quit");
-        // The mystery boxes pop up at the start; 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 3", "screen", "quit");
+        // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
+        // contents the player lacks bought with a ticket complete it, which pays its reward.
+        // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
         // unpaid; the deal collector shows the reward set its page earns.
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
-        var fourth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
+        const string mystery = "UI Root/MysteryPanelView/";
+        const string contents = mystery + "MysterySetContentList/MysteryContentElementView#";
+        var fourth = PlayIn(folder, "run 900", "wait 2", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
+            "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
+            "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
+            "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
-        var screens = (first + second + third + fourth).Split("> screen");
+        // In cheat mode the deal is granted without the store: its 10 VIP points reach VIP 1, whose reward (a Display Table)
+        // is granted and the VIP level-up panel collects it.
+        var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
+            "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "quit");
+        var screens = (first + second + third + fourth + fifth).Split("> screen");
 
         // The city toggle draws the list again for this city.
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"Grand Opening\"", screens[1]);
@@ -78,17 +92,26 @@ public class HostQuestsTests
             Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
         else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
-        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[10]);
-        Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[10]);
-        Assert.Contains("UI Root/SpecialDealView/RemainingTimeLabel: \"1d23h", screens[10]);
-        Assert.Contains("SpecialDealItemList/SpecialDealElementView#1/InfoName: \"Party Dress\"", screens[10]);
-        Assert.Contains("UI Root/AlertView/TitleLabel: \"Purchase Failed\"", screens[11]);
-        Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[12]);
-        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[13]);
-        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[13]);
+        Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"[4D4D4D]2 of 3[-]\"", screens[10]);
+        Assert.Contains(mystery + "CountLabel: \"[17CC39]Completed[-]\"", screens[11]);
+        Assert.Contains(mystery + "SetRewardName: \"Star Collection collection complete!", screens[11]);
+        Assert.Equal(Wallet(screens[10], "GemContainer/GemLabel") + 10, Wallet(screens[11], "GemContainer/GemLabel"));
+        Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[12]);
+        Assert.Contains("UI Root/SpecialDealView/LocalPrice: \"$1.99\"", screens[12]);
+        Assert.Contains("UI Root/SpecialDealView/RemainingTimeLabel: \"1d23h", screens[12]);
+        Assert.Contains("SpecialDealItemList/SpecialDealElementView#1/InfoName: \"Party Dress\"", screens[12]);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Purchase Failed\"", screens[13]);
+        Assert.Contains(collector + "UnlockDealLabel: \"Collect 4 more deals to unlock\"", screens[14]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealName: \"Party Set\"", screens[15]);
+        Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[15]);
+        Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[16]);
+        Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+            Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
         Assert.DoesNotMatch(NoUnexpectedException, fourth);
+        Assert.DoesNotMatch(NoUnexpectedException, fifth);
     }
 
     [Fact]
@@ -109,6 +132,44 @@ public class HostQuestsTests
         Assert.Contains(shop + "PackageList/IapElementView#2/PriceLabel: \"$4.99\"", screens[2]);
         // Closed, the shop opens again on the gem tab.
         Assert.Contains(shop + "PackageList/IapElementView#1/GainLabel: \"10 Gems\"", screens[3]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void TheTimedVideoOfferShowsOnceItsImagesAreServedAndItsVideoPaysTheOffer()
+    {
+        var folder = NewFolder();
+        foreach (var image in new[] { "offer_icon.png", "more_gems.png", "more_coins.png" })
+            HostToolsTests.Bundle(folder, "ads-offer", image + ".bun", "ads_offer/" + image, "png");
+        var screen = PlayIn(folder, "run 100", "wait 2", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AdsOfferButton", "run 10", "screen",
+            "tap UI Root/AdsOfferPanelView/VideoAdsButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        var offer = Regex.Match(screens[1], "AdsOfferPanelView/Description: \"Watch a video for (\\d+) free (gems|coins)\"");
+        Assert.True(offer.Success);
+        var wallet = offer.Groups[2].Value == "gems" ? "GemContainer/GemLabel: \"" + (1 + int.Parse(offer.Groups[1].Value)) : "CoinContainer/CoinLabel: \"" + (100 + int.Parse(offer.Groups[1].Value));
+        Assert.DoesNotContain("[AdsOfferPanelView]", screens[2]);
+        Assert.Contains("StatusBarView/" + wallet + "\"", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
+    [Fact]
+    public void APollFromThePollServerIsShownAndItsAnswerPaysItsRewardButNotAnAnswerOtherThanTheRewardedOne()
+    {
+        const string poll = "PolljoyUI_16x9(Clone)/";
+        var screen = Play("run 60", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager", "tap GUI/Game Dev Tester", "tap GUI/Polljoy", "run 10", "screen",
+            "tap " + poll + "PollMCOption3", "run 10", "tap " + poll + "PollCollectRewardButton", "run 10", "screen",
+            "tap " + poll + "PollMCOption1", "run 10", "tap " + poll + "PollCloseButton", "run 10", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains(poll + "PollQuestion: \"Which look should the boutique carry more of?\"", screens[1]);
+        Assert.Contains(poll + "PollMCOption3/PollMCButton3/PollMCLabel3: \"Dresses\"", screens[1]);
+        // The answer goes to the poll server, whose reply pays the poll's 2 gems; the next poll follows.
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"3\"", screens[2]);
+        Assert.Contains(poll + "PollMCOption1/PollMCButton1/PollMCLabel1: \"No\"", screens[2]);
+        // Its 100 coins are for "Yes" only.
+        Assert.DoesNotContain("[Polljoy]", screens[3]);
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
