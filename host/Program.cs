@@ -502,8 +502,12 @@ static class Program
         }
     }
 
+    /// <summary>A frame. The start's bundle update steps run on worker threads, which on a device have
+    /// real time between frames: while the start view shows, a frame first lets them finish (up to 1 s).</summary>
     static void RunFrame()
     {
+        if (GameObject.Find("UI Root") != null && Views().OfType<StartView>().Any())
+            System.Threading.SpinWait.SpinUntil(() => EvdaFen.Threading.ThreadService.SmartThreadPool.IsIdle, 1000);
         PlayerLoop.RunFrame(FrameTime);
     }
 
