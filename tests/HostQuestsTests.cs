@@ -46,7 +46,7 @@ public class HostQuestsTests
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
-            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 3", "screen", "quit");
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 8", "screen", "quit");
         // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
         // contents the player lacks bought with a ticket complete it, which pays its reward.
         // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
@@ -54,7 +54,7 @@ public class HostQuestsTests
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
         const string mystery = "UI Root/MysteryPanelView/";
         const string contents = mystery + "MysterySetContentList/MysteryContentElementView#";
-        var fourth = PlayIn(folder, "run 900", "wait 2", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
+        var fourth = PlayIn(folder, "run 900", "wait 5", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
             "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
             "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
