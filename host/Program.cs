@@ -37,6 +37,10 @@ static class Program
         Server.BundleServer.Start(Path.Combine(Path.GetDirectoryName(dataFolder), "bundles"));
         Server.GameServer.Start("contest-api.example/dev/", Path.Combine(dataFolder, "game_server.json"),
             Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB)));
+        // The config server beside it answers from the settings the game ships, copied into the data folder when absent.
+        var remoteConfig = Path.Combine(dataFolder, "remote_config.json");
+        if (!File.Exists(remoteConfig)) File.Copy(Path.Combine(Path.GetDirectoryName(sheets), "remote_config.json"), remoteConfig);
+        Server.ConfigServer.Start("contest-api.example/dev/", remoteConfig);
         // The poll server answers from the polls the game ships.
         Server.PollServer.Start(Path.Combine(Path.GetDirectoryName(sheets), "Polljoy", "polls.json"));
         BuildArt();
@@ -177,8 +181,9 @@ static class Program
         gameController.DialogCamera = dialogCamera;
         // The dialog and orthographic cameras' light mode 0 (the scene's colour is not known: white).
         gameController.DialogAmbientLights = new[] { Color.white };
-        // The scene turns the daily special feature on.
+        // The scene turns the daily special feature on, and the contest winner's items (a remote config key no stand-in answers yet).
         gameController.DailySpecialFeature = true;
+        gameController.EnableContestWinnerItem = true;
         // The tile brushes: index 0 paints a free square.
         var brushes = new OccupiedBrushSettings();
         brushes.OccupiedBrushes = new List<Brush> { new Brush { tilesetIndex = 0, solid = false } };

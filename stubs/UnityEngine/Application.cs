@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: paths inside a data folder the host sets, log events,
-// OpenURL (logged, nothing opens), Quit.
+// OpenURL (logged and handed to the device's browser stand-in, DeviceApps, which records it), Quit.
 using System;
 using System.IO;
 
@@ -11,7 +11,7 @@ namespace UnityEngine
 
         static string folder;
 
-        /// <summary>Not Unity API: points dataPath ("Assets"), streamingAssetsPath, persistentDataPath
+        /// <summary>Not Unity API: points dataPath ("Assets"), persistentDataPath
         /// ("Persistent") and temporaryCachePath ("Cache") into this folder.</summary>
         public static void SetDataFolder(string path)
         {
@@ -31,7 +31,6 @@ namespace UnityEngine
         }
 
         public static string dataPath { get { return Path.Combine(dataFolder, "Assets").Replace('\\', '/'); } }
-        public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         public static string persistentDataPath { get { return Path.Combine(dataFolder, "Persistent").Replace('\\', '/'); } }
         public static string temporaryCachePath { get { return Path.Combine(dataFolder, "Cache").Replace('\\', '/'); } }
 
@@ -47,7 +46,7 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); DeviceApps.OpenWebPage(url); }
 
         public static void Quit()
         {
