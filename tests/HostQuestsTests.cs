@@ -46,7 +46,7 @@ public class HostQuestsTests
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
-            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 8", "screen", "quit");
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 15", "screen", "quit");
         // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
         // contents the player lacks bought with a ticket complete it, which pays its reward.
         // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
@@ -54,7 +54,7 @@ public class HostQuestsTests
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
         const string mystery = "UI Root/MysteryPanelView/";
         const string contents = mystery + "MysterySetContentList/MysteryContentElementView#";
-        var fourth = PlayIn(folder, "run 900", "wait 5", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
+        var fourth = PlayIn(folder, "run 900", "wait 10", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
             "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
             "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
@@ -82,7 +82,9 @@ public class HostQuestsTests
         Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Sundress\"", screens[6]);
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"A Special Visitor\"", screens[7]);
         Assert.Contains(Quests + "QuestCompletedPanel/QuestCompletedList/QuestCompletedElementView/LabelQuestTitle: \"Grand Opening\"", screens[8]);
-        Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick 2 Boxes!\"", screens[9]);
+        // Three picks a day, one more at the weekend (MysteryBoxConfig); one box is open.
+        var weekend = DateTime.UtcNow.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday;
+        Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick " + (weekend ? 3 : 2) + " Boxes!\"", screens[9]);
         var reward = Regex.Match(screens[9], "LastRewardType: \"Last reward: (\\w+)\"").Groups[1].Value;
         // A cash or gem box adds its amount to the wallet as it was before; a ticket or XP box pays its own.
         int Wallet(string at, string label) => int.Parse(Regex.Match(at, "StatusBarView/" + label + ": \"(\\d+)\"").Groups[1].Value);
