@@ -7,6 +7,7 @@ using Xunit;
 using static HostTests;
 
 // Decorating and the boutiques as a player reaches them (tests/HostTests.cs has the helpers).
+[Collection("Host")]
 public class HostDecoratingTests
 {
     const string DecorateButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton";

@@ -5,6 +5,7 @@ using Xunit;
 using static HostTests;
 
 // Dress-up, customers and staff as a player reaches them through the host.
+[Collection("Host")]
 public class HostDressupTests
 {
     [Fact]

@@ -3,6 +3,7 @@ using Xunit;
 using static HostTests;
 
 // The app's life cycle and the hosts it calls, played through the host.
+[Collection("Host")]
 public class HostLifecycleTests
 {
     [Fact]

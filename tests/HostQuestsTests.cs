@@ -6,6 +6,7 @@ using Xunit;
 using static HostTests;
 
 // Quests and offers as a player reaches them through the host.
+[Collection("Host")]
 public class HostQuestsTests
 {
     const string Quests = "UI Root/QuestPanelView/";

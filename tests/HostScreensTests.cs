@@ -3,6 +3,7 @@ using Xunit;
 using static HostTests;
 
 // Screens as a player opens and closes them: tabs, popups and their chain, the host's taps and keys.
+[Collection("Host")]
 public class HostScreensTests
 {
     const string MenuBar = "UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/";

@@ -4,6 +4,7 @@ using static HostTests;
 
 // Selling: sales at the customers' rate into the register, the info overlay and quick-sell, the
 // boost panel, sales while away and the returning report, products with no try-on furniture.
+[Collection("Host")]
 public class HostSellingTests
 {
     const string Info = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureInfoView(Clone)/";

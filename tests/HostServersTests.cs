@@ -5,6 +5,7 @@ using Xunit;
 using static HostTests;
 
 // Contests, the profile, clubs and Play Games, played through the host on a level-6 save.
+[Collection("Host")]
 public class HostServersTests
 {
     /// <summary>A save past the first quest at level 6 with the keys, 100 gems and 1000 coins.</summary>

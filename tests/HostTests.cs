@@ -4,8 +4,10 @@ using System.IO;
 using Xunit;
 
 // The jobs as a player reaches them: the host program started on a fresh data folder, fed typed
-// commands, its screen read back. Each area's class is its own collection, so the host processes run
-// side by side; the tests run in this process share the engine's state in one collection, PlayerLoop.
+// commands, its screen read back. The host classes share one collection, Host: one host process at a
+// time, since a start's worker threads run in real time while the frames run as fast as they can; they
+// run beside the tests in this process, which share the engine's state in one collection, PlayerLoop.
+[Collection("Host")]
 public class HostTests
 {
     internal const string NoUnexpectedException = "(?m)^Exception: (?!FileNotFoundException: .*bundle-package)";

@@ -6,6 +6,7 @@ using static HostTests;
 
 // Tools and downloads as a player reaches them: the start's bundle update against the local
 // bundle server stand-in.
+[Collection("Host")]
 public class HostToolsTests
 {
     internal static void Bundle(string folder, string tag, string name, string file, string text)
