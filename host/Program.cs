@@ -181,9 +181,8 @@ static class Program
         gameController.DialogCamera = dialogCamera;
         // The dialog and orthographic cameras' light mode 0 (the scene's colour is not known: white).
         gameController.DialogAmbientLights = new[] { Color.white };
-        // The scene turns the daily special feature on, and the contest winner's items (a remote config key no stand-in answers yet).
+        // The scene turns the daily special feature on.
         gameController.DailySpecialFeature = true;
-        gameController.EnableContestWinnerItem = true;
         // The tile brushes: index 0 paints a free square.
         var brushes = new OccupiedBrushSettings();
         brushes.OccupiedBrushes = new List<Brush> { new Brush { tilesetIndex = 0, solid = false } };

@@ -182,7 +182,7 @@ public partial class GameController
     /// <summary>
     /// Fetches the remote game config from the game's server: whether video-ad customers are on
     /// (their parameters are set up again once it is known), whether transactions go to the
-    /// statistics, and the FAQ page and support address. Without an answer the local defaults stay.
+    /// statistics, whether a contest's winner's items are sold, and the FAQ page and support address. Without an answer the local defaults stay.
     /// </summary>
     private void GetConfig()
     {
@@ -196,6 +196,7 @@ public partial class GameController
             }
             EableVideoAdByRemote = Convert.ToBoolean(config["video_ad"]);
             SendTransactionStat = Convert.ToBoolean(config["transaction_stat"]);
+            EnableContestWinnerItem = Convert.ToBoolean(config["contest_winner_item"]);
             FaqUrl = config["faq_url"] as string ?? FaqUrl;
             SupportEmail = config["support_email"] as string ?? SupportEmail;
             Cirrious.CrossCore.Mvx.Resolve<StatisticsService>().SendTransactionStat = SendTransactionStat;
