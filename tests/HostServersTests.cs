@@ -60,7 +60,10 @@ public class HostServersTests
         // From level 4 the day's special items open before the contest's popup.
         var screen = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestStartedPanelView/GoButton", "run 60", "tap " + Contest + "BtnGo",
             // The contest dress-up's swipe hint plays before a snapshot can be taken.
-            "run 150", "screen", "tap " + Dressup + "BtnContestSnapShot", "run 30", "tap " + Dressup + "BtnContestSubmit", "run 30", "screen", "quit");
+            // It is entered in the Linen Shirt, then entered again: its Worn tab's countdown shows it was used.
+            "run 150", "screen", "tap " + Dressup + "ProductCollectionView/DressupAssetElementView#2/AssetButton", "run 10", "tap " + Dressup + "BtnContestSnapShot", "run 30",
+            "tap " + Dressup + "BtnContestSubmit", "run 30", "screen", "alert yes", "run 30", "tap " + Contest + "BtnReEntry", "run 150", "tap " + Dressup + "TabGrid/WornTab/Button", "run 30",
+            "tap " + Dressup + "ProductCollectionView/DressupAssetElementView/InfoButton", "run 10", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains("UI Root/ContestStartedPanelView/ContestNameText: \"Spring Looks\"", screens[1]);
@@ -73,6 +76,8 @@ public class HostServersTests
             Assert.Equal(keys - 1, save.ExecuteScalar<int>("SELECT user_key FROM user_data"));
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT submitted_count FROM user_contest WHERE contest_id = 30001"));
             Assert.Contains("\"contest_id\":30001", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+            // Its requirement allows no reuse: the countdown (three days) of the shirt from the contest.
+            Assert.Contains(Dressup + "RemainingTimeLabel: \"2d23h\"", screens[4]);
         }
         else
         {
