@@ -302,6 +302,13 @@ static class Program
         // These two instantiate their progress view themselves; the prefab leaves the field empty.
         if (view is StatusBarView status) ClearField(ref status.DownloadProgress);
         if (view is ProfilePanelView profile) ClearField(ref profile.DownloadProgress);
+        // GameController builds the advice panel at the scene's root: it shows under the UI root, its parts in the container that Enabled shows.
+        if (view is AskForAdviceView advice && advice.transform.parent == null)
+        {
+            advice.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            foreach (var part in new Component[] { advice.NameInput, advice.CloseBtn, advice.SendBtn, advice.EditNameBtn, advice.Title, advice.SendBtnText, advice.Texture })
+                part.transform.SetParent(advice.SelfContainer.transform, false);
+        }
         if (view is MainMenuView main)
         {
             // The menu bar prefab: its buttons and blocks sit in the top-right bar, which the view

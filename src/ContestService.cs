@@ -706,8 +706,12 @@ public class ContestService
     /// <summary>Uploads an image for sharing; the callback gets the image's URL.</summary>
     public void UploadImage(Texture2D texture, string uploadDate, bool isFashion, Action<bool, string> callback)
     {
-        Debug.Log("ContestService.UploadImage: offline");
-        if (callback != null) callback(false, string.Empty);
+        var fields = new Dictionary<string, string> { { "user_id", DynamoDBService.UserId }, { "date", uploadDate }, { "image", Convert.ToBase64String(texture.EncodeToJPG()) } };
+        ServerPost("upload", fields, answer =>
+        {
+            Hashtable result = answer as Hashtable;
+            if (callback != null) callback(result != null, result != null ? ProjectPath.CONTEST_SERVER_PATH + "image/" + result["image"] : string.Empty);
+        });
     }
 
     /// <summary>Loads an entry's image from its URL; the callback gets the record id, success and the bytes.</summary>

@@ -112,22 +112,29 @@ public class HostDecoratingTests
     }
 
     [Fact]
-    public void ABoutiqueSnapshotTakenFromTheSettingsIsSavedToTheAlbum()
+    public void ABoutiqueSnapshotTakenFromTheSettingsIsSharedToTheClubChatAndSavedToTheAlbum()
     {
         var folder = NewFolder();
+        InAClub(folder);
         const string main = "UI Root/MainMenuView/";
         var screen = PlayIn(folder, "run 60", "tap " + main + "MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
             "tap UI Root/SettingsView/BoutiqueSnapshotButton", "run 10", "screen",
             "tap " + main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton", "run 30", "screen",
+            "tap " + main + "ShowBoutiqueSnapshotPreviewPanel/ShareBoutiqueSnapshotButton", "run 10",
+            "tap UI Root/AskForAdviceView(Clone)/SelfContainer/SendBtn", "run 30", "screen", "alert yes", "run 10",
             "tap " + main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton", "run 10", "screen", "alert yes", "run 10", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.DoesNotContain("[SettingsView]", screens[1]);
         Assert.Contains(main + "TakeBoutiqueSnapshotPanel/TakeBoutiqueSnapshotButton: button", screens[1]);
         Assert.Contains(main + "ShowBoutiqueSnapshotPreviewPanel/SaveBoutiqueSnapshotButton: button", screens[2]);
-        Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[3]);
+        // A club member's share uploads the picture to the game server and lists it in the club chat.
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"SUBMITTED\"", screens[3]);
+        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelName: \"Ava\"", screens[3]);
+        Assert.True(File.Exists(Path.Combine(folder, "data", "game_server_images", "share1.jpg")));
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[4]);
         // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
-        Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[4]);
+        Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[5]);
         Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }

@@ -39,6 +39,14 @@ public class HostTests
         return Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db");
     }
 
+    /// <summary>The game server's profile of this machine's player, in a club (as joining one leaves it).</summary>
+    internal static void InAClub(string folder)
+    {
+        var id = EvdaFen.SystemInfo.DeviceUniqueIdentifier;
+        Directory.CreateDirectory(Path.Combine(folder, "data"));
+        File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"profiles\":{\"" + id + "\":{\"user_id\":\"" + id + "\",\"name\":\"Ava\",\"club_id\":\"c1\"}}}");
+    }
+
     internal static string NewFolder()
     {
         return Path.Combine(Path.GetTempPath(), "program-host-" + Guid.NewGuid().ToString("N"));

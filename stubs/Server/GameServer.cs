@@ -9,7 +9,8 @@
 //   vote_pair contest_id user_id               -> [entry, entry]: the two least shown others' entries
 //   vote     contest_id winner loser           -> {winner: {record_id, rank}, loser: {...}, total_user} (by votes)
 //   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
-//   image/RECORD_ID                            -> the entry's image
+//   upload   user_id date image                -> {image}: a shared image, kept as image/share<N>
+//   image/RECORD_ID (or share<N>)              -> the entry's (or shared) image
 //   profile_get user_id / profile_put user_id name status contact level -> profile
 //   chat_send user_id club_id message / chat_history club_id -> chat line(s)
 using System;
@@ -41,6 +42,7 @@ namespace Server
             public string status { get; set; }
             public string contact { get; set; }
             public int level { get; set; }
+            public string club_id { get; set; }
         }
 
         public class ChatLine
@@ -83,6 +85,8 @@ namespace Server
             {
                 if (request.Path.StartsWith("image/"))
                 {
+                    var shared = Path.Combine(ImageFolder, request.Path.Substring(6) + ".jpg");
+                    if (request.Path.StartsWith("image/share")) return File.Exists(shared) ? new ServerResponse(200, File.ReadAllBytes(shared)) : ServerResponse.NotFound;
                     var entry = _state.entries.FirstOrDefault(x => x.record_id.ToString() == request.Path.Substring(6));
                     return entry == null ? ServerResponse.NotFound : new ServerResponse(200, ImageOf(entry));
                 }
@@ -108,6 +112,11 @@ namespace Server
                     Directory.CreateDirectory(ImageFolder);
                     File.WriteAllBytes(Path.Combine(ImageFolder, submitted.record_id + ".jpg"), Convert.FromBase64String(field("image")));
                     return new { submitted.record_id };
+                case "upload":
+                    var image = "share" + _state.next_record_id++;
+                    Directory.CreateDirectory(ImageFolder);
+                    File.WriteAllBytes(Path.Combine(ImageFolder, image + ".jpg"), Convert.FromBase64String(field("image")));
+                    return new { image };
                 case "vote_pair":
                     var others = EntriesOf(contestId).Where(x => x.user_id != userId).OrderBy(x => x.shown).ThenBy(x => x.record_id).Take(2).ToList();
                     if (others.Count < 2) return new object[0];
