@@ -25,7 +25,8 @@ public class SettingsViewModel : BaseNetworkViewModel
         VersionNumber = "v" + EvdaFen.ApplicationDetails.CurrentDetails.ApplicationVersion;
         FacebookConnect = "Connect";
         RestoreText = "Restore Purchases";
-        LastBackUpTime = string.Empty;
+        // The preferences' last cloud backup, if one was ever recorded.
+        LastBackUpTime = string.Format("{0:yyyy-MM-dd HH:mm:ss}", EvdaFen.IO.Preferences.Instance.ApplicationPreferences.LastCloudBackupDateTime);
         ShowRestoreButton = true;
         ShowVideoAdButton = true;
         StyleGroupList = new ObservableCollection<BaseViewModel>();

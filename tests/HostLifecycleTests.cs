@@ -138,12 +138,28 @@ public class HostLifecycleTests
     }
 
     [Fact]
-    public void SettingsFaqAndEmailGoToTheDeviceAndReDownloadFetchesTheOpenBoutiquesBundlesAgain()
+    public void SettingsFaqAndEmailGoToTheDeviceReDownloadFetchesTheOpenBoutiquesBundlesAgainAndGoogleWaitsForTheDressUp()
     {
         var folder = NewFolder();
         HostToolsTests.Bundle(folder, "shop-1", "shop1.bun", "Images/2x/shop1.txt", "shop");
-        var screen = PlayIn(folder, "wait 2", "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10",
-            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2", "quit");
+        var prefs = Path.Combine(Path.GetDirectoryName(SaveIn(folder)), "playerPrefs.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(prefs));
+        using (var db = new SQLite.SQLiteConnection(prefs))
+        {
+            db.Execute("CREATE TABLE prefs_key_value (key varchar primary key not null, string_value varchar)");
+            db.Execute("INSERT INTO prefs_key_value VALUES (?, ?)", "application:last_cloud_backup_datetime", "2026-01-02 03:04:05");
+        }
+        var screen = PlayIn(folder, "wait 2", "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10", "screen",
+            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2",
+            "tap UI Root/SettingsView/GooglePlayButton", "tap UI Root/SettingsView/CloseButton", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
+            "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", "screen", "tap UI Root/GooglePanelView/CloseButton", "run 30", "screen", "quit");
+        var screens = screen.Split("> screen");
+
+        Assert.Contains("UI Root/SettingsView/LastBackUpTimeLabel: \"2026-01-02 03:04:05\"", screens[1]);
+        // The Google panel queued during the colleague's dialogue shows after the dress-up, then the first quest's dialogue.
+        Assert.Contains("[GooglePanelView]", screens[2]);
+        Assert.DoesNotContain("[SingleAvatarDialogView]", screens[2]);
+        Assert.Contains("[SingleAvatarDialogView]", screens[3]);
 
         var requests = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "device_requests.txt"));
         Assert.Equal("web,https://help.example/faq", requests[0]);
