@@ -301,7 +301,17 @@ static class Program
                 Child<UIToggle>(decorate.FurnitureGroups.UIContainer.transform, tab);
         // These two instantiate their progress view themselves; the prefab leaves the field empty.
         if (view is StatusBarView status) ClearField(ref status.DownloadProgress);
-        if (view is ProfilePanelView profile) ClearField(ref profile.DownloadProgress);
+        if (view is ProfilePanelView profile)
+        {
+            ClearField(ref profile.DownloadProgress);
+            // The profile and portfolio tabs, the portfolio's category tabs, and its pages: the
+            // entries' list or the category's empty message.
+            Tabs(profile.MainToggles, false, "Profile", "Portfolio");
+            Tabs(profile.PorfolioTypeToggles, false, "Dress", "Shop", "Makeup", "Daily");
+            var pages = Tabs(profile.PorfolioContainerToggles, true, "HasPorfolio", "NoFashion", "NoBoutique", "NoMakeup", "NoDaily");
+            foreach (var part in new Component[] { profile.PorfolioList, profile.PageContainer, profile.HasPorfolioGrid })
+                part.transform.SetParent(pages[0].Container.transform, false);
+        }
         if (view is MainMenuView main)
         {
             // The menu bar prefab: its buttons and blocks sit in the top-right bar, which the view
@@ -341,6 +351,18 @@ static class Program
         var child = new GameObject(name).AddComponent<T>();
         child.transform.SetParent(parent, false);
         return child;
+    }
+
+    /// <summary>A toggle group's toggles: tabs (a button each), or pages (a container each, with its label).</summary>
+    static List<ToggleItem> Tabs(ToggleManager tabs, bool pages, params string[] names)
+    {
+        foreach (var name in names)
+        {
+            var page = pages ? new GameObject(name) : null;
+            page?.transform.SetParent(tabs.transform, false);
+            tabs.AddToggleItem(new ToggleItem { Name = name, Button = pages ? null : Child<UIButton>(tabs.transform, name), Label = pages ? Child<UILabel>(page.transform, "Label") : null, Container = page }, false);
+        }
+        return tabs.ToggleItemList;
     }
 
     static void ClearField<T>(ref T field) where T : Component

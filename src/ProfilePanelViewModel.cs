@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -31,6 +32,8 @@ public class ProfilePanelViewModel : BaseNetworkViewModel
     private PortfolioElementViewModel _SelectedPortfolio;
     private ObservableCollection<ProfileStatusElementViewModel> _ProfileStatusList = new ObservableCollection<ProfileStatusElementViewModel>();
     private ObservableCollection<PortfolioElementViewModel> _PortfolioElementList = new ObservableCollection<PortfolioElementViewModel>();
+    /// <summary>The profile's contest entries, as the server last answered them.</summary>
+    private List<PortfolioElementViewModel> _Portfolio = new List<PortfolioElementViewModel>();
 
     private ICommand _ConnectFacebookCommand;
     private ICommand _DisconnectFacebookCommand;
@@ -187,6 +190,32 @@ public class ProfilePanelViewModel : BaseNetworkViewModel
         elements.Last().OnCreatedAction = () => IsProfileStatusCreated = true;
         ProfileStatusList = new ObservableCollection<ProfileStatusElementViewModel>(elements);
         LoadStatus = LoadingStatus.SUCCESS;
+        GetPortfolio();
+    }
+
+    /// <summary>
+    /// Asks the game server for the profile's contest entries. Each becomes a portfolio entry of its
+    /// contest, ranked (with its score) once the contest's voting is over; a tap selects it.
+    /// </summary>
+    private void GetPortfolio()
+    {
+        ContestService.ServerPost("portfolio", new Dictionary<string, string> { { "user_id", UserProfile.user_id } }, answer =>
+        {
+            var contests = GameController.Instance.ContestService;
+            _Portfolio = ((answer as ArrayList) ?? new ArrayList()).Cast<Hashtable>()
+                .Select(x => new { Entry = x, Contest = contests.GetContest(Convert.ToInt32(x["contest_id"])) })
+                .Where(x => x.Contest != null).Select(x =>
+                {
+                    int rank = contests.AllFinishContestList.Contains(x.Contest) ? Convert.ToInt32(x.Entry["ranking"]) : 0;
+                    return new PortfolioElementViewModel
+                    {
+                        Contest = x.Contest, Title = x.Contest.Title, IsLandscape = x.Contest.IsBoutiqueContest, Rank = rank.ToString(),
+                        Score = ContestService.GetScore(rank, Convert.ToInt32(x.Entry["total_user"]), x.Contest.BasePercent).ToString(),
+                        URL = ProjectPath.CONTEST_SERVER_PATH + "image/" + x.Entry["record_id"],
+                        OnClickEvent = vm => SelectedPortfolio = (PortfolioElementViewModel)vm,
+                    };
+                }).ToList();
+        });
     }
 
     private void ShowClubInfo()
@@ -222,14 +251,15 @@ public class ProfilePanelViewModel : BaseNetworkViewModel
         get { return _PortfolioDailyCommand ?? (_PortfolioDailyCommand = new MvxCommand(() => LoadPortfolio("daily"))); }
     }
 
-    /// <summary>
-    /// The portfolio of one challenge category is kept by the social server; offline it is empty.
-    /// </summary>
+    /// <summary>The profile's entries of one challenge category (dress, shop, makeup or daily).</summary>
     private void LoadPortfolio(string category)
     {
-        GameController.Instance.LogWarning("Profile portfolio '" + category + "': offline, no entries");
+        var inCategory = new Dictionary<string, Func<SellaZo.Models.DB.Contest, bool>>
+        {
+            { "dress", c => c.IsFashionContest }, { "shop", c => c.IsBoutiqueContest }, { "makeup", c => c.IsMakeupContest }, { "daily", c => c.IsDailyContest },
+        }[category];
         SelectedPortfolio = null;
-        PorfolioList = new List<PortfolioElementViewModel>();
+        PorfolioList = _Portfolio.Where(x => inCategory(x.Contest)).ToList();
     }
 
     public ICommand ConnectFacebookCommand

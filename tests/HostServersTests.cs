@@ -50,6 +50,7 @@ public class HostServersTests
     }
 
     const string Contest = "UI Root/MainMenuView/UINavigationController/ContestView/";
+    const string Profile = "UI Root/ProfilePanelView/";
 
     [Theory]
     [InlineData(10)]
@@ -60,7 +61,10 @@ public class HostServersTests
         // From level 4 the day's special items open before the contest's popup.
         var screen = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestStartedPanelView/GoButton", "run 60", "tap " + Contest + "BtnGo",
             // The contest dress-up's swipe hint plays before a snapshot can be taken.
-            "run 150", "screen", "tap " + Dressup + "BtnContestSnapShot", "run 30", "tap " + Dressup + "BtnContestSubmit", "run 30", "screen", "quit");
+            "run 150", "screen", "tap " + Dressup + "BtnContestSnapShot", "run 30", "tap " + Dressup + "BtnContestSubmit", "run 30", "screen",
+            // The profile's portfolio lists the entry (a tap shows it) or the empty category's message.
+            "alert yes", "run 10", "tap " + Contest + "BtnBack", "run 30", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60",
+            "tap " + Profile + "MainToggles/Portfolio", "run 30", "tap " + Profile + "PorfolioContainerToggles/HasPorfolio/PorfolioList/PortfolioElementView/ShowURLBtn", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains("UI Root/ContestStartedPanelView/ContestNameText: \"Spring Looks\"", screens[1]);
@@ -73,6 +77,8 @@ public class HostServersTests
             Assert.Equal(keys - 1, save.ExecuteScalar<int>("SELECT user_key FROM user_data"));
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT submitted_count FROM user_contest WHERE contest_id = 30001"));
             Assert.Contains("\"contest_id\":30001", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+            Assert.Contains("PorfolioList/PortfolioElementView/RankLabel: \"Awaiting result\"", screens[4]);
+            Assert.Contains(Profile + "PorfolioPortrait/TitleLabel: \"Spring Looks\"", screens[4]);
         }
         else
         {
@@ -80,6 +86,7 @@ public class HostServersTests
             Assert.Contains(Contest + "LabelNotEnoughKeys: \"You need 1 more keys to enter\"", screens[2]);
             Assert.DoesNotContain(Dressup + "ContestIndicatorView", screens[2]);
             Assert.Equal(0, save.ExecuteScalar<int>("SELECT count(*) FROM user_contest"));
+            Assert.Contains(Profile + "PorfolioContainerToggles/NoFashion/Label: \"No Challenge results yet. Come join in!\"", screens[4]);
         }
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
@@ -89,6 +96,12 @@ public class HostServersTests
     {
         const string profile = "UI Root/ProfilePanelView/";
         var folder = LevelSixFolder();
+        // The server keeps the level that the player's level-ups sent.
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+        {
+            var player = save.ExecuteScalar<string>("SELECT device_id FROM user_data");
+            File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"profiles\":{\"" + player + "\":{\"user_id\":\"" + player + "\",\"name\":\"Player 1\",\"level\":6}}}");
+        }
         string[] open = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60"];
         var first = PlayIn(folder, [.. open, "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10",
             "tap " + profile + "ConnectFacebookButton", "run 10", "quit"]);
@@ -115,7 +128,8 @@ public class HostServersTests
             File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"next_record_id\":51,\"entries\":[{\"record_id\":50,\"contest_id\":20001,\"user_id\":\"" + player +
                 "\",\"name\":\"Me\",\"meta\":\"\",\"votes\":10,\"shown\":10}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
         }
-        var first = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestResultPanelView/CollectButton", "run 30", "screen", "quit");
+        var first = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestResultPanelView/CollectButton", "run 30", "screen",
+            "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60", "tap " + Profile + "MainToggles/Portfolio", "run 30", "screen", "quit");
         var second = PlayIn(folder, "run 90", "screen", "quit");
         var screens = first.Split("> screen");
 
@@ -127,18 +141,24 @@ public class HostServersTests
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", screens[2]);
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT count(*) FROM user_unlock_item WHERE unlock_id = 1302"));
+        // The profile's portfolio ranks the finished contest's entry.
+        Assert.Contains("PortfolioElementView/RankLabel: \"Rank 1\"", screens[3]);
+        Assert.Contains("PortfolioElementView/ScoreLabel: \"Score 87%\"", screens[3]);
         Assert.DoesNotContain("[ContestResultPanelView]", second);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", second);
         Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
 
     [Fact]
-    public void TheChatConnectsToTheServerAndALineTypedInTheStatusBarIsSentButAnEmptyOneIsNot()
+    public void TheChatSendsALineTypedInTheStatusBarButNotAnEmptyOneAndTheClubFinderAndCreationRunWithNoClub()
     {
         const string status = "UI Root/MainMenuView/StatusBarView/";
         var folder = LevelSixFolder();
         var screen = PlayIn(folder, [.. PastThePopups, "tap " + status + "SocialBtn3", "run 30", "tap " + status + "UserMessageSendButton", "run 10",
-            "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "screen", "quit"]);
+            "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "screen",
+            // The club finder: its search finds none; its create opens the club creation, which ClubService answers failed.
+            "tap " + status + "ClubContainerButton", "run 30", "set UI Root/ClubFindPanelView/Input Tea", "tap UI Root/ClubFindPanelView/SearchButton", "run 5", "screen",
+            "tap UI Root/ClubFindPanelView/CreateButton", "run 30", "set UI Root/ClubCreatePanelView/Input Tea", "tap UI Root/ClubCreatePanelView/CreateButton", "run 10", "screen", "quit"]);
 
         Assert.Contains("Connection: True", screen);
         Assert.Single(screen.Split("Try Send MSG: ").Skip(1));
@@ -147,6 +167,10 @@ public class HostServersTests
         Assert.DoesNotContain(status + "ChatList/ChatElementView#2", screen);
         Assert.Single(File.ReadAllText(Path.Combine(folder, "data", "game_server.json")).Split("\"message\":").Skip(1));
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.DoesNotContain("Network Issue", screen);
+        Assert.Contains("UI Root/ClubFindPanelView/SearchResultLabel: \"No club found\"", screen);
+        Assert.Contains("UI Root/ClubCreatePanelView/Input: input \"Tea\"", screen);
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Sorry it didn't work this time - please try again later.\"", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

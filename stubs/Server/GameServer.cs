@@ -10,6 +10,7 @@
 //   vote     contest_id winner loser           -> {winner: {record_id, rank}, loser: {...}, total_user} (by votes)
 //   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
 //   image/RECORD_ID                            -> the entry's image
+//   portfolio user_id                          -> [{record_id, contest_id, ranking, total_user}]: the player's entries
 //   profile_get user_id / profile_put user_id name status contact level -> profile
 //   chat_send user_id club_id message / chat_history club_id -> chat line(s)
 using System;
@@ -124,6 +125,12 @@ namespace Server
                     var ranked = Ranked(contestId);
                     var own = ranked.FindIndex(x => x.user_id == userId);
                     return new { ranking = own + 1, total_user = ranked.Count, top = ranked.Take(10).ToList() };
+                case "portfolio":
+                    return _state.entries.Where(x => x.user_id == userId).ToList().Select(x =>
+                    {
+                        var standing = Ranked(x.contest_id);
+                        return new { x.record_id, x.contest_id, ranking = standing.IndexOf(x) + 1, total_user = standing.Count };
+                    }).ToList();
                 case "profile_get":
                     return ProfileOf(userId);
                 case "profile_put":

@@ -5,8 +5,8 @@ namespace SellaZo.Services
 {
     /// <summary>
     /// Connects the social services (profile, clubs, club chat): loads the player's profile from
-    /// the game's server, connects the chat, then starts the club service with the profile;
-    /// onRegistered runs only after a successful load.
+    /// the game's server, connects the chat, then starts the club service with the profile, keeping
+    /// the club status it reports; onRegistered runs only after a successful load.
     /// </summary>
     public static class Setup
     {
@@ -29,6 +29,7 @@ namespace SellaZo.Services
                 }
                 Mvx.Resolve<ClubService>().Init(DynamoDBService.MyUserProfile, clubStatus =>
                 {
+                    Mvx.Resolve<ClubService>().ClubStatus = clubStatus;
                     if (GameController.Instance != null && GameController.Instance.StatusBarViewModel != null)
                     {
                         GameController.Instance.StatusBarViewModel.OnClubInfoChanged();
