@@ -49,7 +49,9 @@ public class HostQuestsTests
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 15", "screen", "quit");
         // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
-        // contents the player lacks bought with a ticket complete it, which pays its reward.
+        // contents the player lacks bought with a ticket complete it, which pays its reward. An item box drew the set's
+        // Heels, the one content the player lacks: the set is then complete, with nothing to buy.
+        var drewItem = third.Contains("LastRewardType: \"Last reward: Item\"");
         // 4001 unlocked its deal: the deal panel sells it at the store's price, the store answers
         // unpaid; the deal collector shows the reward set its page earns.
         const string collector = "UI Root/DealCollectorPanelView/DealCollectorCollection/DealCollectorElementView/";
@@ -58,7 +60,7 @@ public class HostQuestsTests
         var fourth = PlayIn(folder, "run 900", "wait 10", "tap " + mystery + "BtnClose", "run 10", "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
             "screen", "tap " + mystery + "MysterySetList/MysterySetElementView/OpenButton", "run 10",
             "tap " + contents + "1/OpenButton", "tap " + contents + "2/OpenButton", "tap " + contents + "3/OpenButton", "run 5",
-            "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
+            drewItem ? "run 1" : "tap " + mystery + "TicketBtn", "run 400", "screen", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "screen",
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
         // In cheat mode the deal is granted without the store: its 10 VIP points reach VIP 1, whose reward (a Display Table)
@@ -95,7 +97,8 @@ public class HostQuestsTests
             Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
         else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
-        Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"[4D4D4D]2 of 3[-]\"", screens[10]);
+        var count = drewItem ? "[17CC39]Completed[-]" : "[4D4D4D]2 of 3[-]";
+        Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"" + count + "\"", screens[10]);
         Assert.Contains(mystery + "CountLabel: \"[17CC39]Completed[-]\"", screens[11]);
         Assert.Contains(mystery + "SetRewardName: \"Star Collection collection complete!", screens[11]);
         Assert.Equal(Wallet(screens[10], "GemContainer/GemLabel") + 10, Wallet(screens[11], "GemContainer/GemLabel"));
