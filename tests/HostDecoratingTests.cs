@@ -195,21 +195,27 @@ public class HostDecoratingTests
                 HostToolsTests.Bundle(folder, "shop-" + id, file.Replace('/', '_') + ".bun", file, "shop");
         PlayIn(folder, [.. StockLinenShirt, "quit"]);
         SaveRows(folder, "update user_data set user_level = 7, user_coin = 1500");
-        // Past level 1 the start downloads the shops of the player's level while the game runs.
-        var screen = PlayIn(folder, "run 90", "wait 3", mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
-            mapButton, "run 30", "screen", "tap " + map + "MultiBoutiquesElementView#1/BtnSelectBoutique", "run 30",
-            "pause", "away 2400", "resume", "run 60", "screen", "quit");
+        // Past level 1 the start downloads the shops of the player's level while the game runs. Uptown, bare, gets a fitting
+        // room and a rack (the list's all category), then a Linen Shirt is ordered into its slot.
+        var screen = PlayIn(folder, ["run 90", "wait 3", mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
+            DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            .. new[] { 1, 2 }.SelectMany(k => new[] { "tap " + Decorate + $"BuildView/ElementCollectionView/DecorateElementView#{k}/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30" }),
+            "tapscreen", .. OrderLinenShirt, "screen", "tapscreen", mapButton, "run 30", "screen", "tap " + map + "MultiBoutiquesElementView#1/BtnSelectBoutique", "run 30",
+            "pause", "away 2400", "resume", "run 60", "screen", "quit"]);
         var screens = screen.Split("> screen");
 
         Assert.Contains("Breadcrumb: boutique id:2,boutique level:1", screens[0]);
-        Assert.Contains("CoinContainer/CoinLabel: \"500\"", screens[1]);
-        Assert.Contains(map + "MultiBoutiquesElementView#2/BtnSelectBoutique: button (disabled)", screens[1]);
-        Assert.Contains("Breadcrumb: boutique id:1,boutique level:1", screens[1]);
+        // 1,000 coins for Uptown, 242 and 132 for the pieces, 50 for the order, which waits in Uptown's slot 5.
+        Assert.Contains("SlotElementView#1/AnimatedSlot/TimeLabel: \"1m0s\"", screens[1]);
+        Assert.Contains("CoinContainer/CoinLabel: \"76\"", screens[1]);
+        Assert.Equal(13843, Convert.ToInt32(SaveRows(folder, "select product_id from user_slot where slot_id = 5")[0][0]));
+        Assert.Contains(map + "MultiBoutiquesElementView#2/BtnSelectBoutique: button (disabled)", screens[2]);
+        Assert.Contains("Breadcrumb: boutique id:1,boutique level:1", screens[2]);
         // Downtown's rack sold its ten Linen Shirts while away; Uptown has sold nothing yet.
-        Assert.Contains(report + "1/BoutiqueNameLabel: \"Downtown Boutique\"", screens[2]);
-        Assert.Contains(report + "1/IncomeLabel: \"100\"", screens[2]);
-        Assert.Contains(report + "2/BoutiqueNameLabel: \"Uptown Boutique\"", screens[2]);
-        Assert.Contains(report + "2/IncomeLabel: \"0\"", screens[2]);
+        Assert.Contains(report + "1/BoutiqueNameLabel: \"Downtown Boutique\"", screens[3]);
+        Assert.Contains(report + "1/IncomeLabel: \"100\"", screens[3]);
+        Assert.Contains(report + "2/BoutiqueNameLabel: \"Uptown Boutique\"", screens[3]);
+        Assert.Contains(report + "2/IncomeLabel: \"0\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
