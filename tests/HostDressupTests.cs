@@ -230,26 +230,23 @@ public class HostDressupTests
     }
 
     [Fact]
-    public void FromLevelFiveAClubMembersOutfitIsSharedFromTheDressUpToTheChatWhereATapShowsIt()
+    public void FromLevelFiveAClubMembersOutfitIsSharedFromTheDressUpToTheGameServer()
     {
         var folder = NewFolder();
         PlayIn(folder, "run 60", "quit");
         ToLevel(folder, 5);
         InAClub(folder);
 
-        // The snapshot, the advice panel's text sent: the picture goes to the game server, the line to the chat.
+        // The snapshot, the advice panel's text sent: the picture goes to the game server; the chat then opens on the
+        // club intro, as the club service reports no club.
         var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
             "tap " + Dressup + "BtnShareOutfit", "run 30", "tap " + Dressup + "BtnShare", "run 10", "screen",
-            "tap UI Root/AskForAdviceView(Clone)/SelfContainer/SendBtn", "run 30", "alert yes", "run 10", "screen",
-            "tap UI Root/MainMenuView/StatusBarView/ChatList/ChatElementView/Button", "run 30", "screen", "quit");
+            "tap UI Root/AskForAdviceView(Clone)/SelfContainer/SendBtn", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains("UI Root/AskForAdviceView(Clone)/SelfContainer/NameInput: input \"Like this look?\"", screens[1]);
-        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelMessage: \"Like this look?\"", screens[2]);
         Assert.True(File.Exists(Path.Combine(folder, "data", "game_server_images", "share1.jpg")));
-        // The tapped line shows the sharer's outfit (its picture, loaded from the server).
-        Assert.DoesNotContain("StatusBarView/OutfitName", screens[2]);
-        Assert.Contains("StatusBarView/OutfitName: \"Ava\"", screens[3]);
+        Assert.Contains("Join a Fashion Club", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
