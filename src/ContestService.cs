@@ -675,12 +675,18 @@ public class ContestService
             userContest.Meta = meta;
             userContest.UserLastUpdate = ServerTime;
             userContest.Save();
-            List<Item> worn; int poseId, expressionId; string key;
-            ResolveMetaStrintoItemIdBeta(meta, out worn, out poseId, out expressionId, out key);
             // The look's items, pose and expression count as used in this contest (their countdown in the dress-up).
-            foreach (UserUnlockItem used in worn.Select(x => _userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Item, x.ItemId))
-                .Concat(new[] { _userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Pose, poseId), _userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Expression, expressionId) }).Where(x => x != null))
-                used.UpdateSubmitedGameTimeAndCount(contest.ContestId);
+            List<Item> worn;
+            int poseId, expressionId;
+            string key;
+            ResolveMetaStrintoItemIdBeta(meta, out worn, out poseId, out expressionId, out key);
+            List<UserUnlockItem> used = worn.Select(x => _userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Item, x.ItemId)).ToList();
+            used.Add(_userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Pose, poseId));
+            used.Add(_userDataService.getUserUnlockItemByUnlockId(UserUnlockItem.Expression, expressionId));
+            foreach (UserUnlockItem unlock in used.Where(x => x != null))
+            {
+                unlock.UpdateSubmitedGameTimeAndCount(contest.ContestId);
+            }
             callback(true, 0);
         });
         return true;

@@ -182,7 +182,8 @@ public partial class GameController
     /// <summary>
     /// Fetches the remote game config from the game's server: whether video-ad customers are on
     /// (their parameters are set up again once it is known), whether transactions go to the
-    /// statistics, whether a contest's winner's items are sold, and the FAQ page and support address. Without an answer the local defaults stay.
+    /// statistics, whether a contest's winner's items are sold, and the FAQ page and support
+    /// address. Without an answer the local defaults stay.
     /// </summary>
     private void GetConfig()
     {

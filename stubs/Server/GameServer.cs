@@ -86,10 +86,9 @@ namespace Server
             {
                 if (request.Path.StartsWith("image/"))
                 {
-                    var shared = Path.Combine(ImageFolder, request.Path.Substring(6) + ".jpg");
-                    if (request.Path.StartsWith("image/share")) return File.Exists(shared) ? new ServerResponse(200, File.ReadAllBytes(shared)) : ServerResponse.NotFound;
-                    var entry = _state.entries.FirstOrDefault(x => x.record_id.ToString() == request.Path.Substring(6));
-                    return entry == null ? ServerResponse.NotFound : new ServerResponse(200, ImageOf(entry));
+                    var name = request.Path.Substring(6);
+                    var known = _state.entries.Any(x => x.record_id.ToString() == name) || File.Exists(ImagePath(name));
+                    return known ? new ServerResponse(200, ImageOf(name)) : ServerResponse.NotFound;
                 }
                 object answer = Handle(request.Path, field);
                 if (answer == null) return ServerResponse.NotFound;
@@ -110,19 +109,17 @@ namespace Server
                 case "submit":
                     var submitted = new Entry { record_id = _state.next_record_id++, contest_id = contestId, user_id = userId, name = ProfileOf(userId).name, meta = field("meta") };
                     _state.entries.Add(submitted);
-                    Directory.CreateDirectory(ImageFolder);
-                    File.WriteAllBytes(Path.Combine(ImageFolder, submitted.record_id + ".jpg"), Convert.FromBase64String(field("image")));
+                    SaveImage(submitted.record_id.ToString(), field("image"));
                     return new { submitted.record_id };
                 case "upload":
                     var image = "share" + _state.next_record_id++;
-                    Directory.CreateDirectory(ImageFolder);
-                    File.WriteAllBytes(Path.Combine(ImageFolder, image + ".jpg"), Convert.FromBase64String(field("image")));
+                    SaveImage(image, field("image"));
                     return new { image };
                 case "vote_pair":
                     var others = EntriesOf(contestId).Where(x => x.user_id != userId).OrderBy(x => x.shown).ThenBy(x => x.record_id).Take(2).ToList();
                     if (others.Count < 2) return new object[0];
                     others.ForEach(x => x.shown++);
-                    return others.Select(x => new { x.record_id, x.name, x.votes, x.shown, image = Convert.ToBase64String(ImageOf(x)) }).ToList();
+                    return others.Select(x => new { x.record_id, x.name, x.votes, x.shown, image = Convert.ToBase64String(ImageOf(x.record_id.ToString())) }).ToList();
                 case "vote":
                     var winner = _state.entries.FirstOrDefault(x => x.record_id.ToString() == field("winner"));
                     var loser = _state.entries.FirstOrDefault(x => x.record_id.ToString() == field("loser"));
@@ -161,16 +158,22 @@ namespace Server
             return null;
         }
 
-        private static string ImageFolder
+        /// <summary>An image kept by its name (an entry's record id, or a shared image's shareN).</summary>
+        private static string ImagePath(string name)
         {
-            get { return Path.Combine(Path.GetDirectoryName(_stateFile), "game_server_images"); }
+            return Path.Combine(Path.GetDirectoryName(_stateFile), "game_server_images", name + ".jpg");
         }
 
-        /// <summary>The entry's image; the stand-in's own players' entries have none.</summary>
-        private static byte[] ImageOf(Entry entry)
+        private static void SaveImage(string name, string base64)
         {
-            var path = Path.Combine(ImageFolder, entry.record_id + ".jpg");
-            return File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+            Directory.CreateDirectory(Path.GetDirectoryName(ImagePath(name)));
+            File.WriteAllBytes(ImagePath(name), Convert.FromBase64String(base64));
+        }
+
+        /// <summary>The image of that name; the stand-in's own players' entries have none.</summary>
+        private static byte[] ImageOf(string name)
+        {
+            return File.Exists(ImagePath(name)) ? File.ReadAllBytes(ImagePath(name)) : new byte[0];
         }
 
         private static Profile ProfileOf(string userId)
