@@ -285,12 +285,14 @@ static class Program
             edit.ColorVariations = edit.ColorVariationButtons.Select(b => b.gameObject.AddComponent<UISprite>()).ToArray();
             foreach (var button in edit.ColorVariationButtons) button.gameObject.AddComponent<UIToggle>();
         }
-        // The tab toggles sit in the tab strip's container, which reports the one switched on.
+        // The tab toggles sit in the tab strip's container, which reports the one switched on; the
+        // order button in the product details' container, shown with a product.
         if (view is OrderView order)
         {
             order.ToggleGrid.transform.SetParent(order.AssetGroups.UIContainer.transform, false);
             foreach (var tab in new[] { "ToggleFashion", "ToggleAccessory", "ToggleBeauty", "ToggleSpecial" })
                 Child<UIToggle>(order.ToggleGrid.transform, tab);
+            order.OrderButton.transform.SetParent(order.AssetDetails.UIContainer.transform, false);
         }
         // A filter option's name input sits in its name container, shown for the name option only.
         if (view is FilterSubElementView option)
@@ -340,7 +342,10 @@ static class Program
             quests.TaskList.transform.SetParent(quests.TaskPanel.transform, false);
             quests.QuestCompletedList.transform.SetParent(quests.QuestCompletedPanel.transform, false);
             for (int i = 0; i < 4; i++) new GameObject("Row" + i).transform.SetParent(quests.QuestCompletedWrapContent.transform, false);
+            RewardRows(quests.Grid, quests.LabelQuestRewardGems, quests.LabelQuestRewardCoins, quests.LabelQuestRewardTickets, quests.LabelQuestRewardExp);
         }
+        if (view is Assets.Scripts.Mono.Views.UI.QuestRewardView reward)
+            RewardRows(reward.Grid, reward.LabelQuestRewardGems, reward.LabelQuestRewardCoins, reward.LabelQuestRewardTickets, reward.LabelQuestRewardExp);
         if (view is DressupView dressup)
         {
             foreach (var tab in new[] { dressup.FashionTab, dressup.DailySpecialTab, dressup.BeautyTab, dressup.BrandTab, dressup.WornTab, dressup.ContestTab, dressup.VipShopTab })
@@ -349,6 +354,17 @@ static class Program
             var coin = new GameObject("CoinContainer") { isPlaceholder = true };
             coin.transform.SetParent(dressup.transform, false);
             dressup.LabelCoin.transform.SetParent(coin.transform, false);
+        }
+    }
+
+    /// <summary>Each reward label in its own row of the grid, the row hidden for a reward of nothing.</summary>
+    static void RewardRows(UIGrid grid, params UILabel[] labels)
+    {
+        foreach (var label in labels)
+        {
+            var row = new GameObject(label.name.Replace("LabelQuest", ""));
+            row.transform.SetParent(grid.transform, false);
+            label.transform.SetParent(row.transform, false);
         }
     }
 

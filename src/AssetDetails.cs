@@ -1,6 +1,6 @@
 /*
  * The detail card of the product shown on the order screen: brand, name, quantity, and the coins
- * and xp it earns. Setting IsShow opens the card; the order view closes it.
+ * and xp it earns. Setting IsShow opens or closes the card.
  */
 using UnityEngine;
 
@@ -21,8 +21,8 @@ public class AssetDetails : MonoBehaviour
 		set
 		{
 			_isShow = value;
-			if (value && UIContainer != null)
-				UIContainer.SetActive(true);
+			if (UIContainer != null)
+				UIContainer.SetActive(value);
 		}
 	}
 }

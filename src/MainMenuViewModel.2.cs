@@ -345,9 +345,11 @@ public partial class MainMenuViewModel : BaseViewModel
 		Log("3");
 		SlotPanel.ReloadSlotList();
 		// Decoration, furniture capacity, special-deal and nag-button updates run later on the
-		// main thread, not inside this call.
+		// main thread, not inside this call; the slot list is reloaded again there, once the
+		// level's new slots are made.
 		UIThreadDispatcher.Instance.EnqueueOnMainThread(() =>
 		{
+			SlotPanel.ReloadSlotList();
 			DecorateViewModel.InitFurnitureType(0);
 			DecorateViewModel.ResetUIState();
 			DecorateViewModel.FurnitureCapacityViewModel.OnLevelUp();

@@ -176,7 +176,7 @@ public class HostLifecycleTests
     {
         var folder = NewFolder();
         var screen = PlayIn(folder, [.. OrderLinenShirt, "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-            "tap " + Order + "OrderButton", "run 30", "tapscreen", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton",
+            "tap " + Order + "AssetDetails/UIContainer/OrderButton", "run 30", "tapscreen", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton",
             "run 10", "set UI Root/SettingsView/FirstStockNoticationToggle/Toggle true", "screen", "quit"]);
 
         // Two orders in two slots; the all-stock toggle turned off with it, only the first is reminded.

@@ -64,10 +64,15 @@ public class HostQuestsTests
             "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen", "alert yes", "run 5",
             "tap UI Root/SpecialDealView/BtnViewDealReward", "run 30", "screen", "tap " + collector + "BtnRewardDeal", "run 30", "screen", "quit");
         // In cheat mode the deal is granted without the store: its 10 VIP points reach VIP 1, whose reward (a Display Table)
-        // is granted and the VIP level-up panel collects it.
+        // is granted and the VIP level-up panel collects it. The deal collector closed, 4002's first task is skipped (its second, level 2, is
+        // done): its reward pops up as the panel closes, and its collect unlocks the Mannequin.
+        const string questButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button";
         var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
-            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "quit");
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "tap UI Root/DealCollectorPanelView/BtnClose", "run 10",
+            questButton, "run 10", "tap " + Quests + "QuestPanel/QuestList/QuestElementView/BtnQuest", "run 10", "screen",
+            "tap " + tasks + "TaskElementView#1/BtnSkip", "run 30", "tap " + Quests + "BtnClose", "run 60", "screen",
+            "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "run 120", questButton, "run 10", "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "quit");
         var screens = (first + second + third + fourth + fifth).Split("> screen");
 
         // The city toggle draws the list again for this city.
@@ -80,7 +85,7 @@ public class HostQuestsTests
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"0\"", screens[3]);
         // Go goes to the order state for the task's products.
         Assert.DoesNotContain("[QuestPanelView]", screens[4]);
-        Assert.Contains(order + "OrderButton: button", screens[4]);
+        Assert.Contains(order + "AssetList/AssetCollectionView/ProductElementView#1/ButtonSelect: button", screens[4]);
         Assert.Contains("UI Root/QuestRewardView/LabelQuestTitle: \"Grand Opening\"", screens[5]);
         Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Sundress\"", screens[6]);
         Assert.Contains(Quests + "QuestPanel/QuestList/QuestElementView/LabelQuestTitle: \"A Special Visitor\"", screens[7]);
@@ -114,6 +119,15 @@ public class HostQuestsTests
         Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
+        // 4002 pays no tickets: its rows but the tickets' show, on the task page and in the reward popup.
+        Assert.Contains(tasks + "TaskElementView#1/LabelSkipGems: \"3\"", screens[18]);
+        Assert.Contains(Quests + "Grid/RewardCoins/LabelQuestRewardCoins: \"300\"", screens[18]);
+        Assert.DoesNotContain("RewardTickets", screens[18]);
+        Assert.Contains("UI Root/QuestRewardView/LabelQuestTitle: \"A Special Visitor\"", screens[19]);
+        Assert.Contains("UI Root/QuestRewardView/Grid/RewardExp/LabelQuestRewardExp: \"80\"", screens[19]);
+        Assert.DoesNotContain("RewardTickets", screens[19]);
+        Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Mannequin\"", screens[20]);
+        Assert.Contains("QuestCompletedElementView#2/LabelQuestTitle: \"A Special Visitor\"", screens[21]);
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
         Assert.DoesNotMatch(NoUnexpectedException, fourth);

@@ -30,10 +30,10 @@ public class HostScreensTests
     public void TappingTheEmptyScreenLeavesOrderingAndTheBackKeyLeavesDecorating()
     {
         string[] pick = { "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "OrderButton" };
-        var screen = Play(new[] { "run 60", "tap " + MenuBar + "OrderButtonContainer/Button" }.Concat(pick).Concat(pick).Concat(new[] {
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "AssetDetails/UIContainer/OrderButton" };
+        var screen = Play(new[] { "run 60", "tap " + MenuBar + "OrderButtonContainer/Button" }.Concat(pick).Concat(pick).Concat(pick).Concat(new[] {
             // Both slots are busy: the third order's alert has only OK and its close button.
-            "tap " + Order + "OrderButton", "screen", "alert no", "tapscreen", "run 10", "screen",
+            "screen", "alert no", "tapscreen", "run 10", "screen",
             "tap " + MenuBar + "DecorateButton", "run 30", "back", "run 10", "screen", "quit" }).ToArray());
         var screens = screen.Split("> screen");
 
@@ -58,7 +58,7 @@ public class HostScreensTests
             "tap " + MenuBar + "SettingsButton", "run 10", "screen", "tap UI Root/SettingsView/CloseButton", "run 10",
             // Stocking an ordered top finishes quest 4001.
             "tap " + MenuBar + "OrderButtonContainer/Button", "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "OrderButton", "run 1860",
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect", "tap " + Order + "AssetDetails/UIContainer/OrderButton", "run 1860",
             "tapscreen", "run 10", "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30",
             "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton", "run 300",
             "tap UI Root/QuestRewardView/BtnCollect", "run 120", "screen", "tap UI Root/LevelUpPanelView/CollectButton", "run 30", "screen", "quit");
@@ -68,6 +68,8 @@ public class HostScreensTests
         Assert.DoesNotContain("SettingsView", screens[2]);
         Assert.Contains("UI Root/LevelUpPanelView/LevelLabel: \"Level 2\"", screens[2]);
         Assert.Contains("UI Root/LevelUpPanelView/CollectionView/UnlockElementView#1/ProductNameLabel: \"Silk Blouse\"", screens[2]);
+        // The slot level 2 opens shows at once, with its unlock cost.
+        Assert.Contains("SlotPanel/CollectionView/SlotElementView#3/AnimatedSlot/UnlockCostLabel: \"500\"", screens[2]);
         Assert.DoesNotContain("LevelUpPanelView", screens[3]);
         Assert.Contains("UI Root/SpecialDealView/InfoTitle: \"Party Starter\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);

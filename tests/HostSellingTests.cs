@@ -86,7 +86,7 @@ public class HostSellingTests
         string[] orderSneakers = ["tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
             "set " + Order + "AssetGroups/UIContainer/ToggleGrid/ToggleAccessory true", "run 10",
             "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#1/ButtonSelect", "run 10", "tap " + Order + "OrderButton", "run 30"];
+            "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#1/ButtonSelect", "run 10", "tap " + Order + "AssetDetails/UIContainer/OrderButton", "run 30"];
         var folder = NewFolder();
         PlayIn(folder, "run 60", "quit");
         PastTheFirstQuest(folder, 2);

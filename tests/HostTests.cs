@@ -24,7 +24,7 @@ public class HostTests
         "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
         "tap " + Order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
         "tap " + Order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-        "tap " + Order + "OrderButton", "run 30",
+        "tap " + Order + "AssetDetails/UIContainer/OrderButton", "run 30",
     };
 
     /// <summary>The Linen Shirt (10 pieces, 30 customers an hour) ordered, made and stocked on the rack.</summary>
@@ -94,13 +94,15 @@ public class HostTests
         var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
             "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
             "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-            "screen", "tap " + order + "OrderButton", "run 60", "screen", "run 1800", "screen", "quit");
+            "screen", "tap " + order + "AssetDetails/UIContainer/OrderButton", "run 60", "screen", "run 1800", "screen", "quit");
         var screens = screen.Split("> screen");
 
         // The first quest's Linen Shirt: 50 coins, 60 s to make.
         Assert.Contains(order + "AssetDetails/ProductTitleLabel: \"Linen Shirt\"", screens[1]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
         Assert.Contains("SlotElementView#1/AnimatedSlot/TimeLabel: \"59s\"", screens[2]);
+        // Ordered, no product is shown: the order button hides with its details.
+        Assert.DoesNotContain(order + "AssetDetails/UIContainer/OrderButton", screens[2]);
         Assert.DoesNotContain("AnimatedSlot/TimeLabel", screens[3]);
     }
 
@@ -199,7 +201,7 @@ public class HostTests
         var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
             "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
             "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-            "tap " + order + "OrderButton", "run 1860",
+            "tap " + order + "AssetDetails/UIContainer/OrderButton", "run 1860",
             "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
             "tap " + popover, "run 300", "screen",
             // Three minutes of game time sell a piece; the register's coin bubble collects it.
