@@ -418,7 +418,11 @@ static class Program
                 RunFrame();
                 break;
             case "tap":
-                UICamera.Notify(Find(rest), "OnClick", null);
+                // A disabled button, or one whose collider is off, takes no tap.
+                var tapped = Find(rest);
+                var tappedButton = Own<UIButton>(tapped.transform);
+                var tappedCollider = Own<Collider>(tapped.transform);
+                if ((tappedButton == null || tappedButton.isEnabled) && (tappedCollider == null || tappedCollider.enabled)) UICamera.Notify(tapped, "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
                 break;
             case "tool":
@@ -474,6 +478,7 @@ static class Program
                 var at = rest.LastIndexOf(' ');
                 var go = Find(rest.Substring(0, at));
                 var value = rest.Substring(at + 1);
+                if (value == "\"\"") value = ""; // an empty value
                 var toggle = Own<UIToggle>(go.transform); // not one made by the lookup on a placeholder input
                 if (toggle != null) toggle.value = bool.Parse(value);
                 else go.GetComponent<UIInput>().value = value;

@@ -39,7 +39,6 @@ public class ClubFindPanelViewModel : SocialPanelViewModel<ClubFindPanelViewMode
         {
             return new MvxCommand(() =>
             {
-                SearchResult = "No club found";
                 ClubService.GetClubByName(ClubName, (status, clubs) => SearchResult = clubs.Count == 0 ? "No club found" : string.Join(", ", clubs.Select(c => c.ClubDisplayName)));
             });
         }

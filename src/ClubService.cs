@@ -161,11 +161,26 @@ public class ClubService : EvdaFen.Data.IDataAccessObject, INotifyPropertyChange
 
 	public void GetClubByName(string clubName, Action<LoadingStatus, List<ClubInfo>> callback)
 	{
+		GetClubs("club_find", "name", clubName, callback);
 	}
 
 	public void GetClubById(string clubId, Action<LoadingStatus, List<ClubInfo>> callback)
 	{
-		
+		GetClubs("club_get", "club_id", clubId, callback);
+	}
+
+	/// <summary>
+	/// Asks the social server for clubs (by name: up to MaxSearchClubCount); no answer is FAIL,
+	/// none found EMPTY, both with an empty list.
+	/// </summary>
+	private void GetClubs(string action, string field, string value, Action<LoadingStatus, List<ClubInfo>> callback)
+	{
+		ContestService.ServerPost(action, new Dictionary<string, string> { { field, value } }, answer =>
+		{
+			ArrayList clubs = answer as ArrayList ?? new ArrayList();
+			callback(answer == null ? LoadingStatus.FAIL : clubs.Count == 0 ? LoadingStatus.EMPTY : LoadingStatus.SUCCESS, clubs.Cast<Hashtable>().Take(MaxSearchClubCount)
+				.Select(x => new ClubInfo { ClubId = (string)x["club_id"], ClubDisplayName = (string)x["name"], ClubDescription = (string)x["description"] }).ToList());
+		});
 	}
 
 	public void GetClubMemberByClubId(string clubId, Action<LoadingStatus, List<UserProfile>> callback)

@@ -833,13 +833,15 @@ public partial class StatusBarViewModel : BaseViewModel
 
 	/// <summary>
 	/// Creates the empty chat list and hooks pause and resume; a resume refreshes the profile and
-	/// club through UpdateSocial.
+	/// club through UpdateSocial. The club state the social service reported before the status bar
+	/// existed is applied at once (with the profile level sync).
 	/// </summary>
 	public void Init()
 	{
 		ChatList = new ObservableCollection<ChatElementViewModel>();
 		Subscribe<ResumeGameMessage>(ResumeGame);
 		Subscribe<PauseGameMessage>(PauseGame);
+		OnClubInfoChanged();
 	}
 
 	private void ResumeGame(ResumeGameMessage message)

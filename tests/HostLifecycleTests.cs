@@ -138,7 +138,7 @@ public class HostLifecycleTests
     }
 
     [Fact]
-    public void SettingsFaqAndEmailGoToTheDeviceReDownloadFetchesTheOpenBoutiquesBundlesAgainAndGoogleWaitsForTheDressUp()
+    public void SettingsStyleGroupsFaqAndEmailGoToTheDeviceReDownloadFetchesTheOpenBoutiquesBundlesAgainAndGoogleWaitsForTheDressUp()
     {
         var folder = NewFolder();
         HostToolsTests.Bundle(folder, "shop-1", "shop1.bun", "Images/2x/shop1.txt", "shop");
@@ -150,20 +150,25 @@ public class HostLifecycleTests
             db.Execute("INSERT INTO prefs_key_value VALUES (?, ?)", "application:last_cloud_backup_datetime", "2026-01-02 03:04:05");
         }
         var screen = PlayIn(folder, "wait 2", "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10", "screen",
-            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2",
+            "tap UI Root/SettingsView/StyleGroupsButton", "run 10", "screen", "tap UI Root/SettingsView/StyleGroupCollectionView/StyleGroupElementView/Button",
+            "tap UI Root/SettingsView/StyleGroupsBackButton", "run 10", "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2",
             "tap UI Root/SettingsView/GooglePlayButton", "tap UI Root/SettingsView/CloseButton", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
             "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", "screen", "tap UI Root/GooglePanelView/CloseButton", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains("UI Root/SettingsView/LastBackUpTimeLabel: \"2026-01-02 03:04:05\"", screens[1]);
+        // The style groups panel lists the sheet's group with its countries; its button opens the group's link.
+        Assert.Contains("StyleGroupCollectionView/StyleGroupElementView/LabelGroupName: \"Style Lovers\"", screens[2]);
+        Assert.Contains("StyleGroupCollectionView/StyleGroupElementView/Sprite2: sprite GB", screens[2]);
         // The Google panel queued during the colleague's dialogue shows after the dress-up, then the first quest's dialogue.
-        Assert.Contains("[GooglePanelView]", screens[2]);
-        Assert.DoesNotContain("[SingleAvatarDialogView]", screens[2]);
-        Assert.Contains("[SingleAvatarDialogView]", screens[3]);
+        Assert.Contains("[GooglePanelView]", screens[3]);
+        Assert.DoesNotContain("[SingleAvatarDialogView]", screens[3]);
+        Assert.Contains("[SingleAvatarDialogView]", screens[4]);
 
         var requests = File.ReadAllLines(Path.Combine(folder, "data", "Persistent", "device_requests.txt"));
-        Assert.Equal("web,https://help.example/faq", requests[0]);
-        Assert.Matches("^mail,support@help.example,Support v[0-9.]+,User: [0-9a-f]+ \\| Version: .* \\| Level: 1$", requests[1]);
+        Assert.Equal("web,https://example.invalid/style", requests[0]);
+        Assert.Equal("web,https://help.example/faq", requests[1]);
+        Assert.Matches("^mail,support@help.example,Support v[0-9.]+,User: [0-9a-f]+ \\| Version: .* \\| Level: 1$", requests[2]);
         // The open boutique's bundle, which the start leaves alone, is downloaded.
         var reDownload = screen.IndexOf("tap UI Root/SettingsView/FixTravelButton");
         Assert.DoesNotContain("shop1.bun", screen.Substring(0, reDownload));

@@ -76,6 +76,8 @@ public class HostSellingTests
         // Forty minutes away sell the last 4: the returning report shows them, collecting pays them.
         Assert.Contains("UI Root/ReturningSalesReportPanelView/LabelCoinsEarnedSinceGone: \"40\"", screens[2]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"150\"", screens[3]);
+        // Collecting sends the day's sales to Play Games' leaderboard (signed in at the start).
+        Assert.Contains("Google Play Games: score daily_sales 40\n", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, first + screen);
     }
 

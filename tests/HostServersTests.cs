@@ -36,7 +36,7 @@ public class HostServersTests
         var folder = LevelSixFolder();
         string[] panel = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 30", "tap UI Root/SettingsView/GooglePlayButton", "run 30"];
         var first = PlayIn(folder, [.. panel, "screen", "tap UI Root/GooglePanelView/AchievementButton", "run 10", "quit"]);
-        var second = PlayIn(folder, [.. panel, "tap UI Root/GooglePanelView/SignInOutButton", "run 10", "screen", "quit"]);
+        var second = PlayIn(folder, [.. panel, "tap UI Root/GooglePanelView/AchievementButton", "run 10", "tap UI Root/GooglePanelView/SignInOutButton", "run 10", "screen", "quit"]);
         var third = PlayIn(folder, "run 90", "quit");
 
         Assert.Contains("UI Root/GooglePanelView/SignInOutButton: button", first);
@@ -44,6 +44,8 @@ public class HostServersTests
         Assert.Contains("Google Play Games: signed in", first.Substring(0, first.IndexOf("> tap")));
         Assert.Contains("Google Play Games: achievement ach_rising_star Rising Star", first);
         Assert.Contains("Google Play Games: the achievements screen (1 unlocked)", first);
+        // The next start's sign-in sends it again; it stays one.
+        Assert.Contains("Google Play Games: the achievements screen (1 unlocked)", second);
         Assert.Contains("UI Root/AlertView/MessageLabel: \"You are signed out of Google Play Games.\"", second);
         Assert.DoesNotContain("Google Play Games: signed in", third);
         Assert.DoesNotMatch(NoUnexpectedException, first + second + third);
@@ -100,19 +102,16 @@ public class HostServersTests
     public void TheProfilesNameEditIsKeptByTheServerAcrossARestartAndItsFacebookConnectSignsALocalPlayerIn()
     {
         const string profile = "UI Root/ProfilePanelView/";
+        // The server's new profile (level 1) takes the save's level 6 at the start.
         var folder = LevelSixFolder();
-        // The server keeps the level that the player's level-ups sent.
-        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
-        {
-            var player = save.ExecuteScalar<string>("SELECT device_id FROM user_data");
-            File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"profiles\":{\"" + player + "\":{\"user_id\":\"" + player + "\",\"name\":\"Player 1\",\"level\":6}}}");
-        }
         string[] open = [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60"];
         var first = PlayIn(folder, [.. open, "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input Ava", "submit " + profile + "Input", "run 10",
             "tap " + profile + "ConnectFacebookButton", "run 10", "quit"]);
-        var second = PlayIn(folder, [.. open, "screen", "quit"]);
+        // An empty name is refused.
+        var second = PlayIn(folder, [.. open, "screen", "tap " + profile + "UserNameEditButton", "set " + profile + "Input \"\"", "submit " + profile + "Input", "run 10", "quit"]);
 
         Assert.Contains(profile + "ProfileStatusList/ProfileStatusElementView#1/InformationLabel: \"6\"", first);
+        Assert.Contains("\"name\":\"Ava\",\"status\":\"\",\"contact\":\"\",\"level\":6", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.Contains(profile + "UserNameLabel: \"Player ", first);
         Assert.Contains("Facebook: signed in", first);
         Assert.DoesNotContain("Can't connect to Facebook", first);
@@ -155,14 +154,16 @@ public class HostServersTests
     }
 
     [Fact]
-    public void TheChatSendsALineTypedInTheStatusBarButNotAnEmptyOneAndTheClubFinderAndCreationRunWithNoClub()
+    public void TheChatSendsALineTypedInTheStatusBarButNotAnEmptyOneAndTheClubFinderFindsTheServersClubsWithNoClub()
     {
         const string status = "UI Root/MainMenuView/StatusBarView/";
         var folder = LevelSixFolder();
+        File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"clubs\":[{\"club_id\":\"c7\",\"name\":\"Tea Lovers\",\"description\":\"\"}]}");
         var screen = PlayIn(folder, [.. PastThePopups, "tap " + status + "SocialBtn3", "run 30", "tap " + status + "UserMessageSendButton", "run 10",
             "set " + status + "Input Hello", "tap " + status + "UserMessageSendButton", "run 10", "screen",
-            // The club finder: its search finds none; its create opens the club creation, which ClubService answers failed.
-            "tap " + status + "ClubContainerButton", "run 30", "set UI Root/ClubFindPanelView/Input Tea", "tap UI Root/ClubFindPanelView/SearchButton", "run 5", "screen",
+            // The club finder: its search lists the server's clubs whose name holds the text; its create opens the club creation, which ClubService answers failed.
+            "tap " + status + "ClubContainerButton", "run 30", "set UI Root/ClubFindPanelView/Input tea", "tap UI Root/ClubFindPanelView/SearchButton", "run 5", "screen",
+            "set UI Root/ClubFindPanelView/Input Rose", "tap UI Root/ClubFindPanelView/SearchButton", "run 5", "screen",
             "tap UI Root/ClubFindPanelView/CreateButton", "run 30", "set UI Root/ClubCreatePanelView/Input Tea", "tap UI Root/ClubCreatePanelView/CreateButton", "run 10", "screen", "quit"]);
 
         Assert.Contains("Connection: True", screen);
@@ -173,7 +174,8 @@ public class HostServersTests
         Assert.Single(File.ReadAllText(Path.Combine(folder, "data", "game_server.json")).Split("\"message\":").Skip(1));
         Assert.Contains("\"message\":\"Hello\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotContain("Network Issue", screen);
-        Assert.Contains("UI Root/ClubFindPanelView/SearchResultLabel: \"No club found\"", screen);
+        Assert.Contains("UI Root/ClubFindPanelView/SearchResultLabel: \"Tea Lovers\"", screen.Split("> screen")[2]);
+        Assert.Contains("UI Root/ClubFindPanelView/SearchResultLabel: \"No club found\"", screen.Split("> screen")[3]);
         Assert.Contains("UI Root/ClubCreatePanelView/Input: input \"Tea\"", screen);
         Assert.Contains("UI Root/AlertView/MessageLabel: \"Sorry it didn't work this time - please try again later.\"", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
@@ -188,7 +190,9 @@ public class HostServersTests
             app.Execute("UPDATE contest SET end_time = ? WHERE contest_id = 30001", DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
         HostToolsTests.Bundle(folder, "contest-bg-30001", "contest-bg-30001.bun", "Images/2x/Contest/moodboard/0.png", "background");
         var screen = PlayIn(folder, "wait 3", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
-            "tap " + Contest + "BtnVote", "run 30", "screen", "tap " + Contest + "BtnVotingNow", "run 30", "tap " + Contest + "BtnVote1", "run 30", "screen", "quit");
+            "tap " + Contest + "BtnVote", "run 30", "screen", "tap " + Contest + "BtnVotingNow", "run 30", "tap " + Contest + "BtnVote1",
+            // Skip is off while the scores show: no second pair is asked for.
+            "tap " + Contest + "BtnSkipVote", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains(Contest + "MainMenuContestList/ContestElementView/LabelVoteReward: \"10\"", screens[1]);
@@ -196,7 +200,7 @@ public class HostServersTests
         // Mia's entry (1 vote of the server's 1, 2, 3) takes the vote: second of three, 67%; Zoe's third, 50%.
         Assert.Contains(Contest + "LabelVote1Result: \"Score 67%\"", screens[2]);
         Assert.Contains(Contest + "LabelVote2Result: \"Score 50%\"", screens[2]);
-        Assert.Contains("\"user_id\":\"Mia\",\"name\":\"Mia\",\"meta\":\"\",\"votes\":2", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.Contains("\"user_id\":\"Mia\",\"name\":\"Mia\",\"meta\":\"\",\"votes\":2,\"shown\":1", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
@@ -221,8 +225,10 @@ public class HostServersTests
         File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"next_record_id\":51,\"entries\":[{\"record_id\":50,\"contest_id\":20001,\"user_id\":\"Mia\"," +
             "\"name\":\"Mia\",\"meta\":\"1001,1003;-1;-1;Mia\",\"votes\":10,\"shown\":10}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
         const string panel = "UI Root/WinnerItemsPanelView/CollectionView/WinnerItemsElementView#";
-        var screen = PlayIn(folder, [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
-            "alert yes", "tap " + Contest + "BtnResult", "run 30", "tap " + Contest + "BtnBuyWinnerItems", "run 30", "screen",
+        // In cheat mode (turned off after it) the result's BtnSendEmail mails the shown entry's meta to support.
+        const string cheat = "tap UI Root/MainMenuView/ToggleCheatButton";
+        var screen = PlayIn(folder, [.. PastThePopups, cheat, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+            "alert yes", "tap " + Contest + "BtnResult", "run 30", "tap " + Contest + "BtnSendEmail", cheat, "tap " + Contest + "BtnBuyWinnerItems", "run 30", "screen",
             "tap " + panel + "1/BuyBtn", "run 30", "tap UI Root/WinnerItemsPanelView/UnlockButton", "run 30", "screen", "quit"]);
         var screens = screen.Split("> screen");
 
@@ -233,6 +239,7 @@ public class HostServersTests
         Assert.Contains("UI Root/AlertView/TitleLabel: \"Collection Item\"", screens[2]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal("1001", save.ExecuteScalar<string>("SELECT group_concat(unlock_id) FROM user_unlock_item WHERE unlock_id IN (1001, 1003)"));
+        Assert.Equal("mail,support@help.example,Contest meta data,1001,1003;-1;-1;Mia", File.ReadAllText(Path.Combine(folder, "data", "Persistent", "device_requests.txt")).Trim());
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

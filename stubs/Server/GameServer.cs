@@ -1,6 +1,6 @@
-// Stands in for the game's own server (contests, player profiles and chat), behind the
+// Stands in for the game's own server (contests, player profiles, clubs and chat), behind the
 // local server stand-in (LocalServer) at the contest server's address. Its state (entries,
-// votes, profiles, chat lines) is kept in a JSON file under the data folder. The contests
+// votes, profiles, clubs, chat lines) is kept in a JSON file under the data folder. The contests
 // and their times are those of the contest table the game ships (app.db); entries' images are
 // files in a folder beside the state file. Each contest has
 // entries of the stand-in's own players to vote on. Requests are form posts; answers are JSON.
@@ -12,6 +12,7 @@
 //   upload   user_id date image                -> {image}: a shared image, kept as image/share<N>
 //   image/RECORD_ID (or share<N>)              -> the entry's (or shared) image
 //   portfolio user_id                          -> [{record_id, contest_id, ranking, total_user}]: the player's entries
+//   club_find name / club_get club_id          -> [{club_id, name, description}]: the clubs whose name holds it / of that id
 //   profile_get user_id / profile_put user_id name status contact level -> profile
 //   chat_send user_id club_id message / chat_history club_id -> chat line(s)
 using System;
@@ -34,6 +35,13 @@ namespace Server
             public string meta { get; set; }
             public int votes { get; set; }
             public int shown { get; set; }
+        }
+
+        public class Club
+        {
+            public string club_id { get; set; }
+            public string name { get; set; }
+            public string description { get; set; }
         }
 
         public class Profile
@@ -60,6 +68,7 @@ namespace Server
         {
             public int next_record_id { get; set; } = 1;
             public List<Entry> entries { get; set; } = new List<Entry>();
+            public List<Club> clubs { get; set; } = new List<Club>();
             public Dictionary<string, Profile> profiles { get; set; } = new Dictionary<string, Profile>();
             public List<ChatLine> chat { get; set; } = new List<ChatLine>();
         }
@@ -137,6 +146,10 @@ namespace Server
                         var standing = Ranked(x.contest_id);
                         return new { x.record_id, x.contest_id, ranking = standing.IndexOf(x) + 1, total_user = standing.Count };
                     }).ToList();
+                case "club_find":
+                    return _state.clubs.Where(x => x.name.IndexOf(field("name"), StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+                case "club_get":
+                    return _state.clubs.Where(x => x.club_id == field("club_id")).ToList();
                 case "profile_get":
                     return ProfileOf(userId);
                 case "profile_put":

@@ -1,13 +1,11 @@
 using EvdaFen.IO;
-using UnityEngine;
 
 namespace EvdaFen.CustomerService
 {
 	/// <summary>
 	/// Player-support helper: whether the player has ever paid (kept in Preferences, so it
 	/// outlives the session), the tag the poll service knows this install by, and the e-mail to
-	/// support with a contest entry's meta data. There is no mail client here, so the mail is
-	/// written to the log.
+	/// support with a contest entry's meta data, handed to the device's mail composer.
 	/// </summary>
 	public class CustomerService
 	{
@@ -37,7 +35,7 @@ namespace EvdaFen.CustomerService
 
 		public void SendContestMetaDataEmail(string meta)
 		{
-			Debug.Log("Support mail: contest meta data\n" + meta);
+			DeviceApps.ComposeMail(GameController.Instance.SupportEmail, "Contest meta data", meta);
 		}
 	}
 }

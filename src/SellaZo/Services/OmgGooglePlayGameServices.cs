@@ -48,7 +48,12 @@ namespace SellaZo.Services
             }
             foreach (Achievement achievement in _userDataService.GetAchievementTable().Where(x => x.TriggerType == triggerType && x.VariableN == variableN).ToList())
             {
-                Record("achievement " + achievement.GoogleAchievementIdStr + " " + achievement.AchievementName);
+                // An achievement unlocks once; sending it again (each sign-in does) changes nothing.
+                string line = "achievement " + achievement.GoogleAchievementIdStr + " " + achievement.AchievementName;
+                if (!File.Exists(RecordPath) || !File.ReadAllLines(RecordPath).Contains(line))
+                {
+                    Record(line);
+                }
             }
         }
 
