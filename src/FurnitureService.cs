@@ -97,8 +97,6 @@ public class FurnitureService : MvxNotifyPropertyChanged
     private void AddToScene(OmgFurniture furniture)
     {
         UserFurniture userFurniture = furniture.UserFurniture;
-        FurnitureList.Add(furniture);
-
         var go = new GameObject(userFurniture.Furniture.FurnitureName);
         go.transform.position = new Vector3(userFurniture.PositionX, userFurniture.PositionY, userFurniture.PositionZ);
         go.transform.rotation = Quaternion.Euler(0, userFurniture.RotationY, 0);
@@ -106,6 +104,7 @@ public class FurnitureService : MvxNotifyPropertyChanged
         view.FurnitureNew = furniture;
         view.ArtModel = go.transform;
         RegisterFurnitureView(view);
+        FurnitureList.Add(furniture);
         SetOccupied(furniture, true);
     }
 
