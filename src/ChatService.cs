@@ -1,13 +1,16 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Cirrious.CrossCore;
 using SellaZo.Services;
 using UnityEngine;
 
 /// <summary>
 /// The club chat: one channel per club, named by ClubChannelName. Connect reaches the game's
-/// server (through ContestService.ServerPost); a sent text line is posted to it and, once the
-/// server has taken it, comes back to the channel's subscriber as the echo.
+/// server (through ContestService.ServerPost) and takes the club's history from it (the club
+/// service's History); a sent message of any type is posted to it and, once the server has taken
+/// it, comes back to the channel's subscriber as the echo.
 /// </summary>
 public static class ChatService
 {
@@ -28,11 +31,15 @@ public static class ChatService
     public static void Connect()
     {
         TriedConnect++;
-        ContestService.ServerPost("chat_history", new Dictionary<string, string> { { "club_id", string.Empty } }, answer =>
+        ClubService clubService = Mvx.Resolve<ClubService>();
+        ContestService.ServerPost("chat_history", new Dictionary<string, string> { { "club_id", clubService.MyClubInfo.ClubId } }, answer =>
         {
             IsConnected = answer != null;
             if (IsConnected)
+            {
                 ConnectedCount++;
+                clubService.History = ((ArrayList)answer).Cast<Hashtable>().Select(ToChatInfo).ToList();
+            }
         });
     }
 
@@ -137,17 +144,53 @@ public static class ChatService
 
     private static ChatInfo Send(ChatInfo info)
     {
-        if (!IsConnected || info.MessageType != ChatType.TEXT_MESSAGE)
+        if (!IsConnected)
         {
             Debug.Log("ChatService: " + info.MessageType + " " + info.MessageId + " not sent");
             return info;
         }
-        ContestService.ServerPost("chat_send", new Dictionary<string, string> { { "user_id", info.UserId }, { "club_id", info.ClubId }, { "message", info.Message } }, answer =>
+        var fields = new Dictionary<string, string>
+        {
+            { "message_id", info.MessageId }, { "type", info.MessageType.ToString() }, { "user_id", info.UserId }, { "club_id", info.ClubId },
+            { "level", info.UserLevel }, { "message", info.Message }, { "character_id", info.CharacterId }, { "outfit", string.Join(",", info.OutfitList) },
+            { "face_animation", info.FaceAnimationId }, { "body_animation", info.BodyAnimationId }, { "zoom", info.ZoomLevel.ToString() },
+            { "background", info.OutfitBackgroundImage }, { "boutique_image", info.BoutiqueImage }, { "boutique_wall", info.BoutiqueWallImage },
+            { "boutique_script", info.BoutiqueScript }, { "likes", string.Join(",", info.LikeList) },
+        };
+        ContestService.ServerPost("chat_send", fields, answer =>
         {
             Action<ChatInfo> onMessage;
             if (answer != null && _Channels.TryGetValue(info.Channel, out onMessage))
                 onMessage(info);
         });
         return info;
+    }
+
+    /// <summary>A message of the server's history, its name escaped as sent.</summary>
+    private static ChatInfo ToChatInfo(Hashtable line)
+    {
+        Func<string, string> field = key => (string)line[key];
+        Func<string, List<string>> list = key => field(key).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        return new ChatInfo
+        {
+            MessageType = (ChatType)Enum.Parse(typeof(ChatType), field("type")),
+            MessageId = field("message_id"),
+            ClubId = field("club_id"),
+            Channel = ClubChannelName(field("club_id")),
+            UserId = field("user_id"),
+            Name = Uri.EscapeDataString(field("name")),
+            UserLevel = field("level"),
+            Message = field("message"),
+            CharacterId = field("character_id"),
+            OutfitList = list("outfit"),
+            FaceAnimationId = field("face_animation"),
+            BodyAnimationId = field("body_animation"),
+            ZoomLevel = int.Parse(field("zoom")),
+            OutfitBackgroundImage = field("background"),
+            BoutiqueImage = field("boutique_image"),
+            BoutiqueWallImage = field("boutique_wall"),
+            BoutiqueScript = field("boutique_script"),
+            LikeList = list("likes"),
+        };
     }
 }

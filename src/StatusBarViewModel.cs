@@ -832,12 +832,12 @@ public partial class StatusBarViewModel : BaseViewModel
 	}
 
 	/// <summary>
-	/// Creates the empty chat list and hooks pause and resume; a resume refreshes the profile and
-	/// club through UpdateSocial.
+	/// Creates the chat list with the club history the chat's connection brought and hooks pause
+	/// and resume; a resume refreshes the profile and club through UpdateSocial.
 	/// </summary>
 	public void Init()
 	{
-		ChatList = new ObservableCollection<ChatElementViewModel>();
+		ChatList = new ObservableCollection<ChatElementViewModel>(ClubService.History.Select(CreateChatElement));
 		Subscribe<ResumeGameMessage>(ResumeGame);
 		Subscribe<PauseGameMessage>(PauseGame);
 	}

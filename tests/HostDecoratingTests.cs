@@ -56,6 +56,15 @@ public class HostDecoratingTests
         Assert.DoesNotContain(rows.Take(rows.Count - 1), r => r[1].Equals(plants[1][1]) && r[2].Equals(plants[1][2]));
         Assert.NotEqual(0.0, (double)plants[1][1]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
+        // A piece bought at the next start (the Shoe Display, 132 coins) is dragged ten squares along x and turned.
+        SaveRows(folder, "update user_data set user_coin = 200");
+        screen = PlayIn(folder, "run 60", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
+            list + "DecorateElementView#7/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30",
+            "tap ShoeDisplay1", "run 10", "drag ShoeDisplay1 380 0", "tap " + Edit + "RotateButton", "tap " + Edit + "PlaceButton", "run 10", "quit");
+        var shoes = SaveRows(folder, "select position_x, rotation_y from user_furniture where furniture_id = 107")[0];
+        Assert.True(Convert.ToDouble(shoes[0]) > 8);
+        Assert.Equal(90, Convert.ToInt32(shoes[1]));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
@@ -136,6 +145,10 @@ public class HostDecoratingTests
         // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
         Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[5]);
         Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+        // The next start's chat lists it from the server's history.
+        screen = PlayIn(folder, "run 60", "screen", "quit");
+        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelName: \"Ava\"", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

@@ -248,5 +248,15 @@ public class HostDressupTests
         Assert.True(File.Exists(Path.Combine(folder, "data", "game_server_images", "share1.jpg")));
         Assert.Contains("Join a Fashion Club", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
+        // At the next start the chat lists the outfit from the server's history; its line shows the look, its heart likes it.
+        const string status = "UI Root/MainMenuView/StatusBarView/";
+        screen = PlayIn(folder, "run 60", "screen", "tap " + status + "ChatList/ChatElementView/Button", "run 30", "screen",
+            "tap " + status + "ChatList/ChatElementView/LikeButton", "run 10", "quit");
+        screens = screen.Split("> screen");
+        Assert.Contains(status + "ChatList/ChatElementView/LabelMessage: \"Like this look?\"", screens[1]);
+        Assert.DoesNotContain(status + "OutfitName", screens[1]);
+        Assert.Contains(status + "OutfitName: \"Ava\"", screens[2]);
+        Assert.Contains("\"likes\":\"" + EvdaFen.SystemInfo.DeviceUniqueIdentifier + "\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }

@@ -13,7 +13,10 @@
 //   image/RECORD_ID (or share<N>)              -> the entry's (or shared) image
 //   portfolio user_id                          -> [{record_id, contest_id, ranking, total_user}]: the player's entries
 //   profile_get user_id / profile_put user_id name status contact level -> profile
-//   chat_send user_id club_id message / chat_history club_id -> chat line(s)
+//   chat_send message_id type user_id club_id level message character_id outfit face_animation body_animation zoom
+//             background boutique_image boutique_wall boutique_script likes -> the chat line (a like or unlike sets the
+//             likes of the line message_id names, a delete removes it)
+//   chat_history club_id                       -> the club's chat lines
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,10 +52,22 @@ namespace Server
         public class ChatLine
         {
             public string message_id { get; set; }
+            public string type { get; set; }
             public string club_id { get; set; }
             public string user_id { get; set; }
             public string name { get; set; }
+            public string level { get; set; }
             public string message { get; set; }
+            public string character_id { get; set; }
+            public string outfit { get; set; }
+            public string face_animation { get; set; }
+            public string body_animation { get; set; }
+            public string zoom { get; set; }
+            public string background { get; set; }
+            public string boutique_image { get; set; }
+            public string boutique_wall { get; set; }
+            public string boutique_script { get; set; }
+            public string likes { get; set; }
             public long time { get; set; }
         }
 
@@ -148,8 +163,23 @@ namespace Server
                     if (int.TryParse(field("level"), out level)) profile.level = level;
                     return profile;
                 case "chat_send":
-                    if (field("message").Trim().Length == 0) return new { error = "empty message" };
-                    var line = new ChatLine { message_id = Guid.NewGuid().ToString("N"), club_id = field("club_id"), user_id = userId, name = ProfileOf(userId).name, message = field("message"), time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                    var type = field("type");
+                    var line = _state.chat.FirstOrDefault(x => x.message_id == field("message_id"));
+                    if (type == "LIKE_MESSAGE" || type == "UNLIKE_MESSAGE" || type == "DELETE_MESSAGE")
+                    {
+                        if (line == null) return new { error = "no such message" };
+                        if (type == "DELETE_MESSAGE") _state.chat.Remove(line);
+                        else line.likes = field("likes");
+                        return line;
+                    }
+                    if (type == "TEXT_MESSAGE" && field("message").Trim().Length == 0) return new { error = "empty message" };
+                    line = new ChatLine
+                    {
+                        message_id = field("message_id"), type = type, club_id = field("club_id"), user_id = userId, name = ProfileOf(userId).name, level = field("level"),
+                        message = field("message"), character_id = field("character_id"), outfit = field("outfit"), face_animation = field("face_animation"),
+                        body_animation = field("body_animation"), zoom = field("zoom"), background = field("background"), boutique_image = field("boutique_image"),
+                        boutique_wall = field("boutique_wall"), boutique_script = field("boutique_script"), likes = "", time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    };
                     _state.chat.Add(line);
                     return line;
                 case "chat_history":
