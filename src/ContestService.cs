@@ -299,8 +299,9 @@ public class ContestService
     }
 
     /// <summary>
-    /// Whether the player's result earns the reward: the good one (gems or coins) from the
-    /// contest's good percent, the great one (the item) from its great percent.
+    /// Whether the player's result earns the reward: the participant's coins from the contest's
+    /// participant percent, the good one (gems) from its good percent, the great one (the item)
+    /// from its great percent.
     /// </summary>
     public bool CanShowGoodGreatRewardInResult(Contest contest, int rewardType)
     {
@@ -313,8 +314,9 @@ public class ContestService
         switch ((RewardType)rewardType)
         {
             case RewardType.Gem:
-            case RewardType.Coin:
                 return score >= contest.GoodResultPercent;
+            case RewardType.Coin:
+                return score >= contest.ParticipantResultPercent;
             case RewardType.Item:
                 return score >= contest.GreatResultPercent;
         }
@@ -535,7 +537,8 @@ public class ContestService
 
     /// <summary>
     /// Pays the result's rewards once, as the result popup shows them: the participant's coins
-    /// and the gems of the player's rank tier when the score reaches the good percent, the award
+    /// when the score reaches the participant percent, the gems of the player's rank tier when it
+    /// reaches the good percent, the award
     /// item (or its gems) when it reaches the great percent; marks the entry rewarded and counts
     /// it for the quests.
     /// </summary>

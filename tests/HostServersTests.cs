@@ -120,37 +120,40 @@ public class HostServersTests
         Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
 
-    [Fact]
-    public void AFinishedContestsResultShowsAtTheStartAndCollectingPaysItsRewardsOnce()
+    [Theory]
+    // First or last of five entries (the server's three players have 1 to 3 votes, Kim none): 50% + 50% x 4/5 or 50%.
+    [InlineData(10, 1, 90, 120, 1)]
+    [InlineData(0, 5, 50, 100, 0)]
+    public void AFinishedContestsResultShowsAtTheStartAndCollectingPaysItsRewardsOnce(int votes, int rank, int score, int gems, int items)
     {
         var folder = LevelSixFolder();
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
         {
-            // The player's entry to Winter Gala (finished in 2024), which the server holds with 10 votes.
+            // The player's entry to Winter Gala (finished in 2024), which the server holds with its votes.
             save.Execute("INSERT INTO user_contest (contest_id, voted_count, submitted_count, submitted_path, rewarded, ranking, total_user, user_last_update, contest_last_update, server_record_id, meta) " +
                 "VALUES (20001, 0, 1, 'https://contest-api.example/dev/image/50', 0, 0, 0, 0, 0, 50, '')");
             var player = save.ExecuteScalar<string>("SELECT device_id FROM user_data");
             File.WriteAllText(Path.Combine(folder, "data", "game_server.json"), "{\"next_record_id\":51,\"entries\":[{\"record_id\":50,\"contest_id\":20001,\"user_id\":\"" + player +
-                "\",\"name\":\"Me\",\"meta\":\"\",\"votes\":10,\"shown\":10}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
+                "\",\"name\":\"Me\",\"meta\":\"\",\"votes\":" + votes + ",\"shown\":10}," +
+                "{\"record_id\":49,\"contest_id\":20001,\"user_id\":\"kim\",\"name\":\"Kim\",\"meta\":\"\",\"votes\":0,\"shown\":0}],\"profiles\":{},\"clubs\":[],\"chat\":[]}");
         }
         var first = PlayIn(folder, "run 90", "tap UI Root/DailySpecialPanelView/CloseButton", "run 30", "screen", "tap UI Root/ContestResultPanelView/CollectButton", "run 30", "screen",
             "tap UI Root/ContestStartedPanelView/CloseButton", "run 10", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ProfileButton", "run 60", "tap " + Profile + "MainToggles/Portfolio", "run 30", "screen", "quit");
         var second = PlayIn(folder, "run 90", "screen", "quit");
         var screens = first.Split("> screen");
 
-        // First of four entries (the server's three players have 1 to 3 votes): 50% + 50% x 3/4.
-        Assert.Contains("UI Root/ContestResultPanelView/UserScoreText: \"87%\"", screens[1]);
-        Assert.Contains("UI Root/ContestResultPanelView/RewardItemName: \"Gala Dress\"", screens[1]);
-        // 100 coins a level and the top rank's 20 gems; the award item is unlocked.
+        Assert.Contains("UI Root/ContestResultPanelView/UserScoreText: \"" + score + "%\"", screens[1]);
+        // 100 coins a level; the top rank's 20 gems and the award item from 70% and 90%.
+        Assert.Equal(items == 1, screens[1].Contains("UI Root/ContestResultPanelView/RewardItemName: \"Gala Dress\""));
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"1600\"", screens[2]);
-        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", screens[2]);
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"" + gems + "\"", screens[2]);
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
-            Assert.Equal(1, save.ExecuteScalar<int>("SELECT count(*) FROM user_unlock_item WHERE unlock_id = 1302"));
+            Assert.Equal(items, save.ExecuteScalar<int>("SELECT count(*) FROM user_unlock_item WHERE unlock_id = 1302"));
         // The profile's portfolio ranks the finished contest's entry.
-        Assert.Contains("PortfolioElementView/RankLabel: \"Rank 1\"", screens[3]);
-        Assert.Contains("PortfolioElementView/ScoreLabel: \"Score 87%\"", screens[3]);
+        Assert.Contains("PortfolioElementView/RankLabel: \"Rank " + rank + "\"", screens[3]);
+        Assert.Contains("PortfolioElementView/ScoreLabel: \"Score " + score + "%\"", screens[3]);
         Assert.DoesNotContain("[ContestResultPanelView]", second);
-        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"120\"", second);
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"" + gems + "\"", second);
         Assert.DoesNotMatch(NoUnexpectedException, first + second);
     }
 
