@@ -1,7 +1,7 @@
 /*
  * GameController's members for the dress-up and contest screens: the unlock statistics (written to
- * the log, as analytics is in this build), the bundle readiness check and its alert. Every bundle
- * counts as ready here, since assets load as placeholders and nothing is downloaded.
+ * the log, as analytics is in this build), the bundle readiness check (from the download records of
+ * the level's bundles) and its alert.
  */
 public partial class GameController
 {
@@ -28,12 +28,12 @@ public partial class GameController
     }
 
     /// <summary>
-    /// Whether the player has reached the level but its bundle is still downloading. Never so in
-    /// this build: every bundle is ready.
+    /// Whether the player has reached the level but its bundles (tag level-N) are not downloaded
+    /// yet. The caller that asks with showAlert shows ShowBundleDownloadingAlert itself.
     /// </summary>
     public bool IsLevelReachedButBundleNotReady(int level, bool showAlert = false)
     {
-        return false;
+        return level <= UserDataService.UserData.UserLevel && !OmgBundleUpdateService.IsLevelBundleDownloaded(level);
     }
 
     public void ShowBundleDownloadingAlert()

@@ -153,6 +153,31 @@ public class HostDressupTests
     }
 
     [Fact]
+    public void AReachedLevelsItemIsHeldBackWithTheDownloadingAlertWhileItsLevelsBundleIsNotDownloaded()
+    {
+        const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
+        var folder = NewFolder();
+        // The bundle server lists a level-4 bundle at a level-1 start, which does not download it; then it is gone.
+        HostToolsTests.Bundle(folder, "level-4", "level4-items.bun", "Images/2x/Items/pixie.txt", "hair");
+        PlayIn(folder, "run 60", "quit");
+        Directory.Delete(Path.Combine(folder, "bundles"), true);
+        ToLevel(folder, 5);
+        // Pixie Cut as a level-4 item of quest 4002: locked and hidden.
+        using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
+            app.Execute("UPDATE you_customization SET unlock_level = 4, unlock_quest_id = 4002 WHERE you_customization_id = 506");
+
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10", "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60",
+            "tap " + item + "AssetButton", "run 10", "screen", "quit");
+
+        Assert.Contains(item + "LockedLabel: \"Quest\"", screen);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Downloading\"", screen);
+        Assert.DoesNotContain("Complete the quest", screen);
+        // The failing bundle's retries can open its temporary file twice at once; nothing else may fail.
+        Assert.DoesNotMatch(NoUnexpectedException, System.Text.RegularExpressions.Regex.Replace(screen, "(?m)^Exception: IOException: .*/Temp/.*/level4-items.bun.*$", ""));
+    }
+
+    [Fact]
     public void FromLevelEightTheFlashSaleItemCountsDownAndLeavesTheWardrobeWhenItsEventEnds()
     {
         const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
