@@ -832,13 +832,14 @@ public partial class StatusBarViewModel : BaseViewModel
 	}
 
 	/// <summary>
-	/// Creates the empty chat list and hooks pause and resume; a resume refreshes the profile and
-	/// club through UpdateSocial. The club state the social service reported before the status bar
-	/// existed is applied at once (with the profile level sync).
+	/// Creates the chat list with the club history the chat's connection brought and hooks pause
+	/// and resume; a resume refreshes the profile and club through UpdateSocial. The club state the
+	/// social service reported before the status bar existed is applied at once (with the profile
+	/// level sync).
 	/// </summary>
 	public void Init()
 	{
-		ChatList = new ObservableCollection<ChatElementViewModel>();
+		ChatList = new ObservableCollection<ChatElementViewModel>(ClubService.History.Select(CreateChatElement));
 		Subscribe<ResumeGameMessage>(ResumeGame);
 		Subscribe<PauseGameMessage>(PauseGame);
 		OnClubInfoChanged();

@@ -153,6 +153,31 @@ public class HostDressupTests
     }
 
     [Fact]
+    public void AReachedLevelsItemIsHeldBackWithTheDownloadingAlertWhileItsLevelsBundleIsNotDownloaded()
+    {
+        const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
+        var folder = NewFolder();
+        // The bundle server lists a level-4 bundle at a level-1 start, which does not download it; then it is gone.
+        HostToolsTests.Bundle(folder, "level-4", "level4-items.bun", "Images/2x/Items/pixie.txt", "hair");
+        PlayIn(folder, "run 60", "quit");
+        Directory.Delete(Path.Combine(folder, "bundles"), true);
+        ToLevel(folder, 5);
+        // Pixie Cut as a level-4 item of quest 4002: locked and hidden.
+        using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
+            app.Execute("UPDATE you_customization SET unlock_level = 4, unlock_quest_id = 4002 WHERE you_customization_id = 506");
+
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10", "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60",
+            "tap " + item + "AssetButton", "run 10", "screen", "quit");
+
+        Assert.Contains(item + "LockedLabel: \"Quest\"", screen);
+        Assert.Contains("UI Root/AlertView/TitleLabel: \"Downloading\"", screen);
+        Assert.DoesNotContain("Complete the quest", screen);
+        // The failing bundle's retries can open its temporary file twice at once; nothing else may fail.
+        Assert.DoesNotMatch(NoUnexpectedException, System.Text.RegularExpressions.Regex.Replace(screen, "(?m)^Exception: IOException: .*/Temp/.*/level4-items.bun.*$", ""));
+    }
+
+    [Fact]
     public void FromLevelEightTheFlashSaleItemCountsDownAndLeavesTheWardrobeWhenItsEventEnds()
     {
         const string item = Dressup + "ProductCollectionView/DressupAssetElementView#1/";
@@ -247,6 +272,16 @@ public class HostDressupTests
         Assert.Contains("UI Root/AskForAdviceView(Clone)/SelfContainer/NameInput: input \"Like this look?\"", screens[1]);
         Assert.True(File.Exists(Path.Combine(folder, "data", "game_server_images", "share1.jpg")));
         Assert.Contains("Join a Fashion Club", screens[2]);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+        // At the next start the chat lists the outfit from the server's history; its line shows the look, its heart likes it.
+        const string status = "UI Root/MainMenuView/StatusBarView/";
+        screen = PlayIn(folder, "run 60", "screen", "tap " + status + "ChatList/ChatElementView/Button", "run 30", "screen",
+            "tap " + status + "ChatList/ChatElementView/LikeButton", "run 10", "quit");
+        screens = screen.Split("> screen");
+        Assert.Contains(status + "ChatList/ChatElementView/LabelMessage: \"Like this look?\"", screens[1]);
+        Assert.DoesNotContain(status + "OutfitName", screens[1]);
+        Assert.Contains(status + "OutfitName: \"Ava\"", screens[2]);
+        Assert.Contains("\"likes\":\"" + EvdaFen.SystemInfo.DeviceUniqueIdentifier + "\"", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 }
