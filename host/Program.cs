@@ -2,7 +2,8 @@
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
 // Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
-// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH "NAME" | quit   (# starts a comment)
+// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH "NAME" | field PATH NAME VALUE
+// | type GUI/LABEL TEXT | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -417,6 +418,22 @@ static class Program
                 RunFrame();
                 RunFrame();
                 break;
+            case "type":
+                // Text typed into a text field of the last OnGUI pass, named by the label before it.
+                var typedAt = rest.LastIndexOf(' ');
+                var field = rest.Substring(4, typedAt - 4);
+                GUILayout.Type(GUILayout.Fields.Contains(field) ? field : throw new ArgumentException("no GUI text field " + field), rest.Substring(typedAt + 1));
+                RunFrame();
+                break;
+            case "field":
+                // The inspector sets a public field of a component on the object: field PATH NAME VALUE.
+                var words = rest.Split(' ');
+                var owner = Find(string.Join(" ", words.Take(words.Length - 2)));
+                var member = owner.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == owner).Select(c => (c, f: c.GetType().GetField(words[words.Length - 2])))
+                    .FirstOrDefault(x => x.f != null);
+                if (member.f == null) throw new ArgumentException("no public field " + words[words.Length - 2]);
+                member.f.SetValue(member.c, Convert.ChangeType(words[words.Length - 1], member.f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                break;
             case "tap":
                 UICamera.Notify(Find(rest), "OnClick", null);
                 PlayerLoop.RunFrame(FrameTime);
@@ -443,13 +460,15 @@ static class Program
                     if (!before.TryGetValue(file, out var time) || time != File.GetLastWriteTimeUtc(file)) Console.WriteLine("wrote " + file);
                 break;
             case "menu":
-                // The inspector's context menu: the action of that name on a component of the object.
+                // The inspector's context menu: the action of that name on a component of the object
+                // (or an [Inspect] method's button, by the method's name).
                 var quote = rest.IndexOf('"');
                 var item = rest.Substring(quote).Trim('"');
                 var holder = Find(rest.Substring(0, quote).Trim());
                 var actions = holder.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == holder)
                     .SelectMany(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-                        .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item)).Select(m => (c, m))).ToList();
+                        .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item)
+                            || (m.Name == item && m.IsDefined(typeof(AdvancedInspector.InspectAttribute), true))).Select(m => (c, m))).ToList();
                 if (actions.Count == 0) throw new ArgumentException("no context menu item \"" + item + "\"");
                 // An action's own exception is reported as the inspector shows it (a native library this
                 // machine lacks: DllNotFoundException).
@@ -496,8 +515,9 @@ static class Program
             case "screen":
                 foreach (var view in Views()) Print(view.transform, view.GetType().Name, FullPath(view.transform));
                 if (Polljoy.polljoyUI != null) Print(Polljoy.polljoyUI.transform, "Polljoy", Polljoy.polljoyUI.name);
-                if (GUILayout.Drawn.Count > 0) Console.WriteLine("[GUI]");
+                if (GUILayout.Drawn.Count + GUILayout.Fields.Count > 0) Console.WriteLine("[GUI]");
                 foreach (var button in GUILayout.Drawn) Console.WriteLine("  GUI/" + button.Replace('\n', ' ') + ": button");
+                foreach (var textField in GUILayout.Fields) Console.WriteLine("  GUI/" + textField + ": text field");
                 break;
             case "alert":
                 var alert = Views().OfType<MvxAlertController>().LastOrDefault() ?? throw new InvalidOperationException("no alert shown");
@@ -525,7 +545,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH \"NAME\" | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH \"NAME\" | field PATH NAME VALUE | type GUI/LABEL TEXT | quit");
                 break;
         }
     }

@@ -210,7 +210,7 @@ public partial class GameController
     /// shares (the player's group is drawn once and kept) and whether it runs. Without an answer
     /// no test runs.
     /// </summary>
-    private void GetAdvancedSettings()
+    public void GetAdvancedSettings()
     {
         ContestService.ServerPost("advanced_settings", new Dictionary<string, string> { { "user_id", DynamoDBService.UserId } }, answer =>
         {

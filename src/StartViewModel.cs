@@ -121,6 +121,8 @@ public class StartViewModel : BaseViewModel, IOmgBundleUpdateServiceCallback
         {
             Mvx.RegisterSingleton(new SellaZo.Services.OmgIapService());
         }
+        // The A/B tests are known before Init seeds a new player's wallet from them.
+        GameController.Instance.GetAdvancedSettings();
         userDataService.Init();
         return userDataService;
     }

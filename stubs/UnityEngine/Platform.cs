@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's platform statics: Screen (a portrait phone screen), SystemInfo, Input
 // (a key the host releases is up for the next frame), LayerMask (built-in layers, other names get user layers on first
-// use), GUILayout (immediate-mode debug UI: the buttons each pass draws), WWW (offline), TextAsset,
+// use), GUILayout (immediate-mode debug UI: the buttons and text fields each pass draws), WWW (offline), TextAsset,
 // ScriptableObject, and the Android Java bridge (not on Android: answers default values).
 using System;
 using System.Collections;
@@ -70,18 +70,31 @@ namespace UnityEngine
     public sealed class GUILayoutOption { }
 
     /// <summary>Immediate-mode GUI: each frame's OnGUI pass lists the buttons it draws (Drawn, which
-    /// the host's screen prints); a button pressed by the user (Press) answers true once, in the next pass.</summary>
+    /// the host's screen prints); a button pressed by the user (Press) answers true once, in the next pass.
+    /// A text field is named by the label drawn before it (Fields); text the user types into it (Type)
+    /// is kept until the field is next drawn, which answers it.</summary>
     public static class GUILayout
     {
         public static readonly List<string> Drawn = new List<string>();
+        public static readonly List<string> Fields = new List<string>();
+        private static readonly Dictionary<string, string> _typed = new Dictionary<string, string>();
         private static string _pressed;
+        private static string _label;
 
         public static void Press(string text) { _pressed = text; }
+        public static void Type(string field, string text) { _typed[field] = text; }
 
-        internal static void BeginPass() { Drawn.Clear(); }
+        internal static void BeginPass() { Drawn.Clear(); Fields.Clear(); _label = null; }
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
+        public static void Label(string text, params GUILayoutOption[] options) { _label = text; }
+
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options)
+        {
+            Fields.Add(_label);
+            string typed;
+            if (_label == null || !_typed.Remove(_label, out typed)) return text;
+            return typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
+        }
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
