@@ -67,8 +67,7 @@ static class Program
         var appDb = Path.GetFullPath(StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
         if (File.Exists(appDb))
         {
-            using (var db = new SQLite.SQLiteConnection(appDb))
-                if (db.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table'") > 0) return;
+            if (HasTables(appDb)) return;
             File.Delete(appDb);
         }
         var csv = StoragePath.Instance.GetApplicationPath("Assets", "Project", "CSV");
@@ -79,7 +78,13 @@ static class Program
         if (!File.Exists(appDb)) throw new InvalidOperationException("CreateAppDb made no " + appDb);
     }
 
-    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    static bool HasTables(string db)
+    {
+        using (var connection = new SQLite.SQLiteConnection(db))
+            return connection.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table'") > 0;
+    }
+
+        /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
     /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
     static void BuildArt()
     {
@@ -456,6 +461,8 @@ static class Program
                     case "ExportProductTime": manager.ExportProductTime(target); break;
                     default: throw new ArgumentException("tools: CreateAppDb | CreateUserDb | CheckUserDB | GeneratingContestToolSql | ExportProductTime");
                 }
+                // A failed content build rolled back all it wrote (its exception is logged).
+                if (tool[0] == "CreateAppDb" && !HasTables(target)) break;
                 foreach (var file in Directory.GetFiles(".", "*", SearchOption.AllDirectories).Select(Path.GetFullPath))
                     if (!before.TryGetValue(file, out var time) || time != File.GetLastWriteTimeUtc(file)) Console.WriteLine("wrote " + file);
                 break;

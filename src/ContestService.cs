@@ -649,10 +649,17 @@ public class ContestService
             callback(false, 0);
             return false;
         }
+        Submit(contest, snapshot == null ? string.Empty : Convert.ToBase64String(snapshot.EncodeToJPG()), contest.ReqKey, callback);
+        return true;
+    }
+
+    /// <summary>Sends the entry with its image (base64) and the look's meta; the keys are spent and the entry saved once the server took it.</summary>
+    private void Submit(Contest contest, string image, int keys, Action<bool, int> callback)
+    {
         string meta = contest.IsBoutiqueContest ? string.Empty : GetCurrentDressingMeta();
         Dictionary<string, string> fields = ContestFields(contest);
         fields["meta"] = meta;
-        fields["image"] = snapshot == null ? string.Empty : Convert.ToBase64String(snapshot.EncodeToJPG());
+        fields["image"] = image;
         ServerPost("submit", fields, answer =>
         {
             Hashtable result = answer as Hashtable;
@@ -661,7 +668,7 @@ public class ContestService
                 callback(false, ErrorNoConnection);
                 return;
             }
-            _userDataService.SpendKey(contest.ReqKey);
+            _userDataService.SpendKey(keys);
             UserContest userContest = GetUserContest(contest.ContestId);
             if (userContest == null)
             {
@@ -689,30 +696,37 @@ public class ContestService
             }
             callback(true, 0);
         });
-        return true;
     }
 
+    /// <summary>Cheat: sends the entry without spending keys.</summary>
     public void CheatSubmitSnapshot(Contest contest, byte[] imageData, Action<bool, int> callback)
     {
-        Debug.Log("ContestService.CheatSubmitSnapshot: not offered by the server");
-        if (callback != null) callback(false, -2);
+        Submit(contest, Convert.ToBase64String(imageData), 0, callback);
     }
 
+    /// <summary>Cheat: the server clears the contest's votes, so its voting starts again.</summary>
     public void CheatResetVoting(Contest contest, Action<bool> callback)
     {
-        Debug.Log("ContestService.CheatResetVoting: not offered by the server");
-        if (callback != null) callback(false);
+        ServerPost("cheat_reset_voting", ContestFields(contest), answer =>
+        {
+            if (callback != null) callback(answer != null);
+        });
     }
 
+    /// <summary>Cheat: the server ranks the player's entry first, then the top ten is fetched again.</summary>
     public void CheatResultTop10(Contest contest)
     {
-        Debug.Log("ContestService.CheatResultTop10: not offered by the server");
+        ServerPost("cheat_top10", ContestFields(contest), answer =>
+        {
+            Debug.Log("ContestService.CheatResultTop10: " + (answer != null ? "entry ranked first" : "no entry"));
+            UpdateContestAndTopTen(contest, (ok, code) => { }, true);
+        });
     }
 
-    /// <summary>Cheat: takes back the keys the contests cost.</summary>
+    /// <summary>Cheat: takes back the keys the contests cost: the keys are full again.</summary>
     public void CheatResetKey()
     {
-        Debug.Log("ContestService.CheatResetKey: not offered by the server");
+        _userDataService.EarnKey(_userDataService.UserData.UserMaxKey);
     }
 
     /// <summary>Uploads an image for sharing; the callback gets the image's URL.</summary>

@@ -118,9 +118,10 @@ public class HostLifecycleTests
     public void TheRemoteConfigTurnsOnVideoCustomersAndTransactionStatisticsAndRunsTheABTestsItSets()
     {
         var folder = NewFolder();
-        // The config server's settings, with the first-order-time test running and everyone in group B.
+        // The config server's settings, with the first-order-time and first-launch wallet tests running and everyone in group B.
         const string settings = "{\"config\": {\"video_ad\": true, \"transaction_stat\": true}, \"advanced_settings\": {\"ab_tests\": "
-            + "[{\"name\": \"NUXFirstOrderTime\", \"a\": 0, \"b\": 100, \"c\": 0, \"enable\": true}]}}";
+            + "[{\"name\": \"NUXFirstOrderTime\", \"a\": 0, \"b\": 100, \"c\": 0, \"enable\": true}, {\"name\": \"NUXInitCoin\", \"a\": 0, \"b\": 100, \"c\": 0, \"enable\": true},"
+            + " {\"name\": \"NuxInitGem\", \"a\": 0, \"b\": 100, \"c\": 0, \"enable\": true}]}}";
         Directory.CreateDirectory(Path.Combine(folder, "data"));
         File.WriteAllText(Path.Combine(folder, "data", "remote_config.json"), settings);
 
@@ -130,6 +131,9 @@ public class HostLifecycleTests
         // Group B's first order of a first launch takes 5 s, not the Linen Shirt's 60.
         Assert.Contains("A/B test NUXFirstOrderTime: group B, running", screen);
         Assert.Matches(FirstSlot + "TimeLabel: \"[0-5]s\"", screen.Substring(screen.LastIndexOf("> screen")));
+        // Group B's first launch starts with 7000 coins (less the order's 50) and 95 gems more.
+        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"7050\"", screen);
+        Assert.Contains("StatusBarView/GemContainer/GemLabel: \"96\"", screen);
         Assert.Contains("Statistics transaction {\"type\":\"coins_out\"", screen);
         Assert.Contains("Statistics level_up {\"level\":1}", screen);
         // The day's first start refilled the video customers' allowance to the config's limit.

@@ -9,11 +9,11 @@ using static HostTests;
 [Collection("Host")]
 public class HostToolsTests
 {
-    internal static void Bundle(string folder, string tag, string name, string file, string text)
+    internal static void Bundle(string folder, string tag, string name, string file, string text, CompressionLevel level = CompressionLevel.Optimal)
     {
         Directory.CreateDirectory(Path.Combine(folder, "bundles", tag));
         using var zip = ZipFile.Open(Path.Combine(folder, "bundles", tag, name), ZipArchiveMode.Create);
-        using var writer = new StreamWriter(zip.CreateEntry(file).Open());
+        using var writer = new StreamWriter(zip.CreateEntry(file, level).Open());
         writer.Write(text);
     }
 
@@ -23,6 +23,8 @@ public class HostToolsTests
         var folder = NewFolder();
         Bundle(folder, "initial-bundle", "ui.bun", "Images/2x/ui_atlas.txt", "atlas");
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
+        // The download bench's bundle, stored (its unzip test inflates through the native library, absent here).
+        Bundle(folder, "bench", "bench.bun", "bench.txt", "bench", CompressionLevel.NoCompression);
         var first = PlayIn(folder, "run 2", "screen", "wait 3", "screen", "quit");
         var secure = Path.Combine(folder, "data", "LocalData", "SecureDocuments");
         var dress = Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt");
@@ -38,13 +40,21 @@ public class HostToolsTests
         // At level 2 the main menu downloads that level's bundle in the background.
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
-        var next = PlayIn(folder, "wait 3", "screen", "quit");
+        var next = PlayIn(folder, "wait 3", "screen", "field DebugComponent filename bench.bun",
+            // The download bench: ten downloads of one bundle at once (each completes or fails through OnError), then one
+            // alone, which is unzipped.
+            "menu DebugComponent \"Test FileDownloader\"", "wait 3", "field DebugComponent LoopCount 1", "menu DebugComponent \"Test FileDownloader\"", "wait 1",
+            "menu DebugComponent \"TestDownloaded Files\"", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
         Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"level2-items.bun\"", next);
         Assert.DoesNotContain("\"bundle\":\"ui.bun\"", next);
         Assert.Equal("dress", File.ReadAllText(dress));
         using (var history = new SQLite.SQLiteConnection(Path.Combine(secure, "bundle-history.default.general.ggl-hd_pvretc1-2x.db")))
             Assert.Equal("Downloaded", history.ExecuteScalar<string>("SELECT status FROM UserBundleDownloadInfo WHERE bundle_info_name = ?", "Images/2x/Items/dress.txt"));
+        Assert.Contains("FileDownloader progress!!:", next);
+        Assert.Equal(11, System.Text.RegularExpressions.Regex.Matches(next, "FileDownloader (on complete|error!!)").Count);
+        Assert.Contains("Num files:1\nDone testing", next);
+        Assert.DoesNotContain("Zip has problem", next);
         Assert.DoesNotMatch("(?m)^Exception: ", next);
     }
 
@@ -66,7 +76,8 @@ public class HostToolsTests
     public void TheCheatButtonTurnsCheatModeOnAndTheDevMenuRunsACheat()
     {
         var screen = Play("run 60", "screen", "tap UI Root/MainMenuView/ToggleCheatButton", "screen", "tap GUI/DevManager",
-            "tap GUI/Game Dev Tester", "screen", "tap GUI/Reset Gem", "run 2", "screen", "quit");
+            "tap GUI/Game Dev Tester", "screen", "tap GUI/Reset Gem", "run 2", "screen",
+            "type GUI/cheat target level 3", "tap GUI/Cheat level", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.DoesNotContain("GUI/DevManager", screens[1]);
@@ -74,17 +85,26 @@ public class HostToolsTests
         Assert.Contains("GUI/Reset Gem: button", screens[3]);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"1\"", screens[3]);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"0\"", screens[4]);
+        // The level typed into the dev menu's field.
+        Assert.Contains("GUI/cheat target level: text field", screens[3]);
+        Assert.Contains("StatusBarView/XPContainer/LevelLabel: \"Lv3\"", screens[5]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
     public void TheEditorsDatabaseToolsRunFromTheHostAndSayWhereTheyWrote()
     {
-        var screen = Play("run 60", "tool CreateUserDb", "tool ExportProductTime", "tool GeneratingContestToolSql", "tool CheckUserDB", "quit");
+        var folder = NewFolder();
+        var screen = PlayIn(folder, "run 60", "tool CreateUserDb", "tool ExportProductTime", "tool GeneratingContestToolSql", "tool CheckUserDB", "quit");
+        // Without a sheet the content build fails and is rolled back: it wrote nothing.
+        File.Delete(Path.Combine(folder, "data", "Assets", "Project", "CSV", "OMG Balancing - AdsOfferType.csv"));
+        var failed = PlayIn(folder, "tool CreateAppDb", "quit");
 
         Assert.Matches("(?m)^wrote .*/user_tool.db$", screen);
         Assert.Matches("(?m)^wrote .*/ProductTime.txt$", screen);
         Assert.Matches("(?m)^wrote .*/sql_contest_tool_data.sql$", screen);
+        Assert.Contains("Exception: FileNotFoundException: Could not find file '" + folder, failed);
+        Assert.DoesNotContain("wrote ", failed);
         Assert.DoesNotContain("error:", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
@@ -97,6 +117,8 @@ public class HostToolsTests
         const string furniture = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1";
         var screen = Play("run 60", "menu DebugComponent \"Database Ops\"", "menu GameController \"Add Time\"", "menu GameController \"No Such Action\"",
             "menu " + character + " \"Test AI Buy Animations\"", "menu " + furniture + " \"Test Tips Animations\"", "screen",
+            // [Inspect] buttons and an inspector field.
+            "menu GameController \"AddVIP500XP\"", "menu GameController \"remap\"", "field GameController CheatUnlockQuestId 4002", "menu GameController \"Unlock Quest\"", "screen",
             "menu ShaderCollection \"AddToShaderVariant\"", "menu RenderTextureReader \"ReadAndSave\"", "menu NativePluginsDebugger \"Search and reduce\"",
             "menu NativePluginsDebugger \"CompressPVRTC\"", "menu NativePluginsDebugger \"Init ETC1 plugin\"",
             "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 2", "menu ProducerConsumerTester \"Stop Consumer\"",
@@ -109,6 +131,8 @@ public class HostToolsTests
         Assert.Contains(character + "/AnimatedReward/CoinsLabel: \"+1000 cash\"", screen);
         Assert.Contains(character + "/AnimatedReward/XpLabel: \"+1000 exp\"", screen);
         Assert.Contains(furniture + "/AnimatedReward/TipsLabel: \"+25 tips\"", screen);
+        Assert.Contains("StatusBarView/VIPContainer/VIP_LevelLabel: \"VIP 5\"", screen);
+        Assert.Contains("Statistics quest_available {\"quest_id\":4002}", screen);
         // The texture encoders' native libraries are not on this machine: the managed encoder runs,
         // the native one is reported missing.
         Assert.Matches("PVRTC compress:\\d+\nerror: DllNotFoundException: .*'PVRTCEncoder'", screen);

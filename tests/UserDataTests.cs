@@ -228,4 +228,46 @@ public partial class UserDataTests : IDisposable
         }
         Assert.False(deals.IsActiveDeal(1));
     }
+
+    [Fact]
+    public void TheContestCheatsSubmitWithoutAKeyRankTheEntryFirstResetTheVotingAndRefillTheKeys()
+    {
+        // The server stand-in's answers come back at once, on this thread.
+        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+        StartGame();
+        var folder = Path.Combine(Path.GetTempPath(), "contest-cheats-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Server.GameServer.Start("contest-api.example/dev/", Path.Combine(folder, "game_server.json"), StoragePath.Instance.GetStreamingAssetsPath(ProjectPath.APP_DB));
+        Server.LocalServer.Address = new Uri("http://localhost/");
+        try
+        {
+            var contests = game.ContestService;
+            var contest = data.GetContest(30002);
+            data.SpendKey(data.UserData.UserKey);
+            bool submitted = false, reset = false;
+
+            contests.CheatSubmitSnapshot(contest, new byte[] { 1 }, (ok, code) => submitted = ok);
+            Assert.True(submitted);
+            Assert.Equal(0, data.UserData.UserKey);
+            var entry = contests.GetUserContest(30002);
+            Assert.Equal(1, entry.SubmittedCount);
+
+            // The server's own players have 1 to 3 votes, the player's entry none: it goes first.
+            contests.CheatResultTop10(contest);
+            Assert.Equal(1, entry.Ranking);
+            Assert.Equal(entry.ServerRecordId, contests.GetTopTenList(contest)[0].RecordId);
+
+            contests.CheatResetVoting(contest, ok => reset = ok);
+            Assert.True(reset);
+            Assert.DoesNotMatch("\"votes\":[1-9]", File.ReadAllText(Path.Combine(folder, "game_server.json")));
+
+            contests.CheatResetKey();
+            Assert.Equal(data.UserData.UserMaxKey, data.UserData.UserKey);
+        }
+        finally
+        {
+            Server.LocalServer.Address = null;
+            Directory.Delete(folder, true);
+        }
+    }
 }

@@ -7,7 +7,9 @@
 //   bundle_info.db (one bundle_info row per file in a bundle: bundle, file, md5, size, tag), and
 //   each bundle by its name;
 // - single files of the bundles under .../StreamingAssets/, .../omg/sources/ and, for the images
-//   the game loads one by one (ResourcesManager), bundles.example/omg/.
+//   the game loads one by one (ResourcesManager), bundles.example/omg/;
+// - each bundle by its name at the fixed build address the download tests fetch
+//   (downloads.example:10001/Download/omg/bundles/2.40/06d2a142/).
 // The version hash changes whenever a bundle changes.
 using System;
 using System.Collections.Generic;
@@ -43,6 +45,7 @@ namespace Server
             LocalServer.Route("build.example:10001/Projects/SellaZo/SellaZo/StreamingAssets/", SourceFile);
             LocalServer.Route("cdn.example/omg/sources/", SourceFile);
             LocalServer.Route("bundles.example/omg/", SourceFile);
+            LocalServer.Route("downloads.example:10001/Download/omg/bundles/2.40/06d2a142/", NamedBundle);
         }
 
         private static List<Bundle> Bundles()
@@ -84,7 +87,14 @@ namespace Server
             return bundle == null ? ServerResponse.NotFound : new ServerResponse(200, File.ReadAllBytes(bundle.Path));
         }
 
-        /// <summary>One file out of the bundles, by its path inside them.</summary>
+        /// <summary>A bundle by its name alone, whatever the version hash (a fixed build's address).</summary>
+        private static ServerResponse NamedBundle(ServerRequest request)
+        {
+            var bundle = Bundles().FirstOrDefault(b => b.Name == request.Path);
+            return bundle == null ? ServerResponse.NotFound : new ServerResponse(200, File.ReadAllBytes(bundle.Path));
+        }
+
+                /// <summary>One file out of the bundles, by its path inside them.</summary>
         private static ServerResponse SourceFile(ServerRequest request)
         {
             foreach (var bundle in Bundles())

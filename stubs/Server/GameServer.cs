@@ -9,6 +9,8 @@
 //   vote_pair contest_id user_id               -> [entry, entry]: the two least shown others' entries
 //   vote     contest_id winner loser           -> {winner: {record_id, rank}, loser: {...}, total_user} (by votes)
 //   result   contest_id user_id                -> {ranking, total_user, top: [entry...]} (by votes)
+//   cheat_reset_voting contest_id              -> {contest_id}: the contest's votes cleared
+//   cheat_top10 contest_id user_id             -> {ranking, total_user}: the player's entry ranked first
 //   upload   user_id date image                -> {image}: a shared image, kept as image/share<N>
 //   image/RECORD_ID (or share<N>)              -> the entry's (or shared) image
 //   portfolio user_id                          -> [{record_id, contest_id, ranking, total_user}]: the player's entries
@@ -111,6 +113,15 @@ namespace Server
                     _state.entries.Add(submitted);
                     SaveImage(submitted.record_id.ToString(), field("image"));
                     return new { submitted.record_id };
+                case "cheat_reset_voting":
+                    EntriesOf(contestId).ForEach(x => { x.votes = 0; x.shown = 0; });
+                    return new { contest_id = contestId };
+                case "cheat_top10":
+                    var board = Ranked(contestId);
+                    var mine = board.FirstOrDefault(x => x.user_id == userId);
+                    if (mine == null) return null;
+                    if (board[0] != mine) mine.votes = board[0].votes + 1;
+                    return new { ranking = 1, total_user = board.Count };
                 case "upload":
                     var image = "share" + _state.next_record_id++;
                     SaveImage(image, field("image"));

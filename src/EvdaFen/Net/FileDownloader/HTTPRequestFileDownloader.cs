@@ -84,14 +84,14 @@ namespace EvdaFen.Net.FileDownloader
 			HTTPStatusCode = response.StatusCode;
 			TotalLength = response.Data.Length;
 			var ownStream = OutputStream == null && !string.IsNullOrEmpty(_targetPath);
-			if (ownStream)
-			{
-				var folder = Path.GetDirectoryName(Path.GetFullPath(_targetPath));
-				Directory.CreateDirectory(folder);
-				OutputStream = File.Create(_targetPath);
-			}
 			try
 			{
+				if (ownStream)
+				{
+					var folder = Path.GetDirectoryName(Path.GetFullPath(_targetPath));
+					Directory.CreateDirectory(folder);
+					OutputStream = File.Create(_targetPath);
+				}
 				while (DownloadedLength < TotalLength && State == States.Downloading)
 				{
 					var count = (int)Math.Min(BufferSize, TotalLength - DownloadedLength);
@@ -101,9 +101,17 @@ namespace EvdaFen.Net.FileDownloader
 						OnProgressChanged(this);
 				}
 			}
+			catch (IOException e)
+			{
+				// The target file cannot be opened or written (another download holds it).
+				State = States.Failed;
+				if (OnError != null)
+					OnError(this, new HTTPRequestFileDownloaderException(Url, e));
+				return;
+			}
 			finally
 			{
-				if (ownStream)
+				if (ownStream && OutputStream != null)
 					OutputStream.Close();
 			}
 			if (State == States.Cancelled)
