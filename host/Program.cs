@@ -84,7 +84,7 @@ static class Program
             return connection.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE type = 'table'") > 0;
     }
 
-        /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
+    /// <summary>The wardrobe's art (thumbnails, efa packages, prop bundles) is not in the repo: a blank
     /// file at each name the dress-up objects look for under streaming assets, when absent.</summary>
     static void BuildArt()
     {

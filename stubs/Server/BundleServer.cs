@@ -94,7 +94,7 @@ namespace Server
             return bundle == null ? ServerResponse.NotFound : new ServerResponse(200, File.ReadAllBytes(bundle.Path));
         }
 
-                /// <summary>One file out of the bundles, by its path inside them.</summary>
+        /// <summary>One file out of the bundles, by its path inside them.</summary>
         private static ServerResponse SourceFile(ServerRequest request)
         {
             foreach (var bundle in Bundles())
