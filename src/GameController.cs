@@ -571,7 +571,7 @@ public partial class GameController : MonoBehaviour
     public bool EnableVideoAdFeature
     {
 
-        get { return _EnableVideoAdFeature; }
+        get { return UserConfigService.Instance.GetInt(UserConfigKey.EnableVideoAdFeature, 1) != 0; }
         set
         {
             _EnableVideoAdFeature = value;

@@ -134,7 +134,29 @@ public class HostLifecycleTests
         Assert.Contains("Statistics level_up {\"level\":1}", screen);
         // The day's first start refilled the video customers' allowance to the config's limit.
         Assert.Matches("GlobalVideoAdCustomerCount:[1-9]", screen);
+        Assert.Contains("EnableVideoAdFeature:<color=green>true", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
+
+        // At level 3, once the video timer (at most 5 minutes) has run, half the shoppers asking for help ask for a video:
+        // help each one (the daily assist count reset) until one does; its video, after her dialogue, pays a gem.
+        using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+        {
+            save.Execute("UPDATE user_quest SET state = 'rewarded'");
+            save.Execute("UPDATE user_data SET user_level = 3");
+        }
+        var help = new System.Collections.Generic.List<string> { "run 90", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager", "tap GUI/Game Dev Tester", "run 9000" };
+        for (var i = 0; i < 12; i++)
+        {
+            for (var k = 2; k <= 6; k++)
+                help.Add("tap UI Root/MainMenuView/CharacterCollectionView/CharacterActionPopover(Clone)#" + k + "/AnimatedActionPopover/CleanUpButton");
+            help.AddRange(["run 300", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 30", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 30",
+                "tap GUI/Reset daily assist count - Now: 1/4", "tap GUI/Reset daily assist count - Now: 2/4"]);
+        }
+        var video = PlayIn(folder, [.. help, "quit"]);
+        Assert.Contains("Statistics video_ad_bubble {\"status\":\"show_bubble\"}", video);
+        Assert.Contains("Statistics video_ad_bubble {\"status\":\"after_ad\"}", video);
+        Assert.Contains("\"type\":\"gems_in\",\"sub_type\":\"assist_shopper\",\"sub_sub_type\":\"customer\",\"amount\":1,", video);
+        Assert.DoesNotMatch(NoUnexpectedException, video);
     }
 
     [Fact]

@@ -67,7 +67,8 @@ public class HostQuestsTests
         // is granted and the VIP level-up panel collects it.
         var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
-            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "quit");
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "tap UI Root/MainMenuView/StatusBarView/DealCollectorBtn", "run 30",
+            "tap " + collector + "BtnEmpty2", "run 30", "screen", "quit");
         var screens = (first + second + third + fourth + fifth).Split("> screen");
 
         // The city toggle draws the list again for this city.
@@ -97,6 +98,8 @@ public class HostQuestsTests
             Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
         else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
+        // The next start keeps the picks left and the opened box.
+        Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick " + (weekend ? 3 : 2) + " Boxes!\"", screens[10]);
         var count = drewItem ? "[17CC39]Completed[-]" : "[4D4D4D]2 of 3[-]";
         Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"" + count + "\"", screens[10]);
         Assert.Contains(mystery + "CountLabel: \"[17CC39]Completed[-]\"", screens[11]);
@@ -112,6 +115,9 @@ public class HostQuestsTests
         Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[15]);
         Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[16]);
         Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
+        // The bought deal was the one on offer: an empty collector slot opens no deal panel.
+        Assert.Contains("[DealCollectorPanelView]", screens[18]);
+        Assert.DoesNotContain("[SpecialDealView]", screens[18]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
         Assert.DoesNotMatch(NoUnexpectedException, first);

@@ -39,11 +39,14 @@ public class HostSellingTests
         PastTheFirstQuest(folder, 5);
 
         var screen = PlayIn(folder, "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SoldOutBoostButton", "run 10", "screen",
-            "tap UI Root/MainMenuView/BoostUpPanelView/ShowVedioAdsButton", "run 30", "tap Rack16", "run 30", "screen", "run 16200", "screen", "quit");
+            "tap UI Root/MainMenuView/BoostUpPanelView/ShowVedioAdsButton", "run 30", "tap UI Root/MainMenuView/BoostUpPanelView/ShowVedioAdsButton", "run 30",
+            "tap Rack16", "run 30", "screen", "run 16200", "screen", "quit");
         var screens = screen.Split("> screen");
 
         Assert.Contains("UI Root/MainMenuView/BoostUpPanelView/TitleLabel: \"Activate Fast Sell Boost!\"", screens[1]);
         Assert.Contains("UI Root/MainMenuView/BoostUpPanelView/TitleLabel: \"Extend Fast Sell Boost!\"", screens[2]);
+        // A second video in a row extends the boost by two more hours.
+        Assert.Matches("BoostUpPanelView/SoldOutBoostTimerLabel: \"3h5\\dm", screens[2]);
         // 1.25 times the customers: the 20 minutes become 16 (counting down), and nine minutes sell 5 pieces, not 4.
         Assert.Matches(System.Text.RegularExpressions.Regex.Escape(Info + "SellTimeLabel: \"[000000]Sells out in approx [-][27b200]") + "1[56]m", screens[2]);
         Assert.Contains(Info + "Quantity: \"Qty 5\"", screens[3]);

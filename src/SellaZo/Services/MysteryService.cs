@@ -49,7 +49,7 @@ namespace SellaZo.Services
         public MysteryService(UserDataService userDataService)
         {
             _userDataService = userDataService;
-            WaitingToInitialize = true;
+            WaitingToInitialize = userDataService.UserData.NextMysteryBoxDate == DateTime.MinValue;
         }
 
         private List<MysterySet> MysterySetList

@@ -1,8 +1,8 @@
 // Stands in for the Prime31 plug-in suite as the game calls it: AdMob (its events and the
 // rewarded-ad calls), FacebookCombo, EtceteraAndroid/EtceteraAndroidManager and the null-safe
 // fire() extensions. No ad network or Facebook host is called: a requested rewarded ad is received
-// at once and showing it rewards the user at once (no video plays); there is never a Facebook
-// session, and events are only logged.
+// at once and stays ready, and showing it rewards the user at once (no video plays); there is never
+// a Facebook session, and events are only logged.
 using System;
 
 namespace Prime31
@@ -26,7 +26,7 @@ namespace Prime31
             rewardBasedAdReceivedEvent.fire();
         }
 
-        /// <summary>Shows the loaded rewarded ad, which rewards the user at once; it is used up.</summary>
+        /// <summary>Shows the loaded rewarded ad, which rewards the user at once.</summary>
         public static void showRewardBasedAd()
         {
             if (!rewardBasedAdLoaded)
@@ -34,7 +34,6 @@ namespace Prime31
                 UnityEngine.Debug.Log("AdMob: no rewarded ad loaded");
                 return;
             }
-            rewardBasedAdLoaded = false;
             rewardBasedAdRewardedUserEvent.fire("reward", 1f);
         }
     }

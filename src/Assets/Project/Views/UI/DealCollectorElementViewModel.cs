@@ -94,14 +94,18 @@ namespace Assets.Project.Views.UI
         }
 
         /// <summary>
-        /// Deals are bought in the special-deal panel, so an empty slot queues it.
+        /// Deals are bought in the special-deal panel, so an empty slot queues it while a deal is on offer.
         /// </summary>
         public ICommand EmptySlotCommand
         {
             get
             {
-                return new MvxCommand(() => GameController.Instance.QueuePopupService.EnqueuePopupState(
-                    SellaZo.Services.QueuePopupService.QueuePopupState.SpecialDeal));
+                return new MvxCommand(() =>
+                {
+                    if (GameController.Instance.SpecialDealService.ActiveDealCount > 0)
+                        GameController.Instance.QueuePopupService.EnqueuePopupState(
+                            SellaZo.Services.QueuePopupService.QueuePopupState.SpecialDeal);
+                });
             }
         }
 
