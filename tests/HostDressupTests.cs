@@ -162,10 +162,13 @@ public class HostDressupTests
         PlayIn(folder, "run 60", "quit");
         ToLevel(folder, 8);
 
-        // Level 8 starts the one-hour Flash Sale event, whose Flower Crown shows until the event ends.
-        var screen = PlayIn(folder, new[] { "run 60" }.Concat(hair).Concat(new[] { "run 90", "screen", "pause", "away 3600", "resume", "run 30",
-            "tap UI Root/DailySpecialPanelView/CloseButton", "run 30" }).Concat(hair).Append("quit").ToArray());
-        var screens = screen.Split("> screen");
+        // Level 8 starts the one-hour Flash Sale event, whose Flower Crown shows until the event ends; its quest 4101
+        // completes at level 9.
+        var eight = PlayIn(folder, new[] { "run 60" }.Concat(hair).Concat(new[] { "run 90", "screen", "quit" }).ToArray());
+        ToLevel(folder, 9);
+        var screen = PlayIn(folder, new[] { "run 60", "pause", "away 3600", "resume", "run 30",
+            "tap UI Root/DailySpecialPanelView/CloseButton", "run 30" }.Concat(hair).Append("quit").ToArray());
+        var screens = (eight + screen).Split("> screen");
 
         Assert.Contains(item + "AssetNameLabel: \"Flower Crown\"", screens[1]);
         var left = screens.Take(3).Skip(1).Select(x => System.Text.RegularExpressions.Regex.Match(x, "#1/QuestEventTimer: \"(\\d+)m(\\d+)s\"").Groups)
@@ -175,7 +178,10 @@ public class HostDressupTests
         // An hour later the event is over and its item has left the list.
         Assert.DoesNotContain("Flower Crown", screens[3]);
         Assert.Contains(item + "AssetNameLabel", screens[3]);
-        Assert.DoesNotMatch(NoUnexpectedException, screen);
+        Assert.Contains("Statistics quest_available {\"quest_id\":4101}", eight);
+        Assert.DoesNotContain("Statistics quest_completed {\"quest_id\":4101}", eight);
+        Assert.Contains("Statistics quest_completed {\"quest_id\":4101}", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, eight + screen);
     }
 
     [Fact]
