@@ -67,8 +67,8 @@ public class HostQuestsTests
         // is granted and the VIP level-up panel collects it.
         var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
-            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "tap UI Root/MainMenuView/StatusBarView/DealCollectorBtn", "run 30",
-            "tap " + collector + "BtnEmpty2", "run 30", "screen", "quit");
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen",
+            "tap " + collector + "BtnEmpty2", "run 30", "tap UI Root/DealCollectorPanelView/BtnClose", "run 30", "screen", "quit");
         var screens = (first + second + third + fourth + fifth).Split("> screen");
 
         // The city toggle draws the list again for this city.
@@ -115,8 +115,8 @@ public class HostQuestsTests
         Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[15]);
         Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[16]);
         Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
-        // The bought deal was the one on offer: an empty collector slot opens no deal panel.
-        Assert.Contains("[DealCollectorPanelView]", screens[18]);
+        // The bought deal was the one on offer: an empty slot of the collector the purchase shows queues no blank deal panel.
+        Assert.Contains("[DealCollectorPanelView]", screens[17]);
         Assert.DoesNotContain("[SpecialDealView]", screens[18]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
