@@ -69,7 +69,8 @@ public class HostQuestsTests
         const string questButton = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button";
         var fifth = PlayIn(folder, "run 900", "tap UI Root/MysteryPanelView/BtnClose", "run 10", "tap UI Root/MainMenuView/ToggleCheatButton",
             "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SpecialDealIndicatorView/Button", "run 30", "tap UI Root/SpecialDealView/BuyButton", "run 30", "screen",
-            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen", "tap UI Root/DealCollectorPanelView/BtnClose", "run 10",
+            "tap UI Root/VIPLevelUpPanelView/CollectButton", "run 30", "screen",
+            "tap " + collector + "BtnEmpty2", "run 30", "tap UI Root/DealCollectorPanelView/BtnClose", "run 30", "screen",
             questButton, "run 10", "tap " + Quests + "QuestPanel/QuestList/QuestElementView/BtnQuest", "run 10", "screen",
             "tap " + tasks + "TaskElementView#1/BtnSkip", "run 30", "tap " + Quests + "BtnClose", "run 60", "screen",
             "tap UI Root/QuestRewardView/BtnCollect", "run 30", "screen", "run 120", questButton, "run 10", "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "quit");
@@ -102,6 +103,8 @@ public class HostQuestsTests
             Assert.Equal(Wallet(screens[8], wallet) + SellaZo.Services.MysteryService.CurrencyAmounts[reward.ToLower()], Wallet(screens[9], wallet));
         else if (paid.ContainsKey(reward)) Assert.Contains(paid[reward], screens[9]);
         else Assert.Contains(reward, new[] { "Item", "Furniture" });
+        // The next start keeps the picks left and the opened box.
+        Assert.Contains("UI Root/MysteryPanelView/PickLabel: \"Pick " + (weekend ? 3 : 2) + " Boxes!\"", screens[10]);
         var count = drewItem ? "[17CC39]Completed[-]" : "[4D4D4D]2 of 3[-]";
         Assert.Contains(mystery + "MysterySetList/MysterySetElementView/CountLabel: \"" + count + "\"", screens[10]);
         Assert.Contains(mystery + "CountLabel: \"[17CC39]Completed[-]\"", screens[11]);
@@ -117,17 +120,20 @@ public class HostQuestsTests
         Assert.Contains("UI Root/DealReviewPanelView/SpecialDealItemList/SpecialDealElementView/InfoName: \"Long Waves\"", screens[15]);
         Assert.Contains("UI Root/VIPLevelUpPanelView/TitleLabel: \"You Reached VIP1!\"", screens[16]);
         Assert.DoesNotContain("[VIPLevelUpPanelView]", screens[17]);
+        // The bought deal was the one on offer: an empty slot of the collector the purchase shows queues no blank deal panel.
+        Assert.Contains("[DealCollectorPanelView]", screens[17]);
+        Assert.DoesNotContain("[SpecialDealView]", screens[18]);
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             Assert.Equal(1, save.ExecuteScalar<int>("SELECT item_quantity FROM user_vip_reward_item WHERE vip_level = 1 AND item_type = 'furniture' AND item_id = 105"));
         // 4002 pays no tickets: its rows but the tickets' show, on the task page and in the reward popup.
-        Assert.Contains(tasks + "TaskElementView#1/LabelSkipGems: \"3\"", screens[18]);
-        Assert.Contains(Quests + "Grid/RewardCoins/LabelQuestRewardCoins: \"300\"", screens[18]);
-        Assert.DoesNotContain("RewardTickets", screens[18]);
-        Assert.Contains("UI Root/QuestRewardView/LabelQuestTitle: \"A Special Visitor\"", screens[19]);
-        Assert.Contains("UI Root/QuestRewardView/Grid/RewardExp/LabelQuestRewardExp: \"80\"", screens[19]);
+        Assert.Contains(tasks + "TaskElementView#1/LabelSkipGems: \"3\"", screens[19]);
+        Assert.Contains(Quests + "Grid/RewardCoins/LabelQuestRewardCoins: \"300\"", screens[19]);
         Assert.DoesNotContain("RewardTickets", screens[19]);
-        Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Mannequin\"", screens[20]);
-        Assert.Contains("QuestCompletedElementView#2/LabelQuestTitle: \"A Special Visitor\"", screens[21]);
+        Assert.Contains("UI Root/QuestRewardView/LabelQuestTitle: \"A Special Visitor\"", screens[20]);
+        Assert.Contains("UI Root/QuestRewardView/Grid/RewardExp/LabelQuestRewardExp: \"80\"", screens[20]);
+        Assert.DoesNotContain("RewardTickets", screens[20]);
+        Assert.Contains("UI Root/UnlockPopupView/LabelUnlockItemName: \"Mannequin\"", screens[21]);
+        Assert.Contains("QuestCompletedElementView#2/LabelQuestTitle: \"A Special Visitor\"", screens[22]);
         Assert.DoesNotMatch(NoUnexpectedException, first);
         Assert.DoesNotMatch(NoUnexpectedException, third);
         Assert.DoesNotMatch(NoUnexpectedException, fourth);
