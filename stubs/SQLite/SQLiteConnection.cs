@@ -1,7 +1,7 @@
 // Stand-in for sqlite-net's SQLiteConnection (namespace SQLite), with sqlite-net's meanings, handing
 // the work to Microsoft.Data.Sqlite. No pooling: after Close the file can be moved or deleted. Every
-// call takes the connection's one lock (a transaction run by RunInTransaction holds it throughout),
-// so several threads may share a connection. `?` parameters are bound in order.
+// call takes the connection's one lock (a transaction holds it throughout: RunInTransaction's, or one
+// begun by BeginTransaction until its Commit or Rollback), so several threads may share a connection. `?` parameters are bound in order.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,7 @@ namespace SQLite
         readonly Dictionary<Type, TableMapping> _mappings = new Dictionary<Type, TableMapping>();
         SqliteConnection _db;
         int _transactionDepth;
+        bool _begun;
 
         public string DatabasePath { get; private set; }
         public bool StoreDateTimeAsTicks { get; private set; }
@@ -488,13 +489,23 @@ namespace SQLite
 
         public void BeginTransaction()
         {
-            lock (_lock)
+            System.Threading.Monitor.Enter(_lock);
+            if (_transactionDepth != 0)
             {
-                if (_transactionDepth != 0)
-                    throw new InvalidOperationException("Cannot begin a transaction while already in a transaction.");
-                Execute("begin transaction");
-                _transactionDepth = 1;
+                System.Threading.Monitor.Exit(_lock);
+                throw new InvalidOperationException("Cannot begin a transaction while already in a transaction.");
             }
+            Execute("begin transaction");
+            _transactionDepth = 1;
+            _begun = true;
+        }
+
+        /// <summary>Ends the transaction's hold of the lock that BeginTransaction took.</summary>
+        void EndBegun()
+        {
+            if (!_begun) return;
+            _begun = false;
+            System.Threading.Monitor.Exit(_lock);
         }
 
         /// <summary>Commits the open transaction; does nothing when none is open.</summary>
@@ -505,6 +516,7 @@ namespace SQLite
                 if (_transactionDepth == 0) return;
                 _transactionDepth = 0;
                 Execute("commit");
+                EndBegun();
             }
         }
 
@@ -515,6 +527,7 @@ namespace SQLite
                 if (_transactionDepth == 0) return;
                 _transactionDepth = 0;
                 Execute("rollback");
+                EndBegun();
             }
         }
 
@@ -563,6 +576,7 @@ namespace SQLite
                 _db.Dispose();
                 _db = null;
                 _transactionDepth = 0;
+                EndBegun();
             }
         }
 
