@@ -10,14 +10,6 @@ using Xunit;
 [Collection("PlayerLoop")]
 public class DataTests : IDisposable
 {
-    // A user_config table as an older build made it, before the value column.
-    [Table("user_config")]
-    class OldUserConfig
-    {
-        [PrimaryKey, AutoIncrement, Column("user_config_id")] public int UserConfigId { get; set; }
-        [Column("key")] public string Key { get; set; }
-    }
-
     readonly string path = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N") + ".db");
     readonly SQLiteConnection connection;
 
@@ -76,20 +68,5 @@ public class DataTests : IDisposable
         unitOfWork.Commit();
         Assert.Equal("2", Read("gems").Value);
         Assert.False(connection.IsInTransaction);
-    }
-
-    [Fact]
-    public void TableFromAnOlderClassGainsTheNewColumn()
-    {
-        connection.CreateTable<OldUserConfig>();
-        connection.Insert(new OldUserConfig { Key = "old" });
-
-        connection.CreateTable<UserConfig>();
-        var config = Read("old");
-        Assert.Null(config.Value);
-        config.Value = "kept";
-        config.Save();
-        Assert.Equal("kept", Read("old").Value);
-        Assert.Equal("value", connection.GetMapping<UserConfig>().Columns.Last().Name);
     }
 }

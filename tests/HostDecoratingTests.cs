@@ -46,6 +46,8 @@ public class HostDecoratingTests
         Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[3]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[3]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[4]);
+        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[4]);
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[4]);
         // The save keeps the rack's new square, its quarter turn from 90 and its second colour.
         var rows = SaveRows(folder, "select furniture_id, position_x, position_z, rotation_y, furniture_color_id from user_furniture order by user_furniture_id");
         Assert.Equal(new[] { 101, 3.5, 3.5, 180, 2 }, rows[0].Select(Convert.ToDouble));

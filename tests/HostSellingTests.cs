@@ -20,6 +20,10 @@ public class HostSellingTests
         Assert.Contains(Info + "FurnitureName: \"Basic Rack\"", screens[1]);
         Assert.Contains(Info + "Quantity: \"Qty 10\"", screens[1]);
         Assert.Contains(Info + "SellTimeLabel: \"[000000]Sells out in approx 20m0s[-]\"", screens[1]);
+        // Stocking paid the order's XP and freed the popover and the slot.
+        Assert.DoesNotContain("FurnitureStockPopover", screens[1]);
+        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[1]);
+        Assert.Contains("SlotElementView#1/TapToOrderLabel: \"Tap to order\"", screens[1]);
         // Quick-selling costs 5 gems; the player has 1, so the store's panel is asked for.
         Assert.Contains("Not enough CURRENCY_GEM to spend 5", screen);
         Assert.Contains("IapPanelView", screen);

@@ -16,7 +16,7 @@ public class HostServersTests
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
         {
             save.Execute("UPDATE user_quest SET state = 'rewarded'");
-            save.Execute("UPDATE user_data SET user_level = 6, user_key = " + keys + ", user_gem = 100, user_coin = 1000");
+            save.Execute("UPDATE user_data SET user_level = 6, user_key = ?, user_gem = 100, user_coin = 1000", keys);
         }
         return folder;
     }

@@ -190,49 +190,4 @@ public class HostTests
         Assert.DoesNotContain("AnimatedSlot/TimeLabel", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
-
-    [Fact]
-    public void AReadySlotIsStockedOntoAnEmptyRackWhoseSaleIsThenCollected()
-    {
-        const string order = "UI Root/MainMenuView/UINavigationController/OrderView/";
-        const string popover = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureStockPopover(Clone)/ArrowButton";
-        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/OrderButtonContainer/Button",
-            "tap " + order + "AssetGroups/CategoryCollectionView/CategoryElementView#1/Button",
-            "tap " + order + "AssetList/AssetCollectionView/ProductElementView#3/ButtonSelect",
-            "tap " + order + "OrderButton", "run 1860",
-            "tap UI Root/MainMenuView/SlotPanel/CollectionView/SlotElementView#1/AnimatedSlot/Button", "run 30", "screen",
-            "tap " + popover, "run 300", "screen",
-            // Three minutes of game time sell a piece; the register's coin bubble collects it.
-            "run 5400", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#2/AnimatedActionPopover/CoinButton",
-            "run 300", "screen", "quit");
-        var screens = screen.Split("> screen");
-
-        Assert.Contains(popover + ": button", screens[1]);
-        // Stocking takes the staff's 6 s; the order's XP is paid and the popover and slot are free again.
-        Assert.DoesNotContain("FurnitureStockPopover", screens[2]);
-        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
-        Assert.Contains("SlotElementView#1/TapToOrderLabel: \"Tap to order\"", screens[2]);
-        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"50\"", screens[2]);
-        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"60\"", screens[3]);
-        Assert.DoesNotMatch(NoUnexpectedException, screen);
-    }
-
-    [Fact]
-    public void PickingFurnitureInDecoratingBuildsItAndBuyingPlacesItForItsEscalatedPrice()
-    {
-        const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
-        const string edit = "UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/";
-        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
-            "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
-            "tap " + decorate + "BuildView/ElementCollectionView/DecorateElementView#3/FurnitureButton", "run 30", "screen",
-            "tap " + edit + "BuyButton", "run 30", "screen", "quit");
-        var screens = screen.Split("> screen");
-
-        Assert.Contains(edit + "FurnitureNameLabel: \"Potted Plant\"", screens[1]);
-        // 50 coins, escalated by 1.1 for each copy owned: the shop has one, so 50 x 1.1^2 = 60.
-        Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[2]);
-        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[2]);
-        Assert.DoesNotContain("FurnitureEditView", screens[2]);
-        Assert.DoesNotMatch(NoUnexpectedException, screen);
-    }
 }

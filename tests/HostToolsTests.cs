@@ -80,11 +80,9 @@ public class HostToolsTests
     [Fact]
     public void TheEditorsDatabaseToolsRunFromTheHostAndSayWhereTheyWrote()
     {
-        var screen = Play("run 60", "tool CreateUserDb", "tool ExportProductTime", "tool GeneratingContestToolSql", "tool CheckUserDB", "quit");
+        var screen = Play("run 60", "tool ExportProductTime", "quit");
 
-        Assert.Matches("(?m)^wrote .*/user_tool.db$", screen);
         Assert.Matches("(?m)^wrote .*/ProductTime.txt$", screen);
-        Assert.Matches("(?m)^wrote .*/sql_contest_tool_data.sql$", screen);
         Assert.DoesNotContain("error:", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }

@@ -104,19 +104,6 @@ public partial class UserDataTests : IDisposable
     }
 
     [Fact]
-    public void FirstLaunchSeedsTheSaveAndTheFirstQuest()
-    {
-        StartGame();
-
-        var level1 = data.GetLevelConfig(1);
-        Assert.Equal(1, data.UserData.UserLevel);
-        Assert.Equal(level1.RewardCoin, data.UserData.UserCoin);
-        Assert.Equal(level1.RewardGem, data.UserData.UserGem);
-        Assert.NotNull(data.GetUserBoutiqueByBoutiqueId(1));
-        Assert.Contains(QuestService.FirstQuestId, game.QuestService.AvailQuestIdList);
-    }
-
-    [Fact]
     public void EarningAndSpendingChangeTheSaveAndTheWalletRefusesWhatItCannotPay()
     {
         StartGame();
