@@ -1,7 +1,7 @@
 /*
  * The game server's profile and time service: the client of the game's server (through
  * ContestService.ServerPost), which keeps each player's profile by the save's device id; the
- * server time is this machine's UTC clock (DeviceClock, which the host's `away` moves on).
+ * server time is the device's UTC clock (DeviceClock).
  */
 using System;
 using System.Collections;

@@ -2,7 +2,7 @@ using Cirrious.CrossCore;
 using SellaZo.Services;
 
 /*
- * MainMenuViewModel's services that its first-commit pieces and MainMenuView use but do not
+ * MainMenuViewModel's services that its other files and MainMenuView use but do not
  * declare: the registered club service (as BaseNetworkViewModel has it), the Facebook sign-in and
  * the version's features.
  */

@@ -1,7 +1,7 @@
 using Cirrious.CrossCore;
 
 /*
- * StatusBarViewModel's members that its first-commit piece uses but does not declare: the
+ * StatusBarViewModel's members that the other StatusBarViewModel file uses but does not declare: the
  * registered club service (as BaseNetworkViewModel has it) and the outfit preview's close.
  */
 public partial class StatusBarViewModel

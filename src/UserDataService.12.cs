@@ -1,7 +1,8 @@
 /*
- * The members of UserDataService that no first-commit piece declares: the first-launch seeding
- * steps Init runs (TimeIndependentFirstLaunchSetup), the contest result refresh, the reference
- * object lookup for a mannequin's worn item, and the call that hands the service its database.
+ * The members of UserDataService that the other UserDataService files use and do not declare: the
+ * first-launch seeding steps Init runs (TimeIndependentFirstLaunchSetup), the contest result
+ * refresh, the reference object lookup for a mannequin's worn item, and the call that hands the
+ * service its database.
  * Seeding steps named after content the tables do not hold (mansion, titles, mini store, purr,
  * work-request rewards) have nothing to seed here and do nothing.
  */
