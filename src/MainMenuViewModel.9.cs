@@ -8,18 +8,18 @@ using SellaZo.Services;
  */
 public partial class MainMenuViewModel
 {
-    public ClubService ClubService
-    {
-        get { return Mvx.Resolve<ClubService>(); }
-    }
+	public ClubService ClubService
+	{
+		get { return Mvx.Resolve<ClubService>(); }
+	}
 
-    public FacebookService FacebookService
-    {
-        get { return FacebookService.Instance; }
-    }
+	public FacebookService FacebookService
+	{
+		get { return FacebookService.Instance; }
+	}
 
-    public VersionController VersionController
-    {
-        get { return VersionController.Instance; }
-    }
+	public VersionController VersionController
+	{
+		get { return VersionController.Instance; }
+	}
 }

@@ -6,14 +6,14 @@ using Cirrious.CrossCore;
  */
 public partial class StatusBarViewModel
 {
-    public ClubService ClubService
-    {
-        get { return Mvx.Resolve<ClubService>(); }
-    }
+	public ClubService ClubService
+	{
+		get { return Mvx.Resolve<ClubService>(); }
+	}
 
-    /// <summary>Closes the shared-outfit preview (the top popup, see CloseStatusBarPopups).</summary>
-    private void DoCloseOutfit()
-    {
-        CloseStatusBarPopups();
-    }
+	/// <summary>Closes the shared-outfit preview (the top popup, see CloseStatusBarPopups).</summary>
+	private void DoCloseOutfit()
+	{
+		CloseStatusBarPopups();
+	}
 }
