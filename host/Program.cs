@@ -2,7 +2,7 @@
 // the player loop and takes typed commands from standard input or a file.
 //   dotnet run --project host [dataFolder] [commandFile]     (dataFolder defaults to ./run/data)
 // Commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no
-// | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH "NAME" | quit   (# starts a comment)
+// | pause | resume | away SECONDS | wait SECONDS [TEXT] | tool NAME [PATH] | menu PATH "NAME" | quit   (# starts a comment)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,9 @@ using UnityEngine;
 static class Program
 {
     const float FrameTime = 1f / 30f;
+
+    /// <summary>The game's log lines so far, which `wait` looks through.</summary>
+    static readonly List<string> Logged = new List<string>();
 
     static int Main(string[] args)
     {
@@ -44,6 +47,7 @@ static class Program
         // The poll server answers from the polls the game ships.
         Server.PollServer.Start(Path.Combine(Path.GetDirectoryName(sheets), "Polljoy", "polls.json"));
         BuildArt();
+        Application.logMessageReceivedThreaded += (condition, stackTrace, type) => { lock (Logged) Logged.Add(condition); };
         BuildScene();
         PlayerLoop.SceneBuilder = name => BuildScene();
 
@@ -404,8 +408,10 @@ static class Program
                 for (var frames = rest.Length > 0 ? int.Parse(rest) : 1; frames > 0; frames--) RunFrame();
                 break;
             case "wait":
-                // Frames run in real time (the downloads run on worker threads) for that many seconds.
-                for (var frames = (int)(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) / FrameTime); frames > 0; frames--)
+                // Frames run in real time (the downloads run on worker threads) for that many seconds, or
+                // until a log line holds the text after them or the object at that path shows.
+                var until = rest.Split(' ', 2);
+                for (var frames = (int)(float.Parse(until[0], System.Globalization.CultureInfo.InvariantCulture) / FrameTime); frames > 0 && (until.Length < 2 || !Shown(until[1])); frames--)
                 {
                     RunFrame();
                     System.Threading.Thread.Sleep((int)(FrameTime * 1000));
@@ -525,7 +531,7 @@ static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS | tool NAME [PATH] | menu PATH \"NAME\" | quit");
+                Console.WriteLine("commands: run N | tap PATH | tapscreen | back | drag PATH DX DY | set PATH VALUE | submit PATH | screen | alert yes|no | pause | resume | away SECONDS | wait SECONDS [TEXT] | tool NAME [PATH] | menu PATH \"NAME\" | quit");
                 break;
         }
     }
@@ -537,6 +543,14 @@ static class Program
         if (GameObject.Find("UI Root") != null && Views().OfType<StartView>().Any())
             System.Threading.SpinWait.SpinUntil(() => EvdaFen.Threading.ThreadService.SmartThreadPool.IsIdle, 1000);
         PlayerLoop.RunFrame(FrameTime);
+    }
+
+    /// <summary>Whether a log line so far holds text, or text is the path of an active object.</summary>
+    static bool Shown(string text)
+    {
+        lock (Logged) if (Logged.Any(line => line.Contains(text))) return true;
+        try { return Find(text) != null; }
+        catch (Exception) { return false; }
     }
 
     /// <summary>The active views: view controllers under the UI root not inside another view.</summary>

@@ -206,7 +206,8 @@ public class HostDecoratingTests
         SaveRows(folder, "update user_data set user_level = 7, user_coin = 1500");
         // Past level 1 the start downloads the shops of the player's level while the game runs. Uptown, bare, gets a fitting
         // room and a rack (the list's all category), then a Linen Shirt is ordered into its slot.
-        var screen = PlayIn(folder, ["run 90", "wait 3", mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
+        var screen = PlayIn(folder, ["run 90", .. Directory.GetFiles(Path.Combine(folder, "bundles"), "*.bun", SearchOption.AllDirectories)
+            .Select(bundle => "wait 60 bundle_download_complete {\"bundle\":\"" + Path.GetFileName(bundle) + "\""), mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
             DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
             .. new[] { 1, 2 }.SelectMany(k => new[] { "tap " + Decorate + $"BuildView/ElementCollectionView/DecorateElementView#{k}/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30" }),
             "tapscreen", .. OrderLinenShirt, "screen", "tapscreen", mapButton, "run 30", "screen", "tap " + map + "MultiBoutiquesElementView#1/BtnSelectBoutique", "run 30",

@@ -150,7 +150,7 @@ public class HostLifecycleTests
             db.Execute("INSERT INTO prefs_key_value VALUES (?, ?)", "application:last_cloud_backup_datetime", "2026-01-02 03:04:05");
         }
         var screen = PlayIn(folder, "wait 2", "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/SettingsButton", "run 10", "screen",
-            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 2",
+            "tap UI Root/SettingsView/FAQButton", "tap UI Root/SettingsView/EmailUsButton", "tap UI Root/SettingsView/FixTravelButton", "wait 60 bundle_download_complete {\"bundle\":\"shop1.bun\"",
             "tap UI Root/SettingsView/GooglePlayButton", "tap UI Root/SettingsView/CloseButton", "tap UI Root/SingleAvatarDialogView/BtnNextMessage", "run 10",
             "tap " + Dressup + "BackButton", "run 30", "alert yes", "run 30", "screen", "tap UI Root/GooglePanelView/CloseButton", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");

@@ -47,7 +47,8 @@ public class HostQuestsTests
         var third = PlayIn(folder, "run 900", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AnimatedQuestButton/Button", "run 10", "screen",
             "tap " + Quests + "BtnShowCompleted", "run 10", "screen", "tap " + Quests + "BtnClose", "run 10",
             "tap UI Root/MainMenuView/StatusBarView/MysteryBtn", "run 30",
-            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200", "wait 15", "screen", "quit");
+            "tap UI Root/MysteryPanelView/MysteryBoxList/MysteryBoxElementView#1/OpenButton", "run 200",
+            "wait 60 bundle_download_complete {\"bundle\":\"mystery_set_1.bun\"", "wait 60 bundle_download_complete {\"bundle\":\"mystery_set_1_icon.bun\"", "screen", "quit");
         // The mystery boxes pop up at the start; the set whose bundle the level-2 start downloaded shows its progress; the
         // contents the player lacks bought with a ticket complete it, which pays its reward. An item box drew the set's
         // Heels, the one content the player lacks: the set is then complete, with nothing to buy.
@@ -147,7 +148,7 @@ public class HostQuestsTests
         var folder = NewFolder();
         foreach (var image in new[] { "offer_icon.png", "more_gems.png", "more_coins.png" })
             HostToolsTests.Bundle(folder, "ads-offer", image + ".bun", "ads_offer/" + image, "png");
-        var screen = PlayIn(folder, "run 100", "wait 2", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AdsOfferButton", "run 10", "screen",
+        var screen = PlayIn(folder, "run 100", "wait 60 ads_offer/offer_icon.png 3/3", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AdsOfferButton", "run 10", "screen",
             "tap UI Root/AdsOfferPanelView/VideoAdsButton", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 

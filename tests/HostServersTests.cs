@@ -187,7 +187,7 @@ public class HostServersTests
         using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
             app.Execute("UPDATE contest SET end_time = ? WHERE contest_id = 30001", DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
         HostToolsTests.Bundle(folder, "contest-bg-30001", "contest-bg-30001.bun", "Images/2x/Contest/moodboard/0.png", "background");
-        var screen = PlayIn(folder, "wait 3", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+        var screen = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"contest-bg-30001.bun\"", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
             "tap " + Contest + "BtnVote", "run 30", "screen", "tap " + Contest + "BtnVotingNow", "run 30", "tap " + Contest + "BtnVote1", "run 30", "screen", "quit");
         var screens = screen.Split("> screen");
 

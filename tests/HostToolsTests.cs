@@ -23,7 +23,7 @@ public class HostToolsTests
         var folder = NewFolder();
         Bundle(folder, "initial-bundle", "ui.bun", "Images/2x/ui_atlas.txt", "atlas");
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
-        var first = PlayIn(folder, "run 2", "screen", "wait 3", "screen", "quit");
+        var first = PlayIn(folder, "run 2", "screen", "wait 60 UI Root/MainMenuView", "screen", "quit");
         var secure = Path.Combine(folder, "data", "LocalData", "SecureDocuments");
         var dress = Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt");
 
@@ -38,7 +38,7 @@ public class HostToolsTests
         // At level 2 the main menu downloads that level's bundle in the background.
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
-        var next = PlayIn(folder, "wait 3", "screen", "quit");
+        var next = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"level2-items.bun\"", "screen", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
         Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"level2-items.bun\"", next);
         Assert.DoesNotContain("\"bundle\":\"ui.bun\"", next);
