@@ -97,7 +97,7 @@ public class HostToolsTests
             "menu " + character + " \"Test AI Buy Animations\"", "menu " + furniture + " \"Test Tips Animations\"", "screen",
             "menu ShaderCollection \"AddToShaderVariant\"", "menu RenderTextureReader \"ReadAndSave\"", "menu NativePluginsDebugger \"Search and reduce\"",
             "menu NativePluginsDebugger \"CompressPVRTC\"", "menu NativePluginsDebugger \"Init ETC1 plugin\"",
-            "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 2", "menu ProducerConsumerTester \"Stop Consumer\"",
+            "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 60 Doing work:", "menu ProducerConsumerTester \"Stop Consumer\"",
             // A turned piece has its grid controller, which the scene check lists.
             decorate, "run 30", "tap Rack16", "run 10", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/RotateButton",
             "menu SceneUtils \"Check\"", "quit");
