@@ -1,7 +1,8 @@
 // Stand-in for sqlite-net's SQLiteConnection (namespace SQLite), with sqlite-net's meanings, handing
 // the work to Microsoft.Data.Sqlite. No pooling: after Close the file can be moved or deleted. Every
 // call takes the connection's one lock (a transaction holds it throughout: RunInTransaction's, or one
-// begun by BeginTransaction until its Commit or Rollback), so several threads may share a connection. `?` parameters are bound in order.
+// begun by BeginTransaction until its Commit or Rollback), so several threads may share a connection.
+// `?` parameters are bound in order.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
