@@ -46,6 +46,8 @@ public class HostDecoratingTests
         Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[3]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"100\"", screens[3]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"40\"", screens[4]);
+        Assert.Contains("StatusBarView/XPContainer/XpLabel: \"5/50\"", screens[4]);
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screens[4]);
         // The save keeps the rack's new square, its quarter turn from 90 and its second colour.
         var rows = SaveRows(folder, "select furniture_id, position_x, position_z, rotation_y, furniture_color_id from user_furniture order by user_furniture_id");
         Assert.Equal(new[] { 101, 3.5, 3.5, 180, 2 }, rows[0].Select(Convert.ToDouble));
@@ -217,7 +219,8 @@ public class HostDecoratingTests
         SaveRows(folder, "update user_data set user_level = 7, user_coin = 1500");
         // Past level 1 the start downloads the shops of the player's level while the game runs. Uptown, bare, gets a fitting
         // room and a rack (the list's all category), then a Linen Shirt is ordered into its slot.
-        var screen = PlayIn(folder, ["run 90", "wait 3", mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
+        var screen = PlayIn(folder, ["run 90", .. Directory.GetFiles(Path.Combine(folder, "bundles"), "*.bun", SearchOption.AllDirectories)
+            .Select(bundle => "wait 60 bundle_download_complete {\"bundle\":\"" + Path.GetFileName(bundle) + "\""), mapButton, "run 30", "tap " + map + "MultiBoutiquesElementView#2/BtnSelectBoutique", "run 30",
             DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
             .. new[] { 1, 2 }.SelectMany(k => new[] { "tap " + Decorate + $"BuildView/ElementCollectionView/DecorateElementView#{k}/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30" }),
             "tapscreen", .. OrderLinenShirt, "screen", "tapscreen", mapButton, "run 30", "screen", "tap " + map + "MultiBoutiquesElementView#1/BtnSelectBoutique", "run 30",

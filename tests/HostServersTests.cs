@@ -16,7 +16,7 @@ public class HostServersTests
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
         {
             save.Execute("UPDATE user_quest SET state = 'rewarded'");
-            save.Execute("UPDATE user_data SET user_level = 6, user_key = " + keys + ", user_gem = 100, user_coin = 1000");
+            save.Execute("UPDATE user_data SET user_level = 6, user_key = ?, user_gem = 100, user_coin = 1000", keys);
         }
         return folder;
     }
@@ -192,7 +192,7 @@ public class HostServersTests
         using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
             app.Execute("UPDATE contest SET end_time = ? WHERE contest_id = 30001", DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
         HostToolsTests.Bundle(folder, "contest-bg-30001", "contest-bg-30001.bun", "Images/2x/Contest/moodboard/0.png", "background");
-        var screen = PlayIn(folder, "wait 3", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
+        var screen = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"contest-bg-30001.bun\"", "run 90", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30",
             "tap " + Contest + "BtnVote", "run 30", "screen", "tap " + Contest + "BtnVotingNow", "run 30", "tap " + Contest + "BtnVote1",
             // Skip is off while the scores show: no second pair is asked for.
             "tap " + Contest + "BtnSkipVote", "run 30", "screen", "quit");

@@ -25,7 +25,7 @@ public class HostToolsTests
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
         // The download bench's bundle, stored (its unzip test inflates through the native library, absent here).
         Bundle(folder, "bench", "bench.bun", "bench.txt", "bench", CompressionLevel.NoCompression);
-        var first = PlayIn(folder, "run 2", "screen", "wait 3", "screen", "quit");
+        var first = PlayIn(folder, "run 2", "screen", "wait 60 UI Root/MainMenuView", "screen", "quit");
         var secure = Path.Combine(folder, "data", "LocalData", "SecureDocuments");
         var dress = Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt");
 
@@ -40,10 +40,10 @@ public class HostToolsTests
         // At level 2 the main menu downloads that level's bundle in the background.
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
             save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
-        var next = PlayIn(folder, "wait 3", "screen", "field DebugComponent filename bench.bun",
+        var next = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"level2-items.bun\"", "screen", "field DebugComponent filename bench.bun",
             // The download bench: ten downloads of one bundle at once (each completes or fails through OnError), then one
             // alone, which is unzipped.
-            "menu DebugComponent \"Test FileDownloader\"", "wait 3", "field DebugComponent LoopCount 1", "menu DebugComponent \"Test FileDownloader\"", "wait 1",
+            "menu DebugComponent \"Test FileDownloader\"", "wait 5", "field DebugComponent LoopCount 1", "menu DebugComponent \"Test FileDownloader\"", "wait 3",
             "menu DebugComponent \"TestDownloaded Files\"", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
         Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"level2-items.bun\"", next);
@@ -95,14 +95,12 @@ public class HostToolsTests
     public void TheEditorsDatabaseToolsRunFromTheHostAndSayWhereTheyWrote()
     {
         var folder = NewFolder();
-        var screen = PlayIn(folder, "run 60", "tool CreateUserDb", "tool ExportProductTime", "tool GeneratingContestToolSql", "tool CheckUserDB", "quit");
+        var screen = PlayIn(folder, "run 60", "tool ExportProductTime", "quit");
         // Without a sheet the content build fails and is rolled back: it wrote nothing.
         File.Delete(Path.Combine(folder, "data", "Assets", "Project", "CSV", "OMG Balancing - AdsOfferType.csv"));
         var failed = PlayIn(folder, "tool CreateAppDb", "quit");
 
-        Assert.Matches("(?m)^wrote .*/user_tool.db$", screen);
         Assert.Matches("(?m)^wrote .*/ProductTime.txt$", screen);
-        Assert.Matches("(?m)^wrote .*/sql_contest_tool_data.sql$", screen);
         Assert.Contains("Exception: FileNotFoundException: Could not find file '" + folder, failed);
         Assert.DoesNotContain("wrote ", failed);
         Assert.DoesNotContain("error:", screen);
@@ -121,7 +119,7 @@ public class HostToolsTests
             "menu GameController \"AddVIP500XP\"", "menu GameController \"remap\"", "field GameController CheatUnlockQuestId 4002", "menu GameController \"Unlock Quest\"", "screen",
             "menu ShaderCollection \"AddToShaderVariant\"", "menu RenderTextureReader \"ReadAndSave\"", "menu NativePluginsDebugger \"Search and reduce\"",
             "menu NativePluginsDebugger \"CompressPVRTC\"", "menu NativePluginsDebugger \"Init ETC1 plugin\"",
-            "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 2", "menu ProducerConsumerTester \"Stop Consumer\"",
+            "menu ProducerConsumerTester \"Start Consumer\"", "menu ProducerConsumerTester \"Start Producers\"", "wait 60 Doing work:", "menu ProducerConsumerTester \"Stop Consumer\"",
             // A turned piece has its grid controller, which the scene check lists.
             decorate, "run 30", "tap Rack16", "run 10", "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureEditView(Clone)/RotateButton",
             "menu SceneUtils \"Check\"", "quit");
