@@ -6,9 +6,10 @@ using SellaZo.Services;
 using UnityEngine;
 
 /*
- * GameController's members that the other GameController files use and do not declare: logging, profiling, delayed and
- * frame-skipped actions, the pop-up gate, spending currency, and the start-up checks and
- * fetches (the remote config and A/B tests from the game's server, bundle download callbacks).
+ * GameController's members that the other GameController files use and do not declare: logging,
+ * profiling, delayed and frame-skipped actions, the pop-up gate, spending currency, and the
+ * start-up checks and fetches (the remote config and A/B tests from the game's server, bundle
+ * download callbacks).
  */
 public partial class GameController
 {

@@ -83,14 +83,18 @@ namespace Server
             var bundles = Bundles();
             if (parts[1] != VersionHash(bundles)) return ServerResponse.NotFound;
             if (parts[2] == BundleInfoName) return new ServerResponse(200, BundleInfoZip(bundles));
-            var bundle = bundles.FirstOrDefault(b => b.Name == parts[2]);
-            return bundle == null ? ServerResponse.NotFound : new ServerResponse(200, File.ReadAllBytes(bundle.Path));
+            return BundleNamed(bundles, parts[2]);
         }
 
         /// <summary>A bundle by its name alone, whatever the version hash (a fixed build's address).</summary>
         private static ServerResponse NamedBundle(ServerRequest request)
         {
-            var bundle = Bundles().FirstOrDefault(b => b.Name == request.Path);
+            return BundleNamed(Bundles(), request.Path);
+        }
+
+        private static ServerResponse BundleNamed(List<Bundle> bundles, string name)
+        {
+            var bundle = bundles.FirstOrDefault(b => b.Name == name);
             return bundle == null ? ServerResponse.NotFound : new ServerResponse(200, File.ReadAllBytes(bundle.Path));
         }
 
