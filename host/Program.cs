@@ -304,6 +304,18 @@ static class Program
                 Child<UIToggle>(order.ToggleGrid.transform, tab);
             order.OrderButton.transform.SetParent(order.AssetDetails.UIContainer.transform, false);
         }
+        // The design popup's content sits in its panel, shown with a product to design.
+        if (view is DesignPopupView design)
+            foreach (var child in design.transform.Cast<Transform>().ToList())
+                if (child.gameObject != design.Panel.gameObject) child.SetParent(design.Panel.transform, false);
+        // A contest result's reward labels sit in their groups, shown for a reward won.
+        if (view is ContestResultPanelView result)
+        {
+            result.RewardGems.transform.SetParent(result.RewardGemsGroup.transform, false);
+            result.RewardCoins.transform.SetParent(result.RewardCoinsGroup.transform, false);
+            foreach (var part in new Component[] { result.RewardItemName, result.RewardItemImage, result.HiddenImage })
+                part.transform.SetParent(result.RewardItemGroup.transform, false);
+        }
         // A filter option's name input sits in its name container, shown for the name option only.
         if (view is FilterSubElementView option)
             option.Input.transform.SetParent(option.NameContainer.transform, false);

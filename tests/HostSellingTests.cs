@@ -103,7 +103,7 @@ public class HostSellingTests
             save.Execute("UPDATE user_data SET user_coin = 500, user_gem = 10");
 
         // Sneakers are designed first (2 gems); with no shoe display (nor table) the order is refused.
-        var screen = PlayIn(folder, ["run 90", .. orderSneakers.Take(5), "tap " + Order + "DesignPopupView/DesignButton", "run 30", .. orderSneakers.Skip(4),
+        var screen = PlayIn(folder, ["run 90", .. orderSneakers.Take(5), "tap " + Order + "DesignPopupView/Panel/DesignButton", "run 30", .. orderSneakers.Skip(4),
             "screen", "alert no", "tapscreen", "run 30", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30",
             "set " + decorate + "FurnitureGroups/UIContainer/ToggleDisplays true", "run 30",
             "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30",
@@ -113,6 +113,8 @@ public class HostSellingTests
         var screens = screen.Split("> screen");
 
         Assert.Contains("No Furniture", screens[1]);
+        // Designed, the Sneakers leave no design button.
+        Assert.DoesNotContain("DesignButton", screens[1]);
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"500\"", screens[1]);
         // The shoe display (120 x 1.1 = 132 coins) stands; the Sneakers (50 coins) are ordered into the first slot.
         Assert.Contains(FirstSlot + "TimeLabel: \"1m0s\"", screens[2]);

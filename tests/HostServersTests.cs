@@ -142,8 +142,10 @@ public class HostServersTests
         var screens = first.Split("> screen");
 
         Assert.Contains("UI Root/ContestResultPanelView/UserScoreText: \"" + score + "%\"", screens[1]);
-        // 100 coins a level; the top rank's 20 gems and the award item from 70% and 90%.
-        Assert.Equal(items == 1, screens[1].Contains("UI Root/ContestResultPanelView/RewardItemName: \"Gala Dress\""));
+        // 100 coins a level; the top rank's 20 gems and the award item from 70% and 90% (the last place's panel shows no gems).
+        Assert.Equal(items == 1, screens[1].Contains("UI Root/ContestResultPanelView/RewardItemGroup/RewardItemName: \"Gala Dress\""));
+        Assert.Equal(items == 1, screens[1].Contains("UI Root/ContestResultPanelView/RewardGemsGroup/RewardGems: \"20\""));
+        Assert.Equal(items == 1, screens[1].Contains("RewardGems:"));
         Assert.Contains("StatusBarView/CoinContainer/CoinLabel: \"1600\"", screens[2]);
         Assert.Contains("StatusBarView/GemContainer/GemLabel: \"" + gems + "\"", screens[2]);
         using (var save = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "user.db")))
