@@ -101,12 +101,12 @@ public static class ChatService
         return Send(info);
     }
 
-    public static ChatInfo SendShareBoutiqueMessage(string groundPath, string wallPath, string scriptPath)
+    public static ChatInfo SendShareBoutiqueMessage(string message, string imagePath, string thumbPath)
     {
         ChatInfo info = CreateMessage(ChatType.BOUTIQUE_MESSAGE);
-        info.BoutiqueImage = groundPath;
-        info.BoutiqueWallImage = wallPath;
-        info.BoutiqueScript = scriptPath;
+        info.Message = Uri.EscapeDataString(message);
+        info.BoutiqueImage = imagePath;
+        info.BoutiqueScript = thumbPath;
         return Send(info);
     }
 

@@ -1421,9 +1421,9 @@ public partial class StatusBarViewModel : BaseViewModel
 	}));
 
 	/// <summary>
-	/// Expects ground, wall and script paths joined by ";;", for example "g.png;;w.png;;s.json"
-	/// gives three parts. With fewer than three parts the array index throws before anything is
-	/// sent.
+	/// Expects the advice text, image URL and thumbnail path joined by ";;", for example
+	/// "Nice shop;;url;;" gives three parts. With fewer than three parts the array index throws
+	/// before anything is sent.
 	/// </summary>
 	public ICommand ShareBoutiqueCommand => _ShareBoutiqueCommand ?? (_ShareBoutiqueCommand = new MvxCommand<string>(delegate(string paths)
 	{

@@ -142,15 +142,18 @@ public class HostDecoratingTests
         // A club member's share uploads the picture to the game server and lists it in the club chat.
         Assert.Contains("UI Root/AlertView/TitleLabel: \"SUBMITTED\"", screens[3]);
         Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelName: \"Ava\"", screens[3]);
+        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelMessage: \"Like this boutique?\"", screens[3]);
         Assert.True(File.Exists(Path.Combine(folder, "data", "game_server_images", "share1.jpg")));
         Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[4]);
         // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
         Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[5]);
         Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
-        // The next start's chat lists it from the server's history.
-        screen = PlayIn(folder, "run 60", "screen", "quit");
-        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelName: \"Ava\"", screen);
+        // The next start's chat lists it from the server's history; a tap on the line shows the uploaded picture.
+        screen = PlayIn(folder, "run 60", "tap " + main + "StatusBarView/ChatList/ChatElementView/Button", "run 10", "screen", "quit");
+        Assert.Contains("StatusBarView/ChatList/ChatElementView/LabelMessage: \"Like this boutique?\"", screen);
+        Assert.Contains("StatusBarView/BoutiqueName: \"Ava\"", screen);
+        Assert.DoesNotContain("Texture download failed", screen);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

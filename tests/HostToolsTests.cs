@@ -25,6 +25,7 @@ public class HostToolsTests
         Bundle(folder, "level-2", "level2-items.bun", "Images/2x/Items/dress.txt", "dress");
         // The download bench's bundle, stored (its unzip test inflates through the native library, absent here).
         Bundle(folder, "bench", "bench.bun", "bench.txt", "bench", CompressionLevel.NoCompression);
+        Bundle(folder, "bench", "item-thumbnails-2x-14.bun", "thumb.txt", "thumb");
         var first = PlayIn(folder, "run 2", "screen", "wait 60 UI Root/MainMenuView", "screen", "quit");
         var secure = Path.Combine(folder, "data", "LocalData", "SecureDocuments");
         var dress = Path.Combine(secure, "StreamingAssets", "Images", "2x", "Items", "dress.txt");
@@ -42,9 +43,9 @@ public class HostToolsTests
             save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
         var next = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"level2-items.bun\"", "screen", "field DebugComponent filename bench.bun",
             // The download bench: ten downloads of one bundle at once (each completes or fails through OnError), then one
-            // alone, which is unzipped.
+            // alone, which is unzipped; then the threaded bench's two downloads, one after the other.
             "menu DebugComponent \"Test FileDownloader\"", "wait 5", "field DebugComponent LoopCount 1", "menu DebugComponent \"Test FileDownloader\"", "wait 3",
-            "menu DebugComponent \"TestDownloaded Files\"", "quit");
+            "menu DebugComponent \"TestDownloaded Files\"", "field DebugComponent LoopCount 2", "menu DebugComponent \"Test FileDownloader Threaded\"", "wait 3", "run 10", "quit");
         Assert.Contains("[MainMenuView] UI Root/MainMenuView", next);
         Assert.Contains("Statistics bundle_download_complete {\"bundle\":\"level2-items.bun\"", next);
         Assert.DoesNotContain("\"bundle\":\"ui.bun\"", next);
@@ -54,6 +55,9 @@ public class HostToolsTests
         Assert.Contains("FileDownloader progress!!:", next);
         Assert.Equal(11, System.Text.RegularExpressions.Regex.Matches(next, "FileDownloader (on complete|error!!)").Count);
         Assert.Contains("Num files:1\nDone testing", next);
+        var threaded = next.Substring(next.IndexOf("Test FileDownloader Threaded"));
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(threaded, "Done:Complete").Count);
+        Assert.Contains("> quit", threaded);
         Assert.DoesNotContain("Zip has problem", next);
         Assert.DoesNotMatch("(?m)^Exception: ", next);
     }

@@ -406,10 +406,14 @@ namespace Debugging
                         Debug.Log("Exception happened in downloading the file:" +  ex.Message);
                     };
                     downloader.OnComplete += (fd) => {
-                        Monitor.Pulse(syncobject);
+                        lock(syncobject) {
+                            Monitor.Pulse(syncobject);
+                        }
                     };
-                    downloader.Download();
-                    Monitor.Wait(syncobject);
+                    lock(syncobject) {
+                        downloader.Download();
+                        Monitor.Wait(syncobject);
+                    }
                     // Polls once per millisecond until the downloader reaches one of its three end
                     // states.
                     while(downloader.State != States.Complete && downloader.State != States.Failed && downloader.State != States.Cancelled) {
