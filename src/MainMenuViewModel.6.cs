@@ -746,6 +746,7 @@ public partial class MainMenuViewModel : BaseViewModel
 
 	void OnLeaveDecorateState()
 	{
+		Publish (FurnitureCollectionViewChangeModeMessage.ChangeToNormalMode (this));
 		SlotPanel.IsShow = _slotBarIsActive;
 		var headerMsg = new HeaderUIMessage (this);
 		headerMsg.ShowCoinGems = true;

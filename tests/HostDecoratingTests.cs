@@ -59,13 +59,21 @@ public class HostDecoratingTests
         Assert.NotEqual(0.0, (double)plants[1][1]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
         // A piece bought at the next start (the Shoe Display, 132 coins) is dragged ten squares along x and turned.
+        // A second one is refused (the coin shop is closed); back on the shop floor a bubble opens the order at once,
+        // and the rack, tapped for its info, is not dragged.
         SaveRows(folder, "update user_data set user_coin = 200");
         screen = PlayIn(folder, "run 60", DecorateButton, "run 30", "tap " + Decorate + "FurnitureGroups/CategoryCollectionView/ElementView#1/Button", "run 30",
             list + "DecorateElementView#7/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30",
-            "tap ShoeDisplay1", "run 10", "drag ShoeDisplay1 380 0", "tap " + Edit + "RotateButton", "tap " + Edit + "PlaceButton", "run 10", "quit");
+            "tap ShoeDisplay1", "run 10", "drag ShoeDisplay1 380 0", "tap " + Edit + "RotateButton", "tap " + Edit + "PlaceButton", "run 10",
+            list + "DecorateElementView#7/FurnitureButton", "run 10", "tap " + Edit + "BuyButton", "run 30", "tap UI Root/IapPanelView/BtnClose", "run 10", "back", "run 30",
+            "tap UI Root/MainMenuView/FurnitureCollectionView/FurnitureActionPopover(Clone)#1/AnimatedActionPopover/CoinButton", "run 30", "screen",
+            "back", "run 30", "tap Rack16", "run 10", "drag Rack16 76 0", "run 10", "quit");
         var shoes = SaveRows(folder, "select position_x, rotation_y from user_furniture where furniture_id = 107")[0];
         Assert.True(Convert.ToDouble(shoes[0]) > 8);
         Assert.Equal(90, Convert.ToInt32(shoes[1]));
+        Assert.Contains("UI Root/MainMenuView/UINavigationController/OrderView/", screen.Split("> screen")[1]);
+        Assert.DoesNotContain(Edit + "FurnitureNameLabel", screen.Split("> screen")[1]);
+        Assert.Equal(new[] { 3.5, 3.5 }, SaveRows(folder, "select position_x, position_z from user_furniture where furniture_id = 101")[0].Select(Convert.ToDouble));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 

@@ -133,7 +133,7 @@ namespace SellaZo.Models.DB
         /// </summary>
         void OnDrag(DragGesture gesture)
         {
-            if (ViewModel == null || ViewModel.Parent.SelectedItem != ViewModel)
+            if (ViewModel == null || ViewModel.Parent.SelectedItem != ViewModel || (ViewModel.Parent.Mode != FurnitureCollectionViewMode.Move && ViewModel.Parent.Mode != FurnitureCollectionViewMode.Build))
             {
                 return;
             }
