@@ -126,15 +126,16 @@ public partial class GameController
     }
 
     /// <summary>
-    /// A pop-up state may be entered while no panel, alert, dialog or map change has the
-    /// screen.
+    /// A pop-up state may be entered while the main menu is not in it already and no panel,
+    /// alert, dialog or map change has the screen.
     /// </summary>
     public bool CanGoPopupState()
     {
         return !IsAlertViewShowing && !IsIapPanelShowing && !IsMysteryPanelShowing && !IsVipPanelShowing
             && !IsVipLevelupShowing && !IsProfilePanelShowing && !IsSettingPanelShowing
             && !IsCollectCurrencyPanelShowing && !IsQuestPanelViewShowing && !IsDialogPlaying
-            && !IsTraveling && !switchingMap;
+            && !IsTraveling && !switchingMap
+            && (MainMenuViewModel == null || MainMenuViewModel.CurrentState != MainState.Popup);
     }
 
     /// <summary>

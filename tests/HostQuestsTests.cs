@@ -178,6 +178,27 @@ public class HostQuestsTests
         Assert.DoesNotContain("[AdsOfferPanelView]", screens[2]);
         Assert.Contains("StatusBarView/" + wallet + "\"", screens[2]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
+
+        // Offers a second apart; the story put away, two offers in one session each pay once, show their collect popup and end.
+        using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
+            app.Execute("UPDATE ads_offer_type SET show_up_interval = 1");
+        const string button = "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/AdsOfferButton";
+        string[] take = [button, "run 10", "screen", "tap UI Root/AdsOfferPanelView/VideoAdsButton", "run 30", "screen",
+            "tap UI Root/CollectCurrencyView/CollectButton", "run 10", button, "run 10", "screen", "run 150"];
+        screen = PlayIn(folder, After(FirstStory, ["tap " + Quests + "BtnClose", "run 10", .. take, .. take, "quit"]));
+        screens = screen.Split("> screen");
+        for (var i = 1; i < 7; i += 3)
+        {
+            offer = Regex.Match(screens[i], "AdsOfferPanelView/Description: \"Watch a video for (\\d+) free (gems|coins)\"");
+            var label = "StatusBarView/" + (offer.Groups[2].Value == "gems" ? "GemContainer/GemLabel" : "CoinContainer/CoinLabel") + ": \"(\\d+)\"";
+            var paid = int.Parse(Regex.Match(screens[i], label).Groups[1].Value) + int.Parse(offer.Groups[1].Value);
+            Assert.Contains("CollectCurrencyView/AmountLabel: \"+" + offer.Groups[1].Value + "\"", screens[i + 1]);
+            Assert.Equal(paid.ToString(), Regex.Match(screens[i + 1], label).Groups[1].Value);
+            // Collected, the offer is over: its button opens nothing and pays nothing more.
+            Assert.DoesNotContain("[AdsOfferPanelView]", screens[i + 2]);
+            Assert.Equal(paid.ToString(), Regex.Match(screens[i + 2], label).Groups[1].Value);
+        }
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
     [Fact]
