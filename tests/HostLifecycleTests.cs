@@ -149,7 +149,7 @@ public class HostLifecycleTests
             save.Execute("UPDATE user_data SET user_level = 3");
         }
         var help = new System.Collections.Generic.List<string> { "run 90", "tap UI Root/MainMenuView/ToggleCheatButton", "tap GUI/DevManager", "tap GUI/Game Dev Tester", "run 9000" };
-        for (var i = 0; i < 16; i++)
+        for (var i = 0; i < 32; i++)
         {
             for (var k = 2; k <= 8; k++)
                 help.Add("tap UI Root/MainMenuView/CharacterCollectionView/CharacterActionPopover(Clone)#" + k + "/AnimatedActionPopover/CleanUpButton");
