@@ -51,10 +51,6 @@ public class ChatInfo
 
     public string BoutiqueImage = string.Empty;
 
-    public string BoutiqueWallImage = string.Empty;
-
-    public string BoutiqueScript = string.Empty;
-
     /// <summary>Whether the player is in LikeList.</summary>
     public bool IsLiked
     {

@@ -101,12 +101,12 @@ public static class ChatService
         return Send(info);
     }
 
+    /// <summary>The line keeps the advice text and the uploaded picture; nothing shows the thumbnail.</summary>
     public static ChatInfo SendShareBoutiqueMessage(string message, string imagePath, string thumbPath)
     {
         ChatInfo info = CreateMessage(ChatType.BOUTIQUE_MESSAGE);
         info.Message = Uri.EscapeDataString(message);
         info.BoutiqueImage = imagePath;
-        info.BoutiqueScript = thumbPath;
         return Send(info);
     }
 
@@ -154,8 +154,7 @@ public static class ChatService
             { "message_id", info.MessageId }, { "type", info.MessageType.ToString() }, { "user_id", info.UserId }, { "club_id", info.ClubId },
             { "level", info.UserLevel }, { "message", info.Message }, { "character_id", info.CharacterId }, { "outfit", string.Join(",", info.OutfitList) },
             { "face_animation", info.FaceAnimationId }, { "body_animation", info.BodyAnimationId }, { "zoom", info.ZoomLevel.ToString() },
-            { "background", info.OutfitBackgroundImage }, { "boutique_image", info.BoutiqueImage }, { "boutique_wall", info.BoutiqueWallImage },
-            { "boutique_script", info.BoutiqueScript }, { "likes", string.Join(",", info.LikeList) },
+            { "background", info.OutfitBackgroundImage }, { "boutique_image", info.BoutiqueImage }, { "likes", string.Join(",", info.LikeList) },
         };
         ContestService.ServerPost("chat_send", fields, answer =>
         {
@@ -188,8 +187,6 @@ public static class ChatService
             ZoomLevel = int.Parse(field("zoom")),
             OutfitBackgroundImage = field("background"),
             BoutiqueImage = field("boutique_image"),
-            BoutiqueWallImage = field("boutique_wall"),
-            BoutiqueScript = field("boutique_script"),
             LikeList = list("likes"),
         };
     }

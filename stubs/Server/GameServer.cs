@@ -17,8 +17,8 @@
 //   club_find name / club_get club_id          -> [{club_id, name, description}]: the clubs whose name holds it / of that id
 //   profile_get user_id / profile_put user_id name status contact level -> profile
 //   chat_send message_id type user_id club_id level message character_id outfit face_animation body_animation zoom
-//             background boutique_image boutique_wall boutique_script likes -> the chat line (a like or unlike sets the
-//             likes of the line message_id names, a delete removes it)
+//             background boutique_image likes -> the chat line (a like or unlike sets the likes of the line message_id
+//             names, a delete removes it)
 //   chat_history club_id                       -> the club's chat lines
 using System;
 using System.Collections.Generic;
@@ -75,8 +75,6 @@ namespace Server
             public string zoom { get; set; }
             public string background { get; set; }
             public string boutique_image { get; set; }
-            public string boutique_wall { get; set; }
-            public string boutique_script { get; set; }
             public string likes { get; set; }
             public long time { get; set; }
         }
@@ -202,7 +200,7 @@ namespace Server
                         message_id = field("message_id"), type = type, club_id = field("club_id"), user_id = userId, name = ProfileOf(userId).name, level = field("level"),
                         message = field("message"), character_id = field("character_id"), outfit = field("outfit"), face_animation = field("face_animation"),
                         body_animation = field("body_animation"), zoom = field("zoom"), background = field("background"), boutique_image = field("boutique_image"),
-                        boutique_wall = field("boutique_wall"), boutique_script = field("boutique_script"), likes = "", time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                        likes = "", time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
                     };
                     _state.chat.Add(line);
                     return line;
