@@ -82,7 +82,7 @@ public class AskForAdviceView : BaseNetworkViewController<AskForAdviceViewModel>
     /// </summary>
     void OnEditNameClicked(GameObject go) {
         NameInput.isSelected = !NameInput.isSelected;
-        NameInput.selectionEnd = NameInput.value.Length - 1;
+        NameInput.selectionEnd = NameInput.value.Length;
         UISprite EditNameBtnSprite = EditNameBtn.GetComponent<UISprite>();
         if (EditNameBtnSprite != null)
         {
