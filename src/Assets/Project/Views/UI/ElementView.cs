@@ -186,7 +186,10 @@ namespace Assets.Project.Views.UI
         public void OnColorChanged()
         {
             Sprite.color = ViewModel.Color;
-            Texture.color = ViewModel.Color;
+            if (Texture != null)
+            {
+                Texture.color = ViewModel.Color;
+            }
             Button.pressed = ViewModel.Color;
             Button.hover = ViewModel.Color;
             Button.defaultColor = ViewModel.Color;
@@ -211,11 +214,11 @@ namespace Assets.Project.Views.UI
                 if (!sv.canMoveHorizontally)
                 {
                     Vector3 a = panel.cachedTransform.localPosition;
-                    pos.x = a.x;
+                    finalPosition.x = a.x;
                 }
                 if (!sv.canMoveVertically)
                 {
-                    pos.y = panel.cachedTransform.localPosition.y;
+                    finalPosition.y = panel.cachedTransform.localPosition.y;
                 }
 
                 // Springs with strength 6, then restricts the scroll view to its content bounds
