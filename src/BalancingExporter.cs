@@ -233,6 +233,7 @@ public class BalancingExporter
         // are placed by position, so the table's column order must match the mapping's column
         // order.
         var result = connection.Query(string.Format("SELECT * from {0}", mapping.TableName));
+        if (result.Count == 0) return string.Empty;
         foreach (var row in result)
         {
             var rowString = new StringBuilder();
@@ -250,6 +251,7 @@ public class BalancingExporter
                     // become '', and numbers are quoted as well.
                     stringData = data.ToString().Replace("\\'", "\\ '");
                     stringData = stringData.Replace("'", "''");
+                    if ((stringData.Length - stringData.TrimEnd('\\').Length) % 2 == 1) stringData += "\\";
                 }
                 rowString = rowString.Append("'" + stringData + "'");
                 if (i != row.Length - 1) rowString.Append(",");
