@@ -102,11 +102,13 @@ public class BoostUpPanelView : BaseCollectionViewController<BoostUpPanelViewMod
 			return;
 		}
 
+		DOTween.Kill(TipsBoostAnimationLabel);
 		TipsBoostAnimationLabel.gameObject.SetActive(true);
 
 		// Counts down from FakeRemainingTime to remain − 4 over 4 s; e.g. 100 and 30 run from 100
 		// to 26.
 		DOTween.To(ToTimer, ViewModel.FakeRemainingTime, remain - time, time)
+			.SetTarget(TipsBoostAnimationLabel)
 			.OnComplete(() => {
 				TipsBoostAnimationLabel.gameObject.SetActive(false);
 			});

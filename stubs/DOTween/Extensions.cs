@@ -46,6 +46,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+
         public static T SetAs<T>(this T t, TweenParams tweenParams) where T : Tween
         {
             return t.SetEase(tweenParams.ease);
