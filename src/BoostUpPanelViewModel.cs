@@ -163,7 +163,7 @@ public class BoostUpPanelViewModel : BaseViewModel
 				Title = "Activate Tips Boost!";
 				// The period is divided by 60 to show minutes, e.g. 1800 gives 30.
 				BoostDescription = string.Format("Buy a boost or watch an ad to activate tips for {0} minutes.  You'll earn more with each sale!",
-				                                 (float)(GameController.Instance.TipsTimePeriodN / 60));
+				                                 GameController.Instance.TipsTimePeriodN / 60f);
 				BoostGemActionText = "Boost";
 				BoostGemAmountText = GameController.Instance.TipsGems.ToString();
 			}
@@ -171,7 +171,7 @@ public class BoostUpPanelViewModel : BaseViewModel
 			{
 				Title = "Extend Tips Boost!";
 				BoostDescription = string.Format("Buy a boost or watch an ad to extend tips by {0} more minutes.",
-				                                 (float)(GameController.Instance.TipsTimePeriodN / 60));
+				                                 GameController.Instance.TipsTimePeriodN / 60f);
 				BoostGemActionText = "Extend";
 				BoostGemAmountText = GameController.Instance.TipsGems.ToString();
 			}
@@ -190,7 +190,7 @@ public class BoostUpPanelViewModel : BaseViewModel
 				Title = "Activate Fast Sell Boost!";
 				// The period is divided by 3600 to show hours, e.g. 7200 gives 2.
 				BoostDescription = string.Format("Buy a boost or watch an ad to speed up sales for {0} hours.  Your stock will sell faster!",
-				                                 (float)(GameController.Instance.SellFasterTimePeriodN / 3600));
+				                                 GameController.Instance.SellFasterTimePeriodN / 3600f);
 				BoostGemActionText = "Boost";
 				BoostGemAmountText = GameController.Instance.SellFasterGems.ToString();
 			}
@@ -198,7 +198,7 @@ public class BoostUpPanelViewModel : BaseViewModel
 			{
 				Title = "Extend Fast Sell Boost!";
 				BoostDescription = string.Format("Buy a boost or watch an ad to extend fast sell by {0} more hours.",
-				                                 (float)(GameController.Instance.SellFasterTimePeriodN / 3600));
+				                                 GameController.Instance.SellFasterTimePeriodN / 3600f);
 				BoostGemActionText = "Extend";
 				BoostGemAmountText = GameController.Instance.SellFasterGems.ToString();
 			}
