@@ -426,8 +426,8 @@ public class ContestElementViewModel : BaseViewModel
 
     /// <summary>
     /// Reuses this instance for another entry's contest by copying its callbacks and display state;
-    /// when both wrap the same ContestId nothing is copied. VotedTime, IsCheating,
-    /// IsDisableVoteReward, ShowKeyReward and the round flags are left as they were.
+    /// when both wrap the same ContestId nothing is copied. IsCheating, IsDisableVoteReward,
+    /// ShowKeyReward and the round flags are left as they were.
     /// </summary>
     public void ChangeElement(ContestElementViewModel cevm)
     {
@@ -445,14 +445,20 @@ public class ContestElementViewModel : BaseViewModel
         VoteRewardAmount = cevm.VoteRewardAmount;
         _canCollect = cevm.CanCollect;
         RemainTime = cevm.RemainTime;
-        // If this entry is already Finished, the setter keeps Finished whatever the source's state
-        // is.
-        ContestNowState = cevm.ContestNowState;
+        VotedTime = cevm.VotedTime;
+        // Assigned to the field so the source's state is taken even if this entry was Finished.
+        _contestState = cevm.ContestNowState;
 
         // Raised explicitly so bindings refresh even when the copied values matched the old ones
         // and the setters stayed silent.
         RaisePropertyChanged(() => ContestNowState);
         RaisePropertyChanged(() => IsSelected);
+        RaisePropertyChanged(() => Title);
+        RaisePropertyChanged(() => Contest);
+        RaisePropertyChanged(() => IsFashionType);
+        RaisePropertyChanged(() => IsBoutiqueType);
+        RaisePropertyChanged(() => IsMakeupType);
+        RaisePropertyChanged(() => IsDailyType);
     }
 
     /// <summary>
@@ -465,5 +471,11 @@ public class ContestElementViewModel : BaseViewModel
         this.CB = cb;
         this.CheatCB = cheatCB;
         RaisePropertyChanged(() => ContestNowState);
+        RaisePropertyChanged(() => Title);
+        RaisePropertyChanged(() => Contest);
+        RaisePropertyChanged(() => IsFashionType);
+        RaisePropertyChanged(() => IsBoutiqueType);
+        RaisePropertyChanged(() => IsMakeupType);
+        RaisePropertyChanged(() => IsDailyType);
     }
 }
