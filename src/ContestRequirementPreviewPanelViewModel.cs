@@ -146,7 +146,10 @@ public class ContestRequirementPreviewPanelViewModel : BaseViewModel
                         {
                             case "SpecificItem":
                                 var item_SpecificItem = this.UserDataService.GetItem(value);
-                                textureName = item_SpecificItem.Thumbnail;
+                                if (item_SpecificItem != null)
+                                {
+                                    textureName = item_SpecificItem.Thumbnail;
+                                }
                                 break;
                             case "SpecificPose":
                                 var item_Pose = this.UserDataService.GetPose(value);
