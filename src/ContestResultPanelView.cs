@@ -2,6 +2,7 @@ using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Unity.Views;
 using Cirrious.MvvmCross.Views;
 using EvdaFen.MvvmCross.ViewModels;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -43,9 +44,11 @@ public class ContestResultPanelView : BaseCollectionViewController<ContestResult
 	public UISprite TopMidReward;
 	public UISprite TopHighReward;
 
+	private readonly List<Texture2D> _loadedTextures = new List<Texture2D>();
+
 	/// <summary>
 	/// The base cleanup runs first. Then the four entry image components are destroyed, including
-	/// the tab that was hidden.
+	/// the tab that was hidden, and then the textures loaded into them.
 	/// </summary>
 	protected override void Dispose(bool disposing)
 	{
@@ -55,6 +58,12 @@ public class ContestResultPanelView : BaseCollectionViewController<ContestResult
 		GameObject.DestroyImmediate(WinnerFashionImage);
 		GameObject.DestroyImmediate(UserSubmitedBoutiqueImage);
 		GameObject.DestroyImmediate(UserSubmitedFashionImage);
+
+		foreach (var loadedTexture in _loadedTextures)
+		{
+			GameObject.DestroyImmediate(loadedTexture);
+		}
+		_loadedTextures.Clear();
 	}
 
 	protected override void ViewDidLoad()
@@ -265,11 +274,13 @@ public class ContestResultPanelView : BaseCollectionViewController<ContestResult
 		{
 			bool isLoaded = (texture.LoadImage(rawData, true));
 			tex.mainTexture = texture;
+			_loadedTextures.Add(texture);
 		}
 		else
 		{
 			// Null data clears the image instead of keeping the previous one.
 			tex.mainTexture = null;
+			GameObject.DestroyImmediate(texture);
 		}
 	}
 }
