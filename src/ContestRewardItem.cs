@@ -58,6 +58,10 @@ public class ContestRewardItem : IDressupObject, IUnlockableElement
             {
                 return true;
             }
+            else if (Item == null)
+            {
+                return _IsOjectDownloaded;
+            }
             else if (Item.IsJsonAsset)
             {
                 if (UserBundleDownloadInfoController.Instance.GetUserBundleDownloadInfoByBundleInfoName(GetThumbnail()).Status == UserBundleDownloadInfoController.UserBundleHistoryStatus.Downloaded.ToString())
