@@ -692,6 +692,8 @@ public class ContestView : BaseNetworkViewController<ContestViewModel>
         // VoteIndex drives one vote cycle: 0 waits, 1 reveals results and animates the bar, 2
         // moves straight on (see VotingState).
         AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.VoteIndex, this.VotingState));
+        AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.Vot1RawData, this.Vot1RawDataChanged));
+        AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.Vot2RawData, this.Vot2RawDataChanged));
         AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.ResultNowTag, this.ResultTagChanged));
         AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.ResultSelectState, this.ResultSelectStateChanged));
         AddDisposable(((INotifyPropertyChanged)(ViewModel)).WeakSubscribe(() => ViewModel.ShowSubmitConfirm, this.ShowSubmitConrfirmPanel));
@@ -1181,7 +1183,7 @@ public class ContestView : BaseNetworkViewController<ContestViewModel>
                 ViewModel.HasSeenThemeReminder = true;
 
                 LabelVoteReminderTitle.text = ViewModel.ContestTitle.ToUpper();
-                LabelVoteTheme.text = string.Format(ViewModel.ContestDetail);
+                LabelVoteTheme.text = ViewModel.ContestDetail;
                 ViewModel.ShowContestTipCommand.Execute(null);
             }
 
