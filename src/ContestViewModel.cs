@@ -2058,6 +2058,7 @@ public class ContestViewModel : BaseNetworkViewModel
 		{
 			CanEnterCountStr = null;
 		}
+		GameController.Instance.StatusBarViewModel.OnOpenPopup -= OnOpenPopup;
 		GameController.Instance.StatusBarViewModel.OnOpenPopup += OnOpenPopup;
 		GameController.Instance.StatusBarViewModel.SetStatus(StatusBarViewModel.StatusBarType.White);
 		if (!DirectGoToSnapshot)
@@ -3845,7 +3846,7 @@ public class ContestViewModel : BaseNetworkViewModel
 		}
 		if (ResultNowTag == ResultTag.Joined)
 		{
-			list2 = list2.LinqlessOrderBy((ContestElementViewModel x) => x.CanCollect).ToList();
+			list2 = list2.OrderByDescending((ContestElementViewModel x) => x.CanCollect).ToList();
 		}
 		TotalResultContests = list2;
 		contestElementViewModel = SetupWrapResultContestList(selectContest);
@@ -4118,7 +4119,10 @@ public class ContestViewModel : BaseNetworkViewModel
 					case "SpecificItem":
 					{
 						Item item2 = base.UserDataService.GetItem(num2);
-						image = item2.Thumbnail;
+						if (item2 != null)
+						{
+							image = item2.Thumbnail;
+						}
 						break;
 					}
 					case "SpecificPose":
@@ -4456,7 +4460,7 @@ public class ContestViewModel : BaseNetworkViewModel
 	private void OnLeaveSnapshotBoutique()
 	{
 		GameController.Instance.ContestService.IsSnapshotBoutique = false;
-		GameController.Instance.CharacterService.HideCharacters();
+		GameController.Instance.CharacterService.ShowCharacters(show: true);
 		GameController.Instance.FurnitureService.CanSelectFurniture = true;
 		ShowSubmitConfirm = false;
 		GameController.Instance.SetSnapCamera(set: false);
