@@ -155,9 +155,11 @@ public class DailySpecialElementView : BaseCollectionViewCell<DailySpecialElemen
             }
 
             //Info
-            UpdateUIBehaviour();
-            // The info panel always starts hidden, whatever UpdateUIBehaviour did.
+            UpdateUIBehaviour(ViewModel.IsWearing || ViewModel.IsPreviewing);
+            // The info panel always starts hidden, whatever UpdateUIBehaviour did, and an unsold
+            // item's info flag is cleared to match.
             InfoContainer.SetActive(false);
+            if (!ViewModel.IsSold) ViewModel.DressupObject.IsShowingInfo = false;
             //Download
             DownloadContainer.SetActive(ViewModel.isDownloading);
 
