@@ -254,9 +254,10 @@ public class DecorateElementView : BaseCollectionViewCell
 
             // The info panel always starts closed, whatever state the prefab was saved in.
             InfoContainer.SetActive(false);
-            // The subscription only fires on later changes, so the info button's starting state is
-            // applied here by hand.
+            // The subscriptions only fire on later changes, so the info button's and the groups'
+            // starting states are applied here by hand.
             OnShowUnlockButtonChanged();
+            OnStateChanged(ViewModel, null);
         });
     }
     

@@ -122,7 +122,15 @@ public class HostTests
     public void DecoratingListsTheFurnitureOfTheChosenTabAndTypeWithItsPriceAndTheCapacity()
     {
         const string decorate = "UI Root/MainMenuView/UINavigationController/DecorateView/";
-        var screen = Play("run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30", "screen",
+        // The basic rack's art is on the device (blank files), so its element shows its price, not a download.
+        var folder = NewFolder();
+        var streaming = Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets");
+        foreach (var art in new[] { "Images/2x/Furniture/icon/Rack16.png", "Project/AssetBundles/furniture/rack16/Rack16.ggl.assetbundle" })
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(streaming, art)));
+            File.WriteAllBytes(Path.Combine(streaming, art), new byte[0]);
+        }
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DecorateButton", "run 30", "screen",
             "set " + decorate + "FurnitureGroups/UIContainer/ToggleWallFloor true", "run 30", "screen",
             "set " + decorate + "FurnitureGroups/UIContainer/ToggleFurniture true", "run 30",
             "tap " + decorate + "FurnitureGroups/CategoryCollectionView/ElementView#2/Button", "run 30", "screen", "quit");
