@@ -213,7 +213,7 @@ public class DecorateView : BaseNetworkViewController<DecorateViewModel>
 			SortByAreaButton.Set(true, true);
 			SortByAreaButton.gameObject.GetComponent<SortButton>().SortOrder = SortOrder.Ascending;
 		}
-		else if (ViewModel.UserDataService.SortingParm.DecoViewSortOrder == AssetSortOrder.TimeDescending)
+		else if (ViewModel.UserDataService.SortingParm.DecoViewSortOrder == AssetSortOrder.AreaDescending)
 		{
 			SortByAreaButton.Set(true, true);
 			SortByAreaButton.gameObject.GetComponent<SortButton>().SortOrder = SortOrder.Descending;
