@@ -139,6 +139,7 @@ public class DesignPopupView : BaseViewController<DesignPopupViewModel>
 
         if (obj != null)
         {
+            this.InfoButton.gameObject.SetActive(true);
             // Trim removes the joining space when either name list is empty.
             this.InfoText.text = (this.ViewModel.UserDataService.GetFeatureTagNames(
                 obj.FeatureTagId1, obj.FeatureTagId2, obj.FeatureTagId3, 
