@@ -65,7 +65,7 @@ public class DialogLineElementView : BaseCollectionViewCell<DialogLineElementVie
 		// no visual change.
 		SelectBtn.normalSprite = SelectBtn.pressedSprite = unselectedSpriteName;
 		SelectBtn.defaultColor = Color.white;
-		SelectBtn.defaultColor = Color.white;
+		SelectBtn.pressed = Color.white;
 		SelectBtn.hover = Color.white;
 		SelectBtn.disabledColor = Color.white;
 		SelectedSpriteTween.enabled = false;
