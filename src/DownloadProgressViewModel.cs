@@ -50,7 +50,16 @@ public class DownloadProgressViewModel : BaseViewModel
             OnDownLoadFinish();
         }
 
+        DetachBundleError();
         IsDownloading = false;
+    }
+
+    private void DetachBundleError()
+    {
+        if (Character != null && Character.BundleDownloadProgress != null)
+        {
+            Character.BundleDownloadProgress.OnError -= OnBundleError;
+        }
     }
 
     public ICommand HideDownlaodCommand
@@ -80,6 +89,7 @@ public class DownloadProgressViewModel : BaseViewModel
     {
         // Replaces any earlier callback rather than adding to it.
         OnDownLoadFinish = onDownLoadFinish;
+        DetachBundleError();
         Character = character;
         IsDownloading = true;
 
