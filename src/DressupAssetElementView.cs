@@ -277,7 +277,7 @@ public class DressupAssetElementView : BaseCollectionViewCell<DressupElementView
 				(difference.Days > 0 ? string.Format ("{0}d", difference.Days) : string.Empty)
 				+ (difference.Hours > 0 ? string.Format ("{0}h", difference.Hours) : string.Empty)
 				+ ((difference.Days == 0 && difference.Minutes > 0) ? string.Format ("{0}m", difference.Minutes) : string.Empty)
-				+ ((difference.Hours == 0 && difference.Seconds > 0) ? string.Format ("{0}s", difference.Seconds) : string.Empty);
+				+ ((difference.Days == 0 && difference.Hours == 0 && difference.Seconds > 0) ? string.Format ("{0}s", difference.Seconds) : string.Empty);
 			}
 			else 
 			{
@@ -516,6 +516,7 @@ public class DressupAssetElementView : BaseCollectionViewCell<DressupElementView
 	public void OnStateChanged()
 	{
 		TagText.gameObject.SetActive(false);
+		itemUsed = false;
 		
 		// With tag info locked the method returns early, leaving the countdown button and
 		// InfoContainer untouched.
@@ -585,7 +586,7 @@ public class DressupAssetElementView : BaseCollectionViewCell<DressupElementView
 							}
 						}
 						
-						// itemUsed gates OnCountdownTimerButtonClicked and is assigned only here.
+						// itemUsed gates OnCountdownTimerButtonClicked; it is cleared at the start of this method and set only here.
 						itemUsed = (countdownTimerButtonEnable && ViewModel.IsWearing && !allowReuse);
 					}
 					else
