@@ -146,6 +146,8 @@ public class DressupBgView : BaseView<DressupViewModel>{
 	
 	public void ResetScale()
 	{
+		if(_sequence != null)
+			_sequence.Kill ();
 		this.ZoomObject.transform.localScale = Vector3.one;
 		this.DressingRoomBg.transform.localScale = Vector3.one;
 		this.TextureContestBg.transform.localScale = Vector3.one;
