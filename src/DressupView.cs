@@ -116,6 +116,7 @@ public class DressupView : BaseViewController<DressupViewModel>
     private Transform _originalParent;
     private Vector3 _originalPosition;
     private Vector3 _originalRotation;
+    private Vector3 _originalScale;
 
     protected bool _isDown = false;
     protected float _drag = 0f;
@@ -622,6 +623,10 @@ public class DressupView : BaseViewController<DressupViewModel>
 	
 	protected override void Dispose (bool disposing)
 	{
+		if(_dressupBgViewInstance!=null){
+			Destroy(_dressupBgViewInstance.gameObject);
+			_dressupBgViewInstance = null;
+		}
 		if(ViewModel!=null){
 			DragDetector.OnDragLeft -= OnDragLeftWithDeltaX;
             DragDetector.OnDragRight -= OnDragRightWithDeltaX;
@@ -643,7 +648,7 @@ public class DressupView : BaseViewController<DressupViewModel>
 
     public override void ViewWillAppear(bool animated)
     {
-        base.ViewDidAppear(false);
+        base.ViewWillAppear(false);
     }
 
     public override void ViewDidDisappear(bool animated)
@@ -665,6 +670,7 @@ public class DressupView : BaseViewController<DressupViewModel>
 		ContestTab.SetSelected(ViewModel.SelectedTab == DressupViewModel.DressupTabEnum.Contest);
 		VipShopTab.SetSelected(ViewModel.SelectedTab == DressupViewModel.DressupTabEnum.VipShop);
         BeautyTab.SetSelected(ViewModel.SelectedTab == DressupViewModel.DressupTabEnum.Look);
+        WornTab.SetSelected(ViewModel.SelectedTab == DressupViewModel.DressupTabEnum.Worn);
 		
         {
             if (ViewModel.SelectedTab == DressupViewModel.DressupTabEnum.DailySpecial)
@@ -772,6 +778,7 @@ public class DressupView : BaseViewController<DressupViewModel>
                 _originalParent = _displayedFurnitureView.ArtModel.parent;
                 _originalPosition = _displayedFurnitureView.ArtModel.localPosition;
                 _originalRotation = _displayedFurnitureView.ArtModel.localEulerAngles;
+                _originalScale = _displayedFurnitureView.ArtModel.localScale;
                 UnityExtensions.GameObjectExtensions.SetLayerRecursively(_displayedFurnitureView.ArtModel.gameObject, LayerMask.NameToLayer(DialogLayer));
                 _displayedFurnitureView.ArtModel.parent = GameController.Instance.DialogCamera.transform;
                 _displayedFurnitureView.ArtModel.localPosition = new Vector3(-1f,-0.9f,3.5f);
@@ -789,6 +796,7 @@ public class DressupView : BaseViewController<DressupViewModel>
             _displayedFurnitureView.ArtModel.parent = _originalParent;
             _displayedFurnitureView.ArtModel.localPosition = _originalPosition;
             _displayedFurnitureView.ArtModel.localEulerAngles = _originalRotation;
+            _displayedFurnitureView.ArtModel.localScale = _originalScale;
         }
     }
     
