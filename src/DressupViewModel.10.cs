@@ -289,7 +289,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
                             var itemContents = UserDataService.GetSpecialDealContent(targetId)
                                 .Where(x => x.UnlockType.Equals("item") && UserDataService.GetProductByItemId(x.UnlockId) != null);
 
-                            int dealItemId = itemContents.FirstOrDefault().UnlockId;
+                            int dealItemId = itemContents.Select(x => x.UnlockId).FirstOrDefault();
 
                             Item dealItem = UserDataService.GetItem(dealItemId);
 
@@ -473,6 +473,8 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 
         public DialogCharacter DressupCharacter { get; protected set; }
 
+        private Quaternion _initialCharacterRotation;
+
         public CharacterDressupManager(UserDataService userDataService, OmgCharacter omgCharacter, DressupViewModel dressupViewModel, bool resetPose = true)
             : base(userDataService, dressupViewModel)
         {
@@ -481,6 +483,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
             // is taken from it, so the preview and the camera always match.
             this.DressupCameraImpl = new OthoCameraImpl(this.Character.CharacterId);
             this.DressupCharacter = this.DressupCameraImpl.GetDialogCharacter();
+            this._initialCharacterRotation = this.DressupCharacter.CharacterComponent.transform.localRotation;
 
             // With resetPose left true, the stored pose and expression start playing on the
             // preview at once.
@@ -1056,7 +1059,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 
         public override void ResetCharacterRotation()
         {
-            DressupCharacter.CharacterComponent.transform.Rotate(0, 0, 0);
+            DressupCharacter.CharacterComponent.transform.localRotation = _initialCharacterRotation;
         }
 
         public override void lerpRotateCharacter(float deltaY, float sizeX)
