@@ -417,18 +417,18 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
         public bool IsShowingInfo { get; set; }
 
         /// <summary>
-        /// The tag ids read the cached product field, which the Product getter fills.
+        /// The tag ids read the product through the Product getter and are zero when there is no product.
         /// </summary>
-        public int ColorTagId1 { get { return ((IDressupObject)_Product).ColorTagId1; } }
-        public int ColorTagId2 { get { return ((IDressupObject)_Product).ColorTagId2; } }
-        public int ColorTagId3 { get { return ((IDressupObject)_Product).ColorTagId3; } }
+        public int ColorTagId1 { get { return Product == null ? 0 : ((IDressupObject)Product).ColorTagId1; } }
+        public int ColorTagId2 { get { return Product == null ? 0 : ((IDressupObject)Product).ColorTagId2; } }
+        public int ColorTagId3 { get { return Product == null ? 0 : ((IDressupObject)Product).ColorTagId3; } }
 
-        public int FeatureTagId1 { get { return ((IDressupObject)_Product).FeatureTagId1; } }
-        public int FeatureTagId2 { get { return ((IDressupObject)_Product).FeatureTagId2; } }
-        public int FeatureTagId3 { get { return ((IDressupObject)_Product).FeatureTagId3; } }
-        public int FeatureTagId4 { get { return ((IDressupObject)_Product).FeatureTagId4; } }
-        public int FeatureTagId5 { get { return ((IDressupObject)_Product).FeatureTagId5; } }
-        public int FeatureTagId6 { get { return ((IDressupObject)_Product).FeatureTagId6; } }
+        public int FeatureTagId1 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId1; } }
+        public int FeatureTagId2 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId2; } }
+        public int FeatureTagId3 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId3; } }
+        public int FeatureTagId4 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId4; } }
+        public int FeatureTagId5 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId5; } }
+        public int FeatureTagId6 { get { return Product == null ? 0 : ((IDressupObject)Product).FeatureTagId6; } }
 
         public DateTime GetDailyLimitedDate() {
             return DateTime.MinValue;
