@@ -246,8 +246,8 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
 						_dressupManager.UpdateDressupCamera (19);
 					} else if (element.DressupObject.UnlockType == UnlockTypeEnum.Expression) {
 						_dressupManager.UpdateDressupCamera (74);
-					} else {
-						_dressupManager.UpdateDressupCamera (UserDataService.GetItem (element.DressupObject.GetItemId ()).CategoryId);
+					} else if (item != null) {
+						_dressupManager.UpdateDressupCamera (item.CategoryId);
 					}
 				}
 			}
@@ -567,9 +567,9 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
                 }
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
-            
+            Debug.LogError(e);
         }
 		SaveDressup();
 		_hideUnlockWithGemsButton ();
