@@ -178,11 +178,11 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel {
 
             }
             else {
-                // The flag becomes true when any entry in CategoryList has Index 47, whether or
-                // not that entry is selected. The loop keeps running after a match.
+                // The flag becomes true when a selected entry in CategoryList has Index 47.
+                // The loop keeps running after a match.
                 bool isCatSelected = false;
                 foreach(var cat in CategoryList) {
-                    if(cat.Index == 47) {
+                    if(cat.Index == 47 && cat.IsSelected) {
                         isCatSelected = true;
                     }
                 }
