@@ -212,10 +212,13 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
             //unequip
             else
             {
-                // Unequips, notifies the contest service of a staff change and refreshes snapshot
-                // availability; no quest update happens on this path.
+                // Unequips, notifies the contest service of a staff or mannequin change and refreshes
+                // snapshot availability; no quest update happens on this path.
                 _dressupManager.Unequip(element.DressupObject, isPreviewing);
-                GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
+                if (DressupMode == DressupModeEnum.Mannequin)
+                    GameController.Instance.ContestRequirementService.OnMannequinDressupChanged();
+                else
+                    GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
 
                 UpdateCanSnapshot();
             }
@@ -789,6 +792,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
             //get the youcustomization from the mannequin whitelist
             else if (SelectedTab == DressupTabEnum.Accessory && DressupMode == DressupModeEnum.Mannequin)
             {
+                _dressupObjects = new IDressupObject[0];
                 // Union merges each whitelisted category's customizations into _dressupObjects and
                 // drops items already present.
                 foreach (Category element in _whiteList)
@@ -800,6 +804,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
             //for clothing tab
             else if (SelectedTab == DressupTabEnum.Clothing && DressupMode == DressupModeEnum.Mannequin)
             {
+                _dressupObjects = new IDressupObject[0];
                 foreach (Category element in _whiteList)
                 {
                     _dressupObjects = _dressupObjects.Union(UserDataService.GetYouCustomizationListByCategory(element.CategoryId).ToArray()).ToArray();
