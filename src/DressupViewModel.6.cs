@@ -154,7 +154,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 					{
 						if(asset.UnlockType != UnlockTypeEnum.Pose && asset.UnlockType != UnlockTypeEnum.Expression)
 						{
-							if(brandDict.ContainsKey(item.BrandId))
+							if(item != null && brandDict.ContainsKey(item.BrandId))
 								brandMatch = true;
 						}
 					}else{
@@ -171,7 +171,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 				{
 					if(asset.UnlockType != UnlockTypeEnum.Pose && asset.UnlockType != UnlockTypeEnum.Expression)
 					{
-						if(colorDict.ContainsKey(item.ColorTagId1) || colorDict.ContainsKey(item.ColorTagId2) ||colorDict.ContainsKey(item.ColorTagId3))
+						if(item != null && (colorDict.ContainsKey(item.ColorTagId1) || colorDict.ContainsKey(item.ColorTagId2) ||colorDict.ContainsKey(item.ColorTagId3)))
 							colorMatch = true;
 					}
 				}else{
@@ -183,7 +183,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 				{
 					if(asset.UnlockType != UnlockTypeEnum.Pose && asset.UnlockType != UnlockTypeEnum.Expression)
 					{
-						if(featureDict.ContainsKey(item.FeatureTagId1) || featureDict.ContainsKey(item.FeatureTagId2) || featureDict.ContainsKey(item.FeatureTagId3) || featureDict.ContainsKey(item.FeatureTagId4) || featureDict.ContainsKey(item.FeatureTagId5) || featureDict.ContainsKey(item.FeatureTagId6) )
+						if(item != null && (featureDict.ContainsKey(item.FeatureTagId1) || featureDict.ContainsKey(item.FeatureTagId2) || featureDict.ContainsKey(item.FeatureTagId3) || featureDict.ContainsKey(item.FeatureTagId4) || featureDict.ContainsKey(item.FeatureTagId5) || featureDict.ContainsKey(item.FeatureTagId6)) )
 							featureMatch = true;
 						
 					}
@@ -277,11 +277,11 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 							}
 						}else
 						{
-							// Non-numeric text keeps assets whose lowercased name contains it.
+							// Non-numeric text keeps assets whose lowercased name contains the lowercased text.
 							// Numeric text keeps only the exact id.
 							if(!int.TryParse(DressupFiliterParm.FilteringName, out inputId))
 							{
-								if(!asset.GetName().ToLower().Contains(DressupFiliterParm.FilteringName))
+								if(!asset.GetName().ToLower().Contains(DressupFiliterParm.FilteringName.ToLower()))
 									removeList.Add(asset);
 							}else if(productId != inputId)
 							{
@@ -520,11 +520,12 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
                         .Concat(notUnlockedItems);
                 break;
                 
-            // Only the first bucket is returned: locked before unlocked, then by minimum VIP
-            // level, unlock level and id.
+            // The first bucket comes first: locked before unlocked, then by minimum VIP
+            // level, unlock level and id. The locked buckets follow in the same ascending order.
             case AssetSortOrder.VipLevelAscending:
                 sortedAssets = hasUnlockedRequiredCheckItems.OrderBy(x => this.UserDataService.HasUserUnlockItem(x))
-                .ThenBy(x => x.GetMinVipLevel()).ThenBy(x => x.GetUnlockLevel()).ThenBy(y => y.GetItemId());
+                .ThenBy(x => x.GetMinVipLevel()).ThenBy(x => x.GetUnlockLevel()).ThenBy(y => y.GetItemId())
+                .Concat(notUnlockedItems.OrderBy(x => x.GetMinVipLevel()).ThenBy(x => x.GetUnlockLevel()).ThenBy(y => y.GetItemId()));
                 break;
 
             // Orders the first bucket as VipLevelAscending does, but with VIP and unlock level
