@@ -518,6 +518,9 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 						return;
 					}
 
+					if (_contest == null) {
+						return;
+					}
 					// With a contest zoom level of 0 any zoom is reset along with pan; with a
 					// non-zero level the zoom is left alone and only pan is reset.
 					if (_contest.OptionalZoomLevel == 0)
