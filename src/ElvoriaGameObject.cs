@@ -175,7 +175,7 @@ public class ElvoriaGameObject
                         }
                     }
 
-                    for (int i = 0; i < removeList.Count; i++)
+                    for (int i = removeList.Count - 1; i >= 0; i--)
                     {
                         var child = obj.transform.GetChild(0).GetChild(removeList.ElementAt(i));
                         // Destroy takes effect only at the end of the frame. Detaching first keeps
@@ -263,7 +263,9 @@ public class ElvoriaGameObject
                     GameObject goRoot = new GameObject(obj.name);
                     obj.transform.parent = goRoot.transform;
                     goRoot.transform.parent = goCont.transform;
+                    Container = goRoot;
                     Positioner = obj;
+                    Root = goCont;
 
                     foreach (var aniInfo in aniData)
                         aniInfo.ToAnimation();
@@ -568,7 +570,7 @@ public class ElvoriaGameObject
 
     public void OnStateChanged(State state)
     {
-        _State = this.State;
+        _State = state;
     }
 
     public void UpdateUID()
@@ -587,6 +589,12 @@ public class ElvoriaGameObject
                 meshFilter.sharedMesh = null;
             }
         }
+
+        foreach (var mesh in tempMeshes)
+        {
+            UnityEngine.Object.Destroy(mesh);
+        }
+        tempMeshes.Clear();
 
         MonoBehaviour.DestroyImmediate(Root);
         Root = null;
@@ -873,13 +881,13 @@ public class ElvoriaGameObject
 
     public void SetTouchCollider(ColliderAdjustType type)
     {
-        AdjustCollider(GetTouchCollider(), type);
+        AdjustCollider(GetTouchCollider(true), type);
     }
 
 
     public void SetTPathFindingCollider(ColliderAdjustType type)
     {
-        AdjustCollider(GetPathFindingCollider(), type);
+        AdjustCollider(GetPathFindingCollider(true), type);
     }
 
     //Rug, Wallstiker
@@ -897,7 +905,7 @@ public class ElvoriaGameObject
     /// </summary>
     public void UpdateSpot(int indexX, int indexZ, bool enable)
     {
-        generatedSpots[indexX, indexZ] = enable;
+        generatedSpots[indexZ, indexX] = enable;
         CreateSpots();
     }
 
@@ -1040,10 +1048,15 @@ public class ElvoriaGameObject
 
         if (meshTarget != null)
         {
+            var oldMesh = meshTarget.sharedMesh;
             meshTarget.sharedMesh = newMesh;
+            if (tempMeshes.Remove(oldMesh))
+            {
+                UnityEngine.Object.Destroy(oldMesh);
+            }
         }
 
-        // Every generated mesh is kept in tempMeshes, and none is released here.
+        // Every generated mesh is kept in tempMeshes, and the one it replaces is released here.
         tempMeshes.Add(newMesh);
         
         return newMesh;
