@@ -84,6 +84,8 @@ namespace EvdaFen.Data
       }
 
       var connection = CreateConnection(targetPath);
+      try
+      {
       // Fires before attaching, so handlers see only the primary database.
       if (OnPrimaryDBConnected != null)
         OnPrimaryDBConnected(connection);
@@ -99,6 +101,20 @@ namespace EvdaFen.Data
           // instead.
           connection.Execute(string.Format("ATTACH DATABASE ? AS {0}", QuoteIdentifier(attachmentDatabaseName)), attachmentPath);
         }
+      }
+
+      }
+      catch
+      {
+        try
+        {
+          connection.Close();
+        }
+        catch (Exception ex)
+        {
+          EvdaFenDebugTrace.TaggedError(GetType().Name, "When close {0}", ex.Message, ex);
+        }
+        throw;
       }
 
       // Set only after all attachments, so IsConnected implies they are in place.
