@@ -8,7 +8,8 @@ namespace EvdaFen
 {
     /// <summary>
     /// Applies inspector trace settings to EvdaFenDebugTrace, then lets a config file override
-    /// them on the first Update, after which the component destroys itself.
+    /// them on the first Update, after which the component destroys itself (in edit mode, where
+    /// it cannot, it only stops reading the file).
     /// </summary>
     [ExecuteInEditMode]
     public class EvdaFenDebugTraceDebugger : MonoBehaviour
@@ -18,6 +19,7 @@ namespace EvdaFen
         public List<string> IncludeTags = new List<string>();
         public List<string> ExcludeTags = new List<string>();
         public List<string> TagsHistory = new List<string>();
+        private bool _fileRead;
 
         private void Awake()
         {
@@ -87,9 +89,14 @@ namespace EvdaFen
 
         public void Update()
         {
+            if (_fileRead)
+                return;
             ReadFromFile();
             // Runs once, so the file is read only on the first frame after Awake.
-            Destroy(this);
+            if (Application.isPlaying)
+                Destroy(this);
+            else
+                _fileRead = true;
         }
     }
 }
