@@ -217,6 +217,7 @@ namespace EvdaFen.IO
 			}
 			set { 
 				preferences.SetDateTime(preferenceKeyPrefix + PrefKeyLastCloudBackupDateTime, value);
+				_LastCloudBackupDateTime = value;
 				// Unlike the other setters, this one saves straight away.
 				preferences.Save();
 			}
