@@ -108,7 +108,7 @@ namespace EvdaFen.IO.Compression.TinyInflater
 				if (ValidateOutput(baseDirectory, out outputFileName)) return;
 
 				var parent = Path.GetDirectoryName(outputFileName);
-				if (!Directory.Exists(parent)) Directory.CreateDirectory(parent);
+				if (!string.IsNullOrEmpty(parent) && !Directory.Exists(parent)) Directory.CreateDirectory(parent);
 
 				// If it already exists; first make sure that it's write-accessible, then delete it.
 				if (File.Exists(outputFileName))
@@ -426,7 +426,7 @@ namespace EvdaFen.IO.Compression.TinyInflater
 			var saved = ExtractProgress;
 			if (saved != null)
 			{
-				var e = new ExtractProgressEventArgs { EventType = ZipProgressEventType.Extracting_AfterExtractAll, EntriesExtracted = n, EntriesTotal = count };
+				var e = new ExtractProgressEventArgs { EventType = ZipProgressEventType.Extracting_AfterExtractEntry, EntriesExtracted = n, EntriesTotal = count };
 				saved.Invoke(this, e);
 				if (e.Cancel) return false;
 			}
