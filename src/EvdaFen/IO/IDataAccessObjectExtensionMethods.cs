@@ -266,7 +266,7 @@ namespace EvdaFen.IO
 					throw new InvalidOperationException( string.Format("attempt to create {0}, already exist", entity.ToString()));
 				}
 
-				bool r = D.Remove(entity);
+				bool r = D.Contains(entity);
 				if (r)
 				{
 					throw new InvalidOperationException(string.Format("attempt to re-create {0}, already removed", entity.ToString()));
@@ -333,8 +333,8 @@ namespace EvdaFen.IO
 		}
 
 		/// <summary>
-		/// Writes inserts, then updates, then deletes inside one transaction. Each set is cleared
-		/// right after its own loop.
+		/// Writes inserts, then updates, then deletes inside one transaction. The sets are cleared
+		/// once the transaction completes.
 		/// </summary>
 		public void Commit()
 		{
@@ -348,20 +348,20 @@ namespace EvdaFen.IO
 						{
 							Insert(item);
 						}
-						C.Clear();
 
 						foreach (var item in U)
 						{
 							Update(item);
 						}
-						U.Clear();
 
 						foreach (var item in D)
 						{
 							Delete(item);
 						}
-						D.Clear();
 					});
+					C.Clear();
+					U.Clear();
+					D.Clear();
 				}
 			}
 		}
