@@ -36,7 +36,7 @@ namespace EvdaFen.IO
 				}
 				return _LastResetDateTime;
 			}
-			private set { preferences.SetDateTime( preferenceKeyPrefix + PrefKeyLastResetDateTime, value ); }
+			private set { _LastResetDateTime = value; preferences.SetDateTime( preferenceKeyPrefix + PrefKeyLastResetDateTime, value ); }
 		}
 		DateTime?	_LastResetDateTime;
 
