@@ -41,6 +41,7 @@ namespace EvdaFen.IO
 			resultRow = realConnection.Query("PRAGMA integrity_check;");
 			
 			bool isCorrupted = false;
+			bool oldConnectionClosed = false;
 			
 			// Exceptions from here through the rebuild are swallowed, so OpenOrCreate returns even
 			// if the rebuild fails.
@@ -120,6 +121,7 @@ namespace EvdaFen.IO
 
 					// The old connection is closed before its file is moved or deleted.
 					_Connection.Close();
+					oldConnectionClosed = true;
 					
 					string orig_dbpath = string.Empty;
 					string corrupted_dbpath = string.Empty;
@@ -148,11 +150,23 @@ namespace EvdaFen.IO
 					// From here on, the connection points at the rebuilt file under the original
 					// name.
 					_Connection = new SQLiteConnection(orig_dbpath, flags, false) as ISQLiteConnection;
+					oldConnectionClosed = false;
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
-				
+				EvdaFenDebugTrace.TaggedError(this.GetType().Name, "Prefs rebuild {0}", e.Message, e);
+				if( oldConnectionClosed )
+				{
+					string dbpath = StoragePath.Instance.GetSecureDocumentPath(prefDBFileName);
+					string fixpath = StoragePath.Instance.GetSecureDocumentPath("playerPrefs-fix.db");
+					if( !System.IO.File.Exists(dbpath) && System.IO.File.Exists(fixpath) )
+					{
+						System.IO.File.Move(fixpath, dbpath);
+					}
+					flags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex;
+					_Connection = new SQLiteConnection(dbpath, flags, false) as ISQLiteConnection;
+				}
 			}
 		}
 		
