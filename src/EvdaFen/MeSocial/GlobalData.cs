@@ -67,6 +67,7 @@ namespace EvdaFen.MeSocial
                     meSocialConnection.Connection.Commit();
                 }
                 meSocialConnection.Connection.Close();
+                meSocialConnection = null;
             }
         }
 		public static void DisposeDB()
