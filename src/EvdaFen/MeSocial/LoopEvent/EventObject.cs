@@ -200,6 +200,14 @@ namespace EvdaFen.MeSocial.LoopEvent
                                 return -1;
                         }
                     }
+                    else if(sch.PeriodType == "daily_start")
+                    {
+                        if(startHour <= nowHour && nowHour <= endHour)
+                        {
+                            return (endHour - nowHour);
+                        }
+                        return -1;
+                    }
                     else if(sch.PeriodType == "continue_in_week")
                     {
                         if(nowWeek == startWeek )
