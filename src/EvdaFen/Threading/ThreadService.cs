@@ -77,13 +77,24 @@ namespace EvdaFen.Threading
         public static IWorkItemResult StartThread(string threadName, Action threadFunction, WorkItemPriority priority = WorkItemPriority.Lowest)
         {
             IWorkItemResult work = SmartThreadPool.QueueWorkItem(threadFunction, priority);
-            WorkItems.Add(work);
+            TrackWorkItem(work);
             return work;
+        }
+
+        private static void TrackWorkItem(IWorkItemResult work)
+        {
+            lock (WorkItems)
+            {
+                WorkItems.RemoveAll(w => w.IsCompleted || w.IsCanceled);
+                WorkItems.Add(work);
+            }
         }
 
         public static IWorkItemResult<T> StartThread<T>(string threadName, Func<T> threadFunction, WorkItemPriority priority = WorkItemPriority.Lowest)
         {
-            return SmartThreadPool.QueueWorkItem(threadFunction, priority);
+            IWorkItemResult<T> work = SmartThreadPool.QueueWorkItem(threadFunction, priority);
+            TrackWorkItem(work);
+            return work;
         }
 
 
@@ -113,9 +124,12 @@ namespace EvdaFen.Threading
         public static void CancelAllWork()
         {
             Debug.Log("Cancel All work items");
-            for (int i = 0; i < WorkItems.Count; i++)
+            lock (WorkItems)
             {
-                WorkItems[i].Cancel();
+                for (int i = 0; i < WorkItems.Count; i++)
+                {
+                    WorkItems[i].Cancel();
+                }
             }
         }
 
