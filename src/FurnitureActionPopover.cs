@@ -18,6 +18,7 @@ public class FurnitureActionPopover : BaseView<FurnitureViewModel> {
 			// Visibility depends on both values, so a change to either one reruns the same check.
 			this.AddDisposable(this.ViewModel.Parent.WeakSubscribe(() => this.ViewModel.Parent.CanDoNormalAction, this.ShowHideActionPopover));
 			this.AddDisposable(this.ViewModel.FurnitureNew.WeakSubscribe(()=>this.ViewModel.FurnitureNew.AttachmentId,this.ShowHideActionPopover));
+			this.ShowHideActionPopover(this, null);
 			set.Bind(AnimatedActionPopover).For( v => v.State ).To(vm => vm.State);
 			set.Bind(AnimatedActionPopover.CoinButton).To(vm => vm.ActionCommand);
 			set.Bind(AnimatedActionPopover.CleanUpButton).To(vm => vm.ActionCommand);
