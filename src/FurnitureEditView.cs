@@ -262,6 +262,10 @@ public class FurnitureEditView : BaseView<FurnitureViewModel>
             InfoButton.gameObject.SetActive(false);
             InfoContainer.SetActive(false);
         }
+        else
+        {
+            InfoButton.gameObject.SetActive(true);
+        }
     }
 
 	/// <summary>
@@ -319,7 +323,7 @@ public class FurnitureEditView : BaseView<FurnitureViewModel>
 				}
 	        }
 	        // Remove build
-	        else if (this.FurnitureView)
+	        else
 	        {
 				if (ViewModel.FurnitureNew.OnSaleProductId > 0 && ViewModel.FurnitureNew.OnSaleQuantity > 0)
 				{
