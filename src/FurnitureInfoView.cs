@@ -124,10 +124,14 @@ public class FurnitureInfoView : BaseView<FurnitureViewModel>
             ViewModel.FurnitureNew.FeatureTagId5,
             ViewModel.FurnitureNew.FeatureTagId6
             ) + " " + ViewModel.UserDataService.GetColorTagNames(ViewModel.FurnitureNew.ColorTagId1, ViewModel.FurnitureNew.ColorTagId2, ViewModel.FurnitureNew.ColorTagId3)).Trim();
-        // This branch only hides the button and panel; nothing in this method shows them again.
+        // This branch hides the button and panel; otherwise the button is shown again.
         if(string.IsNullOrEmpty(InfoText.text)){
             InfoButton.gameObject.SetActive(false);
 			InfoContainer.SetActive(false);
+        }
+        else
+        {
+            InfoButton.gameObject.SetActive(true);
         }
         
     }
