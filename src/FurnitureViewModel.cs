@@ -821,6 +821,7 @@ public class FurnitureViewModel : BaseViewModel
             _state = value;
             RaisePropertyChanged(() => State);
             RaisePropertyChanged(() => ShowActionButton);
+            RaisePropertyChanged(() => CanPerformAction);
         }
     }
 
