@@ -43,6 +43,7 @@ public partial class GameController : MonoBehaviour
     public void Init(UserDataService userDataService) {
         Cirrious.CrossCore.Mvx.Resolve<StatisticsService>().LogEvent("Startup_GCInit", "{\"Event\":\"GC_Start\"}");
 
+        UserDataService = userDataService;
         QuestService questService;
 
         using (new UnityAutoProfiler("service2"))
@@ -374,6 +375,9 @@ public partial class GameController : MonoBehaviour
         
         if(OmgBundleUpdateService != null)
         {
+            OmgBundleUpdateService.OnDownloadBundleCompleteCallback = null;
+            OmgBundleUpdateService.OnDownloadBundleErrorCallback = null;
+            OmgBundleUpdateService.OnRecoveryDownloadBundleErrorCallback = null;
         }
     }
 
