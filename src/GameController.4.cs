@@ -68,6 +68,8 @@ public partial class GameController : MonoBehaviour {
         SpecialDealContent specialDealContent =  UserDataService.GetSpecialDealContent(UnlockTypeEnum.Pose, pose.PoseId);
         if (specialDealContent != null && specialDealContent.DealContentType == SpecialDealContent.ContentType.SpecialDealBundle) {
             SpecialDeal specialDeal =  UserDataService.GetSpecialDeal(specialDealContent.ContentDealId);
+            if (specialDeal == null)
+                return false;
 			MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleItemLockedAlert(pose.Name, specialDeal.DealName), () => {
 				// When showSpecialDeal is false, the alert still shows but its action does
 				// nothing.
@@ -144,8 +146,10 @@ public partial class GameController : MonoBehaviour {
 		SpecialDealContent pSpecialDealContent =  UserDataService.GetSpecialDealContent(UnlockTypeEnum.Expression, expression.ExpressionId);
         if (pSpecialDealContent != null && pSpecialDealContent.DealContentType == SpecialDealContent.ContentType.SpecialDealBundle) {
             var pSpecialDeal =  UserDataService.GetSpecialDeal(pSpecialDealContent.ContentDealId);
+            if (pSpecialDeal == null)
+                return false;
             MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleDealItemLockedPopup(expression.Name, pSpecialDeal.DealName));
-            MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleDealItemLockedPopup(expression.Name, pSpecialDeal.DealName), () => {
+            MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleItemLockedAlert(expression.Name, pSpecialDeal.DealName), () => {
 
 				if (showSpecialDeal) {
 					bool shouldGotoPopup = Instance.SpecialDealService.moveActiveDealToTop(pSpecialDeal);
@@ -527,9 +531,9 @@ public partial class GameController : MonoBehaviour {
 					BundleInfo pBundleInfo = BundleInfoDB.Instance.GetBundleInfoByFileName(bundleName);
 					StatisticsService statisticsService;
 					// The on-disk length is reported together with the size recorded in
-					// BundleInfoDB, but only when a StatisticsService is registered. Otherwise
+					// BundleInfoDB, but only when BundleInfoDB has the bundle and a StatisticsService is registered. Otherwise
 					// only the log and breadcrumb remain.
-					if (Cirrious.CrossCore.Mvx.TryResolve<SellaZo.Services.StatisticsService>(out statisticsService)) {
+					if (pBundleInfo != null && Cirrious.CrossCore.Mvx.TryResolve<SellaZo.Services.StatisticsService>(out statisticsService)) {
 						statisticsService.LogShopAssetBundleSize(bundleName,file.Length,pBundleInfo.FileSize);
 					}
 				}
