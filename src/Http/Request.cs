@@ -102,6 +102,8 @@ namespace Http
 		{
 			
 			List<string> listOfIps = null;
+			lock (cachedIps)
+			{
 
 
 			// A missing, null or empty entry triggers a fresh DNS lookup.
@@ -131,6 +133,7 @@ namespace Http
 			// With no addresses, the host name itself is returned and later passed to
 			// TcpClient.Connect unchanged.
 			return HostName;
+			}
 		}		
 		
 		/// <summary>
@@ -140,12 +143,15 @@ namespace Http
 		/// </summary>
 		public static void FlushCachedIp(string Hostname = null)
 		{
+			lock (cachedIps)
+			{
 			if(string.IsNullOrEmpty(Hostname))
 			{
 				cachedIps.Clear();
 			} else
 			{
 				cachedIps.Remove(Hostname);
+			}
 			}
 		}
 
@@ -384,6 +390,7 @@ namespace Http
 						if (useCache)
 						{
 							string etag = string.Empty;
+							lock (etags)
 							if (etags.TryGetValue(uri.AbsoluteUri, out etag))
 							{
 								SetHeader("If-None-Match", etag);
@@ -485,7 +492,7 @@ namespace Http
 									}
 									
 								} while (encodedLength < response.TotalLength && this.isActive);
-								Cancel();
+								response.Cancel();
 							}
 							tcpClient.Close();
 							
@@ -501,7 +508,7 @@ namespace Http
 							case 301: // Redirect
 							case 302:
 							case 307:
-								uri = new Uri(response.GetHeader("Location"));
+								uri = new Uri(uri, response.GetHeader("Location"));
 								continue;
 							
 							default:
@@ -522,7 +529,7 @@ namespace Http
 					if (useCache)
 					{
 						string eTag = response.GetHeader("etag");
-						if (eTag.Length > 0) etags[uri.AbsoluteUri] = eTag;
+						if (eTag.Length > 0) lock (etags) etags[uri.AbsoluteUri] = eTag;
 					}
 				} catch (Exception e) { 
 					// DNS, connect and read failures all land here. The response is dropped, so
@@ -664,9 +671,12 @@ namespace Http
 		{
 			if(connectionClient != null)
 			{
-				iostream.Close();
-				iostream.Dispose();
-				iostream = null;
+				if (iostream != null)
+				{
+					iostream.Close();
+					iostream.Dispose();
+					iostream = null;
+				}
 				
 				connectionClient.Close();
 				connectionClient = null;
