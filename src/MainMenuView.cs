@@ -319,6 +319,17 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
         {
             // Removes the handler added in InitTab.
             ViewControllerSelected -= OnViewControllerSelected;
+            CameraController.Instance.Tap -= OnCameraTap;
+            GameController.Instance.QuestService.OnQuestAdded -= OnQuestChanged;
+            GameController.Instance.QuestService.OnQuestCompleted -= OnQuestChanged;
+            if (ViewModel != null)
+            {
+                ViewModel.FacebookService.OnProfilePicChanged -= OnProfilePicChanged;
+            }
+            if (_menuBarInstance != null)
+            {
+                DOTween.Kill(_menuBarInstance.AdsOfferIcon);
+            }
 
             base.Dispose(disposing);
         }
@@ -414,6 +425,7 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
                 // Rewinds tweens that use the icon as id. The sequence below registers under that
                 // same id.
                 DOTween.Rewind(_menuBarInstance.AdsOfferIcon);
+                DOTween.Kill(_menuBarInstance.AdsOfferIcon);
                 // One loop cycle: reset rotation, wait 1s, start a 1s punch on z, wait 1.3s,
                 // reset. The punch runs alongside the 1.3s wait and ends 0.3s before the reset.
                 // SetLoops(-1) repeats it indefinitely.
@@ -439,6 +451,7 @@ public class MainMenuView : BaseTabBarViewController<MainMenuViewModel>
                 _menuBarInstance.AdsOfferBtnBackground.color = new Color(0.5529412f,0.5529412f,0.5529412f);
                 // When inactive, any running wiggle is rewound and the icon is left upright.
                 DOTween.Rewind(_menuBarInstance.AdsOfferIcon);
+                DOTween.Kill(_menuBarInstance.AdsOfferIcon);
                 _menuBarInstance.AdsOfferIcon.transform.rotation = Quaternion.identity;
             }
         }
