@@ -292,12 +292,13 @@ public partial class MainMenuViewModel : BaseViewModel
 			"Find!",
 			"Cancel");
 
+		Prime31.EtceteraAndroidManager.promptFinishedWithTextEvent -= showAlertPromptCb;
 		showAlertPromptCb = (str) =>
 		{
-			// The handler unsubscribes itself after parsing, so each prompt is answered once.
-			StateService.Instance.GoToOrderState(int.Parse(str));
-
+			// The handler unsubscribes itself before parsing, so each prompt is answered once.
 			Prime31.EtceteraAndroidManager.promptFinishedWithTextEvent -= showAlertPromptCb;
+
+			StateService.Instance.GoToOrderState(int.Parse(str));
 		};
 
 		Prime31.EtceteraAndroidManager.promptFinishedWithTextEvent += showAlertPromptCb;
@@ -335,11 +336,12 @@ public partial class MainMenuViewModel : BaseViewModel
             "Buy",
             "Cancel");
 
+        Prime31.EtceteraAndroidManager.promptFinishedWithTextEvent -= showAlertPromptCb;
         showAlertPromptCb = (str) =>
         {
-            UserDataService.UnlockSpecialDealContents(int.Parse(str));
-
             Prime31.EtceteraAndroidManager.promptFinishedWithTextEvent -= showAlertPromptCb;
+
+            UserDataService.UnlockSpecialDealContents(int.Parse(str));
 
             SpecialDeal specialDeal = UserDataService.GetSpecialDeal(int.Parse(str));
             if (specialDeal != null)
@@ -486,7 +488,8 @@ public partial class MainMenuViewModel : BaseViewModel
 	public IEnumerable DownloadModifiedAsset()
 	{
 		string baseURL = "http://downloads.example:10001/Download/omg/bundles/0.0";
-		var w = new WWW(baseURL + "/filelist.txt");
+		using (var w = new WWW(baseURL + "/filelist.txt"))
+		{
 		yield return w;
 		if (w.error != null)
 		{
@@ -496,6 +499,7 @@ public partial class MainMenuViewModel : BaseViewModel
 		else
 		{
 			Debug.Log(w.text);
+		}
 		}
 	}
 	#endregion 
