@@ -396,7 +396,7 @@ public partial class MainMenuViewModel : BaseViewModel
 			TimeSpan ts = new TimeSpan(0, 0, (int)secs);
 
 			MysteryService.TimePeriod = (float)ts.TotalHours;
-			UserDataService.UserData.NextMysteryBoxDate = GameTime.StartGameServerTime.AddSeconds(GameTime.TimeSinceReturn + MysteryService.TimePeriod); 
+			UserDataService.UserData.NextMysteryBoxDate = GameTime.StartGameServerTime.AddSeconds(GameTime.TimeSinceReturn + ts.TotalSeconds); 
 		}
 
 		if (CreateGUIButton("Count Remove furniture"))
@@ -598,7 +598,7 @@ public partial class MainMenuViewModel : BaseViewModel
 
 		if (CreateGUIButton("F2: Show ContestWinner Popup"))
 		{
-			GameController.Instance.QueuePopupService.EnqueuePopupState(QueuePopupService.QueuePopupState.Levelup);
+			GameController.Instance.QueuePopupService.EnqueuePopupState(QueuePopupService.QueuePopupState.ContestWinner);
 			if (GameController.Instance.CanGoPopupState())
 			{
 				StateService.Instance.GoToPopupState();
