@@ -644,7 +644,7 @@ public partial class MainMenuViewModel : BaseViewModel
 					OnLeaveMapState();
 					break;
 				case MainState.Profile:
-					OnEnterMapState(param);
+					OnLeaveMapState();
 					break;
 				default:
                 	break;
