@@ -67,6 +67,7 @@ public partial class MainMenuViewModel : BaseViewModel
     private void OnLeaveSnapshotBoutique() {
         CurrentBoutiqueSnapshotMode = BoutiqueSnapshotMode.Null;
         _currentBoutiqueSnapshotCallback = null;
+        GameController.Instance.CharacterService.ShowCharacters(true);
         GameController.Instance.FurnitureService.CanSelectFurniture = true;
         GameController.Instance.SetSnapCamera(false);
 
@@ -284,7 +285,7 @@ public partial class MainMenuViewModel : BaseViewModel
                 byte[] bytes = BoutiqueSnapshotTexture.EncodeToPNG();
 
                 //Android Safe
-                string filename = StoragePath.Instance.GetTemporaryPath(string.Format("BoutiqueSnapshot_{0}.jpg", DateTime.UtcNow.Subtract(DateTime.MinValue).TotalMilliseconds));
+                string filename = StoragePath.Instance.GetTemporaryPath(string.Format("BoutiqueSnapshot_{0}.png", DateTime.UtcNow.Subtract(DateTime.MinValue).TotalMilliseconds));
                 File.WriteAllBytes(filename, bytes);
                 GalleryService.SaveImageToPhotoAlbum(filename);
 
