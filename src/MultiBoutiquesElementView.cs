@@ -51,7 +51,7 @@ public class MultiBoutiquesElementView : BaseCollectionViewCell<MultiBoutiquesEl
 			// The badge shows only for a count above zero; the fallback of 0 keeps it hidden when
 			// the value can't be read.
 			bindingSet.Bind(GroupNotification).For("active").To(vm => vm.NotificationCount).WithConversion(Converters.GreaterThan, 0).WithFallback(0);
-			bindingSet.Bind(GroupCurrentShop).For("active").To(vm => vm.IsCurrentBoutique).WithConversion(Converters.Not, null);
+			bindingSet.Bind(GroupCurrentShop).For("active").To(vm => vm.IsCurrentBoutique);
 
 			// Tap boutique button
 			bindingSet.Bind(BtnSelectBoutique).For("isEnabled").To(vm => vm.IsCurrentBoutique).WithConversion(Converters.Not, null);
