@@ -175,7 +175,7 @@ public class MultiBoutiquesPanelViewModel : BaseViewModel {
 		// Recounts ready orders every 30000 ms, again and again, until Dispose stops it.
 		this.checkOrderTimer = new Timer (30000);
 		this.checkOrderTimer.AutoReset = true;
-		this.checkOrderTimer.Elapsed += CheckForReadyOrders;
+		this.checkOrderTimer.Elapsed += (sender, e) => this.InvokeOnMainThread(() => this.CheckForReadyOrders());
 		this.checkOrderTimer.Start ();
 		// The list has to exist before orders are counted, because CheckForReadyOrders walks it.
 		// The timer's first tick comes 30 seconds later.
