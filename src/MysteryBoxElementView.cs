@@ -80,14 +80,18 @@ public class MysteryBoxElementView : BaseCollectionViewCell<MysteryBoxElementVie
 		case MysteryBoxElementViewModel.Transition.FadeIn:
 			fromValue = 1;
 
+			DOTween.Kill(FadeObject);
 			DOTween.To(() => FadeObject.alpha, x => FadeObject.alpha = x, fromValue, toValue)
+				.SetId(FadeObject)
 				.SetEase(Ease.Linear)
 				.Play();
 			break;
 		case MysteryBoxElementViewModel.Transition.FadeOut:
 			fromValue = 0f;
 
+			DOTween.Kill(FadeObject);
 			DOTween.To(() => FadeObject.alpha, x => FadeObject.alpha = x, fromValue, toValue)
+				.SetId(FadeObject)
 				.SetEase(Ease.Linear)
 				.Play();
 			break;
@@ -95,7 +99,9 @@ public class MysteryBoxElementView : BaseCollectionViewCell<MysteryBoxElementVie
 			fromValue = 1;
 			toValue = 0;
 
+			DOTween.Kill(FadeObject);
 			DOTween.To(() => FadeObject.alpha, x => FadeObject.alpha = x, fromValue, toValue)
+				.SetId(FadeObject)
 				.SetEase(Ease.Linear)
 				.Play();
 			break;
@@ -106,7 +112,9 @@ public class MysteryBoxElementView : BaseCollectionViewCell<MysteryBoxElementVie
 			// The box is shown before the alpha tween so it is visible as the fade starts.
 			ShowBox();
 
+			DOTween.Kill(FadeObject);
 			DOTween.To(() => FadeObject.alpha, x => FadeObject.alpha = x, fromValue, toValue)
+				.SetId(FadeObject)
 				.SetEase(Ease.Linear)
 				.Play();
 			break;
@@ -114,7 +122,9 @@ public class MysteryBoxElementView : BaseCollectionViewCell<MysteryBoxElementVie
 			fromValue = 0f;
 			toValue = 0;
 
+			DOTween.Kill(FadeObject);
 			DOTween.To(() => FadeObject.alpha, x => FadeObject.alpha = x, fromValue, toValue)
+				.SetId(FadeObject)
 				.SetEase(Ease.Linear)
 				.Play();
 			break;
