@@ -616,7 +616,7 @@ public class MysteryPanelView : BaseCollectionViewController<MysteryPanelViewMod
                 rewardUIContainer = this.CurrencyRewardContainer;
                 go = this.CurrencyRewardPositioner;
                 string displayName = this.ViewModel.RewardUserMysteryBox.DisplayName(this.ViewModel.UserDataService);
-                this.CurrencyRewardTitleLabel.text = "You found" + ((displayName == "gem") ? "..." : ((displayName == "ticket") ? "..." : (displayName + "!")));
+                this.CurrencyRewardTitleLabel.text = "You found" + ((displayName == "gem") ? "..." : ((displayName == "ticket") ? "..." : (" " + displayName + "!")));
                 this.CurrencyRewardTitleShadowLabel.text = string.Format(string.Empty, new object[0]);
                 this.CurrencyRewardNameLabel.text = string.Format("{0} {1}", this.ViewModel.RewardUserMysteryBox.Amount, PluralService.Plural(displayName, this.ViewModel.RewardUserMysteryBox.Amount));
                 break;
