@@ -393,7 +393,7 @@ public class MysteryPanelViewModel : BaseViewModel
             
             // OrderBy is stable, so sets with equal UnlockLevel keep their order from
             // UserMysterySetList.
-            var orderedSets = GameController.Instance.MysteryService.UserMysterySetList.OrderBy(x => GameController.Instance.MysteryService.GetMysterySet(x).UnlockLevel).ToList();
+            var orderedSets = GameController.Instance.MysteryService.UserMysterySetList.OrderBy(x => { var s = GameController.Instance.MysteryService.GetMysterySet(x); return s != null ? s.UnlockLevel : 0; }).ToList();
             foreach (UserMysterySet set in orderedSets) {
                 // Sets in OUTDATE, HIDDEN or NONE state are never listed.
                 if(set.State == MysteryService.UserMysterySetState.OUTDATE ||
