@@ -74,6 +74,7 @@ public class NativePluginsDebugger : MonoBehaviour {
 					ptrs[i] = handles[i].AddrOfPinnedObject();
 				}
 			} catch (Exception e) {
+				Debug.LogException(e);
 				// If fetching or pinning any level fails, the handles already taken are released
 				// so no array stays pinned, and the test stops.
 				for (int i = 0; i < TestTexture.mipmapCount; i++) {
@@ -100,6 +101,11 @@ public class NativePluginsDebugger : MonoBehaviour {
 			GCHandle ETC1Datahandle = GCHandle.Alloc(ETC1Data, GCHandleType.Pinned);
 			IntPtr ETC1DataPtr = ETC1Datahandle.AddrOfPinnedObject();
 			ETC1EncoderWrapper.CopyCompressedData(textureCompressor, ETC1DataPtr);
+			ETC1Datahandle.Free();
+			for (int i = 0; i < TestTexture.mipmapCount; i++)
+			{
+				handles[i].Free();
+			}
 			watch.Stop();
 			Debug.Log("Done copy:" + watch.ElapsedMilliseconds);
 			// Wraps the compressed bytes without re-encoding; the byte count must be enough for a
@@ -230,6 +236,7 @@ public class NativePluginsDebugger : MonoBehaviour {
 			GCHandle ETC1Datahandle = GCHandle.Alloc(ETC1Data, GCHandleType.Pinned);
 			IntPtr ETC1DataPtr = ETC1Datahandle.AddrOfPinnedObject();
 			ETC1EncoderWrapper.CopyCompressedData(textureCompressor, ETC1DataPtr);
+			ETC1Datahandle.Free();
 
 			System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
 			watch.Reset();
@@ -263,6 +270,14 @@ public class NativePluginsDebugger : MonoBehaviour {
 			TargetMat3.SetTexture("_MainTex", outPutETC1Quarter);
 		} catch (Exception e) {
 			Debug.LogException(e);
+		} finally {
+			for (int i = 0; i < TestTexture.mipmapCount; i++)
+			{
+				if (handles[i].IsAllocated)
+				{
+					handles[i].Free();
+				}
+			}
 		}
 	}
 
@@ -309,8 +324,8 @@ public class NativePluginsDebugger : MonoBehaviour {
 				writer.Write(etc1blocks, readIdY + (x + 0)*8, 8);
 			}
 			y++; // skip odd
-			readIdY += hInBlocks * 8;
-			readIdY += hInBlocks * 8;
+			readIdY += wInBlocks * 8;
+			readIdY += wInBlocks * 8;
 		}
 		return writer.ToArray();
 	}
@@ -330,9 +345,10 @@ public class NativePluginsDebugger : MonoBehaviour {
 					byte[] texturePixelMemorydata = allTexture[i].GetRawTextureData();
 					int Newwidth = allTexture[i].width / 2;
 					int Newheight = allTexture[i].height / 2;
-					texturePixelMemorydata = HalfScaleETC1(texturePixelMemorydata, Newwidth, Newheight);
+					texturePixelMemorydata = HalfScaleETC1(texturePixelMemorydata, allTexture[i].width, allTexture[i].height);
 					allTexture[i].Resize(Newwidth, Newheight);
 					allTexture[i].LoadRawTextureData(texturePixelMemorydata);
+					allTexture[i].Apply(false, false);
 				}
 				catch (Exception e) {
 				}
