@@ -399,7 +399,7 @@ public class NewBundleUpdateService
 		if (ExtractStp.IsShuttingdown)
 			return;
 
-		ExtractTasks.Add(ExtractStp.QueueWorkItem(() =>
+		lock (ExtractTasks) ExtractTasks.Add(ExtractStp.QueueWorkItem(() =>
 		{
 			try
 			{
@@ -453,9 +453,11 @@ public class NewBundleUpdateService
 								File.Delete(fullFilePath);
 							}
 
-							FileStream fStream = File.Create(fullFilePath);
-							zipEntry.Extract(fStream);
-							fStream.Close();
+							using (FileStream fStream = File.Create(fullFilePath))
+							{
+								zipEntry.Extract(fStream);
+								fStream.Close();
+							}
 						}
 						catch (Exception)
 						{
@@ -558,8 +560,8 @@ public class NewBundleUpdateService
 			// Repair of a truncated history. It only runs for a file that already existed, while
 			// the user database is new, and when there is more than one line. A complete "key":
 			// "value" line has exactly four double quotes. If the last line lacks them, trailing
-			// lines without four are cut from the end. Then the last character is dropped and "}"
-			// appended.
+			// lines without four are cut from the end. Then trailing line breaks and a trailing
+			// comma are dropped and "}" appended.
 			var lines = File.ReadAllLines(historyFile);
 			if (lines.LongLength > 1)
 			{
@@ -571,11 +573,12 @@ public class NewBundleUpdateService
 						var line = lines[lineIndex];
 						if (line.Count(x => x.Equals('"')) == 4)
 							break;
+						jsonFullText = jsonFullText.TrimEnd('\r', '\n');
 						jsonFullText = jsonFullText.Remove(jsonFullText.Length - line.Length);
 					}
 				}
 
-				jsonFullText = jsonFullText.Remove(jsonFullText.Length - 1);
+				jsonFullText = jsonFullText.TrimEnd('\r', '\n').TrimEnd(',');
 
 				jsonFullText += "}";
 			}
@@ -647,10 +650,13 @@ public class NewBundleUpdateService
 							insertRecordSb = new StringBuilder ();
 						}
 					}
-					insertSql = baseInsertSql + insertRecordSb;
-					insertSql = insertSql.Remove (insertSql.Length - 1);
+					if (insertRecordSb.Length > 0)
+					{
+						insertSql = baseInsertSql + insertRecordSb;
+						insertSql = insertSql.Remove (insertSql.Length - 1);
 
-					insertSqlList.Add (insertSql);
+						insertSqlList.Add (insertSql);
+					}
 
 					UserBundleDownloadInfoController.Instance.RunQueries (insertSqlList);
 					bundleInfoNameListWhichHasNeedToBeUniqueInDictionary.Clear();
@@ -953,7 +959,7 @@ public class NewBundleUpdateService
 		// A missing queue file is created empty and nothing is imported.
 		if (!File.Exists(queueFile))
 		{
-			File.Create(queueFile);
+			File.Create(queueFile).Dispose();
 			return;
 		}
 
@@ -1190,7 +1196,7 @@ public class NewBundleUpdateService
 					{
 						var outBundleInfo = bundleInfoList[bundleInfoIndex];
 
-						if (bundleInfo.FileName.EndsWith (".assetbundle"))
+						if (outBundleInfo.FileName.EndsWith (".assetbundle"))
 						{
 							hasAssetBundleFile = true;		
 						}
@@ -1320,19 +1326,22 @@ public class NewBundleUpdateService
 
 		itemRemoveList.Clear();
 
-		for (var index = 0; index < this.ExtractTasks.Count; index++)
+		lock (ExtractTasks)
 		{
-			if (this.ExtractTasks[index] == null)
-				continue;
-			if (this.ExtractTasks[index].IsCompleted || this.ExtractTasks[index].IsCanceled)
+			for (var index = 0; index < this.ExtractTasks.Count; index++)
 			{
-				itemRemoveList.Add(this.ExtractTasks[index]);
+				if (this.ExtractTasks[index] == null)
+					continue;
+				if (this.ExtractTasks[index].IsCompleted || this.ExtractTasks[index].IsCanceled)
+				{
+					itemRemoveList.Add(this.ExtractTasks[index]);
+				}
 			}
-		}
 
-		for (var index2 = 0; index2 < itemRemoveList.Count; index2++)
-		{
-			this.ExtractTasks.Remove(itemRemoveList[index2]);
+			for (var index2 = 0; index2 < itemRemoveList.Count; index2++)
+			{
+				this.ExtractTasks.Remove(itemRemoveList[index2]);
+			}
 		}
 
 		itemRemoveList.Clear();
@@ -1354,11 +1363,14 @@ public class NewBundleUpdateService
 
 	public void CancelAllExtract()
 	{
-		for (int extractTaskIndex = 0; extractTaskIndex < ExtractTasks.Count; extractTaskIndex++)
+		lock (ExtractTasks)
 		{
-			ExtractTasks[extractTaskIndex].Cancel();
-		}
+			for (int extractTaskIndex = 0; extractTaskIndex < ExtractTasks.Count; extractTaskIndex++)
+			{
+				ExtractTasks[extractTaskIndex].Cancel();
+			}
 
-		ExtractTasks.Clear();
+			ExtractTasks.Clear();
+		}
 	}
 }
