@@ -48,6 +48,7 @@ public class OMGUIController {
             PopupViewList.Add((IPopupViewModel)viewModel);
         }
         viewModel.LastViewModel = CurrentViewModel;
+        CurrentViewModel = viewModel;
         viewModel.Enabled = true;
     }
 
