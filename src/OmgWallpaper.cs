@@ -319,7 +319,8 @@ public class OmgWallpaper : MvxNotifyPropertyChanged, IDecorationElement, IUnloc
         }
     }
     /// <summary>
-    /// Both quantity methods end in _refreshCost, so bound views are told to re-read DisplayCost.
+    /// Both quantity methods end in _refreshCost, so bound views are told to re-read DisplayCost,
+    /// DisplayGemCost and DisplayCoinCost.
     /// </summary>
     public void ResetBuyQuantity()
     {
@@ -338,6 +339,8 @@ public class OmgWallpaper : MvxNotifyPropertyChanged, IDecorationElement, IUnloc
     private void _refreshCost()
     {
         this.RaisePropertyChanged(() => this.DisplayCost);
+        this.RaisePropertyChanged(() => this.DisplayGemCost);
+        this.RaisePropertyChanged(() => this.DisplayCoinCost);
     }
     #endregion
 
