@@ -95,6 +95,8 @@ public class OrderViewModel : BaseViewModel
 
     private Dictionary<int, int> minLevelRequirementDict;
 
+    private IDisposable _userLevelSubscription;
+
     public void Init()
     {
         // Loaded only on the first Init. Later calls reuse it, and UpdateLockedState updates it in
@@ -126,7 +128,11 @@ public class OrderViewModel : BaseViewModel
 
         // Recomputes locks whenever UserLevel changes. The subscription token goes into the
         // disposables, so the subscription ends with the view model.
-        AddDisposable(UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserLevel, UpdateLockedState));
+        if (_userLevelSubscription == null)
+        {
+            _userLevelSubscription = UserDataService.UserData.WeakSubscribe(() => UserDataService.UserData.UserLevel, UpdateLockedState);
+            AddDisposable(_userLevelSubscription);
+        }
     }
 
     // For outfit category change
@@ -1208,7 +1214,7 @@ public class OrderViewModel : BaseViewModel
     /// </summary>
     public void ReInitAllItems(int startIndex = 0)
     {
-        for (int i = 0; i < AssetPanel.ProductElementViewModelList.Count; i++)
+        for (int i = 0; i < AssetPanel.ProductElementViewModelList.Count && i < AssetPanel.DisplayProductList.Count; i++)
         {
             OnInitItem(i, i);
         }
