@@ -159,9 +159,9 @@ public class OrthographicCameraSetup : MonoBehaviour {
         // The rect and scale are set to fixed values, not restored from saved ones.
         Camera.rect = new Rect(0, 0, 1, 0.9f);
 		CharacterRoot.transform.localScale =  new Vector3(1f, 1f, 1f);
-		// A saved x of zero or less counts as nothing saved, so such a character stays at x 0
+		// A saved x of zero counts as nothing saved, so such a character stays at x 0
 		// after the revert.
-		if (_CacheCharacterHeight>0)
+		if (_CacheCharacterHeight != 0)
 		{
 			CharacterRoot.localPosition = new Vector3(_CacheCharacterHeight, CharacterRoot.localPosition.y, CharacterRoot.localPosition.z);
 			_CacheCharacterHeight = 0;
@@ -325,8 +325,9 @@ public class OrthographicCameraSetup : MonoBehaviour {
 		
 		// Position and scale tweens are both inserted at time 0, so they run together for 0.5 s;
 		// the appended callback fires after both finish.
-		_sequence.Insert(0, DOTween.To( ()=>{ return _body.transform.localPosition;}, (Vector3 x)=>{_body.transform.localPosition = x;}, endPos, 0.5f ));
-		_sequence.Insert(0, DOTween.To( ()=>{ return _body.transform.localScale;}, (Vector3 x)=>{_body.transform.localScale = x;}, endScale, 0.5f ));
+		Transform body = _body;
+		_sequence.Insert(0, DOTween.To( ()=>{ return body.transform.localPosition;}, (Vector3 x)=>{body.transform.localPosition = x;}, endPos, 0.5f ));
+		_sequence.Insert(0, DOTween.To( ()=>{ return body.transform.localScale;}, (Vector3 x)=>{body.transform.localScale = x;}, endScale, 0.5f ));
 		_sequence.AppendCallback(()=>{if (cb != null){cb();}});
 		_sequence.Play();
 	}
@@ -368,7 +369,8 @@ public class OrthographicCameraSetup : MonoBehaviour {
 		}
 		_sequence = DOTween.Sequence();
 
-		_sequence.Insert(0, DOTween.To( ()=>{ return _body.transform.localPosition;}, (Vector3 x)=>{_body.transform.localPosition = x;}, endPos, 0.5f ));
+		Transform body = _body;
+		_sequence.Insert(0, DOTween.To( ()=>{ return body.transform.localPosition;}, (Vector3 x)=>{body.transform.localPosition = x;}, endPos, 0.5f ));
 		_sequence.AppendCallback(()=>{if (cb != null){cb();}});
 		_sequence.Play();
 	}
