@@ -67,7 +67,7 @@ public class PJUtility
 					for (int k = 10; k >= 0; k--)
 					{
 						string value = i + "." + j + "." + k;
-						if (operatingSystem.Contains(value))
+						if (result == null && operatingSystem.Contains(value))
 						{
 							result = value;
 							break;
@@ -81,7 +81,7 @@ public class PJUtility
 				{
 					for (int m = 10; m >= 0; m--)
 					{
-						if (operatingSystem.Contains(l + "." + m))
+						if (result == null && operatingSystem.Contains(l + "." + m))
 						{
 							result = l + "." + m;
 							break;
@@ -100,7 +100,7 @@ public class PJUtility
 			float result = -1f;
 			string text = SystemInfo.operatingSystem;
 			text = text.Replace("iPhone OS ", string.Empty);
-			float.TryParse(text.Substring(0, 1), out result);
+			float.TryParse(text.Split('.')[0], out result);
 			return result;
 		}
 	}
