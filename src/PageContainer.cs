@@ -52,9 +52,9 @@ public class PageContainer : MonoBehaviour
 
     private void UpdateUI()
     {
-        NextBtn.gameObject.SetActive(CurrentPage + 1 != MaxPage);
+        NextBtn.gameObject.SetActive(CurrentPage + 1 < MaxPage);
         PreviousBtn.gameObject.SetActive(CurrentPage != 0);
-        Details.text = string.Format(Format, CurrentPage + 1, MaxPage);
+        Details.text = string.Format(Format, CurrentPage + 1, Math.Max(MaxPage, 1));
     }
 
     public void Init<T>(T list, Action<object> onPageChanged, int toPage = 0) where T:IList
