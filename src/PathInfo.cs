@@ -106,7 +106,7 @@ public class PathInfo
 		FileNameNoExt = array2[0];
 		if (!string.IsNullOrEmpty(path))
 		{
-			Directory = path.Replace(FileNameWithExt, string.Empty);
+			Directory = path.Substring(0, path.Length - FileNameWithExt.Length);
 			Extension = array2[array2.Length - 1].ToLower();
 		}
 	}
