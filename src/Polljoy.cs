@@ -1128,7 +1128,7 @@ public class Polljoy : MonoBehaviour
             imageURL = GetButtonLandUrl();
         }
 
-        if (textureLoader != null && (textureLoader.GetTexture(imageURL) != null))
+        if (textureLoader != null && (textureLoader.GetTexture(imageURL) != null) && IsEnableTextures)
         {
             uiManager.isButtonImageURL(true);
 
@@ -1195,8 +1195,8 @@ public class Polljoy : MonoBehaviour
         if (_pjPoll.Polls[_pjPoll.CurrentPoll].PollRequest.VirtualAmount > 0)
         {
             // Open-ended answers cannot be matched against VirtualRewardAnswer, so any rewarded
-            // open poll gets the reward sound.
-            GameObject.Find(PolljoyConstants.POLL_SUBMIT_BUTTON).GetComponent<UIPlaySound>().audioClip = Polljoy.customSound;
+            // open poll gets the reward sound, or the tap sound if the reward sound is missing.
+            GameObject.Find(PolljoyConstants.POLL_SUBMIT_BUTTON).GetComponent<UIPlaySound>().audioClip = Polljoy.customSound != null ? Polljoy.customSound : Polljoy.customTapSound;
         }
         else
         {
