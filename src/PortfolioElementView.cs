@@ -19,6 +19,8 @@ public class PortfolioElementView : BaseCollectionViewCell<PortfolioElementViewM
     public UISprite TopMidReward;
     public UISprite TopHighReward;
 
+    private string _loadedURL;
+
 
     protected override void Awake()
     {
@@ -86,12 +88,19 @@ public class PortfolioElementView : BaseCollectionViewCell<PortfolioElementViewM
         LandscapeTexture.gameObject.SetActive (ViewModel.IsLandscape);
         ProtraitTexture.gameObject.SetActive (!ViewModel.IsLandscape);
 
-        WWWTextureLoader.Instance.Load(ViewModel.URL, (Texture2D texture) =>
+        var url = ViewModel.URL;
+        if (_loadedURL != null && _loadedURL != url)
+            WWWTextureLoader.Instance.Unload (_loadedURL);
+        _loadedURL = url;
+
+        WWWTextureLoader.Instance.Load(url, (Texture2D texture) =>
         {
             // Unity reports a destroyed component as null, so a load finishing after this cell is
             // gone releases the texture instead of touching destroyed widgets.
             if (this != null)
             {
+                if (url != ViewModel.URL)
+                    return;
                 if (ViewModel.IsLandscape) 
                 {
                     LandscapeTexture.mainTexture = texture;
