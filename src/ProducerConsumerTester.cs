@@ -40,6 +40,14 @@ public class ProducerConsumerTester : MonoBehaviour
 	
 	}
 	
+	void OnDestroy () {
+		if (_stp != null)
+		{
+			_stp.Shutdown(false, 1000);
+			_stp = null;
+		}
+	}
+
 	// Update is called once per frame
 	void Update () {
 	
