@@ -291,7 +291,7 @@ public class ProductElementViewModel : BaseViewModel
 
         set {
 
-            _onSelected = true;
+            _onSelected = value;
 
             RaisePropertyChanged(() => OnSelected);
 
@@ -742,6 +742,8 @@ public class ProductElementViewModel : BaseViewModel
         bool isGemItem;
 
         UnlockWithGemsCost = UserDataService.GetUnlockItemCost(Product, out isGemItem);
+
+        IsGemItem = isGemItem;
 
         // Both unlock buttons start hidden on every update.
         ShowVipUnlockButton = false;
