@@ -118,6 +118,31 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
     /// </summary>
     private string lastClicked = string.Empty;
 
+    /// <summary>
+    /// Containers whose download event already has the saved-alert handler attached.
+    /// </summary>
+    private readonly HashSet<SelectedPorfolioContainer> _downloadSubscribedContainers = new HashSet<SelectedPorfolioContainer>();
+
+    private sealed class DisposableAction : IDisposable
+    {
+        private Action _action;
+
+        public DisposableAction(Action action)
+        {
+            _action = action;
+        }
+
+        public void Dispose()
+        {
+            var action = _action;
+            _action = null;
+            if (null != action)
+            {
+                action();
+            }
+        }
+    }
+
     protected override void ViewDidLoad()
     {
         base.ViewDidLoad();
@@ -177,7 +202,9 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
         AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.ShowDownloadNewVersionMsg, (s, e) => OnShowDownloadNewVersionMsgChanged()));
         AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.SelectedPortfolio, (s, e) => OnSelectedPortfolioChanged()));
 
-        ViewModel.FacebookService.OnProfilePicChanged += OnProfilePicChanged;
+        var facebookService = ViewModel.FacebookService;
+        facebookService.OnProfilePicChanged += OnProfilePicChanged;
+        AddDisposable(new DisposableAction(() => facebookService.OnProfilePicChanged -= OnProfilePicChanged));
 
         // These direct calls sync the UI with values the view model already holds, since the
         // subscriptions fire only on later changes.
@@ -239,10 +266,13 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
 
         // Subscribes to the container's download event. The handler ignores its argument and only
         // shows the portfolio-saved alert.
-        target.OnDownloadClicked += selectedPortfolio =>
+        if (_downloadSubscribedContainers.Add(target))
         {
-            ViewModel.ShowAlert(AlertFactory.CreatePortfolioSavedAlert(), null, null);
-        };
+            target.OnDownloadClicked += selectedPortfolio =>
+            {
+                ViewModel.ShowAlert(AlertFactory.CreatePortfolioSavedAlert(), null, null);
+            };
+        }
     }
 
     private void OnShowDownloadNewVersionMsgChanged()
@@ -367,7 +397,7 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
                     }
                     else
                     {
-                        toggleItem.Label.text = "Challenges will be available from level 9.";
+                        toggleItem.Label.text = string.Format("Challenges will be available from level {0}.", GameController.Instance.UserDataService.ContestUnlockLevel);
                     }
                 }
                 else
@@ -384,7 +414,7 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
                     }
                     else
                     {
-                        toggleItem.Label.text = "Challenges will be available from level 9.";
+                        toggleItem.Label.text = string.Format("Challenges will be available from level {0}.", GameController.Instance.UserDataService.ContestUnlockLevel);
                     }
                 }
                 else
@@ -401,7 +431,7 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
                     }
                     else
                     {
-                        toggleItem.Label.text = "Challenges will be available from level 9.";
+                        toggleItem.Label.text = string.Format("Challenges will be available from level {0}.", GameController.Instance.UserDataService.ContestUnlockLevel);
                     }
                 }
                 else
@@ -418,7 +448,7 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
                     }
                     else
                     {
-                        toggleItem.Label.text = "Challenges will be available from level 9.";
+                        toggleItem.Label.text = string.Format("Challenges will be available from level {0}.", GameController.Instance.UserDataService.ContestUnlockLevel);
                     }
                 }
                 else
