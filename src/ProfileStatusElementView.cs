@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using Cirrious.CrossCore.WeakSubscription;
 using Cirrious.MvvmCross.Binding.BindingContext;
@@ -31,6 +32,12 @@ public class ProfileStatusElementView : BaseCollectionViewCell<ProfileStatusElem
     #endregion
 
     private bool IsCreated;
+    private string defaultInfoIconName;
+    private Color defaultInfoIconColor;
+    private Color defaultInformationColor;
+    private int defaultInfoIconWidth;
+    private int defaultMultiInfoIconWidth;
+    private readonly List<GameObject> multiRows = new List<GameObject>();
     private void OnClick(GameObject go)
     {
         ViewModel.ProfileStatus.OnClick();
@@ -39,6 +46,11 @@ public class ProfileStatusElementView : BaseCollectionViewCell<ProfileStatusElem
     protected override void Awake()
     {
         base.Awake();
+        defaultInfoIconName = InfoIconObject.spriteName;
+        defaultInfoIconColor = InfoIconObject.color;
+        defaultInformationColor = InformationLabel.color;
+        defaultInfoIconWidth = InfoIconObject.width;
+        defaultMultiInfoIconWidth = MultiInfoIconObject.width;
         // This runs once the view model is attached. The call at the end renders the current
         // status, because the subscription only reports later changes.
         this.DelayBind(() =>
@@ -74,21 +86,34 @@ public class ProfileStatusElementView : BaseCollectionViewCell<ProfileStatusElem
                 InfoIconObject.color = color;
                 InformationLabel.color = color;
             }
+            else
+            {
+                InfoIconObject.spriteName = defaultInfoIconName;
+                InfoIconObject.color = defaultInfoIconColor;
+                InformationLabel.color = defaultInformationColor;
+            }
             // A zero width hides the info icon when the status has no click action. The grid
             // reposition then closes the gap.
-            InfoIconObject.width = ps.OnClickAction == null ? 0 : InfoIconObject.width;
+            InfoIconObject.width = ps.OnClickAction == null ? 0 : defaultInfoIconWidth;
             InfoGrid.repositionNow = true;
         }
         else if (ViewModel.ProfileStatus is MutliRowProfileStatus)
         {
             var ps = (MutliRowProfileStatus) ViewModel.ProfileStatus;
             MultiTitleLabel.text = ps.Title;
+            foreach (var row in multiRows)
+            {
+                row.transform.SetParent(null);
+                Destroy(row);
+            }
+            multiRows.Clear();
             foreach (var psKey in ps.StatusDic)
             {
                 var sps = psKey.Value;
                 // Each dictionary entry becomes its own row, instantiated from the template and
                 // parented under the multi-row grid.
                 var info = Instantiate(InfomationTemplete);
+                multiRows.Add(info);
                 var msb = info.GetComponent<MultiStatusBehaviour>();
                 msb.Icon.spriteName = sps.IconName;
                 msb.TitleLabel.text = sps.Title;
@@ -114,7 +139,7 @@ public class ProfileStatusElementView : BaseCollectionViewCell<ProfileStatusElem
                 // grid.
                 info.transform.localScale = Vector3.one;
             }
-            MultiInfoIconObject.width = ps.OnClickAction == null ? 0 : MultiInfoIconObject.width;
+            MultiInfoIconObject.width = ps.OnClickAction == null ? 0 : defaultMultiInfoIconWidth;
             MultiInfoGrid.repositionNow = true;
         }
         // OnCreatedAction is deferred to the next Update, after the layout has been built. It runs
