@@ -208,7 +208,7 @@ public class QuestRewardViewModel : BaseViewModel
                         GameController.Instance.SoundService.PlaySoundEffect ("QuestComplete", false);
                     });
             }
-            if (CrossPromoService.FinishTargetQuestId == _finishedQuest.QuestId) {
+            if (CrossPromoService != null && CrossPromoService.FinishTargetQuestId == _finishedQuest.QuestId) {
                 GameController.Instance.QueuePopupService.EnqueuePopupState (QueuePopupService.QueuePopupState.CrossPromoFarewell);
             }
         }
