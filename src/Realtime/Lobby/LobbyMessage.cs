@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace Realtime.Lobby
 {
@@ -109,7 +110,7 @@ namespace Realtime.Lobby
         static LobbyMessage()
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            var defaults = assemblies.SelectMany(t => t.GetTypes())
+            var defaults = assemblies.SelectMany(t => GetLoadableTypes(t))
                 .Where((o) => o.IsSubclassOf(typeof(LobbyMessage)));
 
             var i = 1;
@@ -120,6 +121,18 @@ namespace Realtime.Lobby
             // Each subclass is built here once through its parameterless constructor and shared by
             // every GetDefault caller.
             Defaults = KeyMap.ToDictionary(k => k.Value, k => Activator.CreateInstance(k.Value));            
+        }
+
+        private static Type[] GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null).ToArray();
+            }
         }
 
         public static int GetTypeKey(Type id)
