@@ -30,6 +30,10 @@ public class RenderTextureReader : MonoBehaviour
     {
         TheCamera.Render();
         QuadMaterial.SetTexture("_MainTex",TheBaseSkinTexture);
+        if (TheTexture != null)
+        {
+            Destroy(TheTexture);
+        }
         TheTexture = new Texture2D(TheCamera.pixelWidth, TheCamera.pixelHeight, TextureFormat.RGB24, false);
         if (TheTexture != null)
         {
