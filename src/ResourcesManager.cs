@@ -88,8 +88,8 @@ public class ResourcesManager : MonoBehaviour
         // OnlinePath.
         url = !name.Contains("://") ? ProjectPath.PathCombine(baseUrl + name) : name;
 
-        // The URL leaves this list only on a successful download. Error, abort and timeout states
-        // keep it listed and do not invoke the callback.
+        // The URL leaves this list when the request ends. The callback runs only on a successful
+        // download; error, abort and timeout states and unsuccessful responses do not invoke it.
         _DownloadingList.Add(url);
 
         var request = new HTTPRequest(new Uri(url), (req, resp) =>
@@ -128,18 +128,26 @@ public class ResourcesManager : MonoBehaviour
                         _DownloadingList.Remove(url);
                         callback(stream);
                     }
+                    else
+                    {
+                        _DownloadingList.Remove(url);
+                    }
                     break;
                 // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
                 case HTTPRequestStates.Error:
+                    _DownloadingList.Remove(url);
                     break;
                 // The request aborted, initiated by the user.
                 case HTTPRequestStates.Aborted:
+                    _DownloadingList.Remove(url);
                     break;
                 // Connecting to the server is timed out.
                 case HTTPRequestStates.ConnectionTimedOut:
+                    _DownloadingList.Remove(url);
                     break;
                 // The request didn't finished in the given time.
                 case HTTPRequestStates.TimedOut:
+                    _DownloadingList.Remove(url);
                     break;
             }
         });
