@@ -26,7 +26,7 @@ public class SalesGraph : MonoBehaviour
 
         float maxValue = Mathf.Max(values);
 
-        var remainingSpace = ImageVertialLine.width - ReservedSpaceForCrown;
+        var remainingSpace = ImageVertialLine.height - ReservedSpaceForCrown;
         var firstCrownIndex = 0;
 
         var hasGoldCrown = false;
@@ -36,8 +36,8 @@ public class SalesGraph : MonoBehaviour
         {
             SalesGraphBars[i].ImageGrown.gameObject.SetActive(false);
 
-            // If every value is 0, this is 0/0, which is NaN.
-            var percentage = values[i]/maxValue;
+            // If every value is 0, the percentage is 0.
+            var percentage = maxValue == 0 ? 0f : values[i]/maxValue;
 
             SalesGraphBars[i].ImageBar.height = (int)(remainingSpace * percentage);
 
