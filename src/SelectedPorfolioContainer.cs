@@ -135,6 +135,11 @@ public class SelectedPorfolioContainer : MonoBehaviour
         WWWTextureLoader.Instance.Unload(TexturePath);
     }
 
+    void OnDestroy()
+    {
+        Destroy();
+    }
+
     private void SaveToGallery(byte[] rawData)
     {
         // Spaces in the title become underscores. The milliseconds since DateTime.MinValue give
