@@ -145,7 +145,7 @@ namespace SellaZo.CSVImporters
 
             // The match is exact and case-sensitive. The flag is only ever set here, never
             // cleared.
-            if (record.Purpose.Equals("Limited-Edition"))
+            if (record.Purpose == "Limited-Edition")
             {
                 item.IsLimitedBrandItem = true;
             }
@@ -419,7 +419,7 @@ namespace SellaZo.CSVImporters
                     product.GemDesignCost = ParseInt(record.GemDesignCost);
                     product.IsHidden = ParseInt(record.IsHidden) > 0;
                     // Only an exact, case-sensitive "Yes" sets the flag.
-                    product.IsVideoAdsItem = record.IsVideoAdsItem.Equals("Yes") ? true : false;
+                    product.IsVideoAdsItem = record.IsVideoAdsItem == "Yes" ? true : false;
                     product.IsNUXEarlyItem = false;
 
                     // DateTime.MinValue stands for "no daily limit". The counting below depends on
