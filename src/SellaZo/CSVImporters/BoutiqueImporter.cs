@@ -42,7 +42,7 @@ namespace SellaZo.CSVImporters
                 boutique.ShopPrefab = record.ShopPrefab;
                 boutique.BoutiqueNameShort = record.BoutiqueNameShort;
                 boutique.StreamingBundleFilename = boutique.StreamingBundleFilename;
-                boutique.FloorTileBundlePath = boutique.FloorTileBundlePath;
+                boutique.FloorTileBundlePath = record.FloorTileBundlePath;
                 boutique.StartingCapacity = ParseInt(record.StartingCapacity);
                 boutique.CapacityCostFactor1 = ParseInt(record.CapacityCostFactor1);
                 boutique.CapacityCostFactor2 = ParseInt(record.CapacityCostFactor2);
