@@ -28,7 +28,7 @@ namespace SellaZo.CSVImporters
                 brand.Order = ParseInt(record.Order);
                 brand.UnlockLevel = ParseInt(record.UnlockLevel);
                 // Only an exact "1" enables dress-up.
-                brand.CanDressup = record.CanDressup.Equals("1")? true:false;
+                brand.CanDressup = "1".Equals(record.CanDressup)? true:false;
 
                 brand.Create();
             }
