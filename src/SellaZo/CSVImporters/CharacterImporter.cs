@@ -100,7 +100,7 @@ namespace SellaZo.CSVImporters
 						ImportedCharacters.Add(record.CharacterName, character.CharacterId);
 					}
 					
-					if(!ImportedCharacters.ContainsKey(record.CharacterDisplayName)){
+					if(record.CharacterDisplayName != null && !ImportedCharacters.ContainsKey(record.CharacterDisplayName)){
 						ImportedCharacters.Add(record.CharacterDisplayName, character.CharacterId);
 					}
 
