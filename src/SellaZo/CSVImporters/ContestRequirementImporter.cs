@@ -1201,7 +1201,7 @@ namespace SellaZo.CSVImporters
 				{
 					string strM = string.Empty;
 
-					for (var m = 0; m < 3; m++)
+					for (var m = 0; m < 4; m++)
 					{
 						
 						if (fReqIsNotNull[m])
@@ -1305,7 +1305,7 @@ namespace SellaZo.CSVImporters
 						DateTime origTime = contest.EndTime;
 						if (!srcTime.ToString("M/d/yyyy H:mm:ss").Equals(record.EndTime)) {
 							TimeSpan epochToTimestampS = StringFormat.CSVDateTimeWithoutSecond(record.EndTime).ToUniversalTime() - epoch;
-							contest.EndTime = StringFormat.CSVDateTimeWithoutSecond(record.EndTime) + origTime.TimeOfDay;
+							contest.EndTime = StringFormat.CSVDateTimeWithoutSecond(record.EndTime);
 							contest.EndTimestamp = (int)epochToTimestampS.TotalSeconds;
 						}
 						contest.VoteDescription = record.VoteDescription;
@@ -1386,7 +1386,7 @@ namespace SellaZo.CSVImporters
 					break;
 				case "BoutiqueMannequin":
 					
-					retMsg = "Dressup " + requirement.DressupQuantity + " " + (requirement.MannequinId == 0 ? "mannequin" : connection.Table<Furniture>().Where(x => x.FurnitureId == requirement.MannequinId).First().DisplayName) + " with " + (requirement.Quantity == 0 ? "no" : requirement.Quantity.ToString()) + " ";
+					retMsg = "Dressup " + requirement.DressupQuantity + " " + (requirement.MannequinId == 0 ? "mannequin" : connection.Table<Furniture>().Where(x => x.FurnitureId == requirement.MannequinId).First().DisplayName) + " with " + (requirement.Quantity == -1 ? "no" : requirement.Quantity.ToString()) + " ";
 					foreach (var condition in reqConditions)
 					{
 						if (condition.Label != "SpecificItem" && condition.Label != "Type")
