@@ -139,13 +139,13 @@ namespace SellaZo.CSVImporters
                     DailyLimitedDate = string.IsNullOrEmpty(record.DailyLimitedTime) ? DateTime.MinValue : Convert.ToDateTime(record.DailyLimitedTime),
                 };
                 // Only expiry dates already in the past go into ExpireLookItem, keyed by item id.
-                // Add throws if that item id is already present.
+                // A repeated item id keeps the last such date.
                 if (!string.IsNullOrEmpty(record.Expiry))
                 {
                     var expireTime = Convert.ToDateTime(record.Expiry);
                     if (expireTime < DateTime.Now)
                     {
-                        ExpireLookItem.Add(itemId, expireTime);
+                        ExpireLookItem[itemId] = expireTime;
                     }
                     youCustomization.Expiry = expireTime;
                 }
