@@ -343,7 +343,7 @@ namespace SellaZo.Models.DB
 				if(_userBundleDownloadInfoLoadingScreen.Status==UserBundleDownloadInfoController.UserBundleHistoryStatus.Downloaded.ToString()){
 					if(tempUserBundleDownloadInfo.Status==UserBundleDownloadInfoController.UserBundleHistoryStatus.Downloaded.ToString()){
 						if(_userBundleDownloadInfoDressupScreen.Status==UserBundleDownloadInfoController.UserBundleHistoryStatus.Downloaded.ToString()){
-							if(!File.Exists( _loadingScreenPath) && !File.Exists(_shopBundlePath)&& !File.Exists(_dressupScreenPath))
+							if(!File.Exists( _loadingScreenPath) || !File.Exists(_shopBundlePath)|| !File.Exists(_dressupScreenPath))
 							{
 								_isObjectDownloaded=false;
 							}
