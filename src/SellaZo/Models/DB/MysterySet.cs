@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using SQLite;
 using EvdaFen.Data;
 using SellaZo.Services;
@@ -94,15 +95,15 @@ namespace SellaZo.Models.DB
 		}
 		
 		/// <summary>
-		/// Duration is read as hours, with the digits after the point times 6 as minutes. So 2
-		/// gives 2 h, and 1.5 splits into "1" and "5", giving 1 h 30 min (5 × 0.1 × 60).
+		/// Duration is read as hours, with the digits after the point as a fraction of an hour. So 2
+		/// gives 2 h, and 1.5 splits into "1" and "5", giving 1 h 30 min (0.5 × 60).
 		/// </summary>
 		public TimeSpan DurationTimeSpan{
 
 			get {
 				string[] tokens;
 				float doubleCheck = Duration;
-				tokens = Duration.ToString ().Split (new char[]{ '.' });
+				tokens = Duration.ToString (CultureInfo.InvariantCulture).Split (new char[]{ '.' });
 
                 TimeSpan time;
                 time = new TimeSpan();
@@ -110,7 +111,7 @@ namespace SellaZo.Models.DB
 				if (tokens.Length == 1) {
 					time = new TimeSpan (int.Parse (tokens [0]), 0, 0);
 				} else if (tokens.Length == 2) {
-					time = new TimeSpan (int.Parse (tokens [0]), (int)(float.Parse(tokens [1]) * 0.1f * 60), 0);
+					time = new TimeSpan (int.Parse (tokens [0]), (int)Math.Round(double.Parse("0." + tokens [1], CultureInfo.InvariantCulture) * 60), 0);
 				}
 
 				return time;
