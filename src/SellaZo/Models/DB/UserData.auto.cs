@@ -132,6 +132,9 @@ namespace SellaZo.Models.DB
 				case "PreviousVersion":
 					_PreviousVersion = value; 
 					break;
+				case "DeviceId":
+					_DeviceId = value; 
+					break;
 			}
 		}
 
