@@ -240,6 +240,10 @@ namespace SellaZo.Models.DB
 			case MysteryBoxTypeEnum.Item:
 			{
 				Item item = UserDataService.GetItem(ContentId);
+				if (item == null)
+				{
+					break;
+				}
 				// An item is shown through its customization entry when one exists, otherwise
 				// through the product sharing its item id; with neither, the result stays empty.
 				YouCustomization youCustomizationByItemId = UserDataService.GetYouCustomizationByItemId(item.ItemId);
@@ -302,6 +306,10 @@ namespace SellaZo.Models.DB
 			case MysteryBoxTypeEnum.Item:
 			{
 				Item item = UserDataService.GetItem(ContentId);
+				if (item == null)
+				{
+					break;
+				}
 				YouCustomization youCustomizationByItemId = UserDataService.GetYouCustomizationByItemId(item.ItemId);
 				if (youCustomizationByItemId != null)
 				{
