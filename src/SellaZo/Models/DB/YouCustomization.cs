@@ -330,6 +330,11 @@ namespace SellaZo.Models.DB
                     return true;    
                 }
 
+                if (Item == null)
+                {
+                    return false;
+                }
+
                 // A JSON asset needs one file. It counts as present if the history keyed by the
                 // thumbnail name says Downloaded, or if the file exists in streaming assets.
                 if (Item.IsJsonAsset)
