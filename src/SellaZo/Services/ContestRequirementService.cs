@@ -874,6 +874,7 @@ namespace SellaZo.Services
       // An id of 0 means no active contest, so every On...Changed method becomes a no-op. Emptying
       // the list makes CanSubmit return true.
       _activeContestId = 0;
+      _activeContest = null;
       if (CurrentContestRequirements != null)
       {
         CurrentContestRequirements.Clear();
@@ -892,7 +893,7 @@ namespace SellaZo.Services
           // and floor tiles combined. The same check is repeated in OnFloorChanged.
           if (reqList[i].MetaCategoryId == 0 || reqList[i].MetaCategoryId == 4 || reqList[i].MetaCategoryIdOr == 4)
           {
-            bool temp = GameController.Instance.ContestRequirementService.EvaluateWallpaperAndFloorTile(reqList[i]);
+            bool temp = GameController.Instance.ContestRequirementService.EvaluateWallpaperAndFloorTile(reqList[i]) || (reqList[i].MetaCategoryId != 4 && GameController.Instance.ContestRequirementService.EvaluateFurniture(reqList[i]));
             reqList[i].IsMetRequirement = temp;
           }
         }
@@ -909,7 +910,7 @@ namespace SellaZo.Services
         {
           if (reqList[i].MetaCategoryId == 0 || reqList[i].MetaCategoryId == 4 || reqList[i].MetaCategoryIdOr == 4)
           {
-            bool temp = GameController.Instance.ContestRequirementService.EvaluateWallpaperAndFloorTile(reqList[i]);
+            bool temp = GameController.Instance.ContestRequirementService.EvaluateWallpaperAndFloorTile(reqList[i]) || (reqList[i].MetaCategoryId != 4 && GameController.Instance.ContestRequirementService.EvaluateFurniture(reqList[i]));
             reqList[i].IsMetRequirement = temp;
              
           }
