@@ -492,7 +492,8 @@ namespace SellaZo.Services
         {
             var currentProgress = _pbus.GetCheckForUpdateProgress();
             
-            while (currentProgress.State != ProgressState.Complete)
+            while (currentProgress.State != ProgressState.Complete &&
+                   currentProgress.State != ProgressState.Error)
             {
                 if (_callback != null)
                 {
@@ -543,7 +544,8 @@ namespace SellaZo.Services
         {
             var currentProgress = _pbus.GetInitialDownloadProgress();
 
-            while (currentProgress.State != ProgressState.Complete)
+            while (currentProgress.State != ProgressState.Complete &&
+                   currentProgress.State != ProgressState.Error)
             {
                 if (_callback != null)
                 {
@@ -1284,7 +1286,7 @@ namespace SellaZo.Services
             //Launch Outdated
             for (int i = 0; i < allDownloadBundleInfoFileNames.Count; i++)
             {
-                lock (NewBundleDownloadProgressDict)
+                lock (_NewBundleDownloadProgressDictLock)
                 {
                     var keyValue = allDownloadBundleInfoFileNames[i];
                     if (!NewBundleDownloadProgressDict.ContainsKey(keyValue))
@@ -1678,6 +1680,22 @@ namespace SellaZo.Services
                     if (success)
                     {
                         CopyFileDirectly(bundleInfoName, downloadPath);
+                        if (File.Exists(downloadPath))
+                        {
+                            lock (_NewBundleDownloadProgressDictLock)
+                            {
+                                if (NewBundleDownloadProgressDict.ContainsKey(bundleInfoName))
+                                {
+                                    NewBundleDownloadProgressDict[bundleInfoName].DownloadState =
+                                        NewBundleDownloadProgress.BundleDownloadState.DownloadError;
+                                }
+                            }
+                            if (newBundleProgress.OnError != null)
+                            {
+                                newBundleProgress.OnError();
+                            }
+                            return;
+                        }
                         lock (_NewBundleDownloadProgressDictLock)
                         {
                             if (NewBundleDownloadProgressDict.ContainsKey(bundleInfoName))
@@ -1886,11 +1904,22 @@ namespace SellaZo.Services
         {
             if (UseNewBundleUpdateService)
             {
-                OmgBundleSTPTasks.Add(OmgBundleSTP.QueueWorkItem(() =>
+                var levelTask = OmgBundleSTP.QueueWorkItem(() =>
                 {
                     string tag = string.Format("level-{0}", lvl);
                     DownloadBundleByTag(tag, new NewBundleProgress(), lvl: lvl,forceDownload: false , checkDownloaded: true);
-                }));
+                });
+                if (ThreadService.IsMainThread)
+                {
+                    OmgBundleSTPTasks.Add(levelTask);
+                }
+                else
+                {
+                    UIThreadDispatcher.Instance.EnqueueOnMainThread(() =>
+                    {
+                        OmgBundleSTPTasks.Add(levelTask);
+                    });
+                }
             return;
             }
 
@@ -2015,7 +2044,7 @@ namespace SellaZo.Services
                         contest.IsContestBGDownloaded = true;
                     };
                     
-                    DownloadBundleByTag(contestImageTag, new NewBundleProgress(), lvl: 0 , forceDownload: false , checkDownloaded: false);
+                    DownloadBundleByTag(contestImageTag, tempProgress, lvl: 0 , forceDownload: false , checkDownloaded: false);
                 }
 
                 //Asset here
@@ -2032,18 +2061,18 @@ namespace SellaZo.Services
             STP.QueueWorkItem(() =>
             {
                 //Bg download
-                string contestImageTag = String.Format(ContestBgTag,contest);
+                string contestImageTag = String.Format(ContestBgTag,contest.ContestId);
                 if (AllBundleTags.Contains(contestImageTag) && !IsBundleExist(contestImageTag))
                 {
                     this.StartDownloadBundle(contestImageTag);
                     _pbus.GetBundleDownloadProgress(new string[] { contestImageTag }).OnError += OnDownloadBundleErrorCallback;
-                    _pbus.GetBundleDownloadProgress(new string[] { contestImageTag }).OnError += OnDownloadBundleErrorCallback;
+                    _pbus.GetBundleDownloadProgress(new string[] { contestImageTag }).OnError += RetryDownloadBundle;
                     this._recordDownloadBundle(contestImageTag);
                 }
 
                 //Asset here
 
-                string contestItemTag = string.Format(ContestAssetTag, contest);
+                string contestItemTag = string.Format(ContestAssetTag, contest.ContestId);
 
                 if (AllBundleTags.Contains(contestItemTag) && !IsBundleExist(contestItemTag))
                 {
@@ -2053,7 +2082,7 @@ namespace SellaZo.Services
                     this._recordDownloadBundle(contestItemTag);
                 }
 
-                string contestThumbnailTag = String.Format(ContestAssetThumbnailTag,contest);
+                string contestThumbnailTag = String.Format(ContestAssetThumbnailTag,contest.ContestId);
 
                 if (AllBundleTags.Contains(contestThumbnailTag) && !IsBundleExist(contestThumbnailTag))
                 {
@@ -2475,7 +2504,7 @@ namespace SellaZo.Services
                     }
                     else
                     {
-                        _lowestNotDownloadedLevel = i;
+                        _lowestNotDownloadedLevel = i + 1;
                     }
                 }
                 return _lowestNotDownloadedLevel;
@@ -3170,7 +3199,7 @@ namespace SellaZo.Services
                     if (GameController.Instance.ContestService.AllFinishContestList.Count > 0)
                     {
                         for (int i = GameController.Instance.ContestService.AllFinishContestList.Count - 1;
-                            i >= 0 && i < GameController.Instance.ContestService.AllFinishContestList.Count - count;
+                            i >= 0 && (count == 0 || i >= GameController.Instance.ContestService.AllFinishContestList.Count - count);
                             i--)
                         {
                             var contest = GameController.Instance.ContestService.AllFinishContestList[i];
@@ -3230,7 +3259,7 @@ namespace SellaZo.Services
 			CurrentCompletedCheckForBundleTask++;
 			yield return this.CurrentCompletedCheckForBundleTask;
             
-            lock (NewBundleDownloadProgressDict)
+            lock (_NewBundleDownloadProgressDictLock)
             {
                 for (int i = 0; i < needDownloadBundleInfos.Count; i++)
                 {
@@ -3272,8 +3301,8 @@ namespace SellaZo.Services
             int totalCount = needDownloadBundleInfos.Count;
             newBundleProgress.OnComplete += () =>
             {
-                currentCompleteCount++;
-               if (currentCompleteCount == totalCount && !newBundleProgress.ExcutedCallback)
+                var completedCount = System.Threading.Interlocked.Increment(ref currentCompleteCount);
+               if (completedCount == totalCount && !newBundleProgress.ExcutedCallback)
                {
                    newBundleProgress.ExcutedCallback = true;
                    EvdaFen.Threading.UIThreadDispatcher.Instance.EnqueueOnMainThread(() =>
@@ -3481,7 +3510,7 @@ namespace SellaZo.Services
                     if (GameController.Instance.ContestService.AllFinishContestList.Count > 0)
                     {
                         for (int i = GameController.Instance.ContestService.AllFinishContestList.Count - 1;
-                            i >= 0 && i < GameController.Instance.ContestService.AllFinishContestList.Count - count;
+                            i >= 0 && (count == 0 || i >= GameController.Instance.ContestService.AllFinishContestList.Count - count);
                             i--)
                         {
                             var contest = GameController.Instance.ContestService.AllFinishContestList[i];
@@ -3623,7 +3652,7 @@ namespace SellaZo.Services
 			CurrentCompletedCheckForBundleTask++;
 			yield return this.CurrentCompletedCheckForBundleTask;
             
-            lock (NewBundleDownloadProgressDict)
+            lock (_NewBundleDownloadProgressDictLock)
             {
                 for (int i = 0; i < needDownloadBundleInfoNames.Count; i++)
                 {
@@ -3666,6 +3695,7 @@ namespace SellaZo.Services
                 {
                     needDownloadBundleInfoNames.Remove(bundleInfoName);
                     contestBundleInfoNames.Add(bundleInfoName);
+                    i--;
                 }
             }
 
@@ -3998,7 +4028,10 @@ namespace SellaZo.Services
                     var count = NewBundleDownloadProgressDict.Values
                         .Where(x => x.DownloadState == NewBundleDownloadProgress.BundleDownloadState.Complete).Count();
                     
-                    progress = (float)count / (float)NewBundleDownloadProgressDict.Count;
+                    if (NewBundleDownloadProgressDict.Count > 0)
+                    {
+                        progress = (float)count / (float)NewBundleDownloadProgressDict.Count;
+                    }
 
                     if (showProgressLog)
                     {
@@ -4184,6 +4217,7 @@ namespace SellaZo.Services
                 catch(Exception e)
                 {
                     Debug.LogException(e);
+                    break;
                 }
             }
             string directory = Path.GetDirectoryName(desPath);
