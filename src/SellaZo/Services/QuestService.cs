@@ -516,6 +516,8 @@ namespace SellaZo.Services
             set
             {
                 _questStateText = value;
+                this.RaisePropertyChanged(() => QuestStateText);
+                // MainMenuView reads the text when ShowNewQuestIndicator changes, so that is raised too.
                 this.RaisePropertyChanged(() => ShowNewQuestIndicator);
             }
         }
@@ -4208,6 +4210,7 @@ namespace SellaZo.Services
                     }
                 }
                 _omgQuestDictionary.Remove(quest.QuestId);
+                _availQuest.Remove(quest.QuestId);
 
                 quest.UserQuest.Remove();
             }
