@@ -174,7 +174,7 @@ namespace SellaZo.Services
                 {
                     dealIds.Add(aSpecialDeal.SpecialDealId);
                 }
-                else if (aSpecialDeal.IsSeasonalDeal && aSpecialDeal.SeasonalEndTime > DateTime.Now)
+                else if (aSpecialDeal.IsSeasonalDeal && aSpecialDeal.SeasonalEndTime > GetCurrentTime())
                 {
                     dealIds.Add(aSpecialDeal.SpecialDealId);
                 }
@@ -650,7 +650,7 @@ namespace SellaZo.Services
                 // wraps to the last deal. With 3 deals, 0 goes to 2.
                 index = (index - 1) % this.ActiveDeals.Count();
 
-                if (index == -1)
+                if (index < 0)
                     index = this.ActiveDeals.Count() - 1;
             }
 
