@@ -180,6 +180,11 @@ public class SlotPanelViewModel : BaseViewModel
             UIThreadDispatcher.Instance.RemoveTaskFromMainThread(tickTimer);
         }
         tickTimer = null;
+        if (V4VCEventRegistered)
+        {
+            AdsManager.OmgGameEvents.SpeedUpSlotEvent -= _OnSpeedUpSlotEventReceived;
+            V4VCEventRegistered = false;
+        }
         base.Dispose(disposing);
     }
 
