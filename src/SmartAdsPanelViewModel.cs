@@ -104,7 +104,7 @@ public class SmartAdsPanelViewModel : BaseViewModel
         }
         else
         {
-            ShowGemsVedio();
+            ShowCoinsVedio();
             Mvx.Resolve<StatisticsService>().LogAdButtonTap("coin", RewardCoinsAmount, 0);
         }
 
