@@ -114,6 +114,11 @@ public class SpecialDealIndicatorViewModel : BaseViewModel
 
 		_updateTime();
 
+		if (_currentDeal == null)
+		{
+			return;
+		}
+
 		OmgGoogleAnalyticsService.Instance.LogSpecialDealWithLevel("ShowDealIcon", _currentDeal.SpecialDealId, UserDataService.UserData.UserLevel);
 
 		// enqueue the "Shown" event if we haven't seen it yet.
