@@ -80,7 +80,7 @@ public class SpecialDealView : BaseViewController<SpecialDealViewModel>
 	{
 		this.Block.gameObject.SetActive(true);
 		this.InfoContainer.SetActive(true);
-		this.InfoContainer.transform.localPosition = new Vector3(this.InfoContainer.transform.localPosition.x, 0f, this.InfoContainer.transform.localPosition.z);
+		this.InfoContainer.transform.localPosition = new Vector3(this.InfoContainer.transform.localPosition.x, this.PopupStartingPoint, this.InfoContainer.transform.localPosition.z);
 		this.InfoContainer.transform.DOLocalMoveY(0f, this.TweenDuration, false);
 	}
 
@@ -251,7 +251,7 @@ public class SpecialDealView : BaseViewController<SpecialDealViewModel>
 	public UIButton BtnViewDealReward;
 
 	/// <summary>
-	/// The Y the info panel is moved to before its closing tween.
+	/// The Y the info panel is moved to before its opening and closing tweens.
 	/// </summary>
 	public float PopupStartingPoint = -800f;
 }
