@@ -64,7 +64,7 @@ public class StartView : BaseViewController<StartViewModel>
 	{
 		if (this == null || base.gameObject == null)
 		{
-			yield return new WaitForEndOfFrame();
+			yield break;
 		}
 		while (this.SplashImage.mainTexture == null)
 		{
