@@ -421,6 +421,7 @@ public class StatusBarView : BaseViewController<StatusBarViewModel>
             // The sequence below carries MysteryBtn as its id, so Rewind by that id resets the
             // shake to its start.
             DOTween.Rewind(MysteryBtn);
+            DOTween.Kill(MysteryBtn);
             MysteryIndicator.gameObject.SetActive(true);
 
             // One loop lasts 2.3 s: reset, wait 1 s, start a 1 s punch of 20° about Z, wait 1.3 s,
@@ -641,6 +642,10 @@ public class StatusBarView : BaseViewController<StatusBarViewModel>
         UIPanel[] childPanels = RootPanel.gameObject.GetComponentsInChildren<UIPanel>(true);
         for (int i = 0; i < childPanels.Length; i++)
         {
+            if (childPanels[i] == RootPanel)
+            {
+                continue;
+            }
             if (childPanels[i].gameObject.name.Equals("OutfitPanel"))
             {
                 // OutfitPanel takes the absolute value, so its depth is never negative. With a
