@@ -1346,7 +1346,7 @@ public partial class StatusBarViewModel : BaseViewModel
 	{
 		// Messages that are empty or only whitespace are dropped, and so is a message the regex
 		// replacement leaves empty. Otherwise the cleaned text is what is sent.
-		if (string.IsNullOrEmpty(message.Trim()) || string.IsNullOrEmpty(message = Regex.Replace(message, "[^\\w\\s.!,()#$=%&*?^_-]:+", string.Empty)))
+		if (string.IsNullOrEmpty(message.Trim()) || string.IsNullOrEmpty(message = Regex.Replace(message, "[^\\w\\s.!,()#$=%&*?^_:-]+", string.Empty)))
 		{
 			return;
 		}
