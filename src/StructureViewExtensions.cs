@@ -141,7 +141,7 @@ public static class StructureViewExtensions
             hasCollider = true;
         }
 
-        if (hasCollider)
+        if (hasCollider && AstarPath.active)
             AstarPath.active.FlushGraphUpdates();
     }
 
@@ -174,7 +174,7 @@ public static class StructureViewExtensions
             hasCollider = true;
         }
 
-        if (hasCollider)
+        if (hasCollider && AstarPath.active)
             AstarPath.active.FlushGraphUpdates();
     }
 
