@@ -91,6 +91,10 @@ public class TileApplierPopover : BaseView<TileApplierViewModel>
             InfoButton.gameObject.SetActive(false);
             InfoContainer.SetActive(false);
         }
+        else
+        {
+            InfoButton.gameObject.SetActive(true);
+        }
 
     }
 
