@@ -83,13 +83,14 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
         }
 
         /// <summary>
-        /// The gem gain total is read from ShopperAssistGemGain.
+        /// The gem gain total sums AssetCleanUpGemGain and ShopperAssistGemGain.
         /// </summary>
         public int TotalGemGain
         {
             get
             {
-                return ShopperAssistGemGain;
+                return AssetCleanUpGemGain +
+                        ShopperAssistGemGain;
             }
         }
 
