@@ -595,10 +595,10 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
 		var levelConfig = GetLevelConfig(UserData.UserLevel);
 		// SystemInfo.systemMemorySize is in megabytes. The checks run from the largest threshold
 		// down, so the last one that passes wins. Example: 3000 MB passes 4500 and 3500 and ends
-		// at 15, 2000 MB ends at 12, and 4500 MB or more keeps the starting 12. CustomersPerMinute
+		// at 15, 2000 MB ends at 12, and 4500 MB or more keeps the starting 18. CustomersPerMinute
 		// then caps the result, so 15 and 10 give 10. With no config for the level, the memory
 		// value stands.
-		int maxCustomers = 12;
+		int maxCustomers = 18;
 		if( SystemInfo.systemMemorySize < 4500 ) {
 			maxCustomers = 18;
 		}
