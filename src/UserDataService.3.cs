@@ -545,11 +545,11 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
             return new List<UserSlot>();
         }
         List<UserSlot> slotList = new List<UserSlot>();
-        // A user slot whose Slot link is null makes the Where throw; the catch logs the ids of
-        // such slots and the method returns an empty list.
+        // User slots whose Slot link is null are skipped; if the query still fails, the catch logs
+        // the ids of such slots and the method returns an empty list.
         try
         {
-            slotList = UserSlotList.Where(x => x.Slot.BoutiqueId == boutiqueId).ToList();
+            slotList = UserSlotList.Where(x => x.Slot != null && x.Slot.BoutiqueId == boutiqueId).ToList();
         } catch (Exception)
         {
             foreach(var item in UserSlotList)
