@@ -785,7 +785,8 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
                 stopWatch.Reset();
                 stopWatch.Start();
 
-                if (!Connection.IsInTransaction)
+                bool startedTransaction = !Connection.IsInTransaction;
+                if (startedTransaction)
                 {
                     Connection.BeginTransaction();
                 }
@@ -820,7 +821,7 @@ public partial class UserDataService : IDataAccessObject, System.ComponentModel.
                     }
                  }
                  
-                 if (Connection.IsInTransaction)
+                 if (startedTransaction && Connection.IsInTransaction)
                  {
                      Connection.Commit();
                  }
