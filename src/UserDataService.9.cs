@@ -61,7 +61,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
         if (!UserRewardDealList.Contains(rewardDealId))
         {
             _userRewardDealList.Add(rewardDealId);
-            _userRewardDealList.OrderBy(x => x);
+            _userRewardDealList.Sort();
         }
     }
 
