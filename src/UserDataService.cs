@@ -408,7 +408,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
 			string tmpStr = Preferences.Instance.GetString(UserConfigKey.AssetIconLabel);
 			// A null or empty preference falls back to the built-in label.
 			if (string.IsNullOrEmpty(tmpStr)) {
-				return "Going/nSoon";
+				return "Going\nSoon";
 			} else {
 				return tmpStr;
 			}
@@ -574,8 +574,8 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
 			_productListByBrand[brandId].AddRange(conn.Query<Product>(
 										string.Format("SELECT * FROM product WHERE category_id = 70 AND brand_id = {0};", brandId)));
 
-			// The beauty categories are queried as one BETWEEN range from the lowest to the
-			// highest id. With ids 40 and 42, category 41 is included too.
+			// The beauty categories are queried as one IN list of their ids. With ids 40 and 42,
+			// category 41 is not included.
 			var tempList = CategoryList
 											.Where(x => x.Value.UITabGroupEnum == CategoryUITabGroupEnum.BEAUTY)
 											.Select(x => x.Key)
@@ -583,10 +583,9 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
 																	
 			if (tempList.Count > 0)
 				_productListByBrand[brandId].AddRange(conn.Query<Product>(
-										string.Format("SELECT * FROM product WHERE category_id BETWEEN {1} AND {2} AND brand_id = {0};", 
+										string.Format("SELECT * FROM product WHERE category_id IN ({1}) AND brand_id = {0};", 
 													brandId,
-													tempList.Min(), 
-													tempList.Max())));
+													string.Join(",", tempList.Select(x => x.ToString()).ToArray()))));
 		}
 		return _productListByBrand[brandId];
 	}
