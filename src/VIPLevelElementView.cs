@@ -85,6 +85,8 @@ public class VIPLevelElementView : BaseCollectionViewCell<VIPLevelElementViewMod
     // The level is derived from the player's VIP points, not from this cell.
     VIPLevelConfig levelConfig = ViewModel.UserDataService.GetVIP_LevelConfigByPoint(ViewModel.UserDataService.UserData.UserVIP_Pt);
 
+    if (parentView == null) return;
+
     parentView.LevelToggleManager.OnClick(levelConfig.DisplayName);
     parentView.ViewModel.VIPLevelList.Where(x => x.VIPLevelConfig.VipLevel == levelConfig.VipLevel).FirstOrDefault().SelectCommand.Execute(null);
   }
@@ -104,11 +106,11 @@ public class VIPLevelElementView : BaseCollectionViewCell<VIPLevelElementViewMod
       Vector3 pos;
       if (!scrollView.canMoveHorizontally) {
         pos = panel.cachedTransform.localPosition;
-        clickPosition.x = pos.x;
+        finalClickPosition.x = pos.x;
       }
       
       if (!scrollView.canMoveVertically) {
-        clickPosition.y = panel.cachedTransform.localPosition.y;
+        finalClickPosition.y = panel.cachedTransform.localPosition.y;
       }
 
       // Springs with strength 6, then restricts the panel within bounds so content cannot stay
