@@ -83,7 +83,7 @@ public class VIPLevelElementViewModel : BaseViewModel
         }
         set
         {
-            _onScroll = true;
+            _onScroll = value;
             RaisePropertyChanged(()=>OnScroll);
         }
     }
