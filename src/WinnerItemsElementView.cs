@@ -174,7 +174,7 @@ public class WinnerItemsElementView : BaseCollectionViewCell<WinnerItemsElementV
         this.BuyBtn.gameObject.SetActive (!ViewModel.IsSold);
         this.SplitSprite.gameObject.SetActive (true);
         // The label changes only while the item's unlock level is above the user's level.
-        if (ViewModel.DressupObject.GetUnlockLevel () > GameController.Instance.UserDataService.UserData.UserLevel) {
+        if (ViewModel.DressupObject != null && ViewModel.DressupObject.GetUnlockLevel () > GameController.Instance.UserDataService.UserData.UserLevel) {
             this.UnlockLabel.text = "Unlock";
             this.UnlockLabel.fontSize = 22;
 
@@ -233,7 +233,9 @@ public class WinnerItemsElementView : BaseCollectionViewCell<WinnerItemsElementV
     public void DisableInfo ()
     {
         InfoContainer.SetActive (false);
-        this.ViewModel.DressupObject.IsShowingInfo = false;
+        if (this.ViewModel.DressupObject != null) {
+            this.ViewModel.DressupObject.IsShowingInfo = false;
+        }
     }
 
     /// <summary>
