@@ -442,10 +442,10 @@ public class WinnerItemsElementViewModel : DressupElementViewModel
             } else if (isRewardDealItem) {
                 RewardDealSet rewardDealSet = this.UserDataService.GetRewardDealSet(UnlockTypeEnum.Item, DressupObject.GetItemId());
                 ShowAlert(AlertFactory.CreateRewardDealItemLockedAlert(DressupObject.GetName(), rewardDealSet.DisplayName));
-            } else if (isVipShopItem) {
+            } else if (isVipShopItem && DressupObject.GetMinVipLevel() > this.UserDataService.UserData.UserVIP_Level) {
                 ShowAlert(AlertFactory.CreateLockedVipItem(DressupObject.GetName(), DressupObject.GetMinVipLevel()));
             } else if (isVipItem) {
-                ShowAlert(AlertFactory.CreateVIPItemLockedAlert(string.Empty, string.Empty, 0));
+                ShowAlert(AlertFactory.CreateVIPItemLockedAlert(DressupObject.GetName(), vipBundleName, vipLevel));
             } else if (isHiddenItem) {
                 ShowAlert(AlertFactory.CreateSpecialItemLockedAlert(DressupObject.GetName()));
             } else if (IsHighLevelItem) {
