@@ -730,7 +730,7 @@ public class StatusBarView : BaseViewController<StatusBarViewModel>
 
     void StartEdit()
     {
-        this.Input.selectionEnd = this.Input.value.Length - 1;
+        this.Input.selectionEnd = this.Input.value.Length;
 
         // The Contains check keeps repeated calls from adding the submit delegate more than once.
         if (!Input.onSubmit.Contains(this.OnEditFinishedDelegate))
