@@ -197,6 +197,7 @@ public class BalancingExporter
                     // double single quotes. Null and empty values both export as ''.
                     stringData = data.ToString().Replace("\\'", "\\ '");
                     stringData = stringData.Replace("'", "''");
+                    if ((stringData.Length - stringData.TrimEnd('\\').Length) % 2 == 1) stringData += "\\";
                 }
                 rowString += "'" + stringData + "'";
                 oddEvenString += String.Format("{0} = {1} ", specificHeaders[i], "'" + stringData + "'");                
