@@ -1681,6 +1681,8 @@ public class DatabaseManager : SQLiteDatabaseManager
         int records = 0;
         sql.Append(string.Format("REPLACE INTO {0} ({1}) VALUES \n", mapping.TableName, columns));
         List<object[]> queryResults = connection.Query(string.Format("SELECT * from {0}", mapping.TableName));
+        if (queryResults.Count == 0)
+            return string.Empty;
         foreach (var row in queryResults)
         {
             string record = string.Empty;
@@ -1697,12 +1699,13 @@ public class DatabaseManager : SQLiteDatabaseManager
                 else
                 {
                     // A backslash directly before a quote gets a space put between them, and then
-                    // every quote is doubled. The output never has a backslash right in front of a
-                    // quote. Example: a\'b becomes a\ 'b and then a\ ''b.
+                    // every quote is doubled. Example: a\'b becomes a\ 'b and then a\ ''b. An odd
+                    // run of trailing backslashes gets one more, so it cannot escape the closing quote.
                     value = col.ToString().Replace("\\'", "\\ '");
 
 
                     value = value.Replace("'", "''");
+                    if ((value.Length - value.TrimEnd('\\').Length) % 2 == 1) value += "\\";
                 }
 
                 record = record + "'" + value + "'";
