@@ -93,6 +93,19 @@ public class CsvTests : IDisposable
     }
 
     [Fact]
+    public void CreateAppDbWritesNoEmptyUpsertForATableWithoutRows()
+    {
+        File.WriteAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - RewardDealSet.csv"),
+            "Import,RewardDealSetId,DisplayName,UnlockLevel,RewardDealSetOrder,RewardGem\nN,1,Party Set,2,1,5\n");
+
+        manager.CreateAppDb("app.db");
+
+        Assert.Equal(0L, Convert.ToInt64(Scalar("app.db", "select count(*) from reward_deal_set")));
+        // No REPLACE header is left without values after it.
+        Assert.DoesNotMatch(@"VALUES \n(REPLACE|$)", File.ReadAllText("sql_update.sql"));
+    }
+
+    [Fact]
     public void CreateUserDbMakesABlankSave()
     {
         manager.CreateUserDb("user.db");
