@@ -396,7 +396,10 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
         }
 
         //update contest dressuping noti
-        GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
+        if (DressupMode == DressupModeEnum.Mannequin)
+            GameController.Instance.ContestRequirementService.OnMannequinDressupChanged();
+        else
+            GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
         UpdateCanSnapshot();
 
     }
@@ -502,7 +505,10 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
             _loadCurrentWornItems();
         }
 
-        GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
+        if (DressupMode == DressupModeEnum.Mannequin)
+            GameController.Instance.ContestRequirementService.OnMannequinDressupChanged();
+        else
+            GameController.Instance.ContestRequirementService.OnStaffDressupChanged();
         UpdateCanSnapshot();
         
 
