@@ -283,13 +283,13 @@ public class ProductElementView : BaseCollectionViewCell<ProductElementViewModel
             {
                 if (!QuestEventLimitedGroup.activeSelf)
                     QuestEventLimitedGroup.SetActive(true);
-                // Days hide minutes and zero hours bring in seconds. For example, 1d 5h 30m gives
+                // Days hide minutes and seconds show only under an hour. For example, 1d 5h 30m gives
                 // "1d5h", 2h 15m 40s gives "2h15m", and 3m 20s gives "3m20s".
                 QuestEventTimer.text =
                   (duration.Days > 0 ? string.Format("{0}d", duration.Days) : string.Empty)
                   + (duration.Hours > 0 ? string.Format("{0}h", duration.Hours) : string.Empty)
                   + ((duration.Days == 0 && duration.Minutes > 0) ? string.Format("{0}m", duration.Minutes) : string.Empty)
-                  + ((duration.Hours == 0 && duration.Seconds > 0) ? string.Format("{0}s", duration.Seconds) : string.Empty)
+                  + ((duration.Days == 0 && duration.Hours == 0 && duration.Seconds > 0) ? string.Format("{0}s", duration.Seconds) : string.Empty)
                   ;
             }
             else QuestEventTimer.text = "Expiring soon!";
