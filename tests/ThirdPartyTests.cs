@@ -75,11 +75,17 @@ public class ThirdPartyTests
             }
 
             var outDir = Path.Combine(dir, "out");
+            var events = new List<string>();
             using (var zip = ZipFileFactory.Read(InflateMethod.TinyInflater, zipPath))
             {
                 Assert.Equal(2, zip.Entries.Count);
+                zip.ExtractProgress += (sender, e) => events.Add(e.EventType + " " + e.EntriesExtracted);
                 zip.ExtractAll(outDir);
             }
+
+            // After each entry the handler hears that entry's event; the all-done event comes once.
+            Assert.Equal(new[] { "Extracting_BeforeExtractAll 0", "Extracting_BeforeExtractEntry 0", "Extracting_AfterExtractEntry 1",
+                "Extracting_BeforeExtractEntry 1", "Extracting_AfterExtractEntry 2", "Extracting_AfterExtractAll 0" }, events);
 
             Assert.Equal("hello", File.ReadAllText(Path.Combine(outDir, "sub", "a.txt")));
             Assert.Equal(big, File.ReadAllBytes(Path.Combine(outDir, "b.bin")));
