@@ -65,6 +65,16 @@ public class FrameworkTests
     }
 
     [Fact]
+    public void LastCloudBackupTimeReadsTheTimeOfTheLatestBackup()
+    {
+        var prefs = new ApplicationInternalPreferences(Preferences.Instance, EvdaFen.ApplicationDetails.CurrentDetails);
+        prefs.LastCloudBackupDateTime = new DateTime(2020, 1, 2, 3, 4, 5);
+        Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), prefs.LastCloudBackupDateTime);
+        prefs.LastCloudBackupDateTime = new DateTime(2021, 6, 7, 8, 9, 10);
+        Assert.Equal(new DateTime(2021, 6, 7, 8, 9, 10), prefs.LastCloudBackupDateTime);
+    }
+
+    [Fact]
     public void ConnectCopiesTheDatabaseOnceAndAttachesItsAttachments()
     {
         var id = Guid.NewGuid().ToString("N");
