@@ -57,11 +57,10 @@ namespace EvdaFen.Data
     {
       lock (lockObject)
       {
-        // An entity already marked new or dirty is rejected. One marked deleted has that mark
-        // dropped and still throws.
+        // An entity already marked new, dirty or deleted is rejected; its marks are kept.
         if (C.Contains(entity) || U.Contains(entity))
           throw new InvalidOperationException(string.Format("attempt to create {0}, already exist", entity.ToString()));
-        if (D.Remove(entity))
+        if (D.Contains(entity))
           throw new InvalidOperationException(string.Format("attempt to re-create {0}, already removed", entity.ToString()));
         C.Add(entity);
       }
@@ -112,14 +111,14 @@ namespace EvdaFen.Data
             {
               foreach (var item in C)
                 Insert(item);
-              C.Clear();
               foreach (var item in U)
                 Update(item);
-              U.Clear();
               foreach (var item in D)
                 Delete(item);
-              D.Clear();
             });
+          C.Clear();
+          U.Clear();
+          D.Clear();
         }
       }
     }
