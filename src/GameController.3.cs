@@ -516,6 +516,8 @@ public partial class GameController : MonoBehaviour
         if (sdsc != null && sdsc.DealContentType == SpecialDealContent.ContentType.Bundle)
         {
             SpecialDeal sd = UserDataService.GetSpecialDeal(sdsc.ContentDealId);
+            if (sd == null)
+                return false;
 
             // For bundles, the state changes only after OK and only when showSpecialDeal is true.
             // The popup is queued only when moveActiveDealToTop reports true.
@@ -608,6 +610,8 @@ public partial class GameController : MonoBehaviour
         if (sdsc != null && sdsc.DealContentType == SpecialDealContent.ContentType.Bundle)
         {
             SpecialDeal sd = UserDataService.GetSpecialDeal(sdsc.ContentDealId);
+            if (sd == null)
+                return false;
 
             MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleItemLockedAlert(p.Name, sd.DealName), () =>
             {
