@@ -45,7 +45,7 @@ public class StartViewModel : BaseViewModel, IOmgBundleUpdateServiceCallback
         // The server's time, which the server-date daily specials and the quests' day limits read.
         EvdaFen.GameTime.GetServerTime("StartViewModel", time => LogState("Server time " + time));
         LogState("GameController.Init");
-        // Init builds its first services from the field before it assigns the parameter.
+        // Init also assigns the parameter to the field before building its first services.
         GameController.Instance.UserDataService = userDataService;
         GameController.Instance.Init(userDataService);
         LoadingProcess = 100f;
