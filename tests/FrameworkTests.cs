@@ -75,6 +75,17 @@ public class FrameworkTests
     }
 
     [Fact]
+    public void PermanentPreferencesReportTheLatestResetTime()
+    {
+        var permanent = Preferences.Instance.PermanentPreferences;
+        permanent.ApplicationReset();
+        var first = permanent.LastResetDateTime;
+        Thread.Sleep(20);
+        permanent.ApplicationReset();
+        Assert.True(permanent.LastResetDateTime > first);
+    }
+
+    [Fact]
     public void ConnectCopiesTheDatabaseOnceAndAttachesItsAttachments()
     {
         var id = Guid.NewGuid().ToString("N");
