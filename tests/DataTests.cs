@@ -68,5 +68,11 @@ public class DataTests : IDisposable
         unitOfWork.Commit();
         Assert.Equal("2", Read("gems").Value);
         Assert.False(connection.IsInTransaction);
+
+        // Creating a row again while its delete is pending is refused, and the delete still goes through.
+        config.Remove();
+        Assert.Throws<InvalidOperationException>(() => unitOfWork.MarkNew(config));
+        unitOfWork.Commit();
+        Assert.Null(Read("gems"));
     }
 }
