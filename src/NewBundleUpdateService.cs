@@ -376,7 +376,7 @@ public class NewBundleUpdateService
 			}
 		};
 
-		DownloadTasks.Add(DownloadStp.QueueWorkItem(() =>
+		lock (DownloadTasks) DownloadTasks.Add(DownloadStp.QueueWorkItem(() =>
 		{
 			http.SyncDownload();
 		}));
@@ -1308,20 +1308,23 @@ public class NewBundleUpdateService
 	public void CleanupTaskWork()
 	{
 		var itemRemoveList = new List<IWorkItemResult>();
-		for (var index = 0; index < this.DownloadTasks.Count; index++)
+		lock (DownloadTasks)
 		{
-			if (this.DownloadTasks[index] == null)
-				continue;
-
-			if (this.DownloadTasks[index].IsCompleted || this.DownloadTasks[index].IsCanceled)
+			for (var index = 0; index < this.DownloadTasks.Count; index++)
 			{
-				itemRemoveList.Add(this.DownloadTasks[index]);
-			}
-		}
+				if (this.DownloadTasks[index] == null)
+					continue;
 
-		for (var index2 = 0; index2 < itemRemoveList.Count; index2++)
-		{
-			this.DownloadTasks.Remove(itemRemoveList[index2]);
+				if (this.DownloadTasks[index].IsCompleted || this.DownloadTasks[index].IsCanceled)
+				{
+					itemRemoveList.Add(this.DownloadTasks[index]);
+				}
+			}
+
+			for (var index2 = 0; index2 < itemRemoveList.Count; index2++)
+			{
+				this.DownloadTasks.Remove(itemRemoveList[index2]);
+			}
 		}
 
 		itemRemoveList.Clear();
@@ -1353,12 +1356,15 @@ public class NewBundleUpdateService
 	/// </summary>
 	public void CancelAllDownload()
 	{
-		for (int downloadTaskIndex = 0; downloadTaskIndex < DownloadTasks.Count; downloadTaskIndex++)
+		lock (DownloadTasks)
 		{
-			DownloadTasks[downloadTaskIndex].Cancel();
-		}
+			for (int downloadTaskIndex = 0; downloadTaskIndex < DownloadTasks.Count; downloadTaskIndex++)
+			{
+				DownloadTasks[downloadTaskIndex].Cancel();
+			}
 
-		DownloadTasks.Clear();
+			DownloadTasks.Clear();
+		}
 	}
 
 	public void CancelAllExtract()
