@@ -155,7 +155,7 @@ public class HostDecoratingTests
         Assert.Contains("UI Root/AlertView/MessageLabel: \"Your boutique snapshot has been saved.\"", screens[4]);
         // The alert's OK leaves the snapshot; the picture is in the album (the data folder's Gallery).
         Assert.DoesNotContain("BoutiqueSnapshotPanel", screens[5]);
-        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.jpg"));
+        Assert.Single(Directory.GetFiles(Path.Combine(folder, "data", "Persistent", "Gallery"), "BoutiqueSnapshot_*.png"));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
         // The next start's chat lists it from the server's history; a tap on the line shows the uploaded picture.
         screen = PlayIn(folder, "run 60", "tap " + main + "StatusBarView/ChatList/ChatElementView/Button", "run 10", "screen", "quit");
