@@ -76,4 +76,21 @@ public class WidgetTests
         Assert.Equal("2/3", pages.Details.text);
         Assert.True(pages.NextBtn.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void PageContainerWithAnEmptyListShowsOnePageAndNoNextButton()
+    {
+        PlayerLoop.Reset();
+        var pages = new GameObject("Pages").AddComponent<PageContainer>();
+        pages.Details = Child<UILabel>(pages.transform, "Details");
+        pages.PreviousBtn = Child<UIButton>(pages.transform, "Previous");
+        pages.NextBtn = Child<UIButton>(pages.transform, "Next");
+        System.Collections.IList shown = null;
+        pages.Init(new System.Collections.Generic.List<int>(), page => shown = (System.Collections.IList)page);
+
+        Assert.Empty(shown);
+        Assert.Equal("1/1", pages.Details.text);
+        Assert.False(pages.NextBtn.gameObject.activeSelf);
+        Assert.False(pages.PreviousBtn.gameObject.activeSelf);
+    }
 }
