@@ -18,7 +18,7 @@ public class WidgetTests
         PlayerLoop.Reset();
         var graph = new GameObject("Graph").AddComponent<SalesGraph>();
         graph.ImageVertialLine = Child<UISprite>(graph.transform, "Vertical");
-        graph.ImageVertialLine.width = 230; // 200 left above the 30 reserved for the crown
+        graph.ImageVertialLine.height = 230; // 200 left above the 30 reserved for the crown
         graph.SalesGraphBars = new SalesGraphBar[3];
         for (int i = 0; i < 3; i++)
         {
