@@ -155,13 +155,13 @@ namespace SellaZo.CSVImporters
 
                     TimeSpan localutc = DateTime.UtcNow - Epoch;
 
-                    // The type is set only for this exact word in any case; other values leave the
-                    // default, and a null cell throws and skips the row.
-                    if (record.RewardParticipantType.ToLower().Equals("coins"))
+                    // The type is set only for this exact word in any case; other values and an
+                    // empty cell leave the default.
+                    if (record.RewardParticipantType != null && record.RewardParticipantType.ToLower().Equals("coins"))
                     {
                         contest.RewardParticipantType = "coin";
                     }
-                    if (record.RewardGoodType.ToLower().Equals("gems"))
+                    if (record.RewardGoodType != null && record.RewardGoodType.ToLower().Equals("gems"))
                     {
                         contest.RewardGoodType = "gem";
                     }
