@@ -93,16 +93,22 @@ public class CsvTests : IDisposable
     }
 
     [Fact]
-    public void CreateAppDbWritesNoEmptyUpsertForATableWithoutRows()
+    public void CreateAppDbReadsEmptyCellsAndWritesNoEmptyUpsertForATableWithoutRows()
     {
         File.WriteAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - RewardDealSet.csv"),
             "Import,RewardDealSetId,DisplayName,UnlockLevel,RewardDealSetOrder,RewardGem\nN,1,Party Set,2,1,5\n");
+        var boutique = Path.Combine("Assets", "Project", "CSV", "OMG Balancing - Boutique.csv");
+        File.WriteAllText(boutique, File.ReadAllText(boutique).Replace("Shop01/floor_tile,,", "Shop01/floor_tile,Project/AssetBundles/Shop01/floor_bundle,"));
+        var brand = Path.Combine("Assets", "Project", "CSV", "OMG Balancing - Brand.csv");
+        File.WriteAllText(brand, File.ReadAllText(brand).Replace("Y,2,Luxe,brand_luxe,2,2,1,", "Y,2,Luxe,brand_luxe,2,2,,"));
 
         manager.CreateAppDb("app.db");
 
         Assert.Equal(0L, Convert.ToInt64(Scalar("app.db", "select count(*) from reward_deal_set")));
         // No REPLACE header is left without values after it.
         Assert.DoesNotMatch(@"VALUES \n(REPLACE|$)", File.ReadAllText("sql_update.sql"));
+        Assert.Equal("Project/AssetBundles/Shop01/floor_bundle", Scalar("app.db", "select floor_tile_bundle_path from boutique where boutique_id = 1"));
+        Assert.Equal("0", Scalar("app.db", "select can_dressup from brand where brand_id = 2").ToString());
     }
 
     [Fact]
