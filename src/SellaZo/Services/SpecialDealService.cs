@@ -567,7 +567,7 @@ namespace SellaZo.Services
                     Quest anQuest = this._questService.GetQuestRaw(aSpecialDeal.TriggerQuestId);
                     if (anQuest != null)
                     {
-                        if (anQuest.IsTimeLimitQuest && anQuest.EndTime < DateTime.Now)
+                        if (anQuest.IsTimeLimitQuest && anQuest.EndTime < GetCurrentTime())
                             continue;
 
                         // A required level of 999 or more marks the quest as never reachable.
