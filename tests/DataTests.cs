@@ -75,4 +75,15 @@ public class DataTests : IDisposable
         unitOfWork.Commit();
         Assert.Null(Read("gems"));
     }
+
+    [Fact]
+    public void UserDataReadBackKeepsItsDeviceId()
+    {
+        connection.CreateTable<UserData>();
+        new UserData { DeviceId = "device-1", UserLevel = 3 }.Create();
+
+        var read = connection.Table<UserData>().First();
+        Assert.Equal(3, read.UserLevel);
+        Assert.Equal("device-1", read.DeviceId);
+    }
 }
