@@ -86,4 +86,11 @@ public class DataTests : IDisposable
         Assert.Equal(3, read.UserLevel);
         Assert.Equal("device-1", read.DeviceId);
     }
+
+    [Fact]
+    public void MysterySetDurationReadsTheFractionAsPartOfAnHour()
+    {
+        Assert.Equal(TimeSpan.FromMinutes(75), new MysterySet { Duration = 1.25f }.DurationTimeSpan);
+        Assert.Equal(TimeSpan.FromMinutes(90), new MysterySet { Duration = 1.5f }.DurationTimeSpan);
+    }
 }
