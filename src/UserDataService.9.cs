@@ -44,7 +44,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
                     {
                         _userRewardDealList.Add(Convert.ToInt32(item));
                     }
-                    _userRewardDealList.OrderBy(x => x);
+                    _userRewardDealList.Sort();
                 }
             }
 
@@ -73,7 +73,7 @@ public partial class UserDataService : IDataAccessObject, INotifyPropertyChanged
     }
 
     /// <summary>
-    /// Finds the deal that follows the last id in the unlocked list as it is stored. Example with
+    /// Finds the deal that follows the last (highest) id in the unlocked list. Example with
     /// set ids 10, 20, 30: nothing unlocked gives 10, last 20 gives 30, and last 30 (or an id not
     /// in the sets) gives null. An empty RewardDealSetList makes ElementAt(0) throw.
     /// </summary>
