@@ -147,7 +147,8 @@ public partial class UserDataService : IDataAccessObject
 
                 // The full-table read runs inside a transaction, which is opened here only when
                 // none is already open.
-                if (!this.Connection.IsInTransaction)
+                bool startedTransaction = !this.Connection.IsInTransaction;
+                if (startedTransaction)
                 {
                     this.Connection.BeginTransaction();
                 }
@@ -162,7 +163,7 @@ public partial class UserDataService : IDataAccessObject
                     if (!_userUnlockCharacterDict.ContainsKey(unlockId))
                         _userUnlockCharacterDict.Add(unlockId, userUnlockCharacter);
                 }
-                if (this.Connection.IsInTransaction)
+                if (startedTransaction && this.Connection.IsInTransaction)
                 {
                     this.Connection.Commit();
                 }
