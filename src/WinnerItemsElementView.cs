@@ -246,7 +246,9 @@ public class WinnerItemsElementView : BaseCollectionViewCell<WinnerItemsElementV
     {
         if (IsUpdatedInfo) {
             InfoContainer.SetActive (true);
-            this.ViewModel.DressupObject.IsShowingInfo = true;
+            if (this.ViewModel.DressupObject != null) {
+                this.ViewModel.DressupObject.IsShowingInfo = true;
+            }
         }
         _InitedInfo = true;
         OnUpdateInfoChanged ();
