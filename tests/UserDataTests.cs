@@ -188,6 +188,33 @@ public partial class UserDataTests : IDisposable
     }
 
     [Fact]
+    public void LoadingTheUnlocksInsideACallersTransactionLeavesItOpenForItsRollback()
+    {
+        int coins = data.UserData.UserCoin;
+        // The next start's service loads its unlock records while a caller's transaction is open.
+        var next = new UserDataService();
+        next.ConnectDatabase(manager);
+        manager.Connection.BeginTransaction();
+        manager.Connection.Execute("update user_data set user_coin = user_coin + 5");
+
+        Assert.NotNull(next.UserUnlockItemDict);
+        Assert.NotNull(next.UserUnlockCharacterDict);
+        Assert.True(manager.Connection.IsInTransaction);
+
+        manager.Connection.Rollback();
+        Assert.Equal(coins.ToString(), manager.Connection.Query("select user_coin from user_data")[0][0].ToString());
+    }
+
+    [Fact]
+    public void RewardDealsUnlockedOutOfOrderAreKeptInIdOrder()
+    {
+        data.AddUserRewardDealId(2);
+        data.AddUserRewardDealId(1);
+
+        Assert.Equal(new[] { 1, 2 }, data.UserRewardDealList);
+    }
+
+    [Fact]
     public void CheckDealStatusEndsADealOnceItsTimeIsUp()
     {
         StartGame();
