@@ -1,4 +1,4 @@
-// A customer or staff member in the shop at run time. The sale bonus (UserDataService.5) and the
+// A customer or staff member in the shop at run time. The sale bonus (UserDataService.VipGameTick) and the
 // assist tasks (QuestService) read the occasion it asked help for and its reward factor. Its
 // popovers follow it through property changes (CharacterId, Show, the normal-state flags).
 using Cirrious.MvvmCross.ViewModels;
