@@ -123,26 +123,6 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
     /// </summary>
     private readonly HashSet<SelectedPorfolioContainer> _downloadSubscribedContainers = new HashSet<SelectedPorfolioContainer>();
 
-    private sealed class DisposableAction : IDisposable
-    {
-        private Action _action;
-
-        public DisposableAction(Action action)
-        {
-            _action = action;
-        }
-
-        public void Dispose()
-        {
-            var action = _action;
-            _action = null;
-            if (null != action)
-            {
-                action();
-            }
-        }
-    }
-
     protected override void ViewDidLoad()
     {
         base.ViewDidLoad();
@@ -202,9 +182,7 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
         AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.ShowDownloadNewVersionMsg, (s, e) => OnShowDownloadNewVersionMsgChanged()));
         AddDisposable(ViewModel.WeakSubscribe(() => ViewModel.SelectedPortfolio, (s, e) => OnSelectedPortfolioChanged()));
 
-        var facebookService = ViewModel.FacebookService;
-        facebookService.OnProfilePicChanged += OnProfilePicChanged;
-        AddDisposable(new DisposableAction(() => facebookService.OnProfilePicChanged -= OnProfilePicChanged));
+        ViewModel.FacebookService.OnProfilePicChanged += OnProfilePicChanged;
 
         // These direct calls sync the UI with values the view model already holds, since the
         // subscriptions fire only on later changes.
@@ -577,6 +555,17 @@ public class ProfilePanelView : BaseNetworkViewController<ProfilePanelViewModel>
     /// <summary>
     /// Only SUCCESS fills the profile fields and reveals the main toggles.
     /// </summary>
+    protected override void Dispose(bool disposing)
+    {
+        // Removes the handler added in ViewDidLoad.
+        if (ViewModel != null)
+        {
+            ViewModel.FacebookService.OnProfilePicChanged -= OnProfilePicChanged;
+        }
+
+        base.Dispose(disposing);
+    }
+
     protected override void OnLoadStatusChanged(LoadingStatus status)
     {
         base.OnLoadStatusChanged(status);
