@@ -42,6 +42,12 @@ public class CharacterQueue<T> where T : class
         return first;
     }
 
+    /// <summary>Takes the entries that match out of the queue, wherever they wait.</summary>
+    public bool Remove(System.Predicate<T> match)
+    {
+        return _items.RemoveAll(x => match(x.Key)) > 0;
+    }
+
     public void Clear()
     {
         _items.Clear();

@@ -60,4 +60,21 @@ public class GridTests
 
         Assert.Throws<EvdaFen.Simulation.CharacterAIException>(() => grid.LeaveSquare(first));
     }
+
+    [Fact]
+    public void ACharacterWaitingBehindAnotherLeavesOnlyItsOwnPlace()
+    {
+        var grid = NewGrid();
+        var first = new AI { Body = new GameObject("First") };
+        var second = new AI { Body = new GameObject("Second") };
+        var called = new List<string>();
+        var square = new Vector3(2.5f, 0f, 0.5f);
+
+        grid.RequestSquare(square, first, 0, () => called.Add("first"));
+        grid.RequestSquare(square, second, 0, () => called.Add("second"));
+        grid.LeaveSquare(second);
+        Assert.Equal(new[] { "first" }, called);
+        grid.LeaveSquare(first);
+        Assert.True(grid.IsSquareEmpty(square));
+    }
 }
