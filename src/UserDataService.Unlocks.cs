@@ -714,7 +714,7 @@ public IEnumerable<UserMannequinWornItem> GetUserMannequinWornItemList (int user
 		// Starts from each furniture type's own MinUnlockLevel, then replaces two entries with
 		// levels computed from the current boutique's wallpapers and floor tiles.
 		var result = FurnitureTypeList.ToDictionary(x=>x.FurnitureTypeId, x=>x.MinUnlockLevel);
-		result[CurrentMaxVIPLevelCap] = _getWallpaperMinLevelRequirement(GetWallpaperTableByBoutiqueId(GameController.Instance.CurrentBoutiqueId));
+		result[(int)AppEnum.BundleType.WALLPAPER] = _getWallpaperMinLevelRequirement(GetWallpaperTableByBoutiqueId(GameController.Instance.CurrentBoutiqueId));
         // An empty floor-tile list gives CurrentMaxLevelCap, which keeps the entry at the highest
         // level instead of failing on Min over nothing.
         result[9] = _getFloorTileMinLevelRequirement(GetFloorTileListByBoutiqueId(GameController.Instance.CurrentBoutiqueId));
