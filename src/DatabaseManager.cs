@@ -1343,7 +1343,7 @@ public class DatabaseManager : SQLiteDatabaseManager
                             {
                                 Debug.LogError("ContentDealId: " + specialDealContent.ContentDealId + "unlock id: " + specialDealContent.UnlockId);
                                 Debug.LogException(e);
-                                return;
+                                throw;
                             }
 
 

@@ -93,6 +93,16 @@ public class CsvTests : IDisposable
     }
 
     [Fact]
+    public void CreateAppDbKeepsNothingWhenADealNamesAnUnknownPose()
+    {
+        File.AppendAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - DealContents.csv"), "Y,1,specialdeal,pose,99,1\n");
+
+        manager.CreateAppDb("app.db");
+
+        Assert.Equal(0L, Convert.ToInt64(Scalar("app.db", "select count(*) from sqlite_master")));
+    }
+
+    [Fact]
     public void CreateAppDbReadsEmptyCellsAndWritesNoEmptyUpsertForATableWithoutRows()
     {
         File.WriteAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - RewardDealSet.csv"),
