@@ -1396,6 +1396,7 @@ public class DatabaseManager : SQLiteDatabaseManager
                         {
                             var item = itemList[mysterySet.RewardContentId];
                             item.ItemType += "MysterySetReward,";
+                            item.Save();
                         }
                     }
 

@@ -72,6 +72,7 @@ public class CsvTests : IDisposable
         // CreateAppDb's own cross-links: item types, award items, layers and render queues.
         var sundress = Rows("app.db", "select item_type, meta_category_id, brand_id, conflict_layer_id_1, conflict_layer_id_2, render_queue from item where item_id = 1003")[0];
         Assert.Equal(new object[] { "Product,QuestReward,MysterySet,CharacterItem,", "1", "1", "12", "11", "3020" }, sundress.Select(x => x.ToString()));
+        Assert.Equal("Product,MysterySetReward,", Scalar("app.db", "select item_type from item where item_id = 1401"));
         Assert.Equal("1", Scalar("app.db", "select deal_id from item where item_id = 1501").ToString());
         Assert.Equal("1", Scalar("app.db", "select is_award_item from item where item_id = 1301").ToString());
         Assert.Equal("1301", Scalar("app.db", "select reward_great_value from contest where contest_id = 30001").ToString());
