@@ -2435,7 +2435,7 @@ public class DatabaseManager : SQLiteDatabaseManager
                     wall.is_vip_bundle_item = "1";
                     wall.is_active = "1";
                 }
-                if (row[1].ToString().Equals("floortile") && cFloorTileList.ContainsKey(row[2].ToString()))
+                if (row[1].ToString().Equals("floor_tile") && cFloorTileList.ContainsKey(row[2].ToString()))
                 {
                     ContestFloorTile tile = null;
                     cFloorTileList.TryGetValue(row[2].ToString(), out tile);

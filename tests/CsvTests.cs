@@ -167,6 +167,7 @@ public class CsvTests : IDisposable
     [Fact]
     public void GeneratingContestToolSqlWritesTheContestTables()
     {
+        File.AppendAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - DealContents.csv"), "Y,1,vip,floortile,302,1\n");
         manager.CreateAppDb("app.db");
 
         manager.GeneratingContestToolSql("app.db");
@@ -175,6 +176,8 @@ public class CsvTests : IDisposable
         Assert.Contains("REPLACE INTO contest_requirement (", sql);
         Assert.Contains("REPLACE INTO contest_requirement_content (", sql);
         Assert.Contains("'1301'", sql);
+        // The VIP deal's floor tile is a VIP bundle item.
+        Assert.Contains("('302','Marble Floor','1','2','0','0','1',", sql);
     }
 
     [Fact]
