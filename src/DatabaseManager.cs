@@ -417,8 +417,9 @@ public class DatabaseManager : SQLiteDatabaseManager
         {
             string record = string.Empty;
 
-            foreach (var col in row)
+            for (int i = 0; i < row.Length; i++)
             {
+                var col = row[i];
                 string value = string.Empty;
 
                 // Null and empty cells are both written as '', so the output cannot tell them
@@ -434,7 +435,7 @@ public class DatabaseManager : SQLiteDatabaseManager
 
                 record = record + "'" + value + "'";
 
-                if (col != row[row.Length - 1])
+                if (i != row.Length - 1)
                     record += ",";
             }
 
@@ -1688,8 +1689,9 @@ public class DatabaseManager : SQLiteDatabaseManager
         {
             string record = string.Empty;
 
-            foreach (var col in row)
+            for (int i = 0; i < row.Length; i++)
             {
+                var col = row[i];
                 string value = string.Empty;
 
                 // Null and empty cells both become ''.
@@ -1711,7 +1713,7 @@ public class DatabaseManager : SQLiteDatabaseManager
 
                 record = record + "'" + value + "'";
 
-                if (col != row[row.Length - 1])
+                if (i != row.Length - 1)
                     record += ",";
             }
 

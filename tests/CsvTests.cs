@@ -169,11 +169,14 @@ public class CsvTests : IDisposable
     {
         File.AppendAllText(Path.Combine("Assets", "Project", "CSV", "OMG Balancing - DealContents.csv"), "Y,1,vip,floortile,302,1\n");
         manager.CreateAppDb("app.db");
+        using (var connection = new SQLiteConnection("app.db", false))
+            connection.Execute("update contest_requirement set message = null, meta_category_id_or = null where contest_requirement_id = 1");
 
         manager.GeneratingContestToolSql("app.db");
 
         var sql = File.ReadAllText("sql_contest_tool_data.sql");
         Assert.Contains("REPLACE INTO contest_requirement (", sql);
+        Assert.Contains("('1','20001','FashionDressStaff','1','0','1','0','0','0','','0','0',''),", sql);
         Assert.Contains("REPLACE INTO contest_requirement_content (", sql);
         Assert.Contains("'1301'", sql);
         // The VIP deal's floor tile is a VIP bundle item.
