@@ -128,7 +128,9 @@ public class DatabaseManager : SQLiteDatabaseManager
                     for (int i = 0; i < Result.Count; i++)
                     {
                         object[] table = Result[i];
-                        if (table[0].ToString() == "index")
+                        // An automatic index (UNIQUE, non-integer primary key) has no sql: its
+                        // table's CREATE statement makes it again.
+                        if (table[0].ToString() == "index" && table[2] != null)
                         {
                             IndexList.Add(table);
                         }

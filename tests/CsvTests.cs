@@ -140,8 +140,12 @@ public class CsvTests : IDisposable
         Directory.CreateDirectory(Path.GetDirectoryName(secure));
         manager.CreateUserDb(secure);
         using (var connection = new SQLiteConnection(secure, false))
+        {
+            // A table with an automatic index (no sql of its own in sqlite_master).
+            connection.Execute("create table tag (name text unique)");
             for (int i = 0; i < 200; i++)
                 connection.Execute("insert into user_unlock_item (unlock_type, unlock_id) values ('item', ?)", i);
+        }
 
         manager.CheckUserDB();
         Assert.False(File.Exists(crash));

@@ -40,8 +40,12 @@ public class HostToolsTests
 
         // At level 2 the main menu downloads that level's bundle in the background.
         using (var save = new SQLite.SQLiteConnection(SaveIn(folder)))
+        {
             save.Execute("UPDATE user_data SET user_level = 2, user_xp = 60");
-        var next = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"level2-items.bun\"", "screen", "field DebugComponent filename bench.bun",
+            // A table with an automatic index, which the database bench's clone makes with its table.
+            save.Execute("CREATE TABLE bench_tag (name TEXT UNIQUE)");
+        }
+        var next = PlayIn(folder, "wait 60 bundle_download_complete {\"bundle\":\"level2-items.bun\"", "screen", "menu DebugComponent \"Database Ops\"", "field DebugComponent filename bench.bun",
             // The download bench: ten downloads of one bundle at once (each completes or fails through OnError), then one
             // alone, which is unzipped; then the threaded bench's two downloads, one after the other.
             "menu DebugComponent \"Test FileDownloader\"", "wait 5", "field DebugComponent LoopCount 1", "menu DebugComponent \"Test FileDownloader\"", "wait 3",
@@ -52,6 +56,7 @@ public class HostToolsTests
         Assert.Equal("dress", File.ReadAllText(dress));
         using (var history = new SQLite.SQLiteConnection(Path.Combine(secure, "bundle-history.default.general.ggl-hd_pvretc1-2x.db")))
             Assert.Equal("Downloaded", history.ExecuteScalar<string>("SELECT status FROM UserBundleDownloadInfo WHERE bundle_info_name = ?", "Images/2x/Items/dress.txt"));
+        Assert.Contains("> menu DebugComponent \"Database Ops\"\nTime:", next);
         Assert.Contains("FileDownloader progress!!:", next);
         Assert.Equal(11, System.Text.RegularExpressions.Regex.Matches(next, "FileDownloader (on complete|error!!)").Count);
         Assert.Contains("Num files:1\nDone testing", next);

@@ -178,7 +178,9 @@ namespace Debugging
                 results = db.Query("SELECT type,name,sql,tbl_name FROM sqlite_master UNION SELECT type,name,sql,tbl_name FROM sqlite_temp_master;");
                 for(int i = 0; i < results.Count; i++) {
                     object []row = results[i];
-                    if(row[0].ToString() == "index") {
+                    // An automatic index (UNIQUE, non-integer primary key) has no sql: its table's
+                    // CREATE statement makes it again.
+                    if(row[0].ToString() == "index" && row[2] != null) {
                         indicies.Add(row);
                     }
                     else if(row[0].ToString() == "table" && row[3].ToString() != "sqlite_sequence"){
