@@ -183,9 +183,8 @@ public class DecorateElementView : BaseCollectionViewCell
 
     public void EnableInfo()
     {
-        // On the first call IsUpdatedInfo is still false, so the panel stays hidden and only the
-        // name and tags are filled. From the second call on, the panel is shown and its text is
-        // refreshed.
+        // The info is first filled when the cell is bound, so every call, the first included, shows
+        // the panel and refreshes its text.
         if (IsUpdatedInfo)
         {
             InfoContainer.SetActive(true);
@@ -255,9 +254,10 @@ public class DecorateElementView : BaseCollectionViewCell
             // The info panel always starts closed, whatever state the prefab was saved in.
             InfoContainer.SetActive(false);
             // The subscriptions only fire on later changes, so the info button's and the groups'
-            // starting states are applied here by hand.
+            // starting states are applied here by hand, and the info filled for the first press.
             OnShowUnlockButtonChanged();
             OnStateChanged(ViewModel, null);
+            OnUpdateInfoChanged();
         });
     }
     
