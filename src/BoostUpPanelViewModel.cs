@@ -145,13 +145,19 @@ public class BoostUpPanelViewModel : BaseViewModel
 
 		public void Init()
 		{
-			// Subscribes once per instance, so that one reward event adds boost time only once.
-			// The handler treats every event as a success and ignores currency and amount.
+			// Subscribes once per instance, so that one reward event adds boost time only once;
+			// Dispose unsubscribes. The handler treats every event as a success and ignores
+			// currency and amount.
 			if (!V4VCEventRegistered)
 			{
-			OmgGameEvents.BoostUpEvent += (currency, amount, type) => this.OnV4VCResult(true, "Booster", 1, type);
+			OmgGameEvents.BoostUpEvent += OnBoostUpEvent;
             V4VCEventRegistered = true;
 			}
+		}
+
+		private void OnBoostUpEvent(string currency, float amount, OmgGameEvents.BoostType type)
+		{
+			this.OnV4VCResult(true, "Booster", 1, type);
 		}
 
 		public void ChangeToTipsBoostMode()
@@ -279,6 +285,11 @@ public class BoostUpPanelViewModel : BaseViewModel
 		if (RequestedBy != null && RequestedBy.CallBack != null)
 		{
 			RequestedBy.CallBack(null);
+		}
+		if (V4VCEventRegistered)
+		{
+			OmgGameEvents.BoostUpEvent -= OnBoostUpEvent;
+			V4VCEventRegistered = false;
 		}
 		base.Dispose(disposing);
 	}

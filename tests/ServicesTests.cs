@@ -75,6 +75,16 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ADisposedBoostPanelNoLongerTakesTheBoostRewards()
+    {
+        var panel = new BoostUpPanelViewModel(null);
+        panel.Init();
+        Assert.Contains(panel, TestSetup.AdRewardListeners("BoostUpEvent"));
+        panel.Dispose();
+        Assert.DoesNotContain(panel, TestSetup.AdRewardListeners("BoostUpEvent"));
+    }
+
+    [Fact]
     public void QueuedPopupsComeOutOneAtATimeInQueueOrderWithTheFrontOnesFirst()
     {
         var queue = new QueuePopupService();

@@ -21,4 +21,12 @@ static class TestSetup
     {
         for (int i = 0; i < n; i++) PlayerLoop.RunFrame(deltaTime);
     }
+
+    /// <summary>The objects whose handlers the ad reward event of that name (AdsManager.OmgGameEvents) calls.</summary>
+    internal static object[] AdRewardListeners(string eventName)
+    {
+        var handlers = (System.Delegate)typeof(AdsManager.OmgGameEvents).GetField(eventName,
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        return handlers == null ? new object[0] : System.Array.ConvertAll(handlers.GetInvocationList(), d => d.Target);
+    }
 }
