@@ -235,16 +235,18 @@ public class DailySpecialPanelViewModel : BaseViewModel
     {
         if (!V4VCEventRegistered)
         {
-            // The flag makes repeated calls on one instance subscribe once; the handler unlocks
-            // whichever element the ad event hands back.
-            AdsManager.OmgGameEvents.UnlockDailyItemEvent += (currency, amount, devm) =>
-            {
-                // Success is always true here, and the currency and amount from the event are not
-                // used.
-                OnV4VCResult(true, "UnlockItem", 1, devm);
-            };
+            // The flag makes repeated calls on one instance subscribe once, and Dispose
+            // unsubscribes; the handler unlocks whichever element the ad event hands back.
+            AdsManager.OmgGameEvents.UnlockDailyItemEvent += OnUnlockDailyItemEvent;
             V4VCEventRegistered = true;
         }
+    }
+
+    void OnUnlockDailyItemEvent(string currency, float amount, DressupElementViewModel devm)
+    {
+        // Success is always true here, and the currency and amount from the event are not
+        // used.
+        OnV4VCResult(true, "UnlockItem", 1, devm);
     }
 
     void OnV4VCResult(bool success, string name, int amount, DressupElementViewModel devm)
@@ -310,6 +312,11 @@ public class DailySpecialPanelViewModel : BaseViewModel
         if (RequestedBy != null && RequestedBy.CallBack != null)
             RequestedBy.CallBack (_GotoDressup);
         
+        if (V4VCEventRegistered)
+        {
+            AdsManager.OmgGameEvents.UnlockDailyItemEvent -= OnUnlockDailyItemEvent;
+            V4VCEventRegistered = false;
+        }
         base.Dispose(disposing);
 
         // Navigation runs after base.Dispose, so the state change happens once this panel has been

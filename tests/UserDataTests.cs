@@ -215,6 +215,16 @@ public partial class UserDataTests : IDisposable
     }
 
     [Fact]
+    public void AClosedDailySpecialPanelNoLongerTakesTheItemUnlockRewards()
+    {
+        StartGame();
+        var panel = new DailySpecialPanelViewModel(data);
+        Assert.Contains(panel, TestSetup.AdRewardListeners("UnlockDailyItemEvent"));
+        panel.Dispose();
+        Assert.DoesNotContain(panel, TestSetup.AdRewardListeners("UnlockDailyItemEvent"));
+    }
+
+    [Fact]
     public void CheckDealStatusEndsADealOnceItsTimeIsUp()
     {
         StartGame();
