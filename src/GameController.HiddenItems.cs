@@ -85,7 +85,6 @@ public partial class GameController : MonoBehaviour {
 					}
 				}
 			}, null);
-			MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleDealItemLockedPopup(pose.Name, specialDeal.DealName));
             return true;
         }
         
@@ -148,7 +147,6 @@ public partial class GameController : MonoBehaviour {
             var pSpecialDeal =  UserDataService.GetSpecialDeal(pSpecialDealContent.ContentDealId);
             if (pSpecialDeal == null)
                 return false;
-            MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleDealItemLockedPopup(expression.Name, pSpecialDeal.DealName));
             MainMenuViewModel.ShowAlert(AlertFactory.CreateBundleItemLockedAlert(expression.Name, pSpecialDeal.DealName), () => {
 
 				if (showSpecialDeal) {

@@ -225,6 +225,17 @@ public partial class UserDataTests : IDisposable
     }
 
     [Fact]
+    public void ALockedPoseOfABundleDealShowsOnlyTheAlertThatLeadsToTheDeal()
+    {
+        StartGame();
+        // The main menu only lends its alerts here.
+        game.MainMenuViewModel = (MainMenuViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MainMenuViewModel));
+        Assert.True(game.ShowPopupWhenPoseIsHidden(data.GetPose(2)));
+        var alert = Assert.Single(UnityEngine.Object.FindObjectsOfType<AlertView>());
+        Assert.Equal("View Deal", alert.Alert.ConfirmText);
+    }
+
+    [Fact]
     public void CheckDealStatusEndsADealOnceItsTimeIsUp()
     {
         StartGame();
