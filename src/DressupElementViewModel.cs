@@ -639,11 +639,10 @@ public class DressupElementViewModel : BaseViewModel
 					Locked = UserDataService.IsLocked(_dressupObject);
 				}
 
-				// HasStockedBefore was reset to false above, so a product the user has not
-				// unlocked always gets false here unless cheating is on. Example: product, not
-				// unlocked, stocked before, not cheating: the result is false, while stockBefore
-				// stays true. A locked element never counts as stocked.
-				HasStockedBefore = GetStockedBefore(_dressupObject, userUnlocked, HasStockedBefore) && !Locked;
+				// A product the user has not unlocked counts as stocked when it was stocked
+				// before. Example: product, not unlocked, stocked before, not cheating: the
+				// result is true. A locked element never counts as stocked.
+				HasStockedBefore = GetStockedBefore(_dressupObject, userUnlocked, stockBefore) && !Locked;
 			}
 
 			if (_dressupObject is DressupViewModel.CurrentlyWornItem)

@@ -116,6 +116,29 @@ public class HostDressupTests
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
+    [Fact]
+    public void AProductStockedBeforeButNotUnlockedIsWornFromItsTileNotOfferedForUnlock()
+    {
+        var folder = NewFolder();
+        PlayIn(folder, "run 60", "quit");
+        using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + SaveIn(folder) + ";Pooling=False"))
+        {
+            db.Open();
+            using var stock = db.CreateCommand();
+            stock.CommandText = "INSERT INTO user_product VALUES (2001, 1, 2)";
+            stock.ExecuteNonQuery();
+        }
+
+        const string tee = Dressup + "ProductCollectionView/DressupAssetElementView#2/";
+        var screen = PlayIn(folder, "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30",
+            "tap " + Dressup + "TabGrid/FashionTab/Button", "run 10", "tap " + tee + "AssetButton", "run 10", "screen", "quit");
+
+        // Cotton Tee was stocked once, so it counts as ordered: its tap offers no unlock.
+        Assert.Contains(tee + "AssetNameLabel: \"Cotton Tee\"", screen);
+        Assert.DoesNotContain(tee + "UnlockButton:", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
     /// <summary>The save's player reaches the level with 1000 coins and 100 gems (as playing long enough would).</summary>
     static void ToLevel(string folder, int level)
     {
