@@ -104,6 +104,13 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 			this.ShowFilter = true;
 			this.ShowRemoveAll = false;
 			this.ShowSeparateLine = true;
+			// A saved filter is restored on every entry, even when the cached category list is
+			// reused.
+			if (this.LastFilterParm != null)
+			{
+				this.UserDataService.DressupFilterParm = this.LastFilterParm;
+				this.LastFilterParm = null;
+			}
 			if (this._LastSelectedCat != this.SelectedTab)
 			{
 				GameController.Instance.Log("SelectedTab: " + this.SelectedTab);
@@ -130,11 +137,6 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 					collection = from x in collection
 					where (x.Value.MetaCategoryId == 2 || x.Value.MetaCategoryId == 6) && x.Value.CategoryId != 20
 					select x;
-				}
-				if (this.LastFilterParm != null)
-				{
-					this.UserDataService.DressupFilterParm = this.LastFilterParm;
-					this.LastFilterParm = null;
 				}
 				// Sorting by Order applies only to these three tabs; the Fashion list keeps the
 				// source order.

@@ -139,6 +139,22 @@ public class HostDressupTests
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
+    [Fact]
+    public void ALookTabFilterIsBackAfterAVisitToTheWornTab()
+    {
+        const string filter = "tap UI Root/FilterView/";
+        var hair = new[] { "tap " + Dressup + "TabGrid/BeautyTab/Button", "run 10", "tap " + Dressup + "CategoryCollectionView/ElementView#2/Button", "run 60" };
+        var screen = Play([ "run 60", "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/DressupButton", "run 30", .. hair,
+            "tap " + Dressup + "FilterButton", "run 30", filter + "FilterTypeCollectionView/FilterElementView#5/Button", "run 10",
+            filter + "FilterSubCollectionView/FilterSubElementView#2/Button", "run 10", filter + "CloseButton", "run 30",
+            "tap " + Dressup + "TabGrid/WornTab/Button", "run 60", .. hair, "screen", "quit" ]);
+
+        // The owned-only filter still leaves the Short Bob alone in the hair list.
+        Assert.Contains(Dressup + "ProductCollectionView/DressupAssetElementView/AssetNameLabel: \"Short Bob\"", screen);
+        Assert.DoesNotContain("Braided Crown", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
+
     /// <summary>The save's player reaches the level with 1000 coins and 100 gems (as playing long enough would).</summary>
     static void ToLevel(string folder, int level)
     {
