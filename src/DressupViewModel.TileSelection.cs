@@ -434,7 +434,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 		int newCount = Math.Min (_dressupObjects.Count, ContainerMaxSize);
 
 		if (_dressupObjectList == null || newCount != _dressupObjectList.Count) {
-			if (newCount < _dressupObjectList.Count) {
+			if (newCount < DressupObjectList.Count) {
 				do {
 					_dressupObjectList.RemoveAt (_dressupObjectList.Count - 1);
 				} while (_dressupObjectList.Count > newCount);
