@@ -3,8 +3,9 @@
  * view refresh calls. Filter copies the default list and drops assets by the show flags and the
  * quest rule. It collects further rejects from the tag, tab, category-visibility, tattoo and name
  * or id checks, and removes them all at the end. Filter and the sort command both go through
- * SortAssetList, which stores its result in _dressupObjects. The sort command re-sorts that stored
- * list, so a new sort keeps the current filter. _sortAssetList splits assets into reachable,
+ * SortAssetList, which stores its result in _dressupObjects. The sort command re-sorts the list
+ * Filter kept before sorting, so a new sort keeps the current filter and gets back any asset an
+ * earlier order left out. _sortAssetList splits assets into reachable,
  * locked and locked-mystery buckets, then orders and joins them so locked and mystery items come
  * last.
  */
@@ -17,6 +18,9 @@ using Cirrious.MvvmCross.ViewModels;
 
 public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 {
+	// What the last Filter kept, before sorting left any asset out.
+	private IList<IDressupObject> _filteredDressupObjects;
+
 	#region Filter
 	public void Filter(FilterParm DressupFiliterParm)
 	{
@@ -300,6 +304,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 			}
 	        // SortAssetList stores the ordered list in _dressupObjects before the refresh calls
 	        // run.
+	        _filteredDressupObjects = allAssetList;
 	        SortAssetList(allAssetList, AssetSortOrder);
 	        SetAssetList();
 			ReInitAllItems();
@@ -316,7 +321,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 
 	/// <summary>
 	/// On the VipShop tab, level orders are swapped for VIP level orders; other orders and tabs
-	/// pass through. It re-sorts _dressupObjects, the current filtered list. Unlike Filter, it does
+	/// pass through. It re-sorts the list the last Filter kept. Unlike Filter, it does
 	/// not call _refreshMiscUI.
 	/// </summary>
 	public void _sortAssetsAndRefresh(AssetSortOrder assetSortingOrder)
@@ -335,7 +340,7 @@ public partial class DressupViewModel : BaseViewModel, IDressupViewModel
 
         this.AssetSortOrder = assetSortingOrder;
         
-        SortAssetList(_dressupObjects, this.AssetSortOrder);
+        SortAssetList(_filteredDressupObjects, this.AssetSortOrder);
         
 		SetAssetList();
 			        
