@@ -1213,7 +1213,7 @@ public class ProductElementViewModel : BaseViewModel
             // The flag is set before the panel opens and cleared only in the close callback.
             GameController.Instance.IsVipPanelShowing = true;
 
-            ShowViewModel<VIPPanelViewModel>(null, null, temp =>{
+            ShowViewModel<VIPPanelViewModel>(vipViewModel, null, temp =>{
 
                 GameController.Instance.IsVipPanelShowing = false;
 
