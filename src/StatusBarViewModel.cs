@@ -1173,15 +1173,16 @@ public partial class StatusBarViewModel : BaseViewModel
 
 	public void ShowVIPPanel(VIPLevelConfig vipLevelConfig = null)
 	{
+		VIPPanelViewModel vIPPanelViewModel = null;
 		if (vipLevelConfig != null)
 		{
-			VIPPanelViewModel vIPPanelViewModel = new VIPPanelViewModel(UserDataService);
+			vIPPanelViewModel = new VIPPanelViewModel(UserDataService);
 			vIPPanelViewModel.SelectedVIPLevelConfig = vipLevelConfig;
 		}
 		// The VIP flag is cleared by the close callback, so it stays true only while the panel is
 		// open.
 		GameController.Instance.IsVipPanelShowing = true;
-		ShowViewModel<VIPPanelViewModel>(null, null, delegate
+		ShowViewModel<VIPPanelViewModel>(vIPPanelViewModel, null, delegate
 		{
 			GameController.Instance.IsVipPanelShowing = false;
 		});

@@ -272,4 +272,25 @@ public class HostServersTests
         Assert.Contains("\"contest_id\":30002", File.ReadAllText(Path.Combine(folder, "data", "game_server.json")));
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
+
+    [Fact]
+    public void ARequirementsGoToAHiddenVipFurnitureOpensTheVipPanelOnItsLevel()
+    {
+        var folder = LevelSixFolder();
+        // Cozy Corners asks for the Uptown Rack, hidden and given with VIP 3.
+        using (var app = new SQLite.SQLiteConnection(Path.Combine(folder, "data", "LocalData", "SecureDocuments", "StreamingAssets", "app.db")))
+        {
+            app.Execute("UPDATE contest_requirement_content SET label = 'Furniture', int_value = 109 WHERE contest_requirement_content_id = 3");
+            app.Execute("UPDATE furniture SET is_hidden = 1 WHERE furniture_id = 109");
+            app.Execute("UPDATE special_deal_content SET unlock_id = 109, special_deal_id = 3 WHERE special_deal_content_id = 3");
+        }
+        var screen = PlayIn(folder, [.. PastThePopups, "tap UI Root/MainMenuView/MenuBarRoot/TopRightMenuBar/ContestButton", "run 30", "alert yes", "tap " + Contest + "BtnEnter", "run 30",
+            "tap " + Contest + "MainMenuContestList/ContestElementView#2/BtnSelf", "run 10", "tap " + Contest + "BtnGo", "run 60", "tap UI Root/ContestTipView/CloseButton", "run 10",
+            "tap UI Root/MainMenuView/UINavigationController/DecorateView/BtnSnap", "run 60",
+            "tap UI Root/ContestRequirementPanelView/CollectionView/ContestRequirementElementView/BtnGo", "run 30", "screen", "quit"]);
+
+        Assert.Contains("UI Root/AlertView/MessageLabel: \"Uptown Rack comes with the vip3 of VIP level 3.\"", screen);
+        Assert.Contains("UI Root/VIPPanelView/vipLogoLabel: \"VIP 3\"", screen);
+        Assert.DoesNotMatch(NoUnexpectedException, screen);
+    }
 }
