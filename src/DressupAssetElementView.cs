@@ -171,13 +171,13 @@ public class DressupAssetElementView : BaseCollectionViewCell<DressupElementView
 
 	public void EnableInfo()
 	{
-		// The first call only fills the info; later calls open the panel and then refill it.
+		// The info is filled first, so every call, the first included, opens the panel with it.
+		OnUpdateInfoChanged();
 		if (IsUpdatedInfo)
 		{
 			InfoContainer.SetActive(true);
 			ViewModel.DressupObject.IsShowingInfo = true;
 		}
-		OnUpdateInfoChanged();
 	}
 
 	protected override void Awake()

@@ -156,11 +156,10 @@ public class ProductElementView : BaseCollectionViewCell<ProductElementViewModel
 
     public void EnableInfo()
     {
-        // The panel is shown only once its text has been filled at least once. The first call only
-        // fills the text, and every call refreshes it.
+        // The text is filled first, so every call, the first included, shows the panel with it.
+        OnUpdateInfoChanged();
         if (IsUpdatedInfo)
             InfoContainer.SetActive(true);
-        OnUpdateInfoChanged();
     }
     protected override void Awake()
     {
