@@ -284,7 +284,8 @@ public class BaseGridSystem : BasicGridSystem
         CharacterQueue<AIWrapper> queue = GetCharacterQueue(xz[0], xz[1]);
         bool wasFirst = queue.First().AI == ai;
         queue.Remove(x => x.AI == ai);
-        // When this AI headed the queue, the new head is notified before this AI's position is forgotten.
+        // When this AI headed the queue, the new head is notified before this AI's position is
+        // forgotten.
         if (wasFirst)
         {
             NotifyFirstCharacter(xz);

@@ -43,9 +43,9 @@ public class CharacterQueue<T> where T : class
     }
 
     /// <summary>Takes the entries that match out of the queue, wherever they wait.</summary>
-    public bool Remove(System.Predicate<T> match)
+    public void Remove(System.Predicate<T> match)
     {
-        return _items.RemoveAll(x => match(x.Key)) > 0;
+        _items.RemoveAll(x => match(x.Key));
     }
 
     public void Clear()

@@ -183,15 +183,14 @@ public class DecorateElementView : BaseCollectionViewCell
 
     public void EnableInfo()
     {
-        // The info is first filled when the cell is bound, so every call, the first included, shows
-        // the panel and refreshes its text.
+        // The text is filled first, so every call, the first included, shows the panel with it.
+        OnUpdateInfoChanged();
         if (IsUpdatedInfo)
         {
             InfoContainer.SetActive(true);
         }
             
            
-        OnUpdateInfoChanged();
         
     }
 
@@ -254,10 +253,9 @@ public class DecorateElementView : BaseCollectionViewCell
             // The info panel always starts closed, whatever state the prefab was saved in.
             InfoContainer.SetActive(false);
             // The subscriptions only fire on later changes, so the info button's and the groups'
-            // starting states are applied here by hand, and the info filled for the first press.
+            // starting states are applied here by hand.
             OnShowUnlockButtonChanged();
             OnStateChanged(ViewModel, null);
-            OnUpdateInfoChanged();
         });
     }
     

@@ -143,8 +143,6 @@ public class HostTests
         // 100 coins, escalated by 1.1 for each copy owned: the shop has one, so 100 x 1.1^2 = 121.
         Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/BuyCostLabel: \"121\"", screens[3]);
         Assert.Contains(decorate + "FurnitureCapacityView/RackCapacityElementView/LabelCurrentOccupied: \"1\"", screens[3]);
-        // The info is filled before the info button's first press, so that press opens it.
-        Assert.Contains(decorate + "BuildView/ElementCollectionView/DecorateElementView/InfoName: \"Basic Rack\"", screens[3]);
         Assert.DoesNotMatch(NoUnexpectedException, screen);
     }
 
